@@ -1,0 +1,1163 @@
+internal partial class Module {
+    /// <summary>
+    /// The byte at offset 16 decides whether the buffer pointer at offset 12 is handed to ecb, and
+    /// that flag is cleared once it has been. The pointer is zeroed on every path, so a second call
+    /// finds 0 and does nothing, and a buffer whose flag is zero is dropped without reaching ecb.
+    /// </summary>
+    public static unsafe void bii(DString* pfsAbsolute) {
+        uint data_off = (uint)(*(int*)((nint)pfsAbsolute + 12));
+        if (data_off != 0u && *(byte*)((nint)pfsAbsolute + 16) != 0) {
+            ecb(data_off);
+            *(sbyte*)((nint)pfsAbsolute + 16) = 0;
+        }
+        *(int*)((nint)pfsAbsolute + 12) = 0;
+    }
+    /// <summary>
+    /// Bit 0 of deleting chooses whether the storage itself is passed to delete after biy has run
+    /// on it. With bit 0 clear, only biy runs and the object's memory stays valid for the caller.
+    /// The same pointer is returned in both cases.
+    /// </summary>
+    public static unsafe void* biu(j* pSpecSet, uint deleting) {
+        biy(pSpecSet);
+        if ((deleting & 1u) != 0u) {
+            delete((void*)pSpecSet);
+        }
+        return (void*)pSpecSet;
+    }
+    /// <summary>
+    /// Writes one console line and returns 1 for every dwReason, so loading never fails from here.
+    /// hModule and lpvReserved are not read.
+    /// </summary>
+    public static unsafe int DllMain(HINSTANCE__* hModule, uint dwReason, void* lpvReserved) {
+        System.Console.WriteLine("DllMain is called...");
+        return 1;
+    }
+    /// <summary>
+    /// Elements are 372 bytes apart starting at the buffer pointer at offset 8, and the count is at
+    /// offset 4. For example, i = 2 gives base + 744. An index outside 0..count-1 returns the base
+    /// address, which is element 0, rather than null. So callers cannot tell a bad index from index
+    /// 0, and on an empty set the result may be whatever the buffer pointer holds, possibly 0.
+    /// </summary>
+    public static unsafe HttpReader.CHttpCrawlSpec* biv(j* pSpecSet, int i) {
+        if (i >= 0 && i < *(int*)((nint)pSpecSet + 4)) {
+            return (HttpReader.CHttpCrawlSpec*)(i * 372 + *(int*)((nint)pSpecSet + 8));
+        }
+        return (HttpReader.CHttpCrawlSpec*)(*(int*)((nint)pSpecSet + 8));
+    }
+    public static unsafe int biw(j* pSpecSet) {
+        return *(int*)((nint)pSpecSet + 4);
+    }
+    /// <summary>
+    /// The pointer is narrowed to a 32-bit int before it is stored, as every pointer field in this
+    /// module is, so the layout assumes 32-bit addresses.
+    /// </summary>
+    public static unsafe void bjb(j* pSpecSet, HttpReader.CHttpCrawlSpec* v) {
+        *(int*)((nint)pSpecSet + 388) = (int)v;
+    }
+    /// <summary>
+    /// Returns target so that assignments can be chained; the field copying itself is done in bje.
+    /// </summary>
+    public static unsafe HttpReader.CHttpCrawlSpec* bjd(HttpReader.CHttpCrawlSpec* target, HttpReader.CHttpCrawlSpec* other) {
+        bje(target, other);
+        return target;
+    }
+    public static unsafe void bje(HttpReader.CHttpCrawlSpec* pSpec, HttpReader.CHttpCrawlSpec* other) {
+        // The crawl spec is read as starting with a CHttpConnectSpec layout, so bjf handles the
+        // leading fields first. The crawl-only fields from offset 160 onward are handled after it.
+        bjf((HttpReader.CHttpConnectSpec*)pSpec, (HttpReader.CHttpConnectSpec*)other);
+        *(int*)((nint)pSpec + 164) = *(int*)((nint)other + 164);
+        // String-set fields go through cxc and string fields through csm, while plain int fields
+        // are assigned directly.
+        cxc((DStringSet*)((nint)pSpec + 224), (DStringSet*)((nint)other + 224));
+        cxc((DStringSet*)((nint)pSpec + 264), (DStringSet*)((nint)other + 264));
+        *(int*)((nint)pSpec + 172) = *(int*)((nint)other + 172);
+        *(int*)((nint)pSpec + 168) = *(int*)((nint)other + 168);
+        cxc((DStringSet*)((nint)pSpec + 184), (DStringSet*)((nint)other + 184));
+        *(int*)((nint)pSpec + 176) = *(int*)((nint)other + 176);
+        // The block at offset 304 has the same shape that bjj handles for CHttpFormAuthInfo: two
+        // ints, a DString at +8 and a DStringSet at +28. Here that copy is written out inline.
+        HttpReader.CHttpCrawlSpec* targetPart;
+        HttpReader.CHttpCrawlSpec* otherPart = (HttpReader.CHttpCrawlSpec*)((nint)other + 304);
+        targetPart = (HttpReader.CHttpCrawlSpec*)((nint)pSpec + 304);
+        *(int*)targetPart = *(int*)otherPart;
+        *(int*)((nint)targetPart + 4) = *(int*)((nint)otherPart + 4);
+        // The DString at +8 of the embedded block is handed to csm with the matching source field.
+        csm((DString*)((nint)targetPart + 8), (DString*)((nint)otherPart + 8));
+        cxc((DStringSet*)((nint)targetPart + 28), (DStringSet*)((nint)otherPart + 28));
+        *(int*)((nint)pSpec + 160) = *(int*)((nint)other + 160);
+        *(int*)((nint)pSpec + 180) = *(int*)((nint)other + 180);
+    }
+    /// <summary>
+    /// The DString at 0 goes first. The four ints at 20..32 match the four-int shape bjg copies for
+    /// CHttpTimeoutInfo. The auth block at 36 goes through bjh, the block at 108 follows bji's
+    /// proxy layout, and a final DString sits at 140.
+    /// </summary>
+    public static unsafe void bjf(HttpReader.CHttpConnectSpec* pSpec, HttpReader.CHttpConnectSpec* other) {
+        csm((DString*)pSpec, (DString*)other);
+        *(int*)((nint)pSpec + 20) = *(int*)((nint)other + 20);
+        *(int*)((nint)pSpec + 20 + 4) = *(int*)((nint)other + 20 + 4);
+        *(int*)((nint)pSpec + 20 + 8) = *(int*)((nint)other + 20 + 8);
+        *(int*)((nint)pSpec + 20 + 12) = *(int*)((nint)other + 20 + 12);
+        // The auth block spans offsets 36 through 107, which is the 72 bytes bjh touches, so the
+        // next block begins at 108.
+        bjh((HttpReader.CHttpAuthInfo*)((nint)pSpec + 36), (HttpReader.CHttpAuthInfo*)((nint)other + 36));
+        // Same layout as CHttpProxyInfo in bji: ints at 0 and 4, a DString at +8, and an int at
+        // +28.
+        HttpReader.CHttpConnectSpec* targetPart;
+        HttpReader.CHttpConnectSpec* otherPart = (HttpReader.CHttpConnectSpec*)((nint)other + 108);
+        targetPart = (HttpReader.CHttpConnectSpec*)((nint)pSpec + 108);
+        *(int*)targetPart = *(int*)otherPart;
+        *(int*)((nint)targetPart + 4) = *(int*)((nint)otherPart + 4);
+        csm((DString*)((nint)targetPart + 8), (DString*)((nint)otherPart + 8));
+        *(int*)((nint)targetPart + 28) = *(int*)((nint)otherPart + 28);
+        csm((DString*)((nint)pSpec + 140), (DString*)((nint)other + 140));
+    }
+    /// <summary>
+    /// Four ints are copied in turn, and timeoutInfo is returned so the call can be used as an
+    /// assignment expression.
+    /// </summary>
+    public static unsafe HttpReader.CHttpTimeoutInfo* bjg(HttpReader.CHttpTimeoutInfo* timeoutInfo, HttpReader.CHttpTimeoutInfo* other) {
+        *(int*)timeoutInfo = *(int*)other;
+        *(int*)((nint)timeoutInfo + 4) = *(int*)((nint)other + 4);
+        *(int*)((nint)timeoutInfo + 8) = *(int*)((nint)other + 8);
+        *(int*)((nint)timeoutInfo + 12) = *(int*)((nint)other + 12);
+        return timeoutInfo;
+    }
+    /// <summary>
+    /// Three DStrings sit 20 bytes apart at 0, 20 and 40, followed by three single-byte flags at
+    /// 60..62 and two ints at 64 and 68.
+    /// </summary>
+    public static unsafe void bjh(HttpReader.CHttpAuthInfo* authInfo, HttpReader.CHttpAuthInfo* other) {
+        csm((DString*)authInfo, (DString*)other);
+        csm((DString*)((nint)authInfo + 20), (DString*)((nint)other + 20));
+        csm((DString*)((nint)authInfo + 40), (DString*)((nint)other + 40));
+        *(byte*)((nint)authInfo + 60) = *(byte*)((nint)other + 60);
+        *(byte*)((nint)authInfo + 61) = *(byte*)((nint)other + 61);
+        *(byte*)((nint)authInfo + 62) = *(byte*)((nint)other + 62);
+        *(int*)((nint)authInfo + 64) = *(int*)((nint)other + 64);
+        *(int*)((nint)authInfo + 68) = *(int*)((nint)other + 68);
+    }
+    /// <summary>
+    /// Plain ints are assigned directly, and only the DString at +8 goes through csm.
+    /// </summary>
+    public static unsafe void bji(HttpReader.CHttpProxyInfo* proxyInfo, HttpReader.CHttpProxyInfo* other) {
+        *(int*)proxyInfo = *(int*)other;
+        *(int*)((nint)proxyInfo + 4) = *(int*)((nint)other + 4);
+        csm((DString*)((nint)proxyInfo + 8), (DString*)((nint)other + 8));
+        *(int*)((nint)proxyInfo + 28) = *(int*)((nint)other + 28);
+    }
+    /// <summary>
+    /// The DStringSet at +28 is passed to cxc after the DString at +8 has been passed to csm.
+    /// </summary>
+    public static unsafe void bjj(CHttpFormAuthInfo* authInfo, CHttpFormAuthInfo* other) {
+        *(int*)authInfo = *(int*)other;
+        *(int*)((nint)authInfo + 4) = *(int*)((nint)other + 4);
+        csm((DString*)((nint)authInfo + 8), (DString*)((nint)other + 8));
+        cxc((DStringSet*)((nint)authInfo + 28), (DStringSet*)((nint)other + 28));
+    }
+    /// <summary>
+    /// The bool is marshalled as U1, so exactly one byte at offset 581 is written.
+    /// </summary>
+    public static unsafe void bjo(DLogger* logger, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool v) {
+        *(bool*)((nint)logger + 581) = v;
+    }
+    /// <summary>
+    /// Reads the character buffer pointer from offset 12, the same slot blf and bma return. A
+    /// DString with no buffer yields 1, because strIsBlank treats null as blank.
+    /// </summary>
+    public static unsafe int bjp(DString* pds) {
+        return strIsBlank((sbyte*)(*(int*)((nint)pds + 12))) ? 1 : 0;
+    }
+    /// <summary>
+    /// The reader pointer is held at offset 2476. When that slot is null the call returns without
+    /// touching status.
+    /// </summary>
+    public static unsafe void bjq(HttpReader.CWebDataSource* dataSource, HttpReader.DownloadStatus* status) {
+        HttpReader.CHttpReader* reader = (HttpReader.CHttpReader*)(*(int*)((nint)dataSource + 2476));
+        if (reader != null) {
+            // Passes the block at offset 200 of the reader, together with status, to bjt.
+            bjt((HttpReader.DownloadStatusTS*)((nint)reader + 200), status);
+        }
+    }
+    /// <summary>
+    /// Returns the reader pointer stored at offset 764 of the spider; bnq reads the same slot.
+    /// </summary>
+    public static unsafe HttpReader.CHttpReader* bjr(HttpReader.CSpider* pSpider) {
+        return (HttpReader.CHttpReader*)(*(int*)((nint)pSpider + 764));
+    }
+    public static unsafe HttpReader.CHttpReader* bjs(u* p) {
+        return (HttpReader.CHttpReader*)(*(int*)p);
+    }
+    /// <summary>
+    /// The critical section is recorded in the guard before it is entered, so that bjv later leaves
+    /// exactly the section this call entered. Each bju must be matched by one bjv on the same
+    /// guard.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe DCriticalSection.Lock* bju(DCriticalSection.Lock* guard, DCriticalSection* cs) {
+        *(int*)guard = (int)cs;
+        EnterCriticalSection((_RTL_CRITICAL_SECTION*)cs);
+        return guard;
+    }
+    /// <summary>
+    /// Leaves whichever section bju stored in the guard's first field. Calling it without a prior
+    /// bju would pass an arbitrary pointer to LeaveCriticalSection.
+    /// </summary>
+    public static unsafe void bjv(DCriticalSection.Lock* guard) {
+        LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(*(int*)guard));
+    }
+    /// <summary>
+    /// The two DStrings at 0 and 48 go through csm. The remaining fields are ints, except offset
+    /// 32, which is copied as one 64-bit value.
+    /// </summary>
+    public static unsafe void bjw(HttpReader.DownloadStatus* target, HttpReader.DownloadStatus* other) {
+        csm((DString*)target, (DString*)other);
+        *(int*)((nint)target + 20) = *(int*)((nint)other + 20);
+        *(int*)((nint)target + 24) = *(int*)((nint)other + 24);
+        *(long*)((nint)target + 32) = *(long*)((nint)other + 32);
+        *(int*)((nint)target + 44) = *(int*)((nint)other + 44);
+        *(int*)((nint)target + 40) = *(int*)((nint)other + 40);
+        *(int*)((nint)target + 68) = *(int*)((nint)other + 68);
+        csm((DString*)((nint)target + 48), (DString*)((nint)other + 48));
+        *(int*)((nint)target + 76) = *(int*)((nint)other + 76);
+    }
+    /// <summary>
+    /// Resets only the numeric fields and the byte at 72 to zero. The DStrings at offsets 0 and 48
+    /// keep their current text.
+    /// </summary>
+    public static unsafe void bjy(HttpReader.DownloadStatus* download_status) {
+        *(int*)((nint)download_status + 20) = 0;
+        *(int*)((nint)download_status + 24) = 0;
+        *(long*)((nint)download_status + 32) = 0L;
+        *(int*)((nint)download_status + 40) = 0;
+        *(int*)((nint)download_status + 44) = 0;
+        *(int*)((nint)download_status + 68) = 0;
+        *(sbyte*)((nint)download_status + 72) = 0;
+        *(int*)((nint)download_status + 76) = 0;
+    }
+    /// <summary>
+    /// Appends a copy of v and returns its index. With a count of 3, for example, biz is asked for
+    /// 4, the copy goes to base + 3*372 = base + 1116, the count becomes 4, and 3 is returned. The
+    /// slot address is computed after biz returns, so it uses whatever buffer pointer is at offset
+    /// 8 at that point.
+    /// </summary>
+    public static unsafe int bjz(j* pSet, HttpReader.CHttpCrawlSpec* v) {
+        biz(pSet, *(int*)((nint)pSet + 4) + 1);
+        bje((HttpReader.CHttpCrawlSpec*)(*(int*)((nint)pSet + 4) * 372 + *(int*)((nint)pSet + 8)), v);
+        int count = *(int*)((nint)pSet + 4);
+        int result = count;
+        *(int*)((nint)pSet + 4) = count + 1;
+        return result;
+    }
+    /// <summary>
+    /// StringToHGlobalUni places a null-terminated UTF-16 copy on the unmanaged heap, and its
+    /// address is stored in 32 bits. A null string stores 0. Memory allocated here must be released
+    /// through bkd, which calls FreeHGlobal.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CConvertedDotNetString* bkc(CConvertedDotNetString* converted, string str) {
+        if (str != null) {
+            nint ptrToStringUni = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(str);
+            System.IntPtr handle = ptrToStringUni;
+            *(int*)converted = (int)handle.ToPointer();
+        }
+        else {
+            *(int*)converted = 0;
+        }
+        return converted;
+    }
+    /// <summary>
+    /// Frees the pointer stored by bkc and then zeroes the slot. A repeated call, or a call on a
+    /// null conversion, therefore does nothing.
+    /// </summary>
+    public static unsafe void bkd(CConvertedDotNetString* converted) {
+        uint data_off = (uint)(*(int*)converted);
+        if (data_off != 0u) {
+            nint handle;
+            handle = default(nint);
+            handle = new System.IntPtr(data_off);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(handle);
+        }
+        *(int*)converted = 0;
+    }
+    /// <summary>
+    /// A null text is treated as length 0. Otherwise the length comes from wcslen, and the work is
+    /// done by the three-argument overload.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bke(DString* ds, ushort* text) {
+        int nLen;
+        if (text != null) {
+            nLen = (int)wcslen(text);
+        }
+        else {
+            nLen = 0;
+        }
+        return bke(ds, text, nLen);
+    }
+    /// <summary>
+    /// A negative len means the text is null-terminated, and its length is measured with wcslen.
+    /// The result is true only if no UTF-16 unit exceeds 127, and a length of 0 gives true. For
+    /// example, "né" returns false at é, whose code is 233.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool strIsLowChars(ushort* s, int len) {
+        if (len < 0) {
+            len = (int)wcslen(s);
+        }
+        int i = 0;
+        if (0 < len) {
+            do {
+                if (*s > 127u) {
+                    return false;
+                }
+                s = (ushort*)((nint)s + 2);
+                i = i + 1;
+            } while (i < len);
+        }
+        return true;
+    }
+    /// <summary>
+    /// Null-safe length: a null pointer gives 0 instead of being passed to wcslen.
+    /// </summary>
+    public static unsafe int swcslen(ushort* s) {
+        if (s != null) {
+            return (int)wcslen(s);
+        }
+        else {
+            return 0;
+        }
+    }
+    /// <summary>
+    /// Returns the buffer stored by bkc. It is null for a null source string and after bkd has run.
+    /// </summary>
+    public static unsafe ushort* bkf(CConvertedDotNetString* converted) {
+        return (ushort*)(*(int*)converted);
+    }
+    /// <summary>
+    /// Zeroes the four ints in place and returns the object; bkj performs the same reset without
+    /// returning it.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe HttpReader.CHttpTimeoutInfo* bki(HttpReader.CHttpTimeoutInfo* timeoutInfo) {
+        *(int*)timeoutInfo = 0;
+        *(int*)((nint)timeoutInfo + 4) = 0;
+        *(int*)((nint)timeoutInfo + 8) = 0;
+        *(int*)((nint)timeoutInfo + 12) = 0;
+        return timeoutInfo;
+    }
+    public static unsafe void bkj(HttpReader.CHttpTimeoutInfo* timeoutInfo) {
+        *(int*)timeoutInfo = 0;
+        *(int*)((nint)timeoutInfo + 4) = 0;
+        *(int*)((nint)timeoutInfo + 8) = 0;
+        *(int*)((nint)timeoutInfo + 12) = 0;
+    }
+    /// <summary>
+    /// boj runs only while the byte at offset 3840 is zero, the same byte that blz reports.
+    /// </summary>
+    public static unsafe void bkq(HttpReader.CWebDataSource* dataSource) {
+        if (*(byte*)((nint)dataSource + 3840) == 0) {
+            boj(dataSource);
+        }
+    }
+    /// <summary>
+    /// The spider is embedded in the data source at offset 1712, so it is that address, not a
+    /// separate pointer, that is passed to bks.
+    /// </summary>
+    public static unsafe void bkr(HttpReader.CWebDataSource* dataSource, HttpReader.CHttpReader* aReader) {
+        bks((HttpReader.CSpider*)((nint)dataSource + 1712), aReader);
+    }
+    /// <summary>
+    /// Returns 1 when the pointer slot at offset 0 is zero. The flag at offset 4 that bpn sets is
+    /// not consulted.
+    /// </summary>
+    public static unsafe int bkw(u* holder) {
+        return *(int*)holder == 0 ? 1 : 0;
+    }
+    public static unsafe void bkx(HttpReader.CHttpReader* reader, CAbortChecker* aChecker) {
+        *(int*)((nint)reader + 604) = (int)aChecker;
+    }
+    public static unsafe void bky(HttpReader.CHttpReader* reader, HttpReader.CHttpReaderStatusReporter* pReporter) {
+        *(int*)((nint)reader + 600) = (int)pReporter;
+    }
+    /// <summary>
+    /// Reads the same pointer slot at offset 0 that bpp and bkw use.
+    /// </summary>
+    public static unsafe HttpReader.CHttpReader* bkz(u* holder) {
+        return (HttpReader.CHttpReader*)(*(int*)holder);
+    }
+    /// <summary>
+    /// Uses the same append steps as bjz on the list embedded at offset 3448: grow to count + 1,
+    /// fill the slot at base + count*372, then increment the count. No index is returned.
+    /// </summary>
+    public static unsafe void bla(HttpReader.CWebDataSource* dataSource, HttpReader.CHttpCrawlSpec* item) {
+        HttpReader.CWebDataSource* specs = (HttpReader.CWebDataSource*)((nint)dataSource + 3448);
+        biz((j*)specs, *(int*)((nint)specs + 4) + 1);
+        bje((HttpReader.CHttpCrawlSpec*)(*(int*)((nint)specs + 4) * 372 + *(int*)((nint)specs + 8)), item);
+        *(int*)((nint)specs + 4) = *(int*)((nint)specs + 4) + 1;
+    }
+    public static unsafe void blb(CUiStringFromUtf8* str) {
+        cut((DWString*)str);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool strIsLowChars(sbyte* s, int len) {
+        int i;
+        sbyte* p;
+        int count = len;
+        p = s;
+        if (len < 0) {
+            count = (int)strlen(s);
+        }
+        i = 0;
+        bool result = true;
+        if (0 < count) {
+            do {
+                if (*(byte*)p > 127u) {
+                    result = false;
+                    break;
+                }
+                p = (sbyte*)((nint)p + 1);
+                i = i + 1;
+            } while (i < count);
+        }
+        return result;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool strIsLowChars(byte* s, int len) {
+        if (len < 0) {
+            len = (int)strlen((sbyte*)s);
+        }
+        int i = 0;
+        if (0 < len) {
+            do {
+                if (*s > 127u) {
+                    return false;
+                }
+                s = (byte*)((nint)s + 1);
+                i = i + 1;
+            } while (i < len);
+        }
+        return true;
+    }
+    /// <summary>
+    /// Returns the wide buffer pointer held in the first field.
+    /// </summary>
+    public static unsafe ushort* ble(CUiStringFromUtf8* str) {
+        return (ushort*)(*(int*)str);
+    }
+    /// <summary>
+    /// Offset 12 holds the character buffer pointer of a DString; offset 4 holds its length, which
+    /// bmb reads.
+    /// </summary>
+    public static unsafe sbyte* blf(DString* ds) {
+        return (sbyte*)(*(int*)((nint)ds + 12));
+    }
+    public static unsafe sbyte* bln(DStringProperty* property) {
+        return (sbyte*)(*(int*)((nint)property + 12));
+    }
+    /// <summary>
+    /// Null and empty strings count as blank. Otherwise every character must be a space or in the
+    /// range 9..13. A first character above 32, or a negative one (a byte of 128 or more), returns
+    /// false at once. For example, " \t\n" gives true, and " a" gives false when it reaches 'a'.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool strIsBlank(sbyte* p) {
+        if (p != null) {
+            sbyte b = *p;
+            if (b != 0) {
+                if (b <= 32 && b >= 0) {
+                    while (true) {
+                        sbyte c = b;
+                        if (c > 32) {
+                            return false;
+                        }
+                        bool isWhitespace = true;
+                        if (c != 32) {
+                            if (c < 9 || c > 13) {
+                                isWhitespace = false;
+                            }
+                        }
+                        if (!isWhitespace) {
+                            return false;
+                        }
+                        p = (sbyte*)((nint)p + 1);
+                        b = *p;
+                        if (b == 0) {
+                            return true;
+                        }
+                    }
+                }
+                else {
+                    return false;
+                }
+            }
+        }
+        return true;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static bool _IsSpace(sbyte c) {
+        if (c > 32) {
+            return false;
+        }
+        bool isWhitespace = true;
+        if (c != 32) {
+            if (c < 9 || c > 13) {
+                isWhitespace = false;
+            }
+        }
+        return isWhitespace;
+    }
+    /// <summary>
+    /// The string pointer is set 16 bytes past the start of the CStringData header. For example, a
+    /// header at 0x1000 gives characters at 0x1010, and blx subtracts 16 to get the header back.
+    /// </summary>
+    public static unsafe void blt(ATL.z* str, ATL.CStringData* pData) {
+        *(int*)str = (int)((nint)pData + 16);
+    }
+    /// <summary>
+    /// The character data begins right after the 16-byte header.
+    /// </summary>
+    public static unsafe void* blu(ATL.CStringData* data) {
+        return (void*)((nint)data + 16);
+    }
+    /// <summary>
+    /// Inverse of blt: steps back 16 bytes from the character pointer to reach the header.
+    /// </summary>
+    public static unsafe ATL.CStringData* blx(ATL.z* str) {
+        return (ATL.CStringData*)(*(int*)str - 16);
+    }
+    /// <summary>
+    /// True once the byte at offset 3840 is non-zero; bkq skips boj in that case.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool blz(HttpReader.CWebDataSource* dataSource) {
+        return *(byte*)((nint)dataSource + 3840) != 0;
+    }
+    public static unsafe sbyte* bma(DString* ds) {
+        return (sbyte*)(*(int*)((nint)ds + 12));
+    }
+    /// <summary>
+    /// Passes the length from offset 4 rather than a strlen result, so embedded zero bytes within
+    /// that length are included. For example, a DString of length 5 holding "ab\0cd" passes all 5
+    /// bytes.
+    /// </summary>
+    public static unsafe DString* bmb(DString* pds, DString* ds) {
+        bmc(pds, (sbyte*)(*(int*)((nint)ds + 12)), *(int*)((nint)ds + 4));
+        return pds;
+    }
+    /// <summary>
+    /// The uint length is cast to int, so values above int.MaxValue arrive at the int overload as
+    /// negative numbers.
+    /// </summary>
+    public static unsafe void bmc(DString* pds, sbyte* source, uint bytes) {
+        bmc(pds, source, (int)bytes);
+    }
+    /// <summary>
+    /// A null s leaves pds unchanged; pds is returned either way for chaining.
+    /// </summary>
+    public static unsafe DString* bmb(DString* pds, sbyte* s) {
+        if (s != null) {
+            uint nLen = strlen(s);
+            bmc(pds, s, (int)nLen);
+        }
+        return pds;
+    }
+    /// <summary>
+    /// Same as bmb with a C string but returns nothing; a null s has no effect.
+    /// </summary>
+    public static unsafe void bmd(DString* pds, sbyte* s) {
+        if (s != null) {
+            uint nLen = strlen(s);
+            bmc(pds, s, (int)nLen);
+        }
+    }
+    /// <summary>
+    /// Records errorCode against url in the hash table embedded at offset 212 of the cache, via
+    /// byl.
+    /// </summary>
+    public static unsafe void bmn(HttpReader.CWebCache* cache, sbyte* url, int errorCode) {
+        byl((CStringHashTable*)((nint)cache + 212), url, errorCode);
+    }
+    /// <summary>
+    /// Bit 0 of deleting decides whether delete frees the object after bmy has run.
+    /// </summary>
+    public static unsafe void* bmx(CFile* pFile, uint deleting) {
+        bmy(pFile);
+        if ((deleting & 1u) != 0u) {
+            delete((void*)pFile);
+        }
+        return (void*)pFile;
+    }
+    /// <summary>
+    /// The DFile is embedded at offset 8 of the CFile and is passed to ckm.
+    /// </summary>
+    public static unsafe void bmy(CFile* file) {
+        ckm((DFile*)((nint)file + 8));
+    }
+    /// <summary>
+    /// bmm runs first, and delete follows only when bit 0 of deleting is set.
+    /// </summary>
+    public static unsafe void* bnp(HttpReader.CWebCache* cache, uint deleting) {
+        bmm(cache);
+        if ((deleting & 1u) != 0u) {
+            delete((void*)cache);
+        }
+        return (void*)cache;
+    }
+    /// <summary>
+    /// Follows the reader pointer at spider offset 764, the slot bjr returns, to the connect spec
+    /// at offset 440 of that reader, and hands it to bjf with spec.
+    /// </summary>
+    public static unsafe void bnq(HttpReader.CSpider* spider, HttpReader.CHttpConnectSpec* spec) {
+        bjf((HttpReader.CHttpConnectSpec*)(*(int*)((nint)spider + 764) + 440), spec);
+    }
+    /// <summary>
+    /// Skips spaces (32) and tabs (9) only, not the other whitespace that strIsBlank accepts. The
+    /// result points at the first other character or at the terminator. For example, "  \tabc"
+    /// yields a pointer to 'a'. A null p is returned as null.
+    /// </summary>
+    public static unsafe sbyte* bnw(sbyte* p) {
+        if (p != null) {
+            do {
+                sbyte b = *p;
+                if (b == 0) {
+                    break;
+                }
+                if (b != 32) {
+                    if (b != 9) {
+                        break;
+                    }
+                }
+                p = (sbyte*)((nint)p + 1);
+            } while (p != null);
+        }
+        return p;
+    }
+    /// <summary>
+    /// True exactly when cwi returns 0 for psz.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bnx(sbyte* psz) {
+        return cwi(psz) == 0;
+    }
+    /// <summary>
+    /// Delegates to the filter embedded at offset 772, which receives url and the why string.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bny(HttpReader.CSpider* spider, sbyte* url, DString* why) {
+        return bpf((HttpReader.CWebFilter*)((nint)spider + 772), url, why);
+    }
+    /// <summary>
+    /// Increments the int at offset 328 by one on each call.
+    /// </summary>
+    public static unsafe void boa(HttpReader.CSpider* spider, sbyte* url) {
+        *(int*)((nint)spider + 328) = *(int*)((nint)spider + 328) + 1;
+    }
+    public static unsafe void bog(HttpReader.CWebDataSource* dataSource) {
+        *(int*)((nint)dataSource + 3432) = 1;
+    }
+    /// <summary>
+    /// tempName is stored in the DString at offset 2020 before cof is called, and cof's result is
+    /// returned unchanged.
+    /// </summary>
+    public static unsafe int bor(CSpiderFile* file, sbyte* tempName) {
+        csm((DString*)((nint)file + 2020), tempName);
+        return cof((DFileInputStream*)file, tempName);
+    }
+    /// <summary>
+    /// Stores s in the DString at offset 2000, whose buffer pointer sits at 2012, the value bot
+    /// reads.
+    /// </summary>
+    public static unsafe void bos(CSpiderFile* file, sbyte* s) {
+        csm((DString*)((nint)file + 2000), s);
+    }
+    /// <summary>
+    /// cnq fills dest first. The text set through bos is then read from 2012, which is the buffer
+    /// pointer of the DString at 2000, and it replaces dest's first field only if it is not blank.
+    /// Because this runs after cnq, that non-blank text wins over whatever cnq wrote there.
+    /// </summary>
+    public static unsafe void bot(CSpiderFile* file, dtsInputStream* dest) {
+        cnq((DInputStreamBase*)file, dest);
+        int title = *(int*)((nint)file + 2012);
+        if (!strIsBlank((sbyte*)title)) {
+            *(int*)dest = title;
+        }
+    }
+    /// <summary>
+    /// Returns 1 when either bna or bne exceeds its limit plus one, with the limits at 3852 and
+    /// 3856. For example, with 10 at 3852, a bna of 11 still passes and a bna of 12 gives 1.
+    /// </summary>
+    public static unsafe int bov(HttpReader.CWebDataSource* dataSource) {
+        int result;
+        HttpReader.CWebDataSource* cache = (HttpReader.CWebDataSource*)((nint)dataSource + 400);
+        if (bna((HttpReader.CWebCache*)cache) <= *(int*)((nint)dataSource + 3852) + 1 && bne((HttpReader.CWebCache*)cache) <= *(int*)((nint)dataSource + 3856) + 1) {
+            result = 0;
+        }
+        else {
+            result = 1;
+        }
+        return result;
+    }
+    public static unsafe void boy(HttpReader.CWebDataSource* dataSource) {
+    }
+    /// <summary>
+    /// After this sets the limit at 3852 to -1, bov returns 1 whenever bna is above 0.
+    /// </summary>
+    public static unsafe int bpc(HttpReader.CWebDataSource* dataSource) {
+        *(int*)((nint)dataSource + 3852) = -1;
+        return 0;
+    }
+    /// <summary>
+    /// The upper bound here comes from offset 12, not offset 4 as in the other index checks in this
+    /// module.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bph(cf* array, int i) {
+        bool result;
+        if (i >= 0 && i < *(int*)((nint)array + 12)) {
+            result = true;
+        }
+        else {
+            result = false;
+        }
+        return result;
+    }
+    /// <summary>
+    /// Slots are 4-byte pointers starting at the buffer at offset 8. An index outside the count at
+    /// offset 4 returns the first slot.
+    /// </summary>
+    public static unsafe CStringHashTable.HashNode*** bpi(cg* table, int i) {
+        if (i >= 0 && i < *(int*)((nint)table + 4)) {
+            return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)table + 8));
+        }
+        return (CStringHashTable.HashNode***)(*(int*)((nint)table + 8));
+    }
+    /// <summary>
+    /// Has no lower bound check. An index at or beyond the count returns the address of the table's
+    /// own field at offset 12, not a slot in the buffer.
+    /// </summary>
+    public static unsafe CStringHashTable.HashNode*** bpj(cg* table, int i) {
+        if (i < *(int*)((nint)table + 4)) {
+            return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)table + 8));
+        }
+        return (CStringHashTable.HashNode***)((nint)table + 12);
+    }
+    public static unsafe int bpk(cg* table) {
+        return *(int*)((nint)table + 4);
+    }
+    /// <summary>
+    /// Elements are 144 bytes apart, matching the fields brj copies up to offset 140 plus 4. An
+    /// index out of range returns the first element.
+    /// </summary>
+    public static unsafe CFilenameFilter* bpl(ci* filters, int i) {
+        if (i >= 0 && i < *(int*)((nint)filters + 4)) {
+            return (CFilenameFilter*)(i * 144 + *(int*)((nint)filters + 8));
+        }
+        return (CFilenameFilter*)(*(int*)((nint)filters + 8));
+    }
+    public static unsafe int bpm(ci* filters) {
+        return *(int*)((nint)filters + 4);
+    }
+    /// <summary>
+    /// The int at offset 4 is 1 when p is non-null and 0 otherwise, and it is set together with the
+    /// pointer at offset 0.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe u* bpn(u* holder, HttpReader.CHttpReader* p) {
+        *(int*)holder = (int)p;
+        nint flagAddress = (nint)holder + 4;
+        int flag;
+        if ((nint)p == 0) {
+            flag = 0;
+        }
+        else {
+            flag = 1;
+        }
+        *(int*)flagAddress = flag;
+        return holder;
+    }
+    public static unsafe HttpReader.CHttpReader* bpp(u* holder) {
+        return (HttpReader.CHttpReader*)(*(int*)holder);
+    }
+    /// <summary>
+    /// Clears both the flag and the pointer without releasing the object that was pointed to.
+    /// </summary>
+    public static unsafe void bpq(u* holder) {
+        *(int*)((nint)holder + 4) = 0;
+        *(int*)holder = 0;
+    }
+    /// <summary>
+    /// Frees the buffer at offset 8 through ecb and zeroes that pointer. The ints at offsets 0 and
+    /// 4 keep their values.
+    /// </summary>
+    public static unsafe void bps(cj* array) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+    }
+    public static unsafe void bpu(ck* array) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+    }
+    /// <summary>
+    /// Sizes below 2 are raised to 2, and a capacity at offset 4 that is already large enough
+    /// returns true at once. Otherwise the needed block count is ceil(newSize / fixed_size) minus
+    /// the blocks already held at offset 20. For example, with fixed_size 8, newSize 20 and 1 block
+    /// held, that is 3 - 1 = 2. After bqk succeeds, the result is true only if the capacity now
+    /// covers newSize.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bpv(cf* array, int newSize) {
+        if (newSize < 2) {
+            newSize = 2;
+        }
+        if (newSize <= *(int*)((nint)array + 4)) {
+            return true;
+        }
+        int fixed_size = *(int*)((nint)array + 8);
+        int nelts = (newSize + fixed_size - 1) / fixed_size - *(int*)((nint)array + 20);
+        if (!bqk(array, nelts)) {
+            return false;
+        }
+        int source;
+        if (newSize > *(int*)((nint)array + 4)) {
+            source = 0;
+        }
+        else {
+            source = 1;
+        }
+        return source != 0;
+    }
+    /// <summary>
+    /// Zeroes the fields at 0, 4, 8, 16 and 20 but not 12. The size is raised to at least 1, and
+    /// bqn then allocates.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe cg* bpx(cg* array, int aSize) {
+        *(int*)array = 0;
+        *(int*)((nint)array + 4) = 0;
+        *(int*)((nint)array + 8) = 0;
+        *(int*)((nint)array + 16) = 0;
+        *(int*)((nint)array + 20) = 0;
+        if (aSize < 1) {
+            aSize = 1;
+        }
+        bqn(array, aSize);
+        return array;
+    }
+    /// <summary>
+    /// Releases the buffer and resets the ints at 0 and 4 to zero, leaving the array empty but
+    /// reusable.
+    /// </summary>
+    public static unsafe void bpy(cg* array) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+        *(int*)array = 0;
+        *(int*)((nint)array + 4) = 0;
+    }
+    /// <summary>
+    /// Same setup as bpx for this array type: zero the header, clamp the size to at least 1, then
+    /// allocate with bqr.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe cl* bqc(cl* array, int aSize) {
+        *(int*)array = 0;
+        *(int*)((nint)array + 4) = 0;
+        *(int*)((nint)array + 8) = 0;
+        *(int*)((nint)array + 16) = 0;
+        *(int*)((nint)array + 20) = 0;
+        if (aSize < 1) {
+            aSize = 1;
+        }
+        bqr(array, aSize);
+        return array;
+    }
+    public static unsafe void bqd(cl* array) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+        *(int*)array = 0;
+        *(int*)((nint)array + 4) = 0;
+    }
+    /// <summary>
+    /// Grows on demand. An index at or beyond the value at offset 0 triggers bqr(i + 1), and the
+    /// used count at offset 4 is raised to i + 1 if needed. For example, writing index 5 when the
+    /// count is 3 leaves the count at 6.
+    /// </summary>
+    public static unsafe int* bqe(cl* array, int i) {
+        if (i >= *(int*)array) {
+            bqr(array, i + 1);
+        }
+        if (i >= *(int*)((nint)array + 4)) {
+            *(int*)((nint)array + 4) = i + 1;
+        }
+        return (int*)(i * 4 + *(int*)((nint)array + 8));
+    }
+    /// <summary>
+    /// Frees the current buffer, then adopts the pointer staged at offset 20 by bqh as the new
+    /// buffer, clearing offset 20 and setting offset 0 to aSize. bqh must run first; otherwise
+    /// offset 20 holds 0 and the array is left with no buffer.
+    /// </summary>
+    public static unsafe void bqg(cj* array, int aSize) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+        *(int*)((nint)array + 8) = *(int*)((nint)array + 20);
+        *(int*)((nint)array + 20) = 0;
+        *(int*)array = aSize;
+    }
+    public static unsafe void bqh(cj* array, int* t) {
+        *(int*)((nint)array + 20) = (int)t;
+    }
+    /// <summary>
+    /// Same adopt-and-swap as bqg: the pointer staged at offset 20 by bqj replaces the freed
+    /// buffer, and offset 0 becomes aSize.
+    /// </summary>
+    public static unsafe void bqi(ck* array, int aSize) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+        *(int*)((nint)array + 8) = *(int*)((nint)array + 20);
+        *(int*)((nint)array + 20) = 0;
+        *(int*)array = aSize;
+    }
+    public static unsafe void bqj(ck* array, sbyte** t) {
+        *(int*)((nint)array + 20) = (int)t;
+    }
+    /// <summary>
+    /// Same on-demand growth as bqe, but it allocates through bqn and returns pointer-sized slots.
+    /// </summary>
+    public static unsafe CStringHashTable.HashNode*** bql(cg* array, int i) {
+        if (i >= *(int*)array) {
+            bqn(array, i + 1);
+        }
+        if (i >= *(int*)((nint)array + 4)) {
+            *(int*)((nint)array + 4) = i + 1;
+        }
+        return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)array + 8));
+    }
+    public static unsafe void bqo(cg* array) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+    }
+    public static unsafe void bqs(cl* array) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+    }
+    /// <summary>
+    /// Adopts the pointer that bqv staged at offset 20 as the new buffer after freeing the old one,
+    /// and sets offset 0 to aSize.
+    /// </summary>
+    public static unsafe void bqu(cg* array, int aSize) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+        *(int*)((nint)array + 8) = *(int*)((nint)array + 20);
+        *(int*)((nint)array + 20) = 0;
+        *(int*)array = aSize;
+    }
+    public static unsafe void bqv(cg* array, CStringHashTable.HashNode*** t) {
+        *(int*)((nint)array + 20) = (int)t;
+    }
+    /// <summary>
+    /// Unlike the other staging setters, which write offset 20, this one stores at offset 160.
+    /// </summary>
+    public static unsafe void bqx(ci* filters, CFilenameFilter* t) {
+        *(int*)((nint)filters + 160) = (int)t;
+    }
+    /// <summary>
+    /// Adopts the pointer that bqz staged at offset 20, after freeing the old buffer, and records
+    /// aSize at offset 0.
+    /// </summary>
+    public static unsafe void bqy(cl* array, int aSize) {
+        uint data_off = (uint)(*(int*)((nint)array + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)array + 8) = 0;
+        }
+        *(int*)((nint)array + 8) = *(int*)((nint)array + 20);
+        *(int*)((nint)array + 20) = 0;
+        *(int*)array = aSize;
+    }
+    public static unsafe void bqz(cl* array, int* t) {
+        *(int*)((nint)array + 20) = (int)t;
+    }
+    public static unsafe void brc(DDataSourceBase* dataSource) {
+    }
+    /// <summary>
+    /// The result is cwi's value for s; dataSource is not read.
+    /// </summary>
+    public static unsafe int brd(HttpReader.CWebDataSource* dataSource, sbyte* s) {
+        return cwi(s);
+    }
+    /// <summary>
+    /// Always returns -1 without writing to dest.
+    /// </summary>
+    public static unsafe int bre(HttpReader.CWebDataSource* dataSource, dtsInputStream* dest) {
+        return -1;
+    }
+    public static unsafe int brf(HttpReader.CWebDataSource* dataSource, dtsDataSourceFileInfo* dest) {
+        return -1;
+    }
+    /// <summary>
+    /// coz fills dest first, and the ints at 32 and 36 are zeroed afterward, so they are zero
+    /// whatever coz stored there.
+    /// </summary>
+    public static unsafe void brg(HttpReader.CWebDataSource* dataSource, dtsDataSource* dest) {
+        coz((DDataSourceBase2*)dataSource, dest);
+        *(int*)((nint)dest + 36) = 0;
+        *(int*)((nint)dest + 32) = 0;
+    }
+    /// <summary>
+    /// Reads one 64-bit value at offset 1976 of the stream.
+    /// </summary>
+    public static unsafe long bri(DFileInputStream* stream) {
+        return *(long*)((nint)stream + 1976);
+    }
+    /// <summary>
+    /// Three string sets sit 40 bytes apart at 0, 40 and 80, plus an int at 140, for 144 bytes in
+    /// all, the stride bpl uses.
+    /// </summary>
+    public static unsafe CFilenameFilter* brj(CFilenameFilter* target, CFilenameFilter* other) {
+        cxc((DStringSet*)target, (DStringSet*)other);
+        cxc((DStringSet*)((nint)target + 40), (DStringSet*)((nint)other + 40));
+        cxc((DStringSet*)((nint)target + 80), (DStringSet*)((nint)other + 80));
+        *(int*)((nint)target + 140) = *(int*)((nint)other + 140);
+        return target;
+    }
+    /// <summary>
+    /// brp and brq pass the same pair to diy, the stream's info block at offset 52 and info, in
+    /// opposite order.
+    /// </summary>
+    public static unsafe void brp(DInputStreamBase* stream, dtsFileInfo* info) {
+        diy((dtsFileInfo*)((nint)stream + 52), info);
+    }
+    public static unsafe void brq(DInputStreamBase* stream, dtsFileInfo* info) {
+        diy(info, (dtsFileInfo*)((nint)stream + 52));
+    }
+    /// <summary>
+    /// Returns 1 when either of the ints at offsets 24 and 12 is non-zero, and 0 only when both are
+    /// zero.
+    /// </summary>
+    public static unsafe int brr(CAbortChecker* checker) {
+        int result;
+        if (*(int*)((nint)checker + 24) == 0) {
+            if (*(int*)((nint)checker + 12) == 0) {
+                result = 0;
+            }
+            else {
+                result = 1;
+            }
+        }
+        else {
+            result = 1;
+        }
+        return result;
+    }
+    /// <summary>
+    /// A null or empty s never reaches cva. Otherwise the length passed comes from wcslen.
+    /// </summary>
+    public static unsafe void bru(DWString* pdws, ushort* s) {
+        if (s != null) {
+            if (*s != 0) {
+                int nLen = (int)wcslen(s);
+                cva(pdws, s, nLen);
+            }
+        }
+    }
+    /// <summary>
+    /// wcsrchr finds the last ch, and the byte distance is halved because UTF-16 units are 2 bytes.
+    /// For example, a string at 0x2000 with the match at 0x200A gives index 5. The result is -1
+    /// when ch is absent.
+    /// </summary>
+    public static unsafe int brx(ATL.o* str, ushort ch) {
+        ushort* found = wcsrchr((ushort*)(*(int*)str), ch);
+        nint result;
+        if (found == null) {
+            result = -1;
+        }
+        else {
+            result = (nint)found - *(int*)str >> 1;
+        }
+        return (int)result;
+    }
+    public static unsafe ushort* bry(ushort* psz, ushort ch) {
+        return wcsrchr(psz, ch);
+    }
+    public static unsafe ushort* brz(ATL.z* str) {
+        return (ushort*)(*(int*)str);
+    }
+    /// <summary>
+    /// Takes the last backslash (92) and the last forward slash (47) and returns the larger of
+    /// their indexes, or -1 when neither is present. For example, "a/b\c" has '/' at 1 and '\' at
+    /// 3, so the result is 3.
+    /// </summary>
+    public static unsafe int bsa(CSFilename* filename) {
+        int slashIndex;
+        int max;
+        ushort* backslashPos = wcsrchr((ushort*)(*(int*)filename), 92);
+        int backslashIndex = backslashPos == null ? -1 : (int)((nint)backslashPos - *(int*)filename >> 1);
+        ushort* slashPos = wcsrchr((ushort*)(*(int*)filename), 47);
+        if (slashPos == null) {
+            slashIndex = -1;
+        }
+        else {
+            slashIndex = (int)((nint)slashPos - *(int*)filename >> 1);
+        }
+        if (backslashIndex > slashIndex) {
+            max = backslashIndex;
+        }
+        else {
+            max = slashIndex;
+        }
+        return max;
+    }
+    /// <summary>
+    /// Passes both to bsd as the same string type and returns filename for chaining.
+    /// </summary>
+    public static unsafe CSFilename* bsb(CSFilename* filename, ATL.o* s) {
+        bsd((ATL.z*)filename, (ATL.z*)s);
+        return filename;
+    }
+    public static unsafe ATL.o* bsc(ATL.o* str, ATL.o* strSrc) {
+        bsd((ATL.z*)str, (ATL.z*)strSrc);
+        return str;
+    }
+    /// <summary>
+    /// True when the int at offset 12 of the CStringData header is negative.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bse(ATL.CStringData* data) {
+        return *(int*)((nint)data + 12) < 0;
+    }
+    /// <summary>
+    /// Stores hr as the exception's first field and returns the same pointer.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe ATL.CAtlException* bsj(ATL.CAtlException* exception, int hr) {
+        *(int*)exception = hr;
+        return exception;
+    }
+}

@@ -1,0 +1,1507 @@
+/*
+ * Works on native string, list, map and stream objects through raw pointers and fixed byte
+ * offsets, reading 32-bit pointers as ints. Wide strings keep their character pointer at offset 0,
+ * their length at 4 and their capacity at 8, plus an embedded buffer object at 12. After each
+ * growth, that object's count and pointer (offsets 12 and 16) are copied back into the string.
+ * Maps keep names and values as alternating entries of a set embedded at offset 48 and call cyv
+ * after each change. Pointer arrays grow on indexed writes and can adopt a buffer staged at offset
+ * 20.
+ */
+using System.Runtime.InteropServices;
+
+internal partial class Module {
+    /// <summary>
+    /// Finds the first match of s that starts at or after offset. It returns the match's index, or
+    /// -1 for a null or empty s or when nothing matches. For example, "abcabc" (length 6) searched
+    /// for "ca" from 0 tries starts 0 through 4 and returns 2.
+    /// </summary>
+    public static unsafe int cuy(DWString* a, ushort* s, int offset) {
+        if (s == null)
+        {
+            return -1;
+        }
+        int searchLen = (int)(wcslen(s));
+        if (searchLen == 0)
+        {
+            return -1;
+        }
+        // The last start tried is length minus searchLen, so a match can never run past the end of
+        // the string.
+        int i = offset;
+        if (offset <= *(int*)((byte*)a + 4) - searchLen)
+        {
+            do
+            {
+                if (wcsncmp(s, (ushort*)*(int*)a + i, (uint)(searchLen)) == 0)
+                {
+                    return i;
+                }
+                i++;
+            }
+            while (i <= *(int*)((byte*)a + 4) - searchLen);
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// Grows the buffer so it can hold newLen characters. It also reallocates when the capacity is
+    /// exactly newLen, and it reports nothing.
+    /// </summary>
+    public static unsafe void cvb(DWString* a,
+      int newLen)
+    {
+        if (*(int*)(((byte*)a) + 8) <= newLen)
+        {
+            fj* dynArrRef = (fj*)(((byte*)a) + 12);
+            // One slot is asked for beyond newLen for the terminator. If the embedded object ends
+            // with 11 slots, the capacity at offset 8 becomes 10.
+            if (das(dynArrRef, newLen + 1) == 0)
+            {
+                *(int*)(((byte*)a) + 0) = *(int*)(((byte*)a) + 16);
+                *(int*)(((byte*)a) + 8) = *(int*)(((byte*)dynArrRef) + 0) - 1;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Does the same job as cvb but returns whether the room now exists. It does nothing when the
+    /// capacity already equals or exceeds newLen, and it returns false if das fails, leaving the
+    /// fields unchanged.
+    /// </summary>
+    public static unsafe bool cvc(DWString* a,
+      int newLen)
+    {
+        if (*(int*)(((byte*)a) + 8) >= newLen)
+        {
+            return true;
+        }
+        fj* dynArrRef = (fj*)(((byte*)a) + 12);
+        if (das(dynArrRef, newLen + 1) != 0)
+        {
+            return false;
+        }
+        *(int*)(((byte*)a) + 0) = *(int*)(((byte*)a) + 16);
+        *(int*)(((byte*)a) + 8) = *(int*)(((byte*)dynArrRef) + 0) - 1;
+        return true;
+    }
+
+    /// <summary>
+    /// Replaces every occurrence of from with to by calling cvf with the match's position and
+    /// length and then cve with to at that position.
+    /// </summary>
+    public static unsafe void cvd(DWString* a, ushort* from, ushort* to)
+    {
+        // Each pass searches again from the start of the buffer, so the whole operation is skipped
+        // when to itself contains from.
+        if (wcsstr(to, from) == null)
+        {
+            int fromLen = (int)(wcslen(from));
+            ushort* temp = wcsstr((ushort*)*(int*)(((byte*)a) + 0), from);
+            if (temp != null)
+            {
+                int pos;
+                do
+                {
+                    pos = (int)(temp - (ushort*)*(int*)(((byte*)a) + 0));
+                    cvf(a, pos, fromLen);
+                    cve(a, to, pos);
+                    // The pointer at offset 0 is read again after each pass because cvf and cve
+                    // may move the buffer.
+                    temp = wcsstr((ushort*)*(int*)(((byte*)a) + 0), from);
+                }
+                while (temp != null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Strips leading whitespace. It first resets the stored length from the actual terminator,
+    /// then counts leading space, tab, line feed, vertical tab, form feed and carriage return
+    /// characters.
+    /// </summary>
+    public static unsafe void cvh(DWString* a)
+    {
+        *(int*)(((byte*)a) + 4) = (int)(wcslen((ushort*)*(int*)(((byte*)a) + 0)));
+        int count = 0;
+        ushort* p = (ushort*)*(int*)(((byte*)a) + 0);
+        while (true)
+        {
+            ushort ch = *p;
+            p += 1;
+            // The terminator is not whitespace, so the count stops there even for an all-blank
+            // string.
+            if (!((ch <= 32)
+              && ((ch == 32)
+              || ((ch >= 9) && (ch <= 13)))))
+            {
+                break;
+            }
+            count += 1;
+        }
+
+        if (count > 0) cvf(a, 0, count);
+    }
+
+    /// <summary>
+    /// Calls cvh first and then cvg on the same string.
+    /// </summary>
+    public static unsafe void cvi(DWString* a)
+    {
+        cvh(a);
+        cvg(a);
+    }
+
+    /// <summary>
+    /// Treats from as a set of characters. If to is null or empty, every character found in from is
+    /// removed; otherwise from[i] is mapped to to[i] pairwise.
+    /// </summary>
+    public static unsafe void cvk(DWString* a, ushort* from, ushort* to) {
+        if (*from != 0) {
+            if (to == null || *to == 0) {
+                // The removal compacts in place: dst trails src and only characters that are kept
+                // are written back.
+                ushort* src = (ushort*)*(int*)((byte*)a + 0);
+                ushort* dst = src;
+                ushort ch = *src;
+                if (ch != 0) {
+                    do {
+                        if (wcschr(from, ch) == null) {
+                            *dst = *src;
+                            dst += 1;
+                        }
+                        src += 1;
+                        ch = *src;
+                    } while (ch != 0);
+                }
+                *(short*)(dst) = 0;
+                *(int*)((byte*)a + 4) = (int)(wcslen((ushort*)*(int*)((byte*)a + 0)));
+            } else {
+                // Each pair makes a full pass over the string, so later pairs see earlier results.
+                // With from "ab" and to "bc", an "a" becomes "b" and then "c". The loop ends at
+                // the shorter of the two lists.
+                while (*to != 0) {
+                    ushort* p = (ushort*)*(int*)((byte*)a + 0);
+                    if (*p != 0) {
+                        do {
+                            if (*p == *from) {
+                                *p = *to;
+                            }
+                            p += 1;
+                        } while (*p != 0);
+                    }
+                    from += 1;
+                    to += 1;
+                    if (*from == 0) break;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Single-character version of cvk. A nonzero from with to equal to 0 removes every from, and
+    /// any other pair replaces from with to.
+    /// </summary>
+    public static unsafe void cvl(DWString* a, ushort from, ushort to)
+    {
+        if (from != 0 && to == 0)
+        {
+            ushort* pDest;
+            ushort* pCur;
+            ushort* pData = (ushort*)*(int*)(((byte*)a) + 0);
+            pCur = pData;
+            pDest = pData;
+            ushort ch = *pCur;
+            if (ch != 0)
+            {
+                do
+                {
+                    if (ch != from)
+                    {
+                        *pDest = ch;
+                        pDest += 1;
+                    }
+                    pCur += 1;
+                    ch = *pCur;
+                }
+                while (ch != 0);
+            }
+            *(short*)(pDest) = 0;
+            *(int*)(((byte*)a) + 4) = (int)(wcslen((ushort*)*(int*)(((byte*)a) + 0)));
+        }
+        else
+        {
+            // When from is 0 nothing changes, because the loop stops at the terminator before it
+            // could ever match 0.
+            ushort* p;
+            p = (ushort*)*(int*)(((byte*)a) + 0);
+            if (*p != 0)
+            {
+                do
+                {
+                    if (*p == from) *p = to;
+                    p += 1;
+                }
+                while (*p != 0);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Calls cjp and returns the same string so calls can be chained.
+    /// </summary>
+    public static unsafe DWString* edl(DWString* a, int i)
+    {
+        cjp(a, i);
+        return a;
+    }
+
+    /// <summary>
+    /// Returns true for a null object, a null character pointer, an empty string, or a string made
+    /// only of ASCII whitespace.
+    /// </summary>
+    public static unsafe bool cvo(DWString* a) {
+        if (a == null) {
+            return true;
+        }
+
+        if (*(int*)((byte*)a + 0) == 0) {
+            return true;
+        }
+
+        ushort* p = (ushort*)*(int*)((byte*)a + 0);
+        ushort ch = *p;
+        while (ch != 0) {
+            if (!((ch <= 32)
+              && ((ch == 32)
+              || ((ch >= 9) && (ch <= 13))))) {
+                return false;
+            }
+            p += 1;
+            ch = *p;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Matches the Unicode no-break space, the spaces U+2000 through U+200A and U+205F. Plain ASCII
+    /// whitespace is not matched here.
+    /// </summary>
+    public static bool cvp(ushort ch) {
+        if (ch == 160) {
+            return true;
+        }
+        if ((ch >= 8192) && (ch <= 8202)) {
+            return true;
+        }
+        return ch == 8287;
+    }
+
+    /// <summary>
+    /// Like cvo, but also accepts the Unicode spaces that cvp recognizes.
+    /// </summary>
+    public static unsafe bool cvq(DWString* a) {
+        if (a == null)
+        {
+            return true;
+        }
+        if (*(int*)((byte*)a + 0) == 0)
+        {
+            return true;
+        }
+        ushort* p = (ushort*)*(int*)((byte*)a + 0);
+        ushort ch = *p;
+        while (ch != 0)
+        {
+            if (!(((ch <= 32)
+              && ((ch == 32)
+              || ((ch >= 9) && (ch <= 13)))) || ((ch == 160)
+              || ((ch >= 8192) && (ch <= 8202)) || ch == 8287)))
+            {
+                return false;
+            }
+            p += 1;
+            ch = *p;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Returns a pointer just past the last backslash or slash, or fn itself if there is none. It
+    /// returns null for a null or empty name.
+    /// </summary>
+    public static unsafe sbyte* cvx(sbyte* fn, int fZeroLenOK) {
+        if ((fn != null) && (*fn != 0)) {
+            int pos = ((int)(strlen(fn)) - 1);
+            // With fZeroLenOK equal to 0 the last character is skipped, so a trailing separator is
+            // not used. Tracing "dir\sub\": the scan starts at index 6 and returns "sub\". With
+            // the flag set it returns the empty tail after the final backslash.
+            if (fZeroLenOK == 0) {
+                pos -= 1;
+            }
+            // A one-character name with fZeroLenOK equal to 0 leaves nothing to scan and returns
+            // null.
+            if (pos < 0) {
+                return null;
+            }
+
+            int i = pos;
+            do {
+                switch (*(fn + i)) {
+                case 92:
+                case 47:
+                    return fn + i + 1;
+                default:
+                    break;
+                }
+                i -= 1;
+            }
+            while (i >= 0);
+            return fn;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Calls cvw with tail before cwc with path.
+    /// </summary>
+    public static unsafe void cwd(DFilename* a, DString* path, DString* tail) {
+        cvw(a, tail);
+        cwc(a, path);
+    }
+
+    /// <summary>
+    /// Returns 1 for a network-share form. The name must be at least 4 characters, start with two
+    /// backslashes, have no third backslash right after them, and contain another backslash later
+    /// on. "\\host\share" gives 1, while "\\host" and "\\\x" give 0, and forward slashes are not
+    /// accepted.
+    /// </summary>
+    public static unsafe int cwf(sbyte* s) {
+        if (s != null)
+        {
+            sbyte ch0 = *s;
+            if (ch0 != 0 && strlen(s) >= 4u)
+            {
+                if (ch0 == 92 && *(s + 1) == 92)
+                {
+                    sbyte* p = (s + 2);
+                    if (*p == 92)
+                    {
+                        return 0;
+                    }
+                    int result = ((strchr(p, 92) != null) ? 1 : 0);
+                    return result;
+                }
+                return 0;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Wide-character version of the share test, with the same rules.
+    /// </summary>
+    public static unsafe int cwf(ushort* s) {
+        if (s != null && *s != 0 && wcslen(s) >= 4u) {
+            if (*s == 92 && *(s + 1) == 92) {
+                ushort* p = (s + 2);
+                if (*p == 92) {
+                    return 0;
+                }
+                int result = ((wcschr(p, 92) != null) ? 1 : 0);
+                return result;
+            }
+            return 0;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Returns 1 when the name starts with an ASCII letter, a colon and a backslash or slash, such
+    /// as "c:\x". "c:" is too short and "c:x" lacks the separator, so both give 0.
+    /// </summary>
+    public static unsafe int cwk(sbyte* s) {
+        if (s != null) {
+            sbyte ch1;
+            sbyte ch0 = *s;
+            if (ch0 != 0 && strlen(s) >= 3u) {
+                if (Ascii_IsAlpha((ushort)ch0) && *(s + 1) == 58) {
+                    ch1 = *(s + 2);
+                    if (ch1 == 92 || ch1 == 47) {
+                        return 1;
+                    }
+                }
+                return 0;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Returns 1 only when the path is relative. It must not start with a separator, must not be a
+    /// drive or share form, and must give 0 from bvm.
+    /// </summary>
+    public static unsafe int cwl(sbyte* s) {
+        sbyte ch0 = *s;
+        if (ch0 == 92 || ch0 == 47) {
+            return 0;
+        }
+        if ((cwk(s) == 0) && (cwf(s) == 0) && (bvm(s) == 0)) {
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Wide-character version of the drive test, with the same three-character minimum.
+    /// </summary>
+    public static unsafe int cwk(ushort* s) {
+        if (s != null && *s != 0 && wcslen(s) >= 3u) {
+            ushort ch1;
+            if (Ascii_IsAlpha(*s) && *(s + 1) == 58)
+            {
+                ch1 = *(s + 2);
+                if (ch1 == 92 || ch1 == 47) {
+                    return 1;
+                }
+            }
+            return 0;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Wide-character version of the relative-path test. It uses the wide overloads of cwk, cwf and
+    /// bvm.
+    /// </summary>
+    public static unsafe int cwl(ushort* s) {
+        ushort ch0 = *s;
+        if (ch0 == 92 || ch0 == 47) {
+            return 0;
+        }
+        if ((cwk(s) == 0) && (cwf(s) == 0) && (bvm(s) == 0)) {
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Returns 1 only for the exact text "..".
+    /// </summary>
+    public static unsafe int cwm(sbyte* s) {
+        if (s != null && strlen(s) == 2u && *s == 46 && *(s + 1) == 46) {
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Returns 1 only for the exact text ".".
+    /// </summary>
+    public static unsafe int cwn(sbyte* s) {
+        if (s != null && strlen(s) == 1u && *s == 46) {
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Returns the entry count kept in the first field.
+    /// </summary>
+    public static unsafe int cwq(TokenizedFilename* a) {
+        return *(int*)((byte*)a + 0);
+    }
+
+    /// <summary>
+    /// Bounds-checked entry lookup that reads the object as a DStringSet. It returns null for a
+    /// negative index or an index at or past the count.
+    /// </summary>
+    public static unsafe sbyte* cwr(TokenizedFilename* a, int iPos) {
+        if (iPos >= 0 && iPos < *(int*)((byte*)a + 0)) {
+            return cyh((DStringSet*)a, iPos);
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Returns the int field at offset 40.
+    /// </summary>
+    public static unsafe int cws(TokenizedFilename* a) {
+        return *(int*)((byte*)a + 40);
+    }
+
+    /// <summary>
+    /// Passes the object to cxv as a DStringSet.
+    /// </summary>
+    public static unsafe void cwv(TokenizedFilename* a) {
+        cxv((DStringSet*)a);
+    }
+
+    /// <summary>
+    /// Returns 1 when p begins with ".." followed by a backslash or slash, such as "..\x". Nothing
+    /// after that is checked.
+    /// </summary>
+    public static unsafe int cwx(sbyte* p) {
+        if ((*p == 46) && (*(p + 1) == 46)) {
+            sbyte sp = *(p + 2);
+            if ((sp == 92) || (sp == 47)) {
+                return 1;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Measures a list of strings that ends with an empty string, counting the final terminator.
+    /// "a\0bc\0\0" gives 6, and an empty list "\0" gives 1.
+    /// </summary>
+    public static unsafe int cxo(sbyte* ptr) {
+        sbyte* current = ptr;
+        if (*ptr != 0) {
+            do {
+                current = current + (int)(strlen(current)) + 1;
+            } while (*current != 0);
+        }
+        return ((int)(current - ptr) + 1);
+    }
+
+    /// <summary>
+    /// Appends the name and then the value as two entries, but only when neither is blank. This
+    /// keeps entries paired.
+    /// </summary>
+    public static unsafe void cxr(DStringSet* a, sbyte* f, sbyte* v) {
+        if (!strIsBlank(f) & !strIsBlank(v)) {
+            cxq(a, f, -1);
+            cxq(a, v, -1);
+        }
+    }
+
+    /// <summary>
+    /// Same pairing rule for a wide set fed narrow strings through ddl.
+    /// </summary>
+    public static unsafe void cxs(DWStringSet* a, sbyte* f, sbyte* v) {
+        if (!strIsBlank(f) & !strIsBlank(v)) {
+            ddl(a, f);
+            ddl(a, v);
+        }
+    }
+
+    /// <summary>
+    /// Finds the name with cyb and copies the entry after it into v. It returns false if the name
+    /// is missing or is the last entry.
+    /// </summary>
+    public static unsafe bool cxt(DStringSet* a, sbyte* f, DString* v) {
+        int iPos = cyb(a, f);
+        if (iPos < 0) return false;
+        iPos += 1;
+        if (iPos >= *(int*)((byte*)a + 0)) return false;
+        sbyte* currentValue = cyh(a, iPos);
+        csm(v, currentValue);
+        return true;
+    }
+
+    /// <summary>
+    /// Hands the buffer at offset 12 to ecb and clears the field so the buffer is not passed twice.
+    /// </summary>
+    public static unsafe void cxw(DStringSet* a)
+    {
+        uint buffer = (uint)*(int*)(((byte*)a) + 12);
+        if (buffer != 0)
+        {
+            ecb(buffer);
+            *(int*)(((byte*)a) + 12) = 0;
+        }
+    }
+
+    /// <summary>
+    /// Returns the entry count at offset 0.
+    /// </summary>
+    public static unsafe int cxy(DStringSet* a) {
+        return *(int*)((byte*)a + 0);
+    }
+
+    /// <summary>
+    /// Orders two elements whose first field points to a string, using strcmp on those strings.
+    /// </summary>
+    public static unsafe int cyf(void* a, void* b) {
+        int result = strcmp((sbyte*)*(int*)((byte*)a + 0), (sbyte*)*(int*)((byte*)b + 0));
+        return result;
+    }
+
+    /// <summary>
+    /// Returns the buffer pointer at offset 12.
+    /// </summary>
+    public static unsafe sbyte* cyi(DStringSet* a) {
+        return (sbyte*)*(int*)((byte*)a + 12);
+    }
+
+    /// <summary>
+    /// Returns the int at offset 4.
+    /// </summary>
+    public static unsafe int cyj(DStringSet* a) {
+        return *(int*)((byte*)a + 4);
+    }
+
+    /// <summary>
+    /// Loads this map's embedded set from the buffer of the other map's set (offset 60) with length
+    /// -1. It then rebuilds with cyv and returns the map for chaining.
+    /// </summary>
+    public static unsafe DStringMap* cyo(DStringMap* a, DStringMap* other) {
+        cxn((DStringSet*) ((byte*)a + 48), (sbyte*)*(int*)((byte*)other + 60), -1);
+        cyv(a);
+        return a;
+    }
+
+    /// <summary>
+    /// Same as cyo without the return value.
+    /// </summary>
+    public static unsafe void cyq(DStringMap* a, DStringMap* other) {
+        cxn((DStringSet*) ((byte*)a + 48), (sbyte*)*(int*)((byte*)other + 60), -1);
+        cyv(a);
+    }
+
+    /// <summary>
+    /// Replaces a pair. If the name exists at pair index 3, entries 6 and 7 are removed; after that
+    /// the new name and value are appended.
+    /// </summary>
+    public static unsafe void cyr(DStringMap* a, sbyte* aName, sbyte* aValue, int valueLen) {
+        int index = cyy(a, aName, 0);
+        if (index >= 0) {
+            int i = index * 2;
+            // The entry is removed twice at the same index because the first removal shifts the
+            // value down into position i.
+            cye((DStringSet*) ((byte*)a + 48), i);
+            cye((DStringSet*) ((byte*)a + 48), i);
+            cyv(a);
+        }
+        {
+            DStringSet* p = (DStringSet*) ((byte*)a + 48);
+            cxq(p, aName, -1);
+            cxq(p, aValue, valueLen);
+            cyv(a);
+        }
+    }
+
+    /// <summary>
+    /// Removes the name and its value when the name is present, using the same double removal at
+    /// index*2.
+    /// </summary>
+    public static unsafe void cys(DStringMap* a, sbyte* aName)
+    {
+        int index = cyy(a, aName, 0);
+        if (index >= 0)
+        {
+            int i = index * 2;
+            {
+                DStringSet* p = (DStringSet*)((byte*)a + 48);
+                cye(p, i);
+                cye(p, i);
+                cyv(a);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Appends a pair without checking for an existing name. Tables are rebuilt only when
+    /// fBuildTables is nonzero, so a series of appends can rebuild once at the end.
+    /// </summary>
+    public static unsafe void cyt(DStringMap* a, sbyte* aName, sbyte* aValue, int valueLen, int fBuildTables) {
+        cxq(  (DStringSet*)((byte*)a + 48), aName, -1);
+        cxq(  (DStringSet*)((byte*)a + 48), aValue, valueLen);
+        if (fBuildTables != 0) {
+            cyv(a);
+        }
+    }
+
+    /// <summary>
+    /// Loads the set from buf with length aLen and then rebuilds the tables.
+    /// </summary>
+    public static unsafe void cyu(DStringMap* a, sbyte* buf, int aLen) {
+        cxn((DStringSet*)((byte*)a + 48), buf, aLen);
+        cyv(a);
+    }
+
+    /// <summary>
+    /// Offset 60 is the embedded set's offset 12, the same buffer that cyi returns.
+    /// </summary>
+    public static unsafe sbyte* cyw(DStringMap* a) {
+        return (sbyte*)*(int*)((byte*)a + 60);
+    }
+
+    /// <summary>
+    /// Offset 52 is the embedded set's offset 4, the same field that cyj returns.
+    /// </summary>
+    public static unsafe int cyx(DStringMap* a) {
+        return *(int*)((byte*)a + 52);
+    }
+
+    /// <summary>
+    /// Wide version of the pair append: both strings must be non-blank.
+    /// </summary>
+    public static unsafe void czh(DWStringSet* a, ushort* f, ushort* v) {
+        if (!strIsBlank(f) && !strIsBlank(v)) {
+            czo(a, f, -1);
+            czo(a, v, -1);
+        }
+    }
+
+    /// <summary>
+    /// Returns the entry count at offset 0.
+    /// </summary>
+    public static unsafe int czs(DWStringSet* a) {
+        int count = *(int*)((byte*)a + 0);
+        return count;
+    }
+
+    /// <summary>
+    /// Returns the buffer pointer at offset 16.
+    /// </summary>
+    public static unsafe ushort* czx(DWStringSet* a) {
+        return (ushort*)*(int*)((byte*)a + 16);
+    }
+
+    /// <summary>
+    /// Returns the int at offset 12.
+    /// </summary>
+    public static unsafe int czy(DWStringSet* a) {
+        return *(int*)((byte*)a + 12);
+    }
+
+    /// <summary>
+    /// Applies bvm to the string pointer at offset 12 and reduces any nonzero result to 1.
+    /// </summary>
+    public static unsafe int czz(DUrl* a) {
+        int result;
+        if (bvm((sbyte*)(*(int*)((byte*)a + 12))) != 0)
+        result = 1;
+        else
+        result = 0;
+        return result;
+    }
+
+    /// <summary>
+    /// Like strchr, but returns the terminator instead of null when ch is absent. It still returns
+    /// null for a null str.
+    /// </summary>
+    public static unsafe sbyte* dab(sbyte* str, sbyte ch) {
+        if (str == null) {
+            return null;
+        }
+        sbyte* pos = strchr(str, ch);
+        if (pos == null) {
+            pos = str + (int)(strlen(str));
+        }
+        return pos;
+    }
+
+    /// <summary>
+    /// Copies at most len minus 1 characters and then terminates. With len 4, "hello" becomes
+    /// "hel", and len 1 gives an empty string. A null t writes an empty string when len is
+    /// positive.
+    /// </summary>
+    public static unsafe void strCopy(sbyte* s, sbyte* t, uint len) {
+        if (t == null) {
+            if ((s != null) && (len > 0u)) {
+                *s = 0;
+            }
+
+        } else {
+            if (s == null) {
+                return;
+            }
+            sbyte ch = *t;
+            if (ch != 0) {
+                do {
+                    uint remaining = len;
+                    len -= 1;
+                    // len is checked before each character is stored, which keeps one slot free
+                    // for the terminator.
+                    if (remaining <= 1u) break;
+                    *s = ch;
+                    s += 1;
+                    t += 1;
+                    ch = *t;
+                } while (ch != 0);
+            }
+            *s = 0;
+        }
+    }
+
+    /// <summary>
+    /// Wide-character version of the bounded copy, with the same limits.
+    /// </summary>
+    public static unsafe void strCopy(ushort* s, ushort* t, uint len) {
+        if (t == null) {
+            if ((s != null) && (len > 0u)) {
+                *(short*)(s) = 0;
+            }
+
+        } else {
+            if (s == null) {
+                return;
+            }
+            ushort ch = *t;
+
+            if (ch != 0) {
+                do {
+                    uint remaining = len;
+                    len -= 1;
+                    if (remaining <= 1u) break;
+                    *s = ch;
+                    s += 1;
+                    t += 1;
+                    ch = *t;
+                } while (ch != 0);
+            }
+            *(short*)(s) = 0;
+        }
+    }
+
+    /// <summary>
+    /// Computes num*scale/denom with a 64-bit product, so 3, 4 and 1000 give 750 even when
+    /// num*scale alone would not fit in an int. The division truncates toward zero, and a zero
+    /// argument returns 0, which also avoids division by zero.
+    /// </summary>
+    public static int ScaleValue(int num, int denom, int scale) {
+        if (denom != 0 && scale != 0 && num != 0) {
+            return (int)((long)num * (long)scale / denom);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Same scaling for a 64-bit numerator and denominator. The result is cast to int.
+    /// </summary>
+    public static int ScaleValue64(long num, long denom, int scale) {
+        if (denom != 0L && scale != 0 && num != 0L) {
+            return (int)((long)scale * num / denom);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Stores the one-argument daj result in _Ch unless it is -1, leaving _Ch unchanged in that
+    /// case. It returns a for chaining.
+    /// </summary>
+    public static unsafe std.fb* daj(std.fb* a, sbyte* _Ch)
+    {
+        int meta = daj(a);
+        if (-1 != meta)
+        {
+            *_Ch = (sbyte)(meta);
+        }
+        return a;
+    }
+
+    /// <summary>
+    /// Returns the data pointer at offset 8.
+    /// </summary>
+    public static unsafe sbyte** dal(fh* a) {
+        sbyte** data = (sbyte**)*(int*)((byte*)a + 8);
+        return data;
+    }
+
+    /// <summary>
+    /// Sets count, data and owner flag to zero before any release, then allocates only when aSize
+    /// is positive.
+    /// </summary>
+    public static unsafe fj* dam(fj* a, int aSize) {
+        *(int*)((byte*)a + 0) = 0;
+        *(int*)((byte*)a + 4) = 0;
+        *(sbyte*)((byte*)a + 8) = 0;
+        if (aSize > 0) {
+            dan(a, aSize);
+        }
+        return a;
+    }
+
+    /// <summary>
+    /// Discards the current buffer and allocates aCount elements of 2 bytes each through ecc. The
+    /// old buffer goes to ecb only when the owner flag at offset 8 is set.
+    /// </summary>
+    public static unsafe bool dan(fj* a, int aCount) {
+        uint data = (uint)*(int*)(((byte*)a) + 4);
+        if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
+            ecb(data);
+        }
+        *(int*)(((byte*)a) + 4) = 0;
+        *(sbyte*)(((byte*)a) + 8) = 0;
+        *(int*)(((byte*)a) + 0) = 0;
+        int allocated = ecc((uint)(aCount << 1));
+        *(int*)(((byte*)a) + 4) = allocated;
+        if (allocated != 0) {
+            *(sbyte*)(((byte*)a) + 8) = 1;
+            *(int*)(((byte*)a) + 0) = aCount;
+            return true;
+        }
+        // If allocation fails for more than 3 elements, it retries with 3. The method still
+        // returns false, even if the retry leaves a 3-element buffer in place.
+        if (aCount > 3) {
+            dan(a, 3);
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Returns true when das reports 0.
+    /// </summary>
+    public static unsafe bool dao(fj* a, int newSize) {
+        return das(a, newSize) == 0;
+    }
+
+    /// <summary>
+    /// Returns the address of slot i, 4 bytes per slot, when i lies within the used count at offset
+    /// 4. Any other index yields the first slot's address instead of failing.
+    /// </summary>
+    public static unsafe ushort** dap(fk* a, int i) {
+        if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
+            return (ushort**)((i * 4) + *(int*)(((byte*)a) + 8));
+        }
+        ushort** first = (ushort**)*(int*)(((byte*)a) + 8);
+        return first;
+    }
+
+    /// <summary>
+    /// Returns the used count at offset 4.
+    /// </summary>
+    public static unsafe int daq(fk* a) {
+        return *(int*)(((byte*)a) + 4);
+    }
+
+    /// <summary>
+    /// Returns the address of slot i and grows as needed. If i reaches the capacity at offset 0,
+    /// dau is called with i+1. The used count rises to i+1, so with 2 used and i equal to 5 it
+    /// becomes 6.
+    /// </summary>
+    public static unsafe sbyte** dat(fh* a, int i) {
+        if (i >= *(int*)((byte*)a + 0)) {
+            dau(a, i + 1);
+        }
+        if (i >= *(int*)((byte*)a + 4)) {
+            *(int*)((byte*)a + 4) = i + 1;
+        }
+        return (sbyte**)((i * 4) + *(int*)(((byte*)a) + 8));
+    }
+
+    /// <summary>
+    /// Hands the data at offset 8 to ecb and clears it. The counts are left as they are.
+    /// </summary>
+    public static unsafe void dav(fh* a) {
+        uint data = (uint)*(int*)(((byte*)a) + 8);
+        if (data != 0) {
+            ecb(data);
+            *(int*)(((byte*)a) + 8) = 0;
+        }
+    }
+
+    /// <summary>
+    /// Zeroes the counts, data and staged pointer, then sizes the array for at least one slot
+    /// through dbb.
+    /// </summary>
+    public static unsafe fk* daw(fk* a, int aSize) {
+        *(int*)((byte*)a + 0) = 0;
+        *(int*)((byte*)a + 4) = 0;
+        *(int*)((byte*)a + 8) = 0;
+        *(int*)((byte*)a + 16) = 0;
+        *(int*)((byte*)a + 20) = 0;
+        if (aSize < 1) {
+            aSize = 1;
+        }
+        dbb(a, aSize);
+        return a;
+    }
+
+    /// <summary>
+    /// Releases the data and resets both the capacity and the used count.
+    /// </summary>
+    public static unsafe void dax(fk* a) {
+        uint data = (uint)*(int*)(((byte*)a) + 8);
+        if (data != 0) {
+            ecb(data);
+            *(int*)(((byte*)a) + 8) = 0;
+        }
+        *(int*)(((byte*)a) + 0) = 0;
+        *(int*)(((byte*)a) + 4) = 0;
+    }
+
+    /// <summary>
+    /// Wide-pointer version of dat: it grows through dbb when i reaches the capacity and raises the
+    /// used count to i+1.
+    /// </summary>
+    public static unsafe ushort** day(fk* a, int i) {
+        if (i >= *(int*)(((byte*)a) + 0)) {
+            dbb(a, i + 1);
+        }
+        if (i >= *(int*)(((byte*)a) + 4)) {
+            *(int*)(((byte*)a) + 4) = i + 1;
+        }
+        return (ushort**)((i * 4) + *(int*)(((byte*)a) + 8));
+    }
+
+    /// <summary>
+    /// Releases the current data and adopts the pointer staged at offset 20 by dba as the new data,
+    /// with capacity aSize. The staged field is cleared, so dba must be called before this step.
+    /// </summary>
+    public static unsafe void daz(fh* a, int aSize) {
+        uint data = (uint)*(int*)(((byte*)a) + 8);
+        if (data != 0) {
+            ecb(data);
+            *(int*)(((byte*)a) + 8) = 0;
+        }
+        *(int*)(((byte*)a) + 8) = *(int*)(((byte*)a) + 20);
+        *(int*)(((byte*)a) + 20) = 0;
+        *(int*)(((byte*)a) + 0) = aSize;
+    }
+
+    /// <summary>
+    /// Stages t at offset 20 for a later daz.
+    /// </summary>
+    public static unsafe void dba(fh* a, sbyte** t) {
+        *(int*)(((byte*)a) + 20) = (int)t;
+    }
+
+    /// <summary>
+    /// Releases the data at offset 8 without resetting the counts, unlike dax.
+    /// </summary>
+    public static unsafe void dbc(fk* a) {
+        uint data = (uint)*(int*)(((byte*)a) + 8);
+        if (data != 0) {
+            ecb(data);
+            *(int*)(((byte*)a) + 8) = 0;
+        }
+    }
+
+    /// <summary>
+    /// Adopts the pointer staged by dbe the same way daz does, clearing the stage and setting the
+    /// capacity to aSize.
+    /// </summary>
+    public static unsafe void dbd(fk* a, int aSize) {
+        uint data = (uint)*(int*)(((byte*)a) + 8);
+        if (data != 0) {
+            ecb(data);
+            *(int*)(((byte*)a) + 8) = 0;
+        }
+        *(int*)(((byte*)a) + 8) = *(int*)(((byte*)a) + 20);
+        *(int*)(((byte*)a) + 20) = 0;
+        *(int*)(((byte*)a) + 0) = aSize;
+    }
+
+    /// <summary>
+    /// Stages t at offset 20 for a later dbd.
+    /// </summary>
+    public static unsafe void dbe(fk* a, ushort** t) {
+        *(int*)(((byte*)a) + 20) = (int)t;
+    }
+
+    /// <summary>
+    /// Replaces the buffer with pData and aCount. shouldDelete becomes the owner flag, so when it
+    /// is false, dan, ddc and later dbf calls never pass pData to ecb.
+    /// </summary>
+    public static unsafe void dbf(fj* a, ushort* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
+    {
+        uint data = (uint)*(int*)(((byte*)a) + 4);
+        if (data != 0 && *(byte*)(((byte*)a) + 8) != 0)
+        {
+            ecb(data);
+        }
+        *(int*)(((byte*)a) + 4) = (int)pData;
+        *(int*)(((byte*)a) + 0) = aCount;
+        *(bool*)(((byte*)a) + 8) = shouldDelete;
+    }
+
+    /// <summary>
+    /// Returns -1 when dbp returns -1, and otherwise returns the result of dbh.
+    /// </summary>
+    public static unsafe int dbg(std.fo* a) {
+        int result;
+        if (-1 == dbp(a)) {
+            result = -1;
+        } else {
+            result = dbh(a);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Widens through an unsigned byte, so a char stored as -1 comes back as 255. This keeps real
+    /// characters apart from the -1 value.
+    /// </summary>
+    public static unsafe int dbk(sbyte* _Ch) {
+        return (byte)(*_Ch);
+    }
+
+    /// <summary>
+    /// Adds _State to the current bits at offset 8 and does nothing for 0. It also adds bit 4 when
+    /// the pointer at offset 40 is null, then passes the result to eco.
+    /// </summary>
+    public static unsafe void dbl(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
+    {
+        if (_State != 0)
+        {
+            int newState;
+            int combined = *(int*)(((byte*)a) + 8) | _State;
+            if (*(int*)(((byte*)a) + 40) == 0)
+            {
+                newState = combined | 4;
+            }
+            else
+            {
+                newState = combined;
+            }
+            eco((std.ios_base*)a, newState, _Except);
+        }
+    }
+
+    /// <summary>
+    /// Unlike dbl, replaces the state bits rather than adding to them and runs even for 0. Bit 4 is
+    /// still forced when the pointer at offset 40 is null.
+    /// </summary>
+    public static unsafe void dbm(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
+    {
+        int newState;
+        if (*(int*)(((byte*)a) + 40) == 0)
+        {
+            newState = _State | 4;
+        }
+        else
+        {
+            newState = _State;
+        }
+        eco((std.ios_base*)a, newState, _Except);
+    }
+
+    /// <summary>
+    /// Returns the state bits at offset 8.
+    /// </summary>
+    public static unsafe int dbn(std.ios_base* a) {
+        return *(int*)(((byte*)a) + 8);
+    }
+
+    /// <summary>
+    /// Returns the pointer at offset 40, the same one that dbl and dbm test for null.
+    /// </summary>
+    public static unsafe std.fo* dbo(std.fl* a) {
+        return (std.fo*)*(int*)(((byte*)a) + 40);
+    }
+
+    /// <summary>
+    /// Reports whether the byte at offset 4 is nonzero.
+    /// </summary>
+    public static unsafe bool dbr(std.fb.sentry* a) {
+        return *(byte*)(((byte*)a) + 4) != 0;
+    }
+
+    /// <summary>
+    /// Calls ecp on the _Mutex at offset 4. dbx calls ecq on that same object.
+    /// </summary>
+    public static unsafe void dbu(std.fo* a) {
+        ecp((std._Mutex*)(((byte*)a) + 4));
+    }
+
+    /// <summary>
+    /// Calls ecq on the _Mutex at offset 4, the object that dbu hands to ecp.
+    /// </summary>
+    public static unsafe void dbx(std.fo* a) {
+        ecq((std._Mutex*)(((byte*)a) + 4));
+    }
+
+    /// <summary>
+    /// Returns true when either bit of mask 6 is set in the state at offset 8. Bit 1 alone does not
+    /// count.
+    /// </summary>
+    public static unsafe bool dca(std.ios_base* a) {
+        int failed;
+        if ((*(int*)(((byte*)a) + 8) & 6) == 0) {
+            failed = 0;
+        } else {
+            failed = 1;
+        }
+        return failed != 0;
+    }
+
+    /// <summary>
+    /// Returns the pointer at offset 44.
+    /// </summary>
+    public static unsafe std.fp* dcc(std.fl* a) {
+        return (std.fp*)*(int*)(((byte*)a) + 44);
+    }
+
+    /// <summary>
+    /// Returns the int at offset 16.
+    /// </summary>
+    public static unsafe int dcd(std.ios_base* a) {
+        int value = *(int*)(((byte*)a) + 16);
+        return value;
+    }
+
+    /// <summary>
+    /// Creates the facet only when the slot is non-null and still empty. The constant 2 is returned
+    /// in every case.
+    /// </summary>
+    public static unsafe uint dcl(std.locale.facet** _Ppf) {
+        if (_Ppf != null && *(int*)_Ppf == 0) {
+            std.fm* memory = (std.fm*)@new(24u);
+            bool constructed = false;
+            std.fm* facet;
+            // If dcm throws, constructed stays false and the finally block deletes the 24-byte
+            // block. A failed allocation stores null instead.
+            try {
+                if (memory != null) {
+                    facet = dcm(memory, 0, false, 0u);
+                    constructed = true;
+                } else {
+                    facet = null;
+                    constructed = true;
+                }
+            } finally {
+                if (constructed == false) {
+                    delete((void*)memory);
+                }
+            }
+            *(int*)_Ppf = (int)facet;
+        }
+        return 2u;
+    }
+
+    /// <summary>
+    /// Converts the range in place with the table at offset 8 and returns _Last. An empty range is
+    /// returned untouched.
+    /// </summary>
+    public static unsafe sbyte* dcv(std.fm* a, sbyte* _First, sbyte* _Last) {
+        if (_First != _Last) {
+            _Ctypevec* ctype = (_Ctypevec*)(((byte*)a) + 8);
+            do {
+                *_First = (sbyte)(_Tolower((byte)*_First, ctype));
+                _First += 1;
+            } while (_First != _Last);
+        }
+        return _First;
+    }
+
+    /// <summary>
+    /// Converts a single character with the same table.
+    /// </summary>
+    public static unsafe sbyte dcv(std.fm* a, sbyte _Ch) {
+        sbyte lower = (sbyte)(_Tolower((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
+        return lower;
+    }
+
+    /// <summary>
+    /// Upper-case counterpart of the range conversion. It also returns _Last.
+    /// </summary>
+    public static unsafe sbyte* dcw(std.fm* a, sbyte* _First, sbyte* _Last) {
+        if (_First != _Last) {
+            _Ctypevec* ctype = (_Ctypevec*)(((byte*)a) + 8);
+            do {
+                *_First = (sbyte)(_Toupper((byte)*_First, ctype));
+                _First += 1;
+            } while (_First != _Last);
+        }
+        return _First;
+    }
+
+    /// <summary>
+    /// Converts a single character to upper case with the same table.
+    /// </summary>
+    public static unsafe sbyte dcw(std.fm* a, sbyte _Ch) {
+        sbyte upper = (sbyte)(_Toupper((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
+        return upper;
+    }
+
+    /// <summary>
+    /// Returns the byte unchanged.
+    /// </summary>
+    public static unsafe sbyte dcx(std.fm* a, sbyte _Byte) {
+        return _Byte;
+    }
+
+    /// <summary>
+    /// Returns _Ch unchanged. The second argument is ignored.
+    /// </summary>
+    public static unsafe sbyte dcy(std.fm* a, sbyte _Ch, sbyte __unnamed001) {
+        return _Ch;
+    }
+
+    /// <summary>
+    /// The int at offset 20 decides how the pointer at offset 16 is released. A positive value uses
+    /// free, a negative value uses ecb, and 0 releases nothing.
+    /// </summary>
+    public static unsafe void ddb(std.fm* a) {
+        int ownership = *(int*)(((byte*)a) + 20);
+        if (0 < ownership) {
+            free(*(int*)(((byte*)a) + 16));
+        } else if (ownership < 0) {
+            ecb(*(int*)(((byte*)a) + 16));
+        }
+    }
+
+    /// <summary>
+    /// Releases an owned buffer and resets the count, data and owner flag.
+    /// </summary>
+    public static unsafe void ddc(fj* a) {
+        uint data = (uint)*(int*)(((byte*)a) + 4);
+        if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
+            ecb(data);
+        }
+        *(int*)(((byte*)a) + 4) = 0;
+        *(sbyte*)(((byte*)a) + 8) = 0;
+        *(int*)(((byte*)a) + 0) = 0;
+    }
+
+    /// <summary>
+    /// Zeroes the fields and never passes any existing buffer to ecb, unlike ddc.
+    /// </summary>
+    public static unsafe void ddd(fj* a) {
+        *(int*)((byte*)a + 0) = 0;
+        *(int*)((byte*)a + 4) = 0;
+        *(sbyte*)((byte*)a + 8) = 0;
+    }
+
+    /// <summary>
+    /// Truncates the int to a char.
+    /// </summary>
+    public static unsafe sbyte dde(int* _Meta) {
+        return (sbyte)(*_Meta);
+    }
+
+    /// <summary>
+    /// Returns the same -1 value that daj and dbg test for.
+    /// </summary>
+    public static int ddf() {
+        return -1;
+    }
+
+    /// <summary>
+    /// Compares the two ints pointed to.
+    /// </summary>
+    public static unsafe bool ddg(int* _Left, int* _Right) {
+        return *_Left == *_Right;
+    }
+
+    /// <summary>
+    /// Returns true when the string at offset 12 sorts before other under strcmp.
+    /// </summary>
+    public static unsafe bool ddh(DString* a, sbyte* other) {
+        return strcmp((sbyte*)*(int*)((byte*)a + 12), other) < 0;
+    }
+
+    /// <summary>
+    /// Returns the strcmp result for the string at offset 12 against other.
+    /// </summary>
+    public static unsafe int ddi(DString* a, sbyte* other) {
+        return strcmp((sbyte*)*(int*)((byte*)a + 12), other);
+    }
+
+    /// <summary>
+    /// Upper-cases only the letters a to z in place. Other bytes are left alone, and no locale is
+    /// used.
+    /// </summary>
+    public static unsafe void Ascii_strupr(sbyte* s) {
+        sbyte ch = *s;
+        if (ch != 0) {
+            do {
+                sbyte upper;
+                if (ch >= 97 && ch <= 122) {
+                    upper = (sbyte)(ch - 32);
+                } else {
+                    upper = ch;
+                }
+                *s = upper;
+                s += 1;
+                ch = *s;
+            } while (ch != 0);
+        }
+    }
+
+    /// <summary>
+    /// Accepts only the ASCII digits 0 to 9.
+    /// </summary>
+    public static bool Ascii_IsDigit(ushort c) {
+        int result;
+        if ((48u <= c && c <= 57u))
+        {
+            result = 1;
+        }
+        else
+        {
+            result = 0;
+        }
+        return result != 0;
+    }
+
+    /// <summary>
+    /// Narrow-pointer version of dap: an index outside the used count returns the first slot's
+    /// address.
+    /// </summary>
+    public static unsafe sbyte** ddj(fh* a, int i) {
+        if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
+            return (sbyte**)((i * 4) + *(int*)(((byte*)a) + 8));
+        }
+        sbyte** first = (sbyte**)*(int*)(((byte*)a) + 8);
+        return first;
+    }
+
+    /// <summary>
+    /// Returns the used count at offset 4.
+    /// </summary>
+    public static unsafe int ddk(fh* a) {
+        return *(int*)(((byte*)a) + 4);
+    }
+
+    /// <summary>
+    /// Releases the data and resets both the capacity and the used count.
+    /// </summary>
+    public static unsafe void ddn(fh* a) {
+        uint data = (uint)*(int*)(((byte*)a) + 8);
+        if (data != 0) {
+            ecb(data);
+            *(int*)(((byte*)a) + 8) = 0;
+        }
+        *(int*)(((byte*)a) + 0) = 0;
+        *(int*)(((byte*)a) + 4) = 0;
+    }
+
+    /// <summary>
+    /// Zeroes the fields, then sizes the array for at least one slot through dau.
+    /// </summary>
+    public static unsafe fh* ddo(fh* a, int aSize) {
+        *(int*)(((byte*)a) + 0) = 0;
+        *(int*)(((byte*)a) + 4) = 0;
+        *(int*)(((byte*)a) + 8) = 0;
+        *(int*)(((byte*)a) + 16) = 0;
+        *(int*)(((byte*)a) + 20) = 0;
+        if (aSize < 1) {
+            aSize = 1;
+        }
+        dau(a, aSize);
+        return a;
+    }
+
+    /// <summary>
+    /// Returns 1 for a backslash or slash.
+    /// </summary>
+    public static int ddp(ushort c) {
+        switch (c) {
+        case 92:
+        case 47:
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Accepts only ASCII letters, so accented letters return false.
+    /// </summary>
+    public static bool Ascii_IsAlpha(ushort c)
+    {
+        int result;
+        if (((65u <= c && c <= 90u) || (97u <= c && c <= 122u)))
+        {
+            result = 1;
+        }
+        else
+        {
+            result = 0;
+        }
+        return result != 0;
+    }
+}

@@ -1,0 +1,1172 @@
+/*
+ * Helper routines that work on unmanaged structures through raw pointers and fixed byte offsets,
+ * with every pointer stored as a 32-bit int. Most of them serve growable tables and lists of
+ * fixed-size records (40, 60, 120, 276 and 352 bytes), which share one header: capacity at offset
+ * 0, count at 4, element buffer at 8. Appenders grow the buffer to count+1 first, then write at
+ * index count, then raise count, so the index they return is the new element's position. The rest
+ * are stream-buffer and codecvt members that report no work, string builders that stage short
+ * appends, XML field lookups over parallel name and value sets, and file-name filter matching.
+ */
+using std;
+
+internal partial class Module
+{
+	/// <summary>
+	/// Nothing is converted. Both mid pointers are set to the start of their ranges, so the caller
+	/// sees zero source characters consumed and zero destination characters written, and the fixed
+	/// status 3 comes back whatever the input.
+	/// </summary>
+	public static unsafe int CodecvtConvert(std.gu* codecvt, int* state, sbyte* _First1, sbyte* last1, sbyte** _Mid1, sbyte* _First2, sbyte* last2, sbyte** _Mid2)
+	{
+		*(int*)_Mid1 = (int)_First1;
+		*(int*)_Mid2 = (int)_First2;
+		return 3;
+	}
+
+	/// <summary>
+	/// Writes nothing and leaves mid untouched, returning the same status 3 as CodecvtConvert.
+	/// </summary>
+	public static unsafe int CodecvtUnshift(std.gu* codecvt, int* state, sbyte* first, sbyte* last, sbyte** mid)
+	{
+		return 3;
+	}
+
+	/// <summary>
+	/// Puts the string in its empty inline state: 15 into the capacity word at 24, 0 into the
+	/// length at 20, and a terminator into the first byte of the inline area at 4. StringTidy
+	/// restores exactly this state.
+	/// </summary>
+	public static unsafe std.dk* StringConstruct(std.dk* str)
+	{
+		*(int*)((uint)str + 24u) = 15;
+		*(int*)((uint)str + 20u) = 0;
+		*(sbyte*)((uint)str + 4u) = 0;
+		return str;
+	}
+
+	/// <summary>
+	/// Writes nothing and hands back the same pointer.
+	/// </summary>
+	public static unsafe std.dp* AllocatorConstruct(std.dp* allocator)
+	{
+		return allocator;
+	}
+
+	public static unsafe void IosInit(std.fl* stream, std.fo* _Strbuf, bool _Isstd)
+	{
+		// Base initialisation runs before any of this object's own fields at 40, 44 and 48 are
+		// written.
+		Module.eda((std.ios_base*)stream);
+		*(int*)((uint)stream + 40u) = (int)_Strbuf;
+		*(int*)((uint)stream + 44u) = 0;
+		*(sbyte*)((uint)stream + 48u) = Module.dar(stream, 32);
+		// A null stream buffer is not rejected here. Bit 4 is ORed into the state word at offset 8
+		// and passed to eco with false, so the stream starts with that bit set.
+		if (*(int*)((uint)stream + 40u) == 0)
+		{
+			int state = *(int*)((uint)stream + 8u) | 4 | 4;
+			Module.eco((std.ios_base*)stream, state, false);
+		}
+		// Only standard streams go through ecz; for any other stream the word at offset 4 is
+		// cleared instead.
+		if (_Isstd)
+		{
+			Module.ecz((std.ios_base*)stream);
+		}
+		else
+		{
+			*(int*)((uint)stream + 4u) = 0;
+		}
+	}
+
+	/// <summary>
+	/// The iterator is a single word holding the raw character pointer; ConstIteratorPointer reads
+	/// the same word back.
+	/// </summary>
+	public static unsafe std.dk.iterator* IteratorConstruct(std.dk.iterator* iterator, sbyte* _Ptr)
+	{
+		*(int*)iterator = (int)_Ptr;
+		return iterator;
+	}
+
+	public static unsafe sbyte* ConstIteratorPointer(std.dk.const_iterator* iterator)
+	{
+		return (sbyte*)*(int*)iterator;
+	}
+
+	/// <summary>
+	/// Stores whether _Which equals 1 at offset 84, clears the byte at 76 and runs dux, then fills
+	/// the slots StreambufInit also uses. With a FILE, first-pointer slots 16 and 20 get the FILE
+	/// address plus 8, next-pointer slots 32 and 36 get the FILE address itself, and count slots 48
+	/// and 52 get the address plus 4, so get and put both work through the FILE's own buffer
+	/// fields. Without a FILE those six slots are left as dux left them.
+	/// </summary>
+	public static unsafe void FilebufInit(std.gs* filebuf, _iobuf* _File, int _Which)
+	{
+		*(bool*)((uint)filebuf + 84u) = (_Which == 1);
+		*(sbyte*)((uint)filebuf + 76u) = 0;
+		Module.dux((std.fo*)filebuf);
+		if (_File != null)
+		{
+			_iobuf* countField = (_iobuf*)((uint)_File + 4u);
+			_iobuf* baseField = (_iobuf*)((uint)_File + 8u);
+			*(int*)((uint)filebuf + 16u) = (int)baseField;
+			*(int*)((uint)filebuf + 20u) = (int)baseField;
+			*(int*)((uint)filebuf + 32u) = (int)_File;
+			*(int*)((uint)filebuf + 36u) = (int)_File;
+			*(int*)((uint)filebuf + 48u) = (int)countField;
+			*(int*)((uint)filebuf + 52u) = (int)countField;
+		}
+		*(int*)((uint)filebuf + 88u) = (int)_File;
+		*(int*)((uint)filebuf + 80u) = (int)Module.bdv;
+		*(int*)((uint)filebuf + 64u) = (int)Module.bdv;
+		*(int*)((uint)filebuf + 60u) = 0;
+	}
+
+	/// <summary>
+	/// Stores the addresses of the six caller-owned pointer and count variables, not their values,
+	/// so later changes to those variables are seen through the stream buffer.
+	/// </summary>
+	public static unsafe void StreambufInit(std.fo* streambuf, sbyte** _Gf, sbyte** _Gn, int* _Gc, sbyte** _Pf, sbyte** _Pn, int* _Pc)
+	{
+		*(int*)((uint)streambuf + 16u) = (int)_Gf;
+		*(int*)((uint)streambuf + 20u) = (int)_Pf;
+		*(int*)((uint)streambuf + 32u) = (int)_Gn;
+		*(int*)((uint)streambuf + 36u) = (int)_Pn;
+		*(int*)((uint)streambuf + 48u) = (int)_Gc;
+		*(int*)((uint)streambuf + 52u) = (int)_Pc;
+	}
+
+	/// <summary>
+	/// Same one-word layout as IteratorConstruct.
+	/// </summary>
+	public static unsafe std.dk.const_iterator* ConstIteratorConstruct(std.dk.const_iterator* iterator, sbyte* _Ptr)
+	{
+		*(int*)iterator = (int)_Ptr;
+		return iterator;
+	}
+
+	/// <summary>
+	/// dvf grows the table to hold count+1 items. The two strings of v, at 0 and 20, are then
+	/// copied with csm into the 40-byte slot at buffer + count*40, and the old count is returned.
+	/// Example: with 3 items the new one lands at buffer + 120 and 3 is returned.
+	/// </summary>
+	public static unsafe int MacroTableAppend(gv* table, CMacroTableItem* v)
+	{
+		Module.dvf(table, *(int*)((uint)table + 4u) + 1);
+		int item = *(int*)((uint)table + 4u) * 40 + *(int*)((uint)table + 8u);
+		Module.csm((DString*)item, (DString*)v);
+		Module.csm((DString*)(item + 20), (DString*)((uint)v + 20u));
+		int count = *(int*)((uint)table + 4u);
+		*(int*)((uint)table + 4u) = count + 1;
+		return count;
+	}
+
+	/// <summary>
+	/// Auto-growing indexer, which requires i to be non-negative. An index at or past the capacity
+	/// at offset 0 grows the list via cfh, and an index at or past count raises count to i+1. So
+	/// asking for index 5 of an empty list leaves count at 6.
+	/// </summary>
+	public static unsafe ToIndexItem* ToIndexListAt(dt* list, int i)
+	{
+		if (i >= *(int*)list)
+		{
+			Module.cfh(list, i + 1);
+		}
+		if (i >= *(int*)((uint)list + 4u))
+		{
+			*(int*)((uint)list + 4u) = i + 1;
+		}
+		// Items sit 276 bytes apart from the buffer pointer at offset 8.
+		return (ToIndexItem*)(i * 276 + *(int*)((uint)list + 8u));
+	}
+
+	/// <summary>
+	/// Same append pattern as MacroTableAppend, with 276-byte items copied by ccx; returns the
+	/// index written.
+	/// </summary>
+	public static unsafe int ToIndexListAppend(dt* list, ToIndexItem* v)
+	{
+		Module.cfh(list, *(int*)((uint)list + 4u) + 1);
+		Module.ccx((ToIndexItem*)(*(int*)((uint)list + 4u) * 276 + *(int*)((uint)list + 8u)), v);
+		int count = *(int*)((uint)list + 4u);
+		*(int*)((uint)list + 4u) = count + 1;
+		return count;
+	}
+
+	/// <summary>
+	/// Empties the table by zeroing count. When the word at 364 is nonzero, it also overwrites
+	/// every allocated slot with the template item at offset 12; it walks up to the capacity at
+	/// offset 0, not the old count.
+	/// </summary>
+	public static unsafe void TextFieldTableClear(gx* table)
+	{
+		*(int*)((uint)table + 4u) = 0;
+		if (*(int*)((uint)table + 364u) != 0)
+		{
+			int index = 0;
+			if (0 < *(int*)table)
+			{
+				gx* defaultItem = (gx*)((uint)table + 12u);
+				gx* items = (gx*)((uint)table + 8u);
+				int offset = 0;
+				do
+				{
+					// Slots are 352 bytes apart. Each one is reset through TextFieldItemAssign, so
+					// its strings, string set and flag bytes all come from the template.
+					TextFieldItemAssign((CTextFieldTableItem*)(*(int*)items + offset), (CTextFieldTableItem*)defaultItem);
+					index++;
+					offset += 352;
+				}
+				while (index < *(int*)table);
+			}
+		}
+	}
+
+	/// <summary>
+	/// dvy grows the table before the write, so the slot at index count exists; returns that index.
+	/// </summary>
+	public static unsafe int TextFieldTableAppend(gx* table, CTextFieldTableItem* v)
+	{
+		Module.dvy(table, *(int*)((uint)table + 4u) + 1);
+		TextFieldItemAssign((CTextFieldTableItem*)(*(int*)((uint)table + 4u) * 352 + *(int*)((uint)table + 8u)), v);
+		int count = *(int*)((uint)table + 4u);
+		*(int*)((uint)table + 4u) = count + 1;
+		return count;
+	}
+
+	/// <summary>
+	/// Same clearing rule as TextFieldTableClear, with the reset switch at offset 72 and 60-byte
+	/// slots. Each slot gets the template's string at 0 and its string set at 20.
+	/// </summary>
+	public static unsafe void UserThesaurusTableClear(gq* table)
+	{
+		*(int*)((uint)table + 4u) = 0;
+		if (*(int*)((uint)table + 72u) != 0)
+		{
+			int index = 0;
+			if (0 < *(int*)table)
+			{
+				gq* defaultItem = (gq*)((uint)table + 12u);
+				gq* defaultSynonyms = (gq*)((uint)defaultItem + 20u);
+				gq* items = (gq*)((uint)table + 8u);
+				int offset = 0;
+				do
+				{
+					int item = *(int*)items + offset;
+					Module.csm((DString*)item, (DString*)defaultItem);
+					Module.cxc((DStringSet*)(item + 20), (DStringSet*)defaultSynonyms);
+					index++;
+					offset += 60;
+				}
+				while (index < *(int*)table);
+			}
+		}
+	}
+
+	/// <summary>
+	/// After dvz grows the table, v's string and string set are copied into the 60-byte slot at
+	/// index count; that index is returned.
+	/// </summary>
+	public static unsafe int UserThesaurusTableAppend(gq* table, CUserThesaurusItem* v)
+	{
+		Module.dvz(table, *(int*)((uint)table + 4u) + 1);
+		int item = *(int*)((uint)table + 4u) * 60 + *(int*)((uint)table + 8u);
+		Module.csm((DString*)item, (DString*)v);
+		Module.cxc((DStringSet*)(item + 20), (DStringSet*)((uint)v + 20u));
+		int count = *(int*)((uint)table + 4u);
+		*(int*)((uint)table + 4u) = count + 1;
+		return count;
+	}
+
+	/// <summary>
+	/// Only stores the pointer at offset 56 and copies nothing, so t must stay valid for as long as
+	/// the table uses it.
+	/// </summary>
+	public static unsafe void MacroTableAttach(gv* table, CMacroTableItem* t)
+	{
+		*(int*)((uint)table + 56u) = (int)t;
+	}
+
+	/// <summary>
+	/// Creates the facet lazily, only when the caller passes a slot that is still null. Eight bytes
+	/// are allocated and dvv constructs the facet there. If the allocation returns null, the slot
+	/// receives null and nothing throws. The method always returns 2.
+	/// </summary>
+	public static unsafe uint CodecvtGetCategory(std.locale.facet** _Ppf)
+	{
+		if (_Ppf != null && *(int*)_Ppf == 0)
+		{
+			std.gu* memory = (std.gu*)Module.@new(8u);
+			bool constructed = false;
+			std.gu* facet;
+			try
+			{
+				if (memory != null)
+				{
+					facet = Module.dvv(memory, 0u);
+				}
+				else
+				{
+					facet = null;
+				}
+				constructed = true;
+			}
+			finally
+			{
+				// constructed stays false only when dvv throws, so the raw memory is freed in
+				// exactly that case before the exception leaves.
+				if (!constructed)
+				{
+					Module.delete((void*)memory);
+				}
+			}
+			*(int*)_Ppf = (int)facet;
+		}
+		return 2u;
+	}
+
+	/// <summary>
+	/// Takes nothing from the locale info.
+	/// </summary>
+	public static unsafe void CodecvtInit(std.gu* codecvt, std._Locinfo* _Lobj)
+	{
+	}
+
+	/// <summary>
+	/// Stores t at offset 100 without copying, like MacroTableAttach.
+	/// </summary>
+	public static unsafe void SplitRulesTableAttach(gw* table, CSplitRulesTableItem* t)
+	{
+		*(int*)((uint)table + 100u) = (int)t;
+	}
+
+	/// <summary>
+	/// Stores t at offset 368 without copying.
+	/// </summary>
+	public static unsafe void TextFieldTableAttach(gx* table, CTextFieldTableItem* t)
+	{
+		*(int*)((uint)table + 368u) = (int)t;
+	}
+
+	/// <summary>
+	/// Stores t at offset 76 without copying.
+	/// </summary>
+	public static unsafe void UserThesaurusTableAttach(gq* table, CUserThesaurusItem* t)
+	{
+		*(int*)((uint)table + 76u) = (int)t;
+	}
+
+	/// <summary>
+	/// Stores t at offset 60 without copying.
+	/// </summary>
+	public static unsafe void StemmingRulesAttach(gr* table, CStemmingRule* t)
+	{
+		*(int*)((uint)table + 60u) = (int)t;
+	}
+
+	/// <summary>
+	/// Reports no characters available.
+	/// </summary>
+	public static unsafe int StreambufShowManyc(std.fo* streambuf)
+	{
+		return 0;
+	}
+
+	/// <summary>
+	/// Together with CodecvtEncoding and CodecvtAlwaysNoConv, this reports one byte per character
+	/// and no conversion, which matches CodecvtConvert leaving data untouched.
+	/// </summary>
+	public static unsafe int CodecvtMaxLength(std.codecvt_base* codecvt)
+	{
+		return 1;
+	}
+
+	public static unsafe int CodecvtEncoding(std.codecvt_base* codecvt)
+	{
+		return 1;
+	}
+
+	public static unsafe bool CodecvtAlwaysNoConv(std.codecvt_base* codecvt)
+	{
+		return true;
+	}
+
+	/// <summary>
+	/// The id value is the object's only word.
+	/// </summary>
+	public static unsafe std.locale.id* LocaleIdConstruct(std.locale.id* id, uint _Val)
+	{
+		*(int*)id = (int)_Val;
+		return id;
+	}
+
+	/// <summary>
+	/// Copies the int at 40, then the strings at 20 and 0; the three fields do not overlap, so the
+	/// order has no effect.
+	/// </summary>
+	public static unsafe CStemmingRule* StemmingRuleAssign(CStemmingRule* rule, CStemmingRule* other)
+	{
+		*(int*)((uint)rule + 40u) = *(int*)((uint)other + 40u);
+		Module.csm((DString*)((uint)rule + 20u), (DString*)((uint)other + 20u));
+		Module.csm((DString*)rule, (DString*)other);
+		return rule;
+	}
+
+	/// <summary>
+	/// Member-wise copy of the 352-byte item: strings at 0, 100 and 200 via csn, the string set at
+	/// 300 via cxc, then the int at 340, the four flag bytes at 348 to 351 and the packed word at
+	/// 344. The flag bytes are copied as they are, not re-derived from 344 through
+	/// TextFieldItemUnpackFlags.
+	/// </summary>
+	public static unsafe CTextFieldTableItem* TextFieldItemAssign(CTextFieldTableItem* item, CTextFieldTableItem* other)
+	{
+		Module.csn((DString*)item, (DString*)other);
+		Module.csn((DString*)((uint)item + 100u), (DString*)((uint)other + 100u));
+		Module.csn((DString*)((uint)item + 200u), (DString*)((uint)other + 200u));
+		Module.cxc((DStringSet*)((uint)item + 300u), (DStringSet*)((uint)other + 300u));
+		*(int*)((uint)item + 340u) = *(int*)((uint)other + 340u);
+		*(byte*)((uint)item + 348u) = *((byte*)((uint)other + 348u));
+		*(byte*)((uint)item + 349u) = *((byte*)((uint)other + 349u));
+		*(byte*)((uint)item + 350u) = *((byte*)((uint)other + 350u));
+		*(byte*)((uint)item + 351u) = *((byte*)((uint)other + 351u));
+		*(int*)((uint)item + 344u) = *(int*)((uint)other + 344u);
+		return item;
+	}
+
+	/// <summary>
+	/// Uses csn, the routine TextFieldItemAssign uses for its strings, where the other assigns use
+	/// csm.
+	/// </summary>
+	public static unsafe DString80* DString80Assign(DString80* str, DString80* other)
+	{
+		Module.csn((DString*)str, (DString*)other);
+		return str;
+	}
+
+	/// <summary>
+	/// A macro item's 40 bytes are two strings, at 0 and 20.
+	/// </summary>
+	public static unsafe CMacroTableItem* MacroItemAssign(CMacroTableItem* item, CMacroTableItem* other)
+	{
+		Module.csm((DString*)item, (DString*)other);
+		Module.csm((DString*)((uint)item + 20u), (DString*)((uint)other + 20u));
+		return item;
+	}
+
+	/// <summary>
+	/// Overflow, pbackfail and underflow all return -1, so this buffer never accepts, takes back or
+	/// supplies a character.
+	/// </summary>
+	public static unsafe int StreambufOverflow(std.fo* streambuf, int ch)
+	{
+		return -1;
+	}
+
+	public static unsafe int StreambufPbackfail(std.fo* streambuf, int ch)
+	{
+		return -1;
+	}
+
+	public static unsafe int StreambufUnderflow(std.fo* streambuf)
+	{
+		return -1;
+	}
+
+	/// <summary>
+	/// The result is filled with the _BADOFF offset, the _Fpz position and the bec state, whatever
+	/// the arguments.
+	/// </summary>
+	public static unsafe std.gt* StreambufSeekOff(std.fo* streambuf, std.gt* result, int offset, int way, int mode)
+	{
+		*(int*)result = Module._BADOFF;
+		*(long*)((uint)result + 8u) = Module._Fpz;
+		*(int*)((uint)result + 16u) = Module.bec;
+		return result;
+	}
+
+	/// <summary>
+	/// Same fixed result as StreambufSeekOff.
+	/// </summary>
+	public static unsafe std.gt* StreambufSeekPos(std.fo* streambuf, std.gt* result, std.gt position, int mode)
+	{
+		*(int*)result = Module._BADOFF;
+		*(long*)((uint)result + 8u) = Module._Fpz;
+		*(int*)((uint)result + 16u) = Module.bec;
+		return result;
+	}
+
+	/// <summary>
+	/// Ignores the buffer and returns itself.
+	/// </summary>
+	public static unsafe std.fo* StreambufSetBuf(std.fo* streambuf, sbyte* buffer, int count)
+	{
+		return streambuf;
+	}
+
+	/// <summary>
+	/// Always returns 0.
+	/// </summary>
+	public static unsafe int StreambufSync(std.fo* streambuf)
+	{
+		return 0;
+	}
+
+	public static unsafe void StreambufImbue(std.fo* streambuf, std.locale* locale)
+	{
+	}
+
+	/// <summary>
+	/// A capacity of 16 or more means offset 4 holds a heap pointer, which is freed; a smaller
+	/// capacity means the text is inline and nothing is freed. The string is then reset to the
+	/// state StringConstruct sets. Example: capacity 31 frees the block; capacity 15 frees nothing.
+	/// </summary>
+	public static unsafe void StringTidy(std.dk* str)
+	{
+		if (16u <= (uint)*(int*)((uint)str + 24u))
+		{
+			Module.delete((void*)*(int*)((uint)str + 4u));
+		}
+		*(int*)((uint)str + 24u) = 15;
+		*(int*)((uint)str + 20u) = 0;
+		*(sbyte*)((uint)str + 4u) = 0;
+	}
+
+	/// <summary>
+	/// A null wide pointer goes to bke with length 0 instead of being measured with wcslen.
+	/// </summary>
+	public static unsafe void WStringToString(DWString* source, DString* dest)
+	{
+		ushort* text = *(ushort**)source;
+		int len;
+		if (text != null)
+		{
+			len = (int)Module.wcslen(text);
+		}
+		else
+		{
+			len = 0;
+		}
+		Module.bke(dest, text, len);
+	}
+
+	/// <summary>
+	/// With fCheckIfUnique set, the entry is refused with -1 when dtc finds its first key, or dtb
+	/// finds its second key (the int at offset 24), already present. Otherwise cdb copies the
+	/// 120-byte entry into the slot at index count and 0 is returned, not the index.
+	/// </summary>
+	public static unsafe int IndexLibraryAdd(CIndexLibrary* library, IndexLibraryEntry* e, int fCheckIfUnique)
+	{
+		if (fCheckIfUnique != 0)
+		{
+			int firstKey = *(int*)e;
+			if (Module.dtc(library, firstKey) != -1)
+			{
+				return -1;
+			}
+			int secondKey = *(int*)((uint)e + 24u);
+			if (Module.dtb(library, secondKey) != -1)
+			{
+				return -1;
+			}
+		}
+		// The library is grown through cfk as a list, so library and entry list share the
+		// capacity, count and buffer header.
+		Module.cfk((dq*)library, *(int*)((uint)library + 4u) + 1);
+		Module.cdb((IndexLibraryEntry*)(*(int*)((uint)library + 4u) * 120 + *(int*)((uint)library + 8u)), e);
+		*(int*)((uint)library + 4u) = *(int*)((uint)library + 4u) + 1;
+		return 0;
+	}
+
+	/// <summary>
+	/// Same append without the uniqueness check; returns the new item's index.
+	/// </summary>
+	public static unsafe int IndexLibraryEntryListAppend(dq* list, IndexLibraryEntry* v)
+	{
+		Module.cfk(list, *(int*)((uint)list + 4u) + 1);
+		Module.cdb((IndexLibraryEntry*)(*(int*)((uint)list + 4u) * 120 + *(int*)((uint)list + 8u)), v);
+		int count = *(int*)((uint)list + 4u);
+		*(int*)((uint)list + 4u) = count + 1;
+		return count;
+	}
+
+	/// <summary>
+	/// The value is read at the index where XmlReaderFindField matched the name, from the value set
+	/// at offset 128. Returns 0 after bld copies it, or -1 when the field is absent or its value is
+	/// null; in those cases value is left untouched.
+	/// </summary>
+	public static unsafe int XmlReaderGetValue(CXmlReader* reader, CXmlReader.Selection* subset, sbyte* fieldName, DWString* value)
+	{
+		int index = XmlReaderFindField(reader, fieldName, subset);
+		if (index >= 0)
+		{
+			sbyte* text = Module.cyh((DStringSet*)((uint)reader + 128u), index);
+			if (text != null)
+			{
+				Module.bld(value, text, -1);
+				return 0;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Auto-grows like ToIndexListAt, with 120-byte entries.
+	/// </summary>
+	public static unsafe IndexLibraryEntry* IndexLibraryAt(CIndexLibrary* library, int i)
+	{
+		if (i >= *(int*)library)
+		{
+			Module.cfk((dq*)library, i + 1);
+		}
+		if (i >= *(int*)((uint)library + 4u))
+		{
+			*(int*)((uint)library + 4u) = i + 1;
+		}
+		return (IndexLibraryEntry*)(i * 120 + *(int*)((uint)library + 8u));
+	}
+
+	/// <summary>
+	/// Same auto-growing rule for the plain entry list.
+	/// </summary>
+	public static unsafe IndexLibraryEntry* IndexLibraryEntryListAt(dq* list, int i)
+	{
+		if (i >= *(int*)list)
+		{
+			Module.cfk(list, i + 1);
+		}
+		if (i >= *(int*)((uint)list + 4u))
+		{
+			*(int*)((uint)list + 4u) = i + 1;
+		}
+		return (IndexLibraryEntry*)(i * 120 + *(int*)((uint)list + 8u));
+	}
+
+	public static unsafe int IndexLibraryEntryListCount(dq* list)
+	{
+		return *(int*)((uint)list + 4u);
+	}
+
+	/// <summary>
+	/// An index outside 0 to count-1 returns the buffer start, so out-of-range reads alias item 0.
+	/// </summary>
+	public static unsafe IndexLibraryEntry* IndexLibraryEntryListGet(dq* list, int i)
+	{
+		if (i >= 0 && i < *(int*)((uint)list + 4u))
+		{
+			return (IndexLibraryEntry*)(i * 120 + *(int*)((uint)list + 8u));
+		}
+		return (IndexLibraryEntry*)*(int*)((uint)list + 8u);
+	}
+
+	/// <summary>
+	/// An out-of-range index returns the entry embedded at offset 160 of the library, not the
+	/// buffer start as IndexLibraryEntryListGet does.
+	/// </summary>
+	public static unsafe IndexLibraryEntry* IndexLibraryGet(CIndexLibrary* library, int i)
+	{
+		if (i >= 0 && i < *(int*)((uint)library + 4u))
+		{
+			return (IndexLibraryEntry*)(i * 120 + *(int*)((uint)library + 8u));
+		}
+		return (IndexLibraryEntry*)((uint)library + 160u);
+	}
+
+	public static unsafe int IndexLibraryCount(CIndexLibrary* library)
+	{
+		return *(int*)((uint)library + 4u);
+	}
+
+	public static unsafe int XmlMakerWithFileName(CXmlMaker* maker, ushort* fn)
+	{
+		return Module.dyo(maker, fn);
+	}
+
+	/// <summary>
+	/// Stores s, clears the fields at 20 and 24, then looks for '&lt;' (ASCII 60) in the stored
+	/// text through css. If the '&lt;' is past position 0, the character after it decides the rest:
+	/// '+' (ASCII 43) sets 1 at offset 24, anything else goes through atoi into offset 20, and csx
+	/// is then given that position. Example: a text ending "&lt;3" puts 3 at 20, while "&lt;+" sets
+	/// 24. A non-numeric suffix gives 0.
+	/// </summary>
+	public static unsafe void ToIndexItemSet(ToIndexItem* item, sbyte* s)
+	{
+		Module.csm((DString*)item, s);
+		*(int*)((uint)item + 24u) = 0;
+		*(int*)((uint)item + 20u) = 0;
+		int pos = Module.css((DString*)item, (sbyte)60);
+		if (pos > 0)
+		{
+			// The suffix address is built from the text buffer pointer at offset 12.
+			sbyte* suffix = (sbyte*)(pos + *(int*)((uint)item + 12u) + 1);
+			if (*suffix == 43)
+			{
+				*(int*)((uint)item + 24u) = 1;
+			}
+			else
+			{
+				*(int*)((uint)item + 20u) = Module.atoi(suffix);
+			}
+			Module.csx((DString*)item, pos);
+		}
+	}
+
+	/// <summary>
+	/// Blank values write no element at all.
+	/// </summary>
+	public static unsafe void XmlMakerStoreIfNotBlank(CXmlMaker* maker, sbyte* fieldName, sbyte* value)
+	{
+		if (!strIsBlank(value))
+		{
+			XmlMakerStore(maker, fieldName, value);
+		}
+	}
+
+	/// <summary>
+	/// A value of zero writes no element; otherwise ede stores the number.
+	/// </summary>
+	public static unsafe void XmlMakerStoreIfNonZero(CXmlMaker* maker, sbyte* fieldName, int value)
+	{
+		if (value != 0)
+		{
+			Module.ede(maker, fieldName, value);
+		}
+	}
+
+	public static unsafe int FieldSetCount(CXmlReader.FieldSet* set)
+	{
+		return *(int*)((uint)set + 4u);
+	}
+
+	/// <summary>
+	/// A selection is an inclusive index range, first at 0 and last at 4. It is empty when first
+	/// exceeds last, as in the 0..-1 range SelectionConstruct creates.
+	/// </summary>
+	public static unsafe int SelectionIsEmpty(CXmlReader.Selection* selection)
+	{
+		return (*(int*)selection > *(int*)((uint)selection + 4u)) ? 1 : 0;
+	}
+
+	public static unsafe int SelectionIsEmptyConst(CXmlReader.Selection* selection)
+	{
+		return (*(int*)selection > *(int*)((uint)selection + 4u)) ? 1 : 0;
+	}
+
+	public static unsafe DString80* DString80Assign(DString80* str, sbyte* s)
+	{
+		Module.csm((DString*)str, s);
+		return str;
+	}
+
+	/// <summary>
+	/// Spreads bits 1, 2 and 3 of the word at 344 into the bytes at 348, 349 and 350. The byte at
+	/// 351 is set only when bits 1 and 2 are both clear. Bit 0 and bits above 3 are ignored.
+	/// Example: flags 6 gives 1, 1, 0, 0; flags 8 gives 0, 0, 1, 1.
+	/// </summary>
+	public static unsafe void TextFieldItemUnpackFlags(CTextFieldTableItem* item)
+	{
+		uint flags = (uint)*(int*)((uint)item + 344u);
+		byte bit1 = (byte)(flags >> 1 & 1u);
+		*(byte*)((uint)item + 348u) = bit1;
+		byte bit2 = (byte)(flags >> 2 & 1u);
+		*(byte*)((uint)item + 349u) = bit2;
+		*(sbyte*)((uint)item + 350u) = (sbyte)(flags >> 3 & 1u);
+		byte neither;
+		if (bit1 == 0 && bit2 == 0)
+		{
+			neither = 1;
+		}
+		else
+		{
+			neither = 0;
+		}
+		*(byte*)((uint)item + 351u) = neither;
+	}
+
+	/// <summary>
+	/// Tries the patterns in order and stops at the first nonzero dzn result, which is returned; an
+	/// empty set returns 0. A pattern containing a backslash (92) or slash (47) is tested against
+	/// fullName, any other pattern against tail alone.
+	/// </summary>
+	public static unsafe int MatchesAnyFilter(sbyte* fullName, sbyte* tail, DStringSet* set)
+	{
+		int matched = 0;
+		int index = 0;
+		if (0 < Module.cxy(set))
+		{
+			while (matched == 0)
+			{
+				sbyte* pattern = Module.cyh(set, index);
+				if (Module.strchr(pattern, 92) == null && Module.strchr(pattern, 47) == null)
+				{
+					matched = Module.dzn(tail, pattern);
+				}
+				else
+				{
+					matched = Module.dzn(fullName, pattern);
+				}
+				index++;
+				if (index >= Module.cxy(set))
+				{
+					break;
+				}
+			}
+		}
+		return matched;
+	}
+
+	/// <summary>
+	/// Every adder passes the text through dzj before appending. This set lives at offset 80,
+	/// excludes at 40 and includes at 0.
+	/// </summary>
+	public static unsafe void FilenameFilterAddEx(CFilenameFilter* filterSet, sbyte* ex)
+	{
+		Module.cxq((DStringSet*)((uint)filterSet + 80u), Module.dzj(filterSet, ex), -1);
+	}
+
+	public static unsafe void FilenameFilterAddExclude(CFilenameFilter* filterSet, sbyte* filter)
+	{
+		Module.cxq((DStringSet*)((uint)filterSet + 40u), Module.dzj(filterSet, filter), -1);
+	}
+
+	public static unsafe void FilenameFilterAddInclude(CFilenameFilter* filterSet, sbyte* filter)
+	{
+		Module.cxq((DStringSet*)filterSet, Module.dzj(filterSet, filter), -1);
+	}
+
+	/// <summary>
+	/// Both forward slash (47) and backslash (92) count.
+	/// </summary>
+	public static int IsSlash(sbyte c)
+	{
+		int result;
+		switch (c)
+		{
+		default:
+			result = 0;
+			break;
+		case 47:
+		case 92:
+			result = 1;
+			break;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Skips space and the control bytes 9 through 13, stopping at the first other byte or at the
+	/// terminator; a null pointer comes back null. Bytes above 127 are negative as sbyte and so are
+	/// not skipped.
+	/// </summary>
+	public static unsafe sbyte* SkipSpaces(sbyte* p)
+	{
+		while (p != null)
+		{
+			sbyte c = *p;
+			if (c == 0)
+			{
+				return p;
+			}
+			int isSpace;
+			if (c > 32)
+			{
+				isSpace = 0;
+			}
+			else if (c == 32)
+			{
+				isSpace = 1;
+			}
+			else if (c >= 9 && c <= 13)
+			{
+				isSpace = 1;
+			}
+			else
+			{
+				isSpace = 0;
+			}
+			if (isSpace == 0)
+			{
+				break;
+			}
+			p = p + 1;
+		}
+		return p;
+	}
+
+	/// <summary>
+	/// Uses the first occurrence of name anywhere in tag found by stristr and hands dzt the text
+	/// right after it. Returns -1 without touching val when name is absent.
+	/// </summary>
+	public static unsafe int GetTagAttribute(sbyte* tag, sbyte* name, DString* val, int fShouldUrlDecode)
+	{
+		sbyte* found = Module.stristr(tag, name);
+		if (found == null)
+		{
+			return -1;
+		}
+		Module.dzt(found + (int)Module.strlen(name), val, fShouldUrlDecode);
+		return 0;
+	}
+
+	public static unsafe int UrlIteratorGetState(CUrlIterator* iterator)
+	{
+		return *(int*)((uint)iterator + 56u);
+	}
+
+	/// <summary>
+	/// On a match, cxx clears the destination set and bka refills it from the text, delimiter and
+	/// quote. When the field or its value is missing, the set keeps its old contents.
+	/// </summary>
+	public static unsafe void XmlReaderGetValue(CXmlReader* reader, CXmlReader.Selection* subset, sbyte* fieldName, DStringSet* value, sbyte* delimiter, sbyte quote)
+	{
+		int index = XmlReaderFindField(reader, fieldName, subset);
+		if (index >= 0)
+		{
+			sbyte* text = Module.cyh((DStringSet*)((uint)reader + 128u), index);
+			if (text != null)
+			{
+				Module.cxx(value);
+				Module.bka(value, text, delimiter, quote, 0);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Returns 1 when s is an exact, case-sensitive prefix of text. An empty s always qualifies; a
+	/// text shorter than s ends the loop with s unfinished and gives 0. Example: "ab" against "abc"
+	/// gives 1, "abc" against "ab" gives 0.
+	/// </summary>
+	public static unsafe int IsPrefixOf(sbyte* s, sbyte* text)
+	{
+		sbyte* ptr = s;
+		if (*ptr != 0)
+		{
+			do
+			{
+				sbyte c = *text;
+				if (c == 0)
+				{
+					break;
+				}
+				if (*ptr != c)
+				{
+					return 0;
+				}
+				ptr = ptr + 1;
+				text = text + 1;
+			}
+			while (*ptr != 0);
+		}
+		return (*ptr == 0) ? 1 : 0;
+	}
+
+	/// <summary>
+	/// Walks the selection's inclusive range and appends name then value wherever both are
+	/// non-blank, so dest alternates name, value; XmlMakerStoreFieldPairs reads that layout back.
+	/// </summary>
+	public static unsafe void XmlReaderGetFieldPairs(CXmlReader* reader, CXmlReader.Selection* subset, DStringSet* dest)
+	{
+		int index = *(int*)subset;
+		if (index <= *(int*)((uint)subset + 4u))
+		{
+			CXmlReader* names = (CXmlReader*)((uint)reader + 88u);
+			CXmlReader* values = (CXmlReader*)((uint)reader + 128u);
+			do
+			{
+				sbyte* name = Module.cyh((DStringSet*)names, index);
+				sbyte* value = Module.cyh((DStringSet*)values, index);
+				if (!strIsBlank(name) && !strIsBlank(value))
+				{
+					Module.cxq(dest, name, -1);
+					Module.cxq(dest, value, -1);
+				}
+				index++;
+			}
+			while (index <= *(int*)((uint)subset + 4u));
+		}
+	}
+
+	/// <summary>
+	/// Linear _stricmp scan of the names at offset 88 across the inclusive range. Returns the first
+	/// matching index, or -1, which is also the result for an empty selection.
+	/// </summary>
+	public static unsafe int XmlReaderFindField(CXmlReader* reader, sbyte* fieldName, CXmlReader.Selection* subset)
+	{
+		int index = *(int*)subset;
+		CXmlReader* names = (CXmlReader*)((uint)reader + 88u);
+		while (index <= *(int*)((uint)subset + 4u))
+		{
+			if (Module._stricmp(fieldName, Module.cyh((DStringSet*)names, index)) == 0)
+			{
+				return index;
+			}
+			index++;
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Each element is written as open tag, value, close tag, with the same name on both tags.
+	/// </summary>
+	public static unsafe void XmlMakerStore(CXmlMaker* maker, sbyte* fieldName, sbyte* value)
+	{
+		Module.ebd(maker, fieldName);
+		Module.ebf(maker, value);
+		Module.ebe(maker, fieldName);
+	}
+
+	/// <summary>
+	/// i walks the odd positions and takes the name from i-1, so a trailing name with no value is
+	/// never written. Example: 5 entries write pairs (0,1) and (2,3) and skip entry 4.
+	/// </summary>
+	public static unsafe void XmlMakerStoreFieldPairs(CXmlMaker* maker, DStringSet* fieldSet)
+	{
+		if (1 < Module.cxy(fieldSet))
+		{
+			int i = 1;
+			do
+			{
+				sbyte* value = Module.cyh(fieldSet, i);
+				sbyte* name = Module.cyh(fieldSet, i - 1);
+				Module.ebd(maker, name);
+				Module.ebf(maker, value);
+				Module.ebe(maker, name);
+				i += 2;
+			}
+			while (i < Module.cxy(fieldSet));
+		}
+	}
+
+	/// <summary>
+	/// Auto-growing accessor over 4-byte ints, with the same rule as ToIndexListAt.
+	/// </summary>
+	public static unsafe int* IntArrayAt(cj* array, int i)
+	{
+		if (i >= *(int*)array)
+		{
+			Module.bpr(array, i + 1);
+		}
+		if (i >= *(int*)((uint)array + 4u))
+		{
+			*(int*)((uint)array + 4u) = i + 1;
+		}
+		return (int*)(i * 4 + *(int*)((uint)array + 8u));
+	}
+
+	/// <summary>
+	/// Length is read from offset 4 and text from offset 12. Texts under 8192 bytes are appended to
+	/// the staging string at offset 96 and then dqf runs; longer ones go straight to dqi, bypassing
+	/// the staging string.
+	/// </summary>
+	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, DString* s)
+	{
+		int len = *(int*)((uint)s + 4u);
+		sbyte* text = *(sbyte**)((uint)s + 12u);
+		if (len < 8192)
+		{
+			Module.bmc((DString*)((uint)builder + 96u), text, len);
+			Module.dqf(builder);
+		}
+		else
+		{
+			Module.dqi(builder, text, len);
+		}
+		return builder;
+	}
+
+	/// <summary>
+	/// Same 8192-byte split as BuilderAppend, but returns the result of dqf or dqi.
+	/// </summary>
+	public static unsafe bool BuilderWrite(DStringBuilder* builder, sbyte* s, int len)
+	{
+		if (len < 8192)
+		{
+			Module.bmc((DString*)((uint)builder + 96u), s, len);
+			return Module.dqf(builder);
+		}
+		return Module.dqi(builder, s, len);
+	}
+
+	/// <summary>
+	/// A null source or zero length returns null without allocating. Otherwise len bytes are copied
+	/// into memory from byn, and a null from byn is passed through. No terminator is added.
+	/// </summary>
+	public static unsafe sbyte* AllocatorDuplicate(CMemAllocator* allocator, sbyte* s, int len)
+	{
+		if (s != null && len != 0)
+		{
+			sbyte* copy = Module.byn(allocator, (uint)len);
+			if (copy != null)
+			{
+				Module.memmove((void*)copy, (void*)s, (uint)len);
+			}
+			return copy;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Single characters always go through the staging string and dqf.
+	/// </summary>
+	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, ushort c)
+	{
+		Module.edk((DString*)((uint)builder + 96u), (int)c);
+		Module.dqf(builder);
+		return builder;
+	}
+
+	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, sbyte c)
+	{
+		Module.byb((DString*)((uint)builder + 96u), c);
+		Module.dqf(builder);
+		return builder;
+	}
+
+	/// <summary>
+	/// s must be non-null and terminated, since strlen measures it.
+	/// </summary>
+	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, sbyte* s)
+	{
+		uint len = Module.strlen(s);
+		if ((int)len < 8192)
+		{
+			Module.bmc((DString*)((uint)builder + 96u), s, (int)len);
+			Module.dqf(builder);
+		}
+		else
+		{
+			Module.dqi(builder, s, (int)len);
+		}
+		return builder;
+	}
+
+	/// <summary>
+	/// Zeros the words at 0, 4, 8, 16 and 20, then has bpr reserve 32 entries with the set treated
+	/// as an int array.
+	/// </summary>
+	public static unsafe CXmlReader.FieldSet* FieldSetConstruct(CXmlReader.FieldSet* set)
+	{
+		*(int*)set = 0;
+		*(int*)((uint)set + 4u) = 0;
+		*(int*)((uint)set + 8u) = 0;
+		*(int*)((uint)set + 16u) = 0;
+		*(int*)((uint)set + 20u) = 0;
+		Module.bpr((cj*)set, 32);
+		return set;
+	}
+
+	/// <summary>
+	/// Starts as the empty range 0..-1.
+	/// </summary>
+	public static unsafe CXmlReader.Selection* SelectionConstruct(CXmlReader.Selection* selection)
+	{
+		*(int*)selection = 0;
+		*(int*)((uint)selection + 4u) = -1;
+		return selection;
+	}
+
+	public static unsafe int XmlReaderFieldCount(CXmlReader* reader)
+	{
+		return Module.cxy((DStringSet*)((uint)reader + 88u));
+	}
+}

@@ -1,0 +1,1631 @@
+/*
+ * Static helpers that reach into native objects by fixed byte offsets. Wide strings keep a 16-byte
+ * header just before their characters, with a reference count at header offset 12; writers must
+ * unshare and grow that buffer before touching it. The other helpers classify HTTP status codes
+ * and manage tri-state flags, growable int and pointer arrays, and a chained string hash table.
+ * They also read and write XML option values and set up critical sections. The hash helpers depend
+ * on cal having set the bucket count at offset 20 before byf is used. bwz and cas both test the
+ * same global logging state, anh.
+ */
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+
+internal partial class Module
+{
+	/// <summary>
+	/// Returns a writable character pointer with room for at least nMinBufferLength characters,
+	/// sending the string through bsm first when its buffer is shared or too small.
+	/// </summary>
+	public unsafe static ushort* bsk(ATL.z* self, int nMinBufferLength)
+	{
+		ATL.CStringData* pStringData = (ATL.CStringData*)(*(byte**)self - 16);
+		// OR-ing the two differences is negative if either one is: a reference count above 1, or a
+		// capacity below the request. Example: count 1, capacity 8, request 20 gives 0 | -12,
+		// which is negative, so bsm runs.
+		if (((1 - *(int*)((byte*)pStringData + 12) | *(int*)((byte*)pStringData + 8) - nMinBufferLength) < 0))
+		{
+			bsm(self, nMinBufferLength);
+		}
+		return *(ushort**)self;
+	}
+
+	/// <summary>
+	/// Same test as bsk, but for a target length rather than a minimum buffer size.
+	/// </summary>
+	public unsafe static ushort* bsl(ATL.z* self, int nLength)
+	{
+		ATL.CStringData* pStringData = (ATL.CStringData*)(*(byte**)self - 16);
+		if (((1 - *(int*)((byte*)pStringData + 12) | *(int*)((byte*)pStringData + 8) - nLength) < 0))
+		{
+			bsm(self, nLength);
+		}
+		return *(ushort**)self;
+	}
+
+	/// <summary>
+	/// Makes the buffer private and large enough for nLength characters, copying through bso when
+	/// it is shared and growing it in place through bsq otherwise.
+	/// </summary>
+	public unsafe static void bsm(ATL.z* self, int nLength)
+	{
+		ATL.CStringData* pStringData = (ATL.CStringData*)(*(byte**)self - 16);
+		int nGrowBy = *(int*)((byte*)pStringData + 4);
+		// The header value at offset 4 acts as a floor, so the requested size never drops below
+		// it.
+		if (nGrowBy > nLength)
+		{
+			nLength = nGrowBy;
+		}
+		if (*(int*)((byte*)pStringData + 12) > 1)
+		{
+			bso(self, nLength);
+		}
+		else
+		{
+			int nOldLength = *(int*)((byte*)pStringData + 8);
+			// Growth doubles capacities up to 1024 and adds 1024 above that, but never gives less
+			// than the request. Examples: 100 growing to hold 150 becomes 200; 100 growing to hold
+			// 500 becomes 500; 2000 becomes 3024.
+			if (nOldLength < nLength)
+			{
+				int nNewLength = nOldLength;
+				if (nNewLength > 1024)
+				{
+					nNewLength += 1024;
+				}
+				else
+				{
+					nNewLength <<= 1;
+				}
+				if (nNewLength < nLength)
+				{
+					nNewLength = nLength;
+				}
+				bsq(self, nNewLength);
+			}
+		}
+	}
+
+	/// <summary>
+	/// True when more than one owner holds the buffer, so it must not be written in place.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe static bool bsn(ATL.CStringData* pStringData)
+	{
+		return *(int*)((byte*)pStringData + 12) > 1;
+	}
+
+	/// <summary>
+	/// Passes a fixed error code to bsi.
+	/// </summary>
+	public static void bsp()
+	{
+		bsi(-2147024882);
+	}
+
+	/// <summary>
+	/// Copies nChars UTF-16 units, which is two bytes each; memmove keeps overlapping ranges
+	/// correct.
+	/// </summary>
+	public unsafe static void bsr(ushort* pchDest, ushort* pchSrc, int nChars)
+	{
+		uint nBytes = (uint)(nChars << 1);
+		memmove(pchDest, pchSrc, nBytes);
+	}
+
+	/// <summary>
+	/// Adds an owner to the shared buffer. The increment is atomic so that threads sharing the
+	/// header do not lose counts.
+	/// </summary>
+	public unsafe static void bsw(ATL.CStringData* pStringData)
+	{
+		InterlockedIncrement((int*)((byte*)pStringData + 12));
+	}
+
+	/// <summary>
+	/// Length in characters, with a null pointer counted as 0.
+	/// </summary>
+	public unsafe static int bta(ushort* psz)
+	{
+		if (psz == null)
+		{
+			return 0;
+		}
+		return (int)wcslen(psz);
+	}
+
+	/// <summary>
+	/// Copy-assignment that shares the source buffer. bsv receives the source header, and self is
+	/// pointed at the characters 16 bytes past the header it returns.
+	/// </summary>
+	[SpecialName]
+	public unsafe static ATL.o* blr(ATL.o* self, ATL.o* strSrc)
+	{
+		ATL.CStringData* pData = bsv((ATL.CStringData*)(*(byte**)strSrc - 16));
+		*(ushort**)self = (ushort*)((byte*)pData + 16);
+		return self;
+	}
+
+	[SpecialName]
+	public unsafe static ATL.z* bls(ATL.z* self, ATL.z* strSrc)
+	{
+		ATL.CStringData* pData = (ATL.CStringData*)(*(byte**)strSrc - 16);
+		*(ushort**)self = (ushort*)((byte*)bsv(pData) + 16);
+		return self;
+	}
+
+	[SpecialName]
+	public unsafe static ATL.o* blr(ATL.o* self, ushort* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+	{
+		bls((ATL.z*)self, pch, nLength, pStringMgr);
+		return self;
+	}
+
+	/// <summary>
+	/// btc, btd and bte all measure a possibly null source (null counts as length 0) and hand it to
+	/// the three-argument bte with that length.
+	/// </summary>
+	public unsafe static ATL.o* btc(ATL.o* self, ushort* pszSrc)
+	{
+		int nLength;
+		if (pszSrc == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(pszSrc);
+		}
+		bte((ATL.z*)self, pszSrc, nLength);
+		return self;
+	}
+
+	public unsafe static ATL.z* btd(ATL.z* self, ushort* pszSrc)
+	{
+		int nLength;
+		if (pszSrc == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(pszSrc);
+		}
+		bte(self, pszSrc, nLength);
+		return self;
+	}
+
+	public unsafe static void bte(ATL.z* self, ushort* pszSrc)
+	{
+		int nLength;
+		if (pszSrc == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(pszSrc);
+		}
+		bte(self, pszSrc, nLength);
+	}
+
+	/// <summary>
+	/// Returns 1 for codes 500 to 599 and for the extra code 88005, and 0 otherwise. Example: 503
+	/// gives 1, 404 gives 0.
+	/// </summary>
+	public static int btf(int er)
+	{
+		int result;
+		if ((500 <= er) && (600 > er))
+		{
+			result = 1;
+		}
+		else
+		{
+			if (er == 88005)
+			{
+				result = 1;
+			}
+			else
+			{
+				result = 0;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Like btf but limited to the 5xx range.
+	/// </summary>
+	public static int btg(int er)
+	{
+		int result;
+		if ((500 <= er) && (600 > er))
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns 1 for HTTP 401, 403 and 407 (the authentication and authorization refusals) and for
+	/// the extra code 88003.
+	/// </summary>
+	public static int bth(int er)
+	{
+		int result;
+		switch (er)
+		{
+		case 401:
+		case 403:
+		case 407:
+		case 88003:
+			result = 1;
+			break;
+		default:
+			result = 0;
+			break;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Same as bth without the extra code.
+	/// </summary>
+	public static int bti(int er)
+	{
+		int result;
+		switch (er)
+		{
+		case 401:
+		case 403:
+		case 407:
+			result = 1;
+			break;
+		default:
+			result = 0;
+			break;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Copies all seven bytes of the date: one short, then five single bytes.
+	/// </summary>
+	public unsafe static dtsFileDate* btj(dtsFileDate* self, dtsFileDate* other)
+	{
+		*(short*)((byte*)self + 0) = *(short*)((byte*)other + 0);
+		*(byte*)((byte*)self + 2) = *(byte*)((byte*)other + 2);
+		*(byte*)((byte*)self + 3) = *(byte*)((byte*)other + 3);
+		*(byte*)((byte*)self + 4) = *(byte*)((byte*)other + 4);
+		*(byte*)((byte*)self + 5) = *(byte*)((byte*)other + 5);
+		*(byte*)((byte*)self + 6) = *(byte*)((byte*)other + 6);
+		return self;
+	}
+
+	/// <summary>
+	/// btk, btl and btm zero the same seven-byte layout.
+	/// </summary>
+	[SpecialName]
+	public unsafe static DFileDate* btk(DFileDate* self)
+	{
+		*(short*)((byte*)self + 0) = 0;
+		*(byte*)((byte*)self + 2) = 0;
+		*(byte*)((byte*)self + 3) = 0;
+		*(byte*)((byte*)self + 4) = 0;
+		*(byte*)((byte*)self + 5) = 0;
+		*(byte*)((byte*)self + 6) = 0;
+		return self;
+	}
+
+	[SpecialName]
+	public unsafe static dtsFileDate* btl(dtsFileDate* self)
+	{
+		*(short*)((byte*)self + 0) = 0;
+		*(byte*)((byte*)self + 2) = 0;
+		*(byte*)((byte*)self + 3) = 0;
+		*(byte*)((byte*)self + 4) = 0;
+		*(byte*)((byte*)self + 5) = 0;
+		*(byte*)((byte*)self + 6) = 0;
+		return self;
+	}
+
+	public unsafe static void btm(dtsFileDate* self)
+	{
+		*(short*)((byte*)self + 0) = 0;
+		*(byte*)((byte*)self + 2) = 0;
+		*(byte*)((byte*)self + 3) = 0;
+		*(byte*)((byte*)self + 4) = 0;
+		*(byte*)((byte*)self + 5) = 0;
+		*(byte*)((byte*)self + 6) = 0;
+	}
+
+	[SpecialName]
+	public unsafe static CSFilename* bts(CSFilename* self, ushort* s)
+	{
+		blr((ATL.o*)self, s);
+		return self;
+	}
+
+	/// <summary>
+	/// Runs btu first unless s starts with '/' or '\\', then appends s. s must not be null, because
+	/// its first character is read.
+	/// </summary>
+	public unsafe static void btt(CSFilename* self, ushort* s)
+	{
+		ushort wc = *s;
+		switch (wc)
+		{
+		case 47:
+		case 92:
+			break;
+		default:
+			btu(self);
+			break;
+		}
+		int nLength = (int)wcslen(s);
+		bte((ATL.z*)self, s, nLength);
+	}
+
+	public unsafe static ATL.o* btc(ATL.o* self, ushort ch)
+	{
+		btv((ATL.z*)self, ch);
+		return self;
+	}
+
+	public unsafe static ATL.z* btd(ATL.z* self, ushort ch)
+	{
+		btv(self, ch);
+		return self;
+	}
+
+	/// <summary>
+	/// Treats pv as a resource id when its upper 16 bits are zero. It returns true for any such id,
+	/// even when no module holds it and nothing is loaded. Null and real pointers return false.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe static bool btx(ATL.o* self, void* pv)
+	{
+		bool result = false;
+		if (pv != null)
+		{
+			if (((uint)pv & 4294901760u) == 0)
+			{
+				uint nID = (ushort)(uint)pv;
+				HINSTANCE__* hInstance = bua(nID, 0);
+				if (hInstance != null)
+				{
+					bty(self, hInstance, nID);
+				}
+				result = true;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns 0 when bua finds no module for nID, and otherwise the result of loading from that
+	/// module.
+	/// </summary>
+	public unsafe static int bty(ATL.o* self, uint nID)
+	{
+		HINSTANCE__* hInstance = bua(nID, 0);
+		int result;
+		if (hInstance == null)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = bty(self, hInstance, nID);
+		}
+		return result;
+	}
+
+	public unsafe static HINSTANCE__* btz(uint nID)
+	{
+		return bua(nID, 0);
+	}
+
+	/// <summary>
+	/// String resources are stored in blocks of 16, so the block name is (id &gt;&gt; 4) + 1.
+	/// Example: id 37 is found in block 3.
+	/// </summary>
+	public unsafe static ATL.ATLSTRINGRESOURCEIMAGE* bub(HINSTANCE__* hInstance, uint id, ushort wLanguage)
+	{
+		HRSRC__* hResource = FindResourceExW(hInstance, 6u, (ushort)((id >> 4) + 1), wLanguage);
+		ATL.ATLSTRINGRESOURCEIMAGE* result;
+		if (hResource == null)
+		{
+			result = null;
+		}
+		else
+		{
+			result = buc(hInstance, hResource, id);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Same lookup without a language. FindResourceW takes the name before the type, the reverse of
+	/// FindResourceExW.
+	/// </summary>
+	public unsafe static ATL.ATLSTRINGRESOURCEIMAGE* bub(HINSTANCE__* hInstance, uint id)
+	{
+		HRSRC__* Resource = FindResourceW(hInstance, (ushort)((id >> 4) + 1), 6u);
+		ATL.ATLSTRINGRESOURCEIMAGE* result;
+		if (Resource == null)
+		{
+			result = null;
+		}
+		else
+		{
+			result = buc(hInstance, Resource, id);
+		}
+		return result;
+	}
+
+	public unsafe static int bud(ushort* pszSrc, int nLength)
+	{
+		return nLength;
+	}
+
+	public static uint bui()
+	{
+		return 3u;
+	}
+
+	/// <summary>
+	/// Forwards to InterlockedExchange on the same slot and returns the value it held before.
+	/// </summary>
+	public unsafe static void* InterlockedExchangePointer(void** pp, void* pNew)
+	{
+		return InterlockedExchange((int*)pp, pNew);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe static bool strIsBlank(ushort* p)
+	{
+		if (p != null)
+		{
+			ushort c = *p;
+			if (c != 0)
+			{
+				// A first character above 32 cannot be whitespace, so the loop is skipped.
+				if (c <= 32u)
+				{
+					while (true)
+					{
+						if (c > 32u)
+						{
+							return false;
+						}
+						bool isSpace = (c == 32) || ((9u <= c) && (c <= 13u));
+						if (!isSpace)
+						{
+							return false;
+						}
+						p += 1;
+						c = *p;
+						if (c == 0)
+						{
+							return true;
+						}
+					}
+				}
+				return false;
+			}
+		}
+		return true;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public static bool _IsSpace(ushort c)
+	{
+		bool result;
+		if (c <= 32u)
+		{
+			int isSpace;
+			if (c == 32)
+			{
+				isSpace = 1;
+			}
+			else if ((9u <= c) && (c <= 13u))
+			{
+				isSpace = 1;
+			}
+			else
+			{
+				isSpace = 0;
+			}
+			result = (isSpace != 0);
+		}
+		else
+		{
+			result = false;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns the number of characters the formatted text needs, without the terminator, so a
+	/// buffer can be sized before bun writes into it.
+	/// </summary>
+	public unsafe static int bum(ushort* pszFormat, sbyte* args)
+	{
+		return _vscwprintf(pszFormat, args);
+	}
+
+	public unsafe static int bun(ushort* pszBuffer, ushort* pszFormat, sbyte* args)
+	{
+		return vswprintf(pszBuffer, pszFormat, args);
+	}
+
+	public unsafe static void buo(CAbortChecker* self)
+	{
+		*(int*)((byte*)self + 12) = 1;
+	}
+
+	public unsafe static void bup(HttpReader.CSpider* self, dtsErrorInfo* p)
+	{
+		*(void**)((byte*)self + 1424) = p;
+	}
+
+	/// <summary>
+	/// Looks for '#'. When one is found, its index is passed to csx so the text from there can be
+	/// cut. Example: "a/b#c" gives index 3.
+	/// </summary>
+	public unsafe static void bvb(DUrl* self)
+	{
+		int anchorPos = cst((DString*)self, (sbyte)35);
+		if (anchorPos > -1)
+		{
+			csx((DString*)self, anchorPos);
+		}
+	}
+
+	public unsafe static ushort* bvc(DWString* self)
+	{
+		return *(ushort**)self;
+	}
+
+	/// <summary>
+	/// DFlag holds two ints: offset 0 records whether a value was set, and offset 4 holds that
+	/// value. This returns 1 only for a flag that was set to false; an unset flag returns 0.
+	/// </summary>
+	public unsafe static int bvd(DFlag* self)
+	{
+		int result;
+		if ((*(int*)self != 0) && (*(int*)((byte*)self + 4) == 0))
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Marks the flag as set and stores whether v is nonzero, then returns v unchanged.
+	/// </summary>
+	public unsafe static int bve(DFlag* self, int v)
+	{
+		if (v != 0)
+		{
+			*(int*)self = 1;
+			*(int*)((byte*)self + 4) = 1;
+		}
+		else
+		{
+			*(int*)self = 1;
+			*(int*)((byte*)self + 4) = 0;
+		}
+		return v;
+	}
+
+	public unsafe static int bvf(DFlag* self)
+	{
+		*(int*)self = 1;
+		*(int*)((byte*)self + 4) = 1;
+		return 1;
+	}
+
+	public unsafe static int bvg(DFlag* self)
+	{
+		*(int*)self = 1;
+		*(int*)((byte*)self + 4) = 0;
+		return 0;
+	}
+
+	/// <summary>
+	/// Reports only whether a value was set, not what the value is.
+	/// </summary>
+	public unsafe static int bvh(DFlag* self)
+	{
+		return *(int*)self;
+	}
+
+	public unsafe static sbyte* bvi(DUrl* self)
+	{
+		return *(sbyte**)((byte*)self + 12);
+	}
+
+	public unsafe static int bvj(CUrlIterator* self)
+	{
+		return *(int*)((byte*)self + 52);
+	}
+
+	/// <summary>
+	/// bvk and bvl return the flag to the unset state.
+	/// </summary>
+	[SpecialName]
+	public unsafe static DFlag* bvk(DFlag* self)
+	{
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+		return self;
+	}
+
+	public unsafe static void bvl(DFlag* self)
+	{
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+	}
+
+	public unsafe static int bvm(DFilename* self)
+	{
+		return bvm(*(sbyte**)((byte*)self + 12));
+	}
+
+	/// <summary>
+	/// Replaces every byte equal to from with to, across the stored length at offset 4. Embedded
+	/// zeros inside that length are included. Example: "a\0b" with from 0 and to ',' becomes "a,b".
+	/// </summary>
+	public unsafe static void bvn(DString* self, sbyte from, sbyte to)
+	{
+		sbyte* ptr = *(sbyte**)((byte*)self + 12);
+		int stop = (int)ptr + *(int*)((byte*)self + 4);
+		sbyte* p;
+		if (from == 0)
+		{
+			p = ptr;
+			if ((uint)p < (uint)stop)
+			{
+				do
+				{
+					if (*p == 0)
+					{
+						*p = to;
+					}
+					p = (sbyte*)((byte*)p + 1);
+				} while ((uint)p < (uint)stop);
+			}
+		}
+		else
+		{
+			p = ptr;
+			if ((uint)p < (uint)stop)
+			{
+				do
+				{
+					if (*p == from)
+					{
+						*p = to;
+					}
+					p = (sbyte*)((byte*)p + 1);
+				} while ((uint)p < (uint)stop);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Bounds-checked element pointer. An index outside 0 up to the count at offset 4 gives the
+	/// first element instead. Example: count 3 and i = 5 returns element 0.
+	/// </summary>
+	public unsafe static int* bvq(cj* self, int i)
+	{
+		int* result;
+		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
+		{
+			result = (int*)(*(byte**)((byte*)self + 8) + i * 4);
+		}
+		else
+		{
+			result = *(int**)((byte*)self + 8);
+		}
+		return result;
+	}
+
+	public unsafe static void bvu(HttpReader.CWebFilter* self, int v)
+	{
+		*(int*)((byte*)self + 644) = v;
+	}
+
+	public unsafe static void bvv(HttpReader.CWebFilter* self, HttpReader.CHttpReader* pReader)
+	{
+		*(HttpReader.CHttpReader**)((byte*)self + 352) = pReader;
+	}
+
+	public unsafe static void bvw(HttpReader.CWebFilter* self, DStringSet* s)
+	{
+		dze((CFilenameFilter*)((byte*)self + 500), s);
+	}
+
+	public unsafe static void bvx(HttpReader.CWebFilter* self, DStringSet* f)
+	{
+		dzk((CFilenameFilter*)((byte*)self + 356), f);
+	}
+
+	public unsafe static void bvy(HttpReader.CWebFilter* self, DStringSet* f)
+	{
+		dze((CFilenameFilter*)((byte*)self + 356), f);
+	}
+
+	/// <summary>
+	/// Clears the list at offset 188 and both filename filters.
+	/// </summary>
+	public unsafe static void bvz(HttpReader.CWebFilter* self)
+	{
+		bwa((ci*)((byte*)self + 188));
+		bwb((CFilenameFilter*)((byte*)self + 356));
+		bwb((CFilenameFilter*)((byte*)self + 500));
+	}
+
+	/// <summary>
+	/// A filter holds three 40-byte string sets, and each one is cleared.
+	/// </summary>
+	public unsafe static void bwb(CFilenameFilter* self)
+	{
+		cxx((DStringSet*)self);
+		cxx((DStringSet*)((byte*)self + 40));
+		cxx((DStringSet*)((byte*)self + 80));
+	}
+
+	/// <summary>
+	/// Resets the field at offset 212 to -1, empties the list, then clears its hash table at offset
+	/// 24.
+	/// </summary>
+	public unsafe static void bwe(HttpReader.CCrawlList* self)
+	{
+		*(int*)((byte*)self + 212) = -1;
+		brk((cj*)self);
+		bwf((CStringHashTable*)((byte*)self + 24));
+	}
+
+	/// <summary>
+	/// Empties both node arrays at 28 and 72, shrinking them only when their byte at offset 40 is
+	/// set. The setting at offset 28 of the allocator at 116 is saved before bwl and written back
+	/// before bwq, so the reset keeps it.
+	/// </summary>
+	public unsafe static void bwf(CStringHashTable* self)
+	{
+		CStringHashTable* p28 = (CStringHashTable*)((byte*)self + 28);
+		*(int*)((byte*)p28 + 12) = 0;
+		if (*((byte*)p28 + 40) != 0)
+		{
+			bwi((cf*)p28, 0);
+		}
+		CStringHashTable* p72 = (CStringHashTable*)((byte*)self + 72);
+		*(int*)((byte*)p72 + 12) = 0;
+		if (*((byte*)p72 + 40) != 0)
+		{
+			bwi((cf*)p72, 0);
+		}
+		CStringHashTable* p116 = (CStringHashTable*)((byte*)self + 116);
+		uint hashTableSize = *(uint*)((byte*)p116 + 28);
+		bwl((CMemAllocator*)p116);
+		*(int*)((byte*)p116 + 28) = (int)hashTableSize;
+		bwq((CMemAllocator*)p116);
+	}
+
+	public unsafe static void bwg(cf* self)
+	{
+		*(int*)((byte*)self + 12) = 0;
+		if (*((byte*)self + 40) != 0)
+		{
+			bwi(self, 0);
+		}
+	}
+
+	public unsafe static void bwh(cf* self)
+	{
+		bwi(self, 0);
+	}
+
+	public unsafe static void bwj(CMemAllocator* self)
+	{
+		uint hashTableSize = *(uint*)((byte*)self + 28);
+		bwl(self);
+		*(int*)((byte*)self + 28) = (int)hashTableSize;
+		bwq(self);
+	}
+
+	public unsafe static void bwk(CMemAllocator* self, uint v)
+	{
+		bwl(self);
+		*(int*)((byte*)self + 28) = (int)v;
+		bwq(self);
+	}
+
+	public unsafe static int bwm(ck* self)
+	{
+		return *(int*)((byte*)self + 4);
+	}
+
+	/// <summary>
+	/// Same bounds rule as bvq, for a pointer array.
+	/// </summary>
+	public unsafe static sbyte** bwn(ck* self, int i)
+	{
+		sbyte** result;
+		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
+		{
+			result = (sbyte**)(*(byte**)((byte*)self + 8) + i * 4);
+		}
+		else
+		{
+			result = *(sbyte***)((byte*)self + 8);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Write access that grows the array. Capacity at offset 0 is raised with bpt, and the count is
+	/// extended to i + 1. Example: capacity 4, count 2 and i = 6 lead to bpt(7) and a count of 7.
+	/// </summary>
+	public unsafe static sbyte** bwo(ck* self, int i)
+	{
+		if (i >= *(int*)self)
+		{
+			bpt(self, i + 1);
+		}
+		if (i >= *(int*)((byte*)self + 4))
+		{
+			*(int*)((byte*)self + 4) = i + 1;
+		}
+		return (sbyte**)(*(byte**)((byte*)self + 8) + i * 4);
+	}
+
+	public unsafe static void bws(HttpReader.CHttpReader* self, int v)
+	{
+		*(int*)((byte*)self + 616) = v;
+	}
+
+	public unsafe static DString256* bwy(DString256* self, sbyte* s)
+	{
+		csm((DString*)self, s);
+		return self;
+	}
+
+	/// <summary>
+	/// Logs the two ints at offsets 0 and 16 through crl only when anh exists and its byte at
+	/// offset 578 is nonzero.
+	/// </summary>
+	public unsafe static void bwz(CLogFunction* self)
+	{
+		int isLogging;
+		if (anh != null && *((byte*)anh + 578) != 0)
+		{
+			isLogging = 1;
+		}
+		else
+		{
+			isLogging = 0;
+		}
+		if ((byte)isLogging != 0)
+		{
+			crl(anh, *(int*)self, *(int*)((byte*)self + 16));
+		}
+	}
+
+	public unsafe static void bxa(HttpReader.CHttpReader* self, HttpReader.CHttpConnectSpec* spec)
+	{
+		bjf((HttpReader.CHttpConnectSpec*)((byte*)self + 440), spec);
+	}
+
+	/// <summary>
+	/// Releases the data block, if there is one, and zeroes the pointer, capacity and count, so a
+	/// second call does nothing more.
+	/// </summary>
+	public unsafe static void bxb(cj* self)
+	{
+		uint data = *(uint*)((byte*)self + 8);
+		if (data != 0)
+		{
+			ecb(data);
+			*(int*)((byte*)self + 8) = 0;
+		}
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+	}
+
+	/// <summary>
+	/// Zeroes the fields at 0, 4, 8, 16 and 20, then reserves at least one slot. A size of 0 or
+	/// less becomes 1.
+	/// </summary>
+	[SpecialName]
+	public unsafe static cj* bxe(cj* self, int aSize)
+	{
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+		*(int*)((byte*)self + 8) = 0;
+		*(int*)((byte*)self + 16) = 0;
+		*(int*)((byte*)self + 20) = 0;
+		if (aSize < 1)
+		{
+			aSize = 1;
+		}
+		bpr(self, aSize);
+		return self;
+	}
+
+	public unsafe static int bxf(CUrlIterator* self)
+	{
+		return *(int*)((byte*)self + 48);
+	}
+
+	/// <summary>
+	/// Looks up node iItem in the array at offset 72 and returns its int at offset 8. A negative
+	/// index or a missing node gives 0.
+	/// </summary>
+	public unsafe static int bxg(CStringHashTable* self, int iItem)
+	{
+		int result;
+		if (iItem < 0)
+		{
+			result = 0;
+		}
+		else
+		{
+			CStringHashTable.HashNode* node = *bxh((cf*)((byte*)self + 72), iItem);
+			if (node != null)
+			{
+				result = *(int*)((byte*)node + 8);
+			}
+			else
+			{
+				result = 0;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Writes the bytes of s without its terminator. A null s writes nothing.
+	/// </summary>
+	public unsafe static void bxj(CWriter* self, sbyte* s)
+	{
+		int nBytes;
+		if (s != null)
+		{
+			nBytes = (int)strlen(s);
+		}
+		else
+		{
+			nBytes = 0;
+		}
+		bxj(self, (void*)s, nBytes);
+	}
+
+	public unsafe static int sstrlen(sbyte* s)
+	{
+		int result;
+		if (s != null)
+		{
+			result = (int)strlen(s);
+		}
+		else
+		{
+			result = 0;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Uses the hash table's current item count, at offset 84, as the third argument to byl.
+	/// </summary>
+	public unsafe static void bxm(CStringHashTable* self, sbyte* s)
+	{
+		byl(self, s, *(int*)((byte*)self + 84));
+	}
+
+	public unsafe static sbyte* bxo(DUtf8StringFromUiString* self)
+	{
+		return *(sbyte**)((byte*)self + 12);
+	}
+
+	[SpecialName]
+	public unsafe static CFileException* bxp(CFileException* self)
+	{
+		csb((DString*)self, 1023);
+		return self;
+	}
+
+	public unsafe static CSFilename* bsb(CSFilename* self, ushort* s)
+	{
+		int nLength;
+		if (s == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(s);
+		}
+		bsf((ATL.z*)self, s, nLength);
+		return self;
+	}
+
+	/// <summary>
+	/// Returns the string at offset 4 of node iItem, or null, under the same rules as bxg.
+	/// </summary>
+	public unsafe static sbyte* bxu(CStringHashTable* self, int iItem)
+	{
+		sbyte* result;
+		if (iItem < 0)
+		{
+			result = null;
+		}
+		else
+		{
+			CStringHashTable.HashNode* pHN = *bxh((cf*)((byte*)self + 72), iItem);
+			if (pHN != null)
+			{
+				result = *(sbyte**)((byte*)pHN + 4);
+			}
+			else
+			{
+				result = null;
+			}
+		}
+		return result;
+	}
+
+	public unsafe static int bxv(CStringHashTable* self)
+	{
+		return *(int*)((byte*)self + 84);
+	}
+
+	public unsafe static int bxw(cf* self)
+	{
+		return *(int*)((byte*)self + 12);
+	}
+
+	public unsafe static int bxy(DString* self)
+	{
+		return *(int*)((byte*)self + 4);
+	}
+
+	public unsafe static DString* bmb(DString* self, sbyte c)
+	{
+		byb(self, c);
+		return self;
+	}
+
+	public unsafe static ATL.o* bsc(ATL.o* self, ushort* pszSrc)
+	{
+		int nLength;
+		if (pszSrc == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(pszSrc);
+		}
+		bsf((ATL.z*)self, pszSrc, nLength);
+		return self;
+	}
+
+	public unsafe static ATL.z* bsd(ATL.z* self, ushort* pszSrc)
+	{
+		int nLength;
+		if (pszSrc == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(pszSrc);
+		}
+		bsf(self, pszSrc, nLength);
+		return self;
+	}
+
+	public unsafe static void bsf(ATL.z* self, ushort* pszSrc)
+	{
+		int nLength;
+		if (pszSrc == null)
+		{
+			nLength = 0;
+		}
+		else
+		{
+			nLength = (int)wcslen(pszSrc);
+		}
+		bsf(self, pszSrc, nLength);
+	}
+
+	public unsafe static void bye(DString* self)
+	{
+		Ascii_strlwr(*(sbyte**)((byte*)self + 12));
+	}
+
+	/// <summary>
+	/// Lowercases A to Z in place and leaves every other byte unchanged, including non-ASCII bytes.
+	/// </summary>
+	public unsafe static void Ascii_strlwr(sbyte* s)
+	{
+		sbyte c = *s;
+		sbyte ch;
+		if (c != 0)
+		{
+			do
+			{
+				if (c >= 65 && c <= 90)
+				{
+					ch = (sbyte)(c + 32);
+				}
+				else
+				{
+					ch = c;
+				}
+				*s = ch;
+				s = (sbyte*)((byte*)s + 1);
+				c = *s;
+			}
+			while (c != 0);
+		}
+	}
+
+	public static sbyte AsciiToLower(sbyte ch)
+	{
+		sbyte result;
+		if (ch >= 65 && ch <= 90)
+		{
+			result = (sbyte)(ch + 32);
+		}
+		else
+		{
+			result = ch;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Bucket index: the hash of s modulo the bucket count at offset 20, which cal must have set.
+	/// </summary>
+	public unsafe static int byf(CStringHashTable* self, sbyte* s)
+	{
+		return (int)(byg((byte*)s) % *(uint*)((byte*)self + 20));
+	}
+
+	/// <summary>
+	/// Shifts each byte in four bits. Whenever the top four bits fill, they are XOR-ed back in 24
+	/// bits lower and then cleared, so the result stays under 2^28. Example: "ab" gives 97, then
+	/// 97*16 + 98 = 1650.
+	/// </summary>
+	public unsafe static uint byg(byte* name)
+	{
+		uint h = 0u;
+		byte c = *name;
+		if (c != 0)
+		{
+			do
+			{
+				h = h * 16 + c;
+				name = (byte*)((byte*)name + 1);
+				uint g = h & 4026531840u;
+				if (g != 0)
+					h ^= g >> 24;
+				h &= ~g;
+				c = *name;
+			}
+			while (c != 0);
+		}
+		return h;
+	}
+
+	/// <summary>
+	/// Walks the chain through the next pointer at offset 12 and returns the first node whose key
+	/// at offset 0 matches s exactly, or null.
+	/// </summary>
+	public unsafe static CStringHashTable.HashNode* byh(CStringHashTable* self, CStringHashTable.HashNode* n, sbyte* s)
+	{
+		while (n != null)
+		{
+			if (strcmp(*(sbyte**)n, s) == 0)
+			{
+				return n;
+			}
+			n = *(CStringHashTable.HashNode**)((byte*)n + 12);
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Copies s into allocator memory with room for the terminator. A null s or a failed allocation
+	/// returns null, and an empty s gets a one-byte buffer.
+	/// </summary>
+	public unsafe static sbyte* byt(CMemAllocator* self, sbyte* s)
+	{
+		sbyte* result;
+		if (s == null)
+		{
+			result = null;
+		}
+		else
+		{
+			void* newPtr;
+			int length = (int)strlen(s);
+			newPtr = byn(self, (uint)(length + 1));
+			if (newPtr != null)
+			{
+				if (length != 0)
+				{
+					memmove(newPtr, s, (uint)length);
+				}
+				*(sbyte*)((byte*)newPtr + length) = 0;
+			}
+			result = (sbyte*)newPtr;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Slot pointer for index i. Inside the count, the first slots (below the value at offset 8)
+	/// are reached straight from the base pointer and later ones through bxh. Outside the count,
+	/// the array grows to i + 1.
+	/// </summary>
+	public unsafe static CStringHashTable.HashNode** byu(cf* self, int i)
+	{
+		bool inRange;
+		if ((i >= 0) && (i < *(int*)((byte*)self + 12)))
+		{
+			inRange = true;
+		}
+		else
+		{
+			inRange = false;
+		}
+		CStringHashTable.HashNode** result;
+		if (inRange)
+		{
+			if (i < *(int*)((byte*)self + 8))
+				result = (CStringHashTable.HashNode**)(*(byte**)self + i * 4);
+			else
+				result = bxh(self, i);
+		}
+		else
+		{
+			if (i >= *(int*)((byte*)self + 4))
+				bpv(self, i + 1);
+			if (i >= *(int*)((byte*)self + 12))
+				*(int*)((byte*)self + 12) = i + 1;
+			result = bxh(self, i);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Appends *v and returns its new index, or -1 if growth fails. Example: with count 5, the node
+	/// is stored at index 5 and 5 is returned.
+	/// </summary>
+	public unsafe static int byv(cf* self, CStringHashTable.HashNode** v)
+	{
+		int result;
+		if (bpv(self, *(int*)((byte*)self + 12) + 1))
+		{
+			*(int*)((byte*)self + 12) += 1;
+			int num = *(int*)((byte*)self + 12);
+			*bxh(self, num - 1) = *v;
+			result = *(int*)((byte*)self + 12) - 1;
+		}
+		else
+		{
+			result = -1;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Opens the file in the stream at offset 216, returning -1 if that fails. Otherwise it
+	/// attaches the stream's reader to this buffer and returns 0.
+	/// </summary>
+	public unsafe static int bzd(CInputFileBuffer* self, sbyte* filename)
+	{
+		int result = chv((CFileInputStream*)((byte*)self + 216), filename);
+		int status;
+		if (result == -1)
+			status = -1;
+		else
+		{
+			chj((CInputStreamBuffer*)self, djr((dtsInputStreamReader*)((byte*)self + 216)), 0);
+			status = 0;
+		}
+		return status;
+	}
+
+	public unsafe static ushort* bze(ATL.z* self)
+	{
+		return *(ushort**)self;
+	}
+
+	public unsafe static int bzh(CReader* self)
+	{
+		return 1;
+	}
+
+	public unsafe static uint bzj(CReader* self)
+	{
+		return *(uint*)((byte*)self + 20);
+	}
+
+	/// <summary>
+	/// Position: the uint at offset 16 plus the 64-bit base at offset 40. Example: 100 + 4096 =
+	/// 4196.
+	/// </summary>
+	public unsafe static long bzk(CInputStreamBuffer* self)
+	{
+		return *(uint*)((byte*)self + 16) + *(long*)((byte*)self + 40);
+	}
+
+	public unsafe static int bzl(CInputStreamBuffer* self)
+	{
+		return dka((dtsInputStreamReader*)((byte*)self + 52), 1000u);
+	}
+
+	public unsafe static int bzq(CWriterToFile* self)
+	{
+		return ckx((DFile*)((byte*)self + 32));
+	}
+
+	public unsafe static int bzt(CWriter* self)
+	{
+		return 1;
+	}
+
+	public unsafe static void bzu(CWriter* self)
+	{
+		bxl(self);
+	}
+
+	public unsafe static void bzw(CStringHashTable* self, int v)
+	{
+		*(int*)((byte*)self + 24) = v;
+	}
+
+	/// <summary>
+	/// Same release as bxb, for the pointer array.
+	/// </summary>
+	public unsafe static void caf(ck* self)
+	{
+		uint data = *(uint*)((byte*)self + 8);
+		if (data != 0)
+		{
+			ecb(data);
+			*(int*)((byte*)self + 8) = 0;
+		}
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+	}
+
+	/// <summary>
+	/// Pointer-array form of bxe, reserving through bpt.
+	/// </summary>
+	[SpecialName]
+	public unsafe static ck* caj(ck* self, int aSize)
+	{
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+		*(int*)((byte*)self + 8) = 0;
+		*(int*)((byte*)self + 16) = 0;
+		*(int*)((byte*)self + 20) = 0;
+		if (aSize < 1)
+		{
+			aSize = 1;
+		}
+		bpt(self, aSize);
+		return self;
+	}
+
+	/// <summary>
+	/// Sets up the table with a fixed default bucket count.
+	/// </summary>
+	public unsafe static void cak(CStringHashTable* self)
+	{
+		cal(self, 256019);
+	}
+
+	/// <summary>
+	/// Stores the bucket count and empties both node arrays with their offset-40 flag set. Writing
+	/// null at index nItems then grows the bucket array to nItems + 1 slots.
+	/// </summary>
+	public unsafe static void cal(CStringHashTable* self, int nItems)
+	{
+		*(int*)((byte*)self + 20) = nItems;
+		CStringHashTable* hashTable = (CStringHashTable*)((byte*)self + 28);
+		*((byte*)hashTable + 40) = 1;
+		*(int*)((byte*)hashTable + 12) = 0;
+		bwi((cf*)hashTable, 0);
+		CStringHashTable* exists = (CStringHashTable*)((byte*)self + 72);
+		*((byte*)exists + 40) = 1;
+		*(int*)((byte*)exists + 12) = 0;
+		bwi((cf*)exists, 0);
+		*byu((cf*)hashTable, nItems) = null;
+	}
+
+	/// <summary>
+	/// Sets the flag at offset 40 and empties the array, calling bwi as well when the flag is true.
+	/// </summary>
+	public unsafe static void cam(cf* self, [MarshalAs(UnmanagedType.U1)] bool v)
+	{
+		*(bool*)((byte*)self + 40) = v;
+		*(int*)((byte*)self + 12) = 0;
+		if (v)
+		{
+			bwi(self, 0);
+		}
+	}
+
+	public unsafe static void can(DCriticalSection* self)
+	{
+		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)self);
+	}
+
+	[SpecialName]
+	public unsafe static DCriticalSection* cao(DCriticalSection* self)
+	{
+		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)self);
+		return self;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe static bool cas()
+	{
+		int isLogging;
+		if (anh != null && *((byte*)anh + 578) != 0)
+		{
+			isLogging = 1;
+		}
+		else
+		{
+			isLogging = 0;
+		}
+		return (byte)isLogging != 0;
+	}
+
+	/// <summary>
+	/// Finds name in the subset and reads its text. Any nonzero atoi value gives true, so "12" is
+	/// true while "0" and "yes" are false. Returns 0 on success, or -1 with value untouched.
+	/// </summary>
+	public unsafe static int cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, bool* value)
+	{
+		int idx = eax(self, name, subset);
+		sbyte* text;
+		int result;
+		if ((idx >= 0) && 
+			((text = cyh((DStringSet*)((byte*)self + 128), idx)) != null))
+		{
+			*(sbyte*)value = (sbyte)(atoi(text) != 0 ? 1 : 0);
+			result = 0;
+		}
+		else
+			result = -1;
+		return result;
+	}
+
+	/// <summary>
+	/// Returns the raw text for the field, or null when the name is absent.
+	/// </summary>
+	public unsafe static sbyte* cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName)
+	{
+		int idx = eax(self, fieldName, subset);
+		sbyte* result;
+		if (idx < 0)
+		{
+			result = null;
+		}
+		else
+		{
+			result = cyh((DStringSet*)((byte*)self + 128), idx);
+		}
+		return result;
+	}
+
+	public unsafe static int cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, int* value)
+	{
+		int idx = eax(self, name, subset);
+		sbyte* text;
+		int result;
+		if ((idx >= 0) && 
+			((text = cyh((DStringSet*)((byte*)self + 128), idx)) != null))
+		{
+			*value = atoi(text);
+			result = 0;
+		}
+		else
+			result = -1;
+		return result;
+	}
+
+	/// <summary>
+	/// Like the int overload of cat, but parses with atol.
+	/// </summary>
+	public unsafe static int edd(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName, int* value)
+	{
+		int idx = eax(self, fieldName, subset);
+		sbyte* text;
+		int result;
+		if ((idx < 0) || 
+			((text = cyh((DStringSet*)((byte*)self + 128), idx)) == null))
+			result = -1;
+		else
+		{
+			*value = atol(text);
+			result = 0;
+		}
+		return result;
+	}
+   
+	/// <summary>
+	/// Writes a bool as 1 or 0, matching how cat reads it back.
+	/// </summary>
+	public unsafe static void cau(CXmlMaker* self, sbyte* name, [MarshalAs(UnmanagedType.U1)] bool value)
+	{
+		ede(self, name, value ? 1 : 0);
+	}
+
+	public unsafe static void cau(CXmlMaker* self, sbyte* name, int value)
+	{
+		ede(self, name, value);
+	}
+
+	public unsafe static void cav(uint dwExceptionCode, uint dwExceptionFlags)
+	{
+		RaiseException(dwExceptionCode, dwExceptionFlags, 0u, null);
+	}
+
+	/// <summary>
+	/// Returns 0 on success. If initialization raises an exception, the exception code decides
+	/// which of two failure results is returned.
+	/// </summary>
+	public unsafe static int cax(ATL.CComCriticalSection* self)
+	{
+		int hr = 0;
+		try
+		{
+			InitializeCriticalSection((_RTL_CRITICAL_SECTION*)self);
+		}
+		catch
+		{
+			if (-1073741801 != Marshal.GetExceptionCode())
+				hr = -2147467259;
+			else
+				hr = -2147024882;
+		}
+		return hr;
+	}
+
+	public unsafe static int cay(ATL.CComCriticalSection* self)
+	{
+		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)self);
+		return 0;
+	}
+
+	/// <summary>
+	/// Returns the module handle stored at offset 4.
+	/// </summary>
+	public unsafe static HINSTANCE__* caz(ATL.CAtlBaseModule* self)
+	{
+		return *(HINSTANCE__**)((byte*)self + 4);
+	}
+}

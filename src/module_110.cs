@@ -1,0 +1,988 @@
+/*
+ * Gates debug output on the shared logger Module.anh and forwards messages to it. It keeps
+ * interlocked counters per logger and per thread, and supplies C-style string routines over byte
+ * and 16-bit character buffers. DString is read through raw offsets: length at 4, capacity at 8
+ * and the text pointer at 12, with pointers held as 32-bit ints. DWString keeps its pointer at 0
+ * and its length in characters at 4. Most DString routines edit the text in place and then rewrite
+ * the length field, and every logging wrapper rechecks byte 578 of the logger on each call.
+ */
+using System;
+using System.Runtime.InteropServices;
+
+internal partial class Module
+{
+  /// <summary>
+  /// Runs in a fixed order. It does nothing when byte 580 is zero, always calls cqh next, and stops
+  /// if byte 578 is set afterwards. Only then does it read the pointer at offset 544 and pass it to
+  /// cqo with byte 577 as the flag, provided strIsBlank does not report it blank.
+  /// </summary>
+  public static unsafe void cql(DLogger* a)
+  {
+    if (*((byte*) a + 580) == 0)
+      return;
+    Module.cqh(a);
+    if (*((byte*) a + 578) != 0)
+      return;
+    int name = *(int*) ((byte*) a + 544);
+    if (!Module.strIsBlank((sbyte*) name))
+      Module.cqo(a, (sbyte*) name, *((byte*) a + 577) != 0);
+  }
+
+  /// <summary>
+  /// Clears byte 578, the same byte every crc wrapper tests before forwarding a message, so those
+  /// wrappers stay silent until it is set again.
+  /// </summary>
+  public static unsafe void cqm(DLogger* a) => *((sbyte*) a + 578) = (sbyte) 0;
+
+  public static unsafe void cqp(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 579) = v;
+
+  public static unsafe void cqq(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 576) = v;
+
+  /// <summary>
+  /// Returns 1 for every logger, whatever its state.
+  /// </summary>
+  public static unsafe int cqt(DLogger* a) => 1;
+
+  /// <summary>
+  /// Uses an interlocked increment on the int at offset 4 so concurrent threads never lose an
+  /// update; cqv is its matching decrement.
+  /// </summary>
+  public static unsafe void cqu(DLogger* a)
+  {
+    Module.InterlockedIncrement((int*) ((byte*) a + 4));
+  }
+
+  public static unsafe void cqv(DLogger* a)
+  {
+    Module.InterlockedDecrement((int*) ((byte*) a + 4));
+  }
+
+  public static unsafe void crb(DLogger* a, sbyte* folder, sbyte* filter)
+  {
+  }
+
+  /// <summary>
+  /// Each crc overload forwards only when Module.anh is non-null and its byte 578 is nonzero, so
+  /// calls cost one check when logging is off.
+  /// </summary>
+  public static unsafe void crc(sbyte* s, sbyte* a, sbyte* b)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, a, b);
+  }
+
+  public static unsafe void crc(sbyte* s, ushort* a, ushort* b)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, a, b);
+  }
+
+  public static unsafe void crc(sbyte* s, sbyte* t)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, t);
+  }
+
+  public static unsafe void crc(sbyte* s, int v)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, v);
+  }
+
+  public static unsafe void crc(sbyte* s, long v)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, v);
+  }
+
+  /// <summary>
+  /// Widens to long before forwarding so the full unsigned range prints unchanged, e.g. 4000000000
+  /// stays positive instead of wrapping negative as an int.
+  /// </summary>
+  public static unsafe void crc(sbyte* s, uint v)
+  {
+    long x = (long) v;
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, x);
+  }
+
+  /// <summary>
+  /// Behaves exactly like crc(sbyte*, uint).
+  /// </summary>
+  public static unsafe void edh(sbyte* s, uint v)
+  {
+    long x = (long) v;
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, x);
+  }
+
+  /// <summary>
+  /// Behaves exactly like crc(sbyte*, int).
+  /// </summary>
+  public static unsafe void edg(sbyte* s, int v)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, v);
+  }
+
+  public static unsafe void crc(sbyte* s, void* ptr)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, ptr);
+  }
+
+  public static unsafe void crc(sbyte* s)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s);
+  }
+
+  public static unsafe void crc(sbyte* s, int a, int b)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, a, b);
+  }
+
+  /// <summary>
+  /// Forwards to cra rather than cqr, under the same null and byte 578 check.
+  /// </summary>
+  public static unsafe void crd(sbyte* fn, sbyte* what)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cra(Module.anh, fn, what);
+  }
+
+  public static unsafe void cre(sbyte* fn, sbyte* filter)
+  {
+  }
+
+  /// <summary>
+  /// Forwards to cqz under the same null and byte 578 check.
+  /// </summary>
+  public static unsafe void crf(sbyte* a, sbyte* b, sbyte* c)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqz(Module.anh, a, b, c);
+  }
+
+  /// <summary>
+  /// Wide-character overloads mirror the narrow ones above and use the same gate.
+  /// </summary>
+  public static unsafe void crc(ushort* s, ushort* a, ushort* b)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, a, b);
+  }
+
+  public static unsafe void crc(ushort* s, ushort* t)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, t);
+  }
+
+  public static unsafe void crc(ushort* s, int v)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, v);
+  }
+
+  public static unsafe void crc(ushort* s, void* ptr)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, ptr);
+  }
+
+  public static unsafe void crc(ushort* s)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s);
+  }
+
+  public static unsafe void crc(ushort* s, int a, int b)
+  {
+    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
+      Module.cqr(Module.anh, s, a, b);
+  }
+
+  /// <summary>
+  /// Treats the table as 100 int counters indexed by thread. An index outside 0..99 is silently
+  /// ignored; for example, thread 3 touches the int at byte offset 12.
+  /// </summary>
+  public static unsafe void crp(CIndentTable* a, int iThread)
+  {
+    if (iThread < 0 || iThread >= 100)
+      return;
+    Module.InterlockedDecrement((int*) (iThread * 4 + (IntPtr) a));
+  }
+
+  public static unsafe void crq(CIndentTable* a, int iThread)
+  {
+    if (iThread < 0 || iThread >= 100)
+      return;
+    Module.InterlockedIncrement((int*) (iThread * 4 + (IntPtr) a));
+  }
+
+  /// <summary>
+  /// Passes c to byb and returns the same DString so calls can be chained.
+  /// </summary>
+  public static unsafe DString* bmb(DString* a, byte c)
+  {
+    Module.byb(a, (sbyte) c);
+    return a;
+  }
+
+  /// <summary>
+  /// The PadHexNum storage itself is the text, so its address is returned as the string.
+  /// </summary>
+  public static unsafe sbyte* crs(PadHexNum* a) => (sbyte*) a;
+
+  /// <summary>
+  /// Clamps the width to 63 digits, so a request for 100 becomes 63. It then has edi write v in
+  /// base 16 into the object's own storage, padded with '0' (character 48).
+  /// </summary>
+  public static unsafe PadHexNum* crt(PadHexNum* a, int v, uint nChars)
+  {
+    if (nChars > 63U)
+      nChars = 63U;
+    Module.edi(v, (sbyte*) a, nChars, (sbyte) 48, 16);
+    return a;
+  }
+
+  public static uint _Min(uint a, uint b) => a <= b ? a : b;
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool strFormatNum(int v, sbyte* dest, uint maxDigits, sbyte padChar, int radix)
+  {
+    return Module.edi(v, dest, maxDigits, padChar, radix);
+  }
+
+  /// <summary>
+  /// Widens v to long and reuses the long overload, so both share one formatting path.
+  /// </summary>
+  public static unsafe void crw(DString* a, int v, sbyte* comma) => Module.crw(a, (long) v, comma);
+
+  /// <summary>
+  /// Widens each byte into a 16-bit character and copies at most buffSize-1 of them. It writes a
+  /// terminator whenever buffSize is above zero. For example, "abc" with buffSize 3 copies "ab",
+  /// terminates at index 2 and returns 2. The count excludes the terminator.
+  /// </summary>
+  public static unsafe int AnsiToUnicode(ushort* dest, sbyte* aSource, int buffSize)
+  {
+    byte* source = (byte*) aSource;
+    int count = 0;
+    if (*source != 0)
+    {
+      while (buffSize > 1)
+      {
+        *dest = *source;
+        dest++;
+        source++;
+        buffSize--;
+        count++;
+        if (*source == 0)
+          break;
+      }
+    }
+    if (buffSize > 0)
+      *dest = (ushort) 0;
+    return count;
+  }
+
+  /// <summary>
+  /// Keeps only the low byte of each 16-bit character and follows the same truncation and
+  /// termination rules as AnsiToUnicode.
+  /// </summary>
+  public static unsafe int UnicodeToAnsi(sbyte* aDest, ushort* source, int buffSize)
+  {
+    int count = 0;
+    ushort c = *source;
+    if (c != 0)
+    {
+      while (buffSize > 1)
+      {
+        *aDest = (sbyte) c;
+        aDest++;
+        source++;
+        buffSize--;
+        count++;
+        c = *source;
+        if (c == 0)
+          break;
+      }
+    }
+    if (buffSize > 0)
+      *aDest = (sbyte) 0;
+    return count;
+  }
+
+  /// <summary>
+  /// Folds only the ASCII letters 'A' to 'Z' (65 to 90). Every other byte, including values at or
+  /// above 128, comes back unchanged.
+  /// </summary>
+  public static int crx(sbyte c) => (int) c >= 65 && (int) c <= 90 ? (int) c + 32 : (int) c;
+
+  public static int cry(sbyte c) => (int) c >= 97 && (int) c <= 122 ? (int) c - 32 : (int) c;
+
+  /// <summary>
+  /// Lowercases in place and returns the same pointer. A null pointer is returned untouched.
+  /// </summary>
+  public static unsafe sbyte* strlwr(sbyte* s)
+  {
+    if (s != null)
+    {
+      for (sbyte* p = s; *p != 0; p++)
+        *p = (sbyte) Module.crx(*p);
+    }
+    return s;
+  }
+
+  public static unsafe sbyte* strupr(sbyte* s)
+  {
+    if (s != null)
+    {
+      for (sbyte* p = s; *p != 0; p++)
+        *p = (sbyte) Module.cry(*p);
+    }
+    return s;
+  }
+
+  public static unsafe sbyte* ultoa(uint i, sbyte* dest, int radix) => Module.ltoa((int) i, dest, radix);
+
+  public static unsafe sbyte* itoa(int i, sbyte* dest, int radix) => Module.ltoa(i, dest, radix);
+
+  /// <summary>
+  /// Compares the uppercased forms, so the sign can surprise: 'a' against '_' gives 65-95, a
+  /// negative result. A null or empty string sorts before any non-empty one, and two nulls or
+  /// empties compare equal.
+  /// </summary>
+  public static unsafe int stricmp(sbyte* a, sbyte* b)
+  {
+    if (a != null)
+    {
+      while (b != null && *a != 0 && *b != 0)
+      {
+        int diff = Module.cry(*a) - Module.cry(*b);
+        if (diff != 0)
+          return diff;
+        a++;
+        b++;
+      }
+      if (*a != 0)
+        return 1;
+    }
+    if (b != null && *b != 0)
+      return -1;
+    return 0;
+  }
+
+  /// <summary>
+  /// Looks at no more than len characters, so len 0 always gives 0. For example, "Apple" against
+  /// "APPLY" with len 4 gives 0. When one string ends first, the shorter one sorts lower.
+  /// </summary>
+  public static unsafe int strnicmp(sbyte* a, sbyte* b, uint len)
+  {
+    if (a == null)
+      return b == null ? 0 : -1;
+    if (b == null)
+      return 1;
+    while (len > 0U)
+    {
+      if (*a == 0 || *b == 0)
+      {
+        if (*a != 0)
+          return 1;
+        return *b == 0 ? 0 : -1;
+      }
+      int diff = Module.cry(*a) - Module.cry(*b);
+      if (diff != 0)
+        return diff;
+      a++;
+      b++;
+      len--;
+    }
+    return 0;
+  }
+
+  /// <summary>
+  /// Follows the same null and ordering rules as stricmp, but folds each 16-bit character through
+  /// Module.toupper.
+  /// </summary>
+  public static unsafe int wcsicmp(
+    ushort* a,
+    ushort* b)
+  {
+    if (a != null)
+    {
+      while (b != null && *a != 0 && *b != 0)
+      {
+        int diff = Module.toupper(*a) - Module.toupper(*b);
+        if (diff != 0)
+          return diff;
+        a++;
+        b++;
+      }
+      if (*a != 0)
+        return 1;
+    }
+    if (b != null && *b != 0)
+      return -1;
+    return 0;
+  }
+
+  public static unsafe int wcsnicmp(ushort* a, ushort* b, uint len)
+  {
+    if (a == null)
+      return b == null ? 0 : -1;
+    if (b == null)
+      return 1;
+    while (len > 0U)
+    {
+      if (*a == 0 || *b == 0)
+      {
+        if (*a != 0)
+          return 1;
+        return *b == 0 ? 0 : -1;
+      }
+      int diff = Module.toupper(*a) - Module.toupper(*b);
+      if (diff != 0)
+        return diff;
+      a++;
+      b++;
+      len--;
+    }
+    return 0;
+  }
+
+  /// <summary>
+  /// Uses memchr to find the terminator within maxlen bytes and returns maxlen when none is found.
+  /// For example, "abc" gives 3 with maxlen 10 and 2 with maxlen 2.
+  /// </summary>
+  public static unsafe uint strnlen(sbyte* s, uint maxlen)
+  {
+    sbyte* end = (sbyte*) Module.memchr((void*) s, 0, maxlen);
+    return end != null ? (uint) (int) (end - s) : maxlen;
+  }
+
+  public static unsafe void strHex(uint v, sbyte* dest, int maxDigits, [MarshalAs(UnmanagedType.U1)] bool bZeroPad)
+  {
+    uint v1 = v;
+    sbyte* dest1 = dest;
+    int maxDigits1 = maxDigits;
+    // Character 48 is '0'. Without zero padding, 0 is passed as the pad character instead.
+    sbyte padChar = bZeroPad ? (sbyte) 48 : (sbyte) 0;
+    Module.strFormatNum(v1, dest1, (uint) maxDigits1, padChar, 16);
+  }
+
+  /// <summary>
+  /// Tries every start position in s with a case-insensitive compare of sub's full length and
+  /// returns a pointer into s. An empty or null input on either side yields null.
+  /// </summary>
+  public static unsafe sbyte* stristr(sbyte* s, sbyte* sub)
+  {
+    if (sub != null && *sub != 0 && s != null && *s != 0)
+    {
+      uint length = Module.strlen(sub);
+      do
+      {
+        if (Module._strnicmp(s, sub, length) == 0)
+          return s;
+        s++;
+      }
+      while (*s != 0);
+    }
+    return null;
+  }
+
+  /// <summary>
+  /// Finds the last case-sensitive match by starting where sub would end flush with text and
+  /// stepping back. For example, "bc" in "abcabc" starts at index 4 and matches there.
+  /// </summary>
+  public static unsafe sbyte* strrstr(sbyte* text, sbyte* sub)
+  {
+    if (sub != null && *sub != 0 && text != null && *text != 0)
+    {
+      uint length = Module.strlen(sub);
+      sbyte* p = text + (int) (Module.strlen(text) - length);
+      while (p >= text)
+      {
+        if (Module.strncmp(p, sub, length) == 0)
+          return p;
+        p--;
+      }
+    }
+    return null;
+  }
+
+  /// <summary>
+  /// Returns 1 for null, empty, or text made only of spaces and characters 9 to 13; the first other
+  /// character makes it 0.
+  /// </summary>
+  public static unsafe int wcsIsBlank(ushort* p)
+  {
+    if (p == null)
+      return 1;
+    for (; *p != 0; p++)
+    {
+      ushort c = *p;
+      if (c > 32 || (c != 32 && (c < 9 || c > 13)))
+        return 0;
+    }
+    return 1;
+  }
+
+  public static unsafe void wcsmove(ushort* dest, ushort* source, int cch)
+  {
+    // cch counts 16-bit characters, so it is doubled into bytes. memmove allows the ranges to
+    // overlap.
+    Module.memmove((void*) dest, (void*) source, (uint) (cch << 1));
+  }
+
+  /// <summary>
+  /// Writes strlen bytes of the text and no terminator; a null text pointer writes zero bytes.
+  /// Returns the writer for chaining.
+  /// </summary>
+  public static unsafe CWriter* csa(CWriter* @out, DString* s)
+  {
+    int x = *(int*) ((byte*) s + 12);
+    int cch = x != 0 ? (int) Module.strlen((sbyte*) x) : 0;
+    Module.bxj(@out, (void*) x, cch);
+    return @out;
+  }
+
+  public static unsafe CWriter* csa(CWriter* @out, DWString* ws)
+  {
+    // Writes the length in characters times two, so the raw 16-bit units go out without any
+    // conversion.
+    Module.bxj(@out, (void*) *(int*) ws, *(int*) ((byte*) ws + 4) << 1);
+    return @out;
+  }
+
+  /// <summary>
+  /// Gives the byte budget that csh and csi reserve before encoding; for example, 10 wide
+  /// characters reserve 62 bytes.
+  /// </summary>
+  public static int csd(int wchars) => wchars * 5 + 12;
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool cse(sbyte* s, int len)
+  {
+    if (len < 0)
+      len = (int) Module.strlen(s);
+    byte* p = (byte*) s;
+    for (int i = 0; i < len; i++)
+    {
+      byte c = *p;
+      p++;
+      if (c > 127 || c < 9)
+        return false;
+    }
+    return true;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool csf(DString* a, sbyte* s, [MarshalAs(UnmanagedType.U1)] bool bSkipSpaces)
+  {
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    if (bSkipSpaces)
+    {
+      sbyte c = *text;
+      while (c != 0 && c <= 32 && (c == 32 || (c >= 9 && c <= 13)))
+      {
+        text++;
+        c = *text;
+      }
+    }
+    int cch = (int) Module.strlen(s);
+    return Module._strnicmp(text, s, (uint) cch) == 0;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool csg(DString* a, sbyte* s)
+  {
+    int length = (int) Module.strlen(s);
+    int size = *(int*) ((byte*) a + 4);
+    if (length > size)
+      return false;
+    return Module.strcmp((sbyte*) *(int*) ((byte*) a + 12) - length + size, s) == 0;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool csh(DString* a, ushort* s, int nChars)
+  {
+    // Replaces the contents. It reserves the worst-case size first, encodes into capacity+1 bytes,
+    // and then measures the result with strlen.
+    if (!Module.ctl(a, nChars * 5 + 12))
+      return false;
+    Module.dtssUtf8Encode((sbyte*) *(int*) ((byte*) a + 12), *(int*) ((byte*) a + 8) + 1, s, nChars, 0);
+    uint cch = Module.strlen((sbyte*) *(int*) ((byte*) a + 12));
+    *(int*) ((byte*) a + 4) = (int) cch;
+    return true;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool csi(DString* a, ushort* s, int nChars)
+  {
+    // Appends after the current length. Room is the existing length plus the worst case, and the
+    // length grows by the count returned from dtssUtf8Encode rather than by a rescan.
+    if (!Module.ctl(a, *(int*) ((byte*) a + 4) + nChars * 5 + 12))
+      return false;
+    int used = *(int*) ((byte*) a + 4);
+    int cch = (int) Module.dtssUtf8Encode((sbyte*) *(int*) ((byte*) a + 12) + used, *(int*) ((byte*) a + 8) - used + 1, s, nChars, 0);
+    *(int*) ((byte*) a + 4) = *(int*) ((byte*) a + 4) + cch;
+    return true;
+  }
+
+  /// <summary>
+  /// Allocates length+1 16-bit characters through ecc so the terminator fits, and returns that
+  /// buffer after the csk overload fills it.
+  /// </summary>
+  public static unsafe ushort* csk(DString* a)
+  {
+    ushort* buffer = (ushort*) Module.ecc((uint) (*(int*) ((byte*) a + 4) * 2 + 2));
+    Module.csk(a, buffer, *(int*) ((byte*) a + 4) + 1);
+    return buffer;
+  }
+
+  public static unsafe DString* csm(DString* a, DString* other)
+  {
+    // Skips csn when both strings share one text pointer, as in self-assignment.
+    if (*(int*) ((byte*) a + 12) != *(int*) ((byte*) other + 12))
+      Module.csn(a, other);
+    return a;
+  }
+
+  /// <summary>
+  /// Converts in place; each byte maps to one byte, so the length field stays valid.
+  /// </summary>
+  public static unsafe void cso(DString* a) => Module.strupr((sbyte*) *(int*) ((byte*) a + 12));
+
+  public static unsafe void csp(DString* a) => Module.strlwr((sbyte*) *(int*) ((byte*) a + 12));
+
+  /// <summary>
+  /// Checks start offsets from offset up to length minus pattern length, case-insensitively. For
+  /// example, length 10 and pattern length 3 check up to offset 7. A null or empty pattern returns
+  /// -1.
+  /// </summary>
+  public static unsafe int csr(DString* a, sbyte* s, int offset)
+  {
+    if (s == null)
+      return -1;
+    int cch = (int) Module.strlen(s);
+    if (cch == 0)
+      return -1;
+    for (; offset <= *(int*) ((byte*) a + 4) - cch; offset++)
+    {
+      if (Module._strnicmp(s, (sbyte*) *(int*) ((byte*) a + 12) + offset, (uint) cch) == 0)
+        return offset;
+    }
+    return -1;
+  }
+
+  public static unsafe int css(DString* a, sbyte c)
+  {
+    // strchr would find the terminator when searching for 0, so that case is reported as not
+    // found.
+    if ((int) c == 0)
+      return -1;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    sbyte* s = Module.strchr(text, c);
+    return s != null ? (int) (s - text) : -1;
+  }
+
+  /// <summary>
+  /// Case-sensitive counterpart of csr, with the same offset range and -1 rules.
+  /// </summary>
+  public static unsafe int css(DString* a, sbyte* s, int offset)
+  {
+    if (s == null)
+      return -1;
+    int num = (int) Module.strlen(s);
+    if (num == 0)
+      return -1;
+    for (; offset <= *(int*) ((byte*) a + 4) - num; offset++)
+    {
+      if (Module.strncmp(s, (sbyte*) *(int*) ((byte*) a + 12) + offset, (uint) num) == 0)
+        return offset;
+    }
+    return -1;
+  }
+
+  /// <summary>
+  /// Returns the index of the last case-sensitive match, or -1.
+  /// </summary>
+  public static unsafe int cst(DString* a, sbyte* s)
+  {
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    sbyte* x = Module.strrstr(text, s);
+    return x != null ? (int) (x - text) : -1;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool ctq(sbyte* s)
+  {
+    // s[1] is read only when s[0] is 194, which is nonzero, so the terminator is never passed.
+    return (byte) *s == 194 && (byte) s[1] == 160;
+  }
+
+  /// <summary>
+  /// Counts leading space and characters 9 to 13 and passes that count to cto at position 0. The
+  /// terminator ends the loop because 0 is not in that set.
+  /// </summary>
+  public static unsafe void cts(DString* a)
+  {
+    int count = 0;
+    sbyte* p = (sbyte*) *(int*) ((byte*) a + 12);
+    sbyte c = *p;
+    while (c <= 32 && (c == 32 || (c >= 9 && c <= 13)))
+    {
+      p++;
+      count++;
+      c = *p;
+    }
+    if (count <= 0)
+      return;
+    Module.cto(a, 0, count);
+  }
+
+  /// <summary>
+  /// Works like cts but also counts each byte pair 194,160 as two leading bytes. For example, 194,
+  /// 160, ' ', 'x' gives a count of 3.
+  /// </summary>
+  public static unsafe void ctt(DString* a)
+  {
+    int count = 0;
+    sbyte* p = (sbyte*) *(int*) ((byte*) a + 12);
+    sbyte c = *p;
+    while (c != 0)
+    {
+      if (c <= 32 && (c == 32 || (c >= 9 && c <= 13)))
+      {
+        count++;
+        p++;
+      }
+      else if ((byte) c == 194 && (byte) p[1] == 160)
+      {
+        count += 2;
+        p += 2;
+      }
+      else
+        break;
+      c = *p;
+    }
+    if (count <= 0)
+      return;
+    Module.cto(a, 0, count);
+  }
+
+  public static unsafe void ctu(DString* a)
+  {
+    // Runs ctp before cts on the same string.
+    Module.ctp(a);
+    Module.cts(a);
+  }
+
+  /// <summary>
+  /// Resyncs the length field after the buffer was written directly. It scans only up to the
+  /// capacity, and the length becomes the capacity if no terminator is found.
+  /// </summary>
+  public static unsafe void ctw(DString* a)
+  {
+    uint maxlen = (uint) *(int*) ((byte*) a + 8);
+    int text = *(int*) ((byte*) a + 12);
+    sbyte* end = (sbyte*) Module.memchr((void*) text, 0, maxlen);
+    *(int*) ((byte*) a + 4) = end != null ? (int) (end - (sbyte*) text) : (int) maxlen;
+  }
+
+  /// <summary>
+  /// Collapses each whitespace run to one space in place. This works because the write pointer
+  /// never passes the read pointer. Starting lastWasSpace from bRemoveLeading drops leading runs,
+  /// but a trailing run still leaves one space, so "  a \t b  " becomes "a b ".
+  /// </summary>
+  public static unsafe void ctx(DString* a, [MarshalAs(UnmanagedType.U1)] bool bRemoveLeading)
+  {
+    bool lastWasSpace = bRemoveLeading;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    sbyte* read = text;
+    sbyte* write = text;
+    sbyte c = *read;
+    while (c != 0)
+    {
+      read++;
+      if (c <= 32 && (c == 32 || (c >= 9 && c <= 13)))
+      {
+        if (!lastWasSpace)
+        {
+          lastWasSpace = true;
+          *write = 32;
+          write++;
+        }
+      }
+      else
+      {
+        *write = c;
+        write++;
+        lastWasSpace = false;
+      }
+      c = *read;
+    }
+    *write = 0;
+    uint length = Module.strlen((sbyte*) *(int*) ((byte*) a + 12));
+    *(int*) ((byte*) a + 4) = (int) length;
+  }
+
+  /// <summary>
+  /// Wide form of ctx that always drops leading whitespace. It takes the new length in characters
+  /// from how far the write pointer moved.
+  /// </summary>
+  public static unsafe void cty(DWString* a)
+  {
+    ushort* start = (ushort*) *(int*) a;
+    ushort* read = start;
+    ushort* write = start;
+    bool lastWasSpace = true;
+    ushort c = *read;
+    while (c != 0)
+    {
+      read++;
+      if (c <= 32 && (c == 32 || (c >= 9 && c <= 13)))
+      {
+        if (!lastWasSpace)
+        {
+          lastWasSpace = true;
+          *write = 32;
+          write++;
+        }
+      }
+      else
+      {
+        *write = c;
+        write++;
+        lastWasSpace = false;
+      }
+      c = *read;
+    }
+    *write = 0;
+    *(int*) ((byte*) a + 4) = (int) (write - start);
+  }
+
+  /// <summary>
+  /// Replaces every case-sensitive occurrence of from with to. If to contains from, nothing is
+  /// done, because a rescan from a replaced match could find the replacement again and never end.
+  /// </summary>
+  public static unsafe void bvn(DString* a, sbyte* from, sbyte* to)
+  {
+    if (Module.strstr(to, from) != null)
+      return;
+    sbyte* numPtr = (sbyte*) *(int*) ((byte*) a + 12);
+    int cch = (int) Module.strlen(from);
+    uint num1 = Module.strlen(from);
+    uint num2 = Module.strlen(to);
+    int num3 = num1 != num2 ? 0 : 1;
+    for (numPtr = Module.strstr(numPtr, from); numPtr != null; numPtr = Module.strstr(numPtr, from))
+    {
+      // With equal lengths it overwrites the bytes in place, and the rescan from the same spot
+      // moves on because to does not contain from.
+      if (num3 != 0)
+      {
+        Module.memmove((void*) numPtr, (void*) to, (uint) cch);
+      }
+      else
+      {
+        // With unequal lengths it calls cto at the match position with the match length, then ctn
+        // with to at that position. The search resumes one byte past the position, re-reading the
+        // text pointer in case it moved.
+        int position = (int) (numPtr - (sbyte*) *(int*) ((byte*) a + 12));
+        Module.cto(a, position, cch);
+        Module.ctn(a, to, position);
+        numPtr = (sbyte*) (position + *(int*) ((byte*) a + 12) + 1);
+      }
+    }
+  }
+
+  /// <summary>
+  /// An empty from does nothing. With no to, every byte that appears anywhere in from is deleted.
+  /// Otherwise from and to are paired character by character, stopping at the shorter one.
+  /// </summary>
+  public static unsafe void cue(DString* a, sbyte* from, sbyte* to)
+  {
+    if ((int) *from == 0)
+      return;
+    if (to == null || (int) *to == 0)
+    {
+      sbyte* read = (sbyte*) *(int*) ((byte*) a + 12);
+      sbyte* write = read;
+      sbyte c = *read;
+      while (c != 0)
+      {
+        if (Module.strchr(from, c) == null)
+        {
+          *write = *read;
+          write++;
+        }
+        read++;
+        c = *read;
+      }
+      *write = 0;
+      uint length = Module.strlen((sbyte*) *(int*) ((byte*) a + 12));
+      *(int*) ((byte*) a + 4) = (int) length;
+    }
+    else
+    {
+      // Each pair is applied to the whole text in turn, so later pairs see earlier results. For
+      // example, from "ab" and to "bc" turns "ab" into "cc".
+      while (*to != 0)
+      {
+        for (sbyte* s = (sbyte*) *(int*) ((byte*) a + 12); *s != 0; s++)
+        {
+          if (*s == *from)
+            *s = *to;
+        }
+        from++;
+        to++;
+        if (*from == 0)
+          break;
+      }
+    }
+  }
+
+  public static unsafe int cuf(DString* a) => Module.atol((sbyte*) *(int*) ((byte*) a + 12));
+
+  /// <summary>
+  /// Treats the block at offset 12 as the string to reset. It calls ecb only when the field at 4 is
+  /// nonzero and byte 8 is set, then zeroes the pointer, the field at 4 and byte 8.
+  /// </summary>
+  public static unsafe void cut(DWString* a)
+  {
+    DWString* pvString = (DWString*) ((byte*) a + 12);
+    uint uiBytes = (uint) *(int*) ((byte*) pvString + 4);
+    if (uiBytes != 0U && *((byte*) pvString + 8) != 0)
+      Module.ecb(uiBytes);
+    *(int*) ((byte*) pvString + 4) = 0;
+    *((sbyte*) pvString + 8) = (sbyte) 0;
+    *(int*) pvString = 0;
+  }
+
+  /// <summary>
+  /// SysAllocStringLen copies exactly length characters, so the result does not depend on a
+  /// terminator.
+  /// </summary>
+  public static unsafe ushort* cuu(DWString* a) => Module.SysAllocStringLen((ushort*) *(int*) a, (uint) *(int*) ((byte*) a + 4));
+
+  /// <summary>
+  /// Wide case-insensitive counterpart of csr; offsets and lengths count 16-bit characters.
+  /// </summary>
+  public static unsafe int cux(DWString* a, ushort* s, int offset)
+  {
+    if (s == null)
+      return -1;
+    int num = (int) Module.wcslen(s);
+    if (num == 0)
+      return -1;
+    for (; offset <= *(int*) ((byte*) a + 4) - num; offset++)
+    {
+      if (Module._wcsnicmp(s, (ushort*) *(int*) a + offset, (uint) num) == 0)
+        return offset;
+    }
+    return -1;
+  }
+}
