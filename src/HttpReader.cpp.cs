@@ -250,14 +250,15 @@ internal partial class Module {
         return result;
     }
     /// <summary>
-    /// StringToHGlobalUni places a null-terminated UTF-16 copy on the unmanaged heap, and its
-    /// address is stored in 32 bits. A null string stores 0. Memory allocated here must be released
-    /// through bkd, which calls FreeHGlobal.
+    /// Places a null-terminated UTF-16 copy on the native heap (ecc zeroes it, so the terminator is
+    /// there), and its address is stored in 32 bits. A null string stores 0. Memory allocated here
+    /// must be released through bkd, which calls ecb.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe CConvertedDotNetString* bkc(CConvertedDotNetString* converted, string str) {
         if (str != null) {
-            nint ptrToStringUni = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(str);
+            nint ptrToStringUni = (nint)ecc((uint)(str.Length * 2 + 2));
+            str.CopyTo(new System.Span<char>((void*)ptrToStringUni, str.Length));
             System.IntPtr handle = ptrToStringUni;
             *(int*)converted = (int)handle.ToPointer();
         }
@@ -276,7 +277,7 @@ internal partial class Module {
             nint handle;
             handle = default(nint);
             handle = new System.IntPtr(data_off);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(handle);
+            ecb((void*)handle);
         }
         *(int*)converted = 0;
     }
@@ -293,7 +294,7 @@ internal partial class Module {
         else {
             nLen = 0;
         }
-        return bke(ds, text, nLen);
+        return csh(ds, text, nLen);
     }
     /// <summary>
     /// A negative len means the text is null-terminated, and its length is measured with wcslen.
@@ -589,10 +590,10 @@ internal partial class Module {
         return (void*)pFile;
     }
     /// <summary>
-    /// The DFile is embedded at offset 8 of the CFile and is passed to ckm.
+    /// The DFile is embedded at offset 8 of the CFile and is passed to CloseAndCleanup.
     /// </summary>
     public static unsafe void bmy(CFile* file) {
-        ckm((DFile*)((nint)file + 8));
+        CloseAndCleanup((DFile*)((nint)file + 8));
     }
     /// <summary>
     /// bmm runs first, and delete follows only when bit 0 of deleting is set.
@@ -634,11 +635,11 @@ internal partial class Module {
         return p;
     }
     /// <summary>
-    /// True exactly when cwi returns 0 for psz.
+    /// True exactly when bvm returns 0 for psz.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool bnx(sbyte* psz) {
-        return cwi(psz) == 0;
+        return bvm(psz) == 0;
     }
     /// <summary>
     /// Delegates to the filter embedded at offset 772, which receives url and the why string.
@@ -672,12 +673,13 @@ internal partial class Module {
         csm((DString*)((nint)file + 2000), s);
     }
     /// <summary>
-    /// cnq fills dest first. The text set through bos is then read from 2012, which is the buffer
-    /// pointer of the DString at 2000, and it replaces dest's first field only if it is not blank.
-    /// Because this runs after cnq, that non-blank text wins over whatever cnq wrote there.
+    /// FillInputStream fills dest first. The text set through bos is then read from 2012, which is
+    /// the buffer pointer of the DString at 2000, and it replaces dest's first field only if it is
+    /// not blank. Because this runs after FillInputStream, that non-blank text wins over whatever it
+    /// wrote there.
     /// </summary>
     public static unsafe void bot(CSpiderFile* file, dtsInputStream* dest) {
-        cnq((DInputStreamBase*)file, dest);
+        FillInputStream((DInputStreamBase*)file, dest);
         int title = *(int*)((nint)file + 2012);
         if (!strIsBlank((sbyte*)title)) {
             *(int*)dest = title;
@@ -1007,10 +1009,10 @@ internal partial class Module {
     public static unsafe void brc(DDataSourceBase* dataSource) {
     }
     /// <summary>
-    /// The result is cwi's value for s; dataSource is not read.
+    /// The result is bvm's value for s; dataSource is not read.
     /// </summary>
     public static unsafe int brd(HttpReader.CWebDataSource* dataSource, sbyte* s) {
-        return cwi(s);
+        return bvm(s);
     }
     /// <summary>
     /// Always returns -1 without writing to dest.
@@ -1048,14 +1050,14 @@ internal partial class Module {
         return target;
     }
     /// <summary>
-    /// brp and brq pass the same pair to diy, the stream's info block at offset 52 and info, in
-    /// opposite order.
+    /// brp and brq pass the same pair to CopyFileInfo, the stream's info block at offset 52 and info,
+    /// in opposite order.
     /// </summary>
     public static unsafe void brp(DInputStreamBase* stream, dtsFileInfo* info) {
-        diy((dtsFileInfo*)((nint)stream + 52), info);
+        CopyFileInfo((dtsFileInfo*)((nint)stream + 52), info);
     }
     public static unsafe void brq(DInputStreamBase* stream, dtsFileInfo* info) {
-        diy(info, (dtsFileInfo*)((nint)stream + 52));
+        CopyFileInfo(info, (dtsFileInfo*)((nint)stream + 52));
     }
     /// <summary>
     /// Returns 1 when either of the ints at offsets 24 and 12 is non-zero, and 0 only when both are
@@ -1159,5 +1161,728 @@ internal partial class Module {
     public static unsafe ATL.CAtlException* bsj(ATL.CAtlException* exception, int hr) {
         *(int*)exception = hr;
         return exception;
+    }
+    /// <summary>
+    /// Destroys each 372-byte spec in the set (its strings through bii, its string sets through
+    /// cxw), then frees the buffer and leaves the set empty; the set itself stays usable.
+    /// </summary>
+    public static unsafe void biy(j* pSpecSet) {
+        int count = *(int*)((nint)pSpecSet + 4);
+        for (int i = 0; i < count; i++) {
+            nint spec = i * 372 + *(int*)((nint)pSpecSet + 8);
+            HttpConnectSpec_Destroy((HttpReader.CHttpConnectSpec*)spec);
+            bii((DString*)(spec + 312));
+            cxw((DStringSet*)(spec + 184));
+            cxw((DStringSet*)(spec + 224));
+            cxw((DStringSet*)(spec + 264));
+            cxw((DStringSet*)(spec + 332));
+        }
+        uint data_off = (uint)(*(int*)((nint)pSpecSet + 8));
+        if (data_off != 0u) {
+            ecb(data_off);
+            *(int*)((nint)pSpecSet + 8) = 0;
+        }
+        *(int*)pSpecSet = 0;
+        *(int*)((nint)pSpecSet + 4) = 0;
+    }
+    /// <summary>
+    /// Frees the strings of a connect spec: the one at 0, the login at 36, 56 and 76, the proxy
+    /// name at 116 and the one at 140.
+    /// </summary>
+    public static unsafe void HttpConnectSpec_Destroy(HttpReader.CHttpConnectSpec* spec) {
+        bii((DString*)spec);
+        bii((DString*)((nint)spec + 36));
+        bii((DString*)((nint)spec + 56));
+        bii((DString*)((nint)spec + 76));
+        bii((DString*)((nint)spec + 116));
+        bii((DString*)((nint)spec + 140));
+    }
+    /// <summary>
+    /// Grows the room at offset 0 to at least newCount specs, at least doubling it. The specs move
+    /// to the new buffer byte for byte, so the strings they own move with them; new slots are
+    /// zeroed, which is an empty spec.
+    /// </summary>
+    public static unsafe void biz(j* pSpecSet, int newCount) {
+        int room = *(int*)pSpecSet;
+        if (newCount <= room) {
+            return;
+        }
+        if (newCount < room * 2) {
+            newCount = room * 2;
+        }
+        void* buffer = ecc((uint)(newCount * 372));
+        uint data_off = (uint)(*(int*)((nint)pSpecSet + 8));
+        if (data_off != 0u) {
+            memmove(buffer, (void*)data_off, (uint)(*(int*)((nint)pSpecSet + 4) * 372));
+            ecb(data_off);
+        }
+        *(int*)((nint)pSpecSet + 8) = (int)buffer;
+        *(int*)pSpecSet = newCount;
+    }
+    /// <summary>
+    /// The block holds a critical section at 0 and the status at 24; the copy into status is made
+    /// with the section held, so the reader never hands out a half-written status.
+    /// </summary>
+    public static unsafe void bjt(HttpReader.DownloadStatusTS* statusTS, HttpReader.DownloadStatus* status) {
+        DCriticalSection.Lock guard;
+        bju(&guard, (DCriticalSection*)statusTS);
+        bjw(status, (HttpReader.DownloadStatus*)((nint)statusTS + 24));
+        bjv(&guard);
+    }
+    /// <summary>
+    /// Stores the reader in the slot at 764 that bjr and bnq read, and hands it to the web filter at
+    /// 772 as well.
+    /// </summary>
+    public static unsafe void bks(HttpReader.CSpider* spider, HttpReader.CHttpReader* aReader) {
+        *(int*)((nint)spider + 764) = (int)aReader;
+        bvv((HttpReader.CWebFilter*)((nint)spider + 772), aReader);
+    }
+    /// <summary>
+    /// The item count and the total bytes of the pages in the cache, at offsets 0 and 4.
+    /// </summary>
+    public static unsafe int bna(HttpReader.CWebCache* cache) {
+        return *(int*)cache;
+    }
+    public static unsafe int bne(HttpReader.CWebCache* cache) {
+        return *(int*)((nint)cache + 4);
+    }
+    /// <summary>
+    /// Empties the cache: each page's file is deleted and its record freed, the list at 8 and the
+    /// error table at 212 are emptied, and the counts go to zero. The folder at 360 is kept.
+    /// </summary>
+    public static unsafe void bmm(HttpReader.CWebCache* cache) {
+        cl* items = (cl*)((nint)cache + 8);
+        for (int i = 0; i < *(int*)((nint)items + 4); i++) {
+            nint item = *bqe(items, i);
+            cmk(blf((DString*)(item + 20)));
+            bii((DString*)item);
+            bii((DString*)(item + 20));
+            bii((DString*)(item + 40));
+            ecb((void*)item);
+        }
+        bqd(items);
+        bwf((CStringHashTable*)((nint)cache + 212));
+        *(int*)cache = 0;
+        *(int*)((nint)cache + 4) = 0;
+    }
+    /// <summary>
+    /// Raises the crawling flag at 3840 and clears the stop request at 3432, then runs
+    /// WebDataSource_Crawl on a thread of its own, which lowers the flag when it ends.
+    /// </summary>
+    public static unsafe void boj(HttpReader.CWebDataSource* dataSource) {
+        *(sbyte*)((nint)dataSource + 3840) = 1;
+        *(int*)((nint)dataSource + 3432) = 0;
+        int source = (int)dataSource;
+        System.Threading.Thread thread = new System.Threading.Thread(() => WebDataSource_Crawl((HttpReader.CWebDataSource*)source));
+        thread.IsBackground = true;
+        thread.Start();
+    }
+    /// <summary>
+    /// True when url may be crawled. The filter keeps the site's server (host:port) in the DString
+    /// at 0, the robots.txt Disallow paths in the set at 20 (obeyed unless the int at 644 is set),
+    /// the include and exclude patterns in the filename filter at 356 and the other servers that
+    /// may be followed in the one at 500. On false, why says which rule refused the URL.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bpf(HttpReader.CWebFilter* filter, sbyte* url, DString* why) {
+        sbyte* server = strstr(url, Text("://\0"u8));
+        if (server == null) {
+            csm(why, Text("not a web address\0"u8));
+            return false;
+        }
+        server += 3;
+        sbyte* path = dab(server, 47);
+        DString* host = (DString*)ecc(20u);
+        bmc(host, server, (int)(path - server));
+        csp(host);
+        bool sameServer = strcmp(blf(host), blf((DString*)filter)) == 0 || MatchesAnyFilter(blf(host), blf(host), (DStringSet*)((nint)filter + 500)) != 0;
+        bii(host);
+        ecb((void*)host);
+        if (!sameServer) {
+            csm(why, Text("on another server\0"u8));
+            return false;
+        }
+        if (*(int*)((nint)filter + 644) == 0) {
+            DStringSet* robots = (DStringSet*)((nint)filter + 20);
+            for (int i = 0; i < cxy(robots); i++) {
+                sbyte* prefix = cyh(robots, i);
+                if (strncmp(*path != 0 ? path : Text("/\0"u8), prefix, strlen(prefix)) == 0) {
+                    csm(why, Text("disallowed by robots.txt\0"u8));
+                    return false;
+                }
+            }
+        }
+        sbyte* tail = path;
+        for (sbyte* p = path; *p != 0 && *p != 63; p++) {
+            if (*p == 47) {
+                tail = p + 1;
+            }
+        }
+        CFilenameFilter* names = (CFilenameFilter*)((nint)filter + 356);
+        if (cxy((DStringSet*)names) > 0 && MatchesAnyFilter(url, tail, (DStringSet*)names) == 0) {
+            csm(why, Text("not included by the filters\0"u8));
+            return false;
+        }
+        if (MatchesAnyFilter(url, tail, (DStringSet*)((nint)names + 40)) != 0) {
+            csm(why, Text("excluded by the filters\0"u8));
+            return false;
+        }
+        return true;
+    }
+    /// <summary>
+    /// Grows the slot array to aSize slots, keeping the slots in use: the new buffer is staged
+    /// with bqv and adopted with bqu.
+    /// </summary>
+    public static unsafe void bqn(cg* array, int aSize) {
+        if (aSize <= *(int*)array) {
+            return;
+        }
+        CStringHashTable.HashNode*** t = (CStringHashTable.HashNode***)ecc((uint)(aSize * 4));
+        memmove(t, (void*)*(int*)((nint)array + 8), (uint)(*(int*)((nint)array + 4) * 4));
+        bqv(array, t);
+        bqu(array, aSize);
+    }
+    /// <summary>
+    /// The same growth for the int array, through bqz and bqy.
+    /// </summary>
+    public static unsafe void bqr(cl* array, int aSize) {
+        if (aSize <= *(int*)array) {
+            return;
+        }
+        int* t = (int*)ecc((uint)(aSize * 4));
+        memmove(t, (void*)*(int*)((nint)array + 8), (uint)(*(int*)((nint)array + 4) * 4));
+        bqz(array, t);
+        bqy(array, aSize);
+    }
+    /// <summary>
+    /// The engine's record for this source: its size tag (48) and the source itself at 4. The
+    /// engine's callbacks are not set, since no engine calls into this process.
+    /// </summary>
+    public static unsafe void coz(DDataSourceBase2* dataSource, dtsDataSource* dest) {
+        *(int*)dest = 48;
+        *(int*)((nint)dest + 4) = (int)dataSource;
+    }
+    /// <summary>
+    /// Records errorCode against url in the table, replacing an earlier code for the same url. A
+    /// new url gets a node from the table's allocator at 116 (key at 0 and 4, value at 8, next at
+    /// 12) at the head of its bucket and is added to the item array at 72, whose count (84) byv
+    /// raises.
+    /// </summary>
+    public static unsafe void byl(CStringHashTable* table, sbyte* url, int errorCode) {
+        CStringHashTable.HashNode** bucket = byu((cf*)((nint)table + 28), byf(table, url));
+        CStringHashTable.HashNode* node = byh(table, (CStringHashTable.HashNode*)*(int*)bucket, url);
+        if (node == null) {
+            node = (CStringHashTable.HashNode*)byn((CMemAllocator*)((nint)table + 116), 16u);
+            sbyte* key = byt((CMemAllocator*)((nint)table + 116), url);
+            *(int*)node = (int)key;
+            *(int*)((nint)node + 4) = (int)key;
+            *(int*)((nint)node + 12) = *(int*)bucket;
+            *(int*)bucket = (int)node;
+            byv((cf*)((nint)table + 72), &node);
+        }
+        *(int*)((nint)node + 8) = errorCode;
+    }
+    /// <summary>
+    /// The text of a UTF-8 literal (written with its terminator). Literal data never moves, so the
+    /// pointer may be passed on; it is never stored in a native field.
+    /// </summary>
+    private static unsafe sbyte* Text(System.ReadOnlySpan<byte> literal) {
+        return (sbyte*)System.Runtime.CompilerServices.Unsafe.AsPointer(ref System.Runtime.InteropServices.MemoryMarshal.GetReference(literal));
+    }
+    /// <summary>
+    /// Sets up a string hash table in zeroed memory: its bucket and item arrays (28, 72) grow in
+    /// blocks of 256 slots, the allocator at 116 takes blocks of 4096 bytes, and cal makes 1021
+    /// buckets.
+    /// </summary>
+    public static unsafe void StringHashTable_Construct(CStringHashTable* table) {
+        *(int*)((nint)table + 28 + 8) = 256;
+        *(int*)((nint)table + 72 + 8) = 256;
+        *(int*)((nint)table + 116 + 28) = 4096;
+        bwq((CMemAllocator*)((nint)table + 116));
+        cal(table, 1021);
+    }
+    /// <summary>
+    /// Builds a data source in zeroed memory: the markers that AsDataSourceBase and
+    /// AsDataSourceBase2 check, the web cache at 400 (item list, error table, folder, lock at 380),
+    /// the spider at 1712 with its crawl list's URL table and a WinHTTP reader, and the limits at
+    /// 3852 and 3856 set so high that only bpc makes bov stop the crawl.
+    /// </summary>
+    public static unsafe HttpReader.CWebDataSource* WebDataSource_Construct(HttpReader.CWebDataSource* dataSource) {
+        *(int*)((nint)dataSource + 4) = 33686018;
+        *(int*)((nint)dataSource + 224) = 50529027;
+        bqc((cl*)((nint)dataSource + 400 + 8), 16);
+        StringHashTable_Construct((CStringHashTable*)((nint)dataSource + 400 + 212));
+        InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)dataSource + 400 + 380));
+        StringHashTable_Construct((CStringHashTable*)((nint)dataSource + 1712 + 24));
+        bkr(dataSource, CreateHttpReader());
+        *(int*)((nint)dataSource + 3852) = 2147483646;
+        *(int*)((nint)dataSource + 3856) = 2147483646;
+        return dataSource;
+    }
+    /// <summary>
+    /// The deleting destructor: asks a running crawl to stop and waits for it, empties the cache,
+    /// closes the page being fed, and frees the reader, the tables, the spec list and, with bit 0
+    /// of deleting, the source itself.
+    /// </summary>
+    public static unsafe void* WebDataSource_Delete(HttpReader.CWebDataSource* dataSource, uint deleting) {
+        bog(dataSource);
+        bpc(dataSource);
+        while (blz(dataSource)) {
+            System.Threading.Thread.Sleep(10);
+        }
+        bmm((HttpReader.CWebCache*)((nint)dataSource + 400));
+        bqd((cl*)((nint)dataSource + 400 + 8));
+        bii((DString*)((nint)dataSource + 400 + 360));
+        DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((nint)dataSource + 400 + 380));
+        WebDataSource_CloseDoc(dataSource);
+        HttpReader.CHttpReader* reader = bjr((HttpReader.CSpider*)((nint)dataSource + 1712));
+        HttpReader_Restart(reader);
+        HttpReaderWH_Delete((CHttpReaderWH*)reader);
+        HttpReader.CSpider* spider = (HttpReader.CSpider*)((nint)dataSource + 1712);
+        bwe((HttpReader.CCrawlList*)spider);
+        bxb((cj*)spider);
+        bvz((HttpReader.CWebFilter*)((nint)spider + 772));
+        bii((DString*)((nint)spider + 772));
+        cxw((DStringSet*)((nint)spider + 772 + 20));
+        biy((j*)((nint)dataSource + 3448));
+        if ((deleting & 1u) != 0u) {
+            delete((void*)dataSource);
+        }
+        return (void*)dataSource;
+    }
+    /// <summary>
+    /// Empties the cache and the spec list, zeroes the reader's download counts and starts feeding
+    /// from the first page again. Called before a new crawl.
+    /// </summary>
+    public static unsafe void WebDataSource_Reset(HttpReader.CWebDataSource* dataSource) {
+        bjy((HttpReader.DownloadStatus*)(*(int*)((nint)dataSource + 2476) + 224));
+        WebDataSource_CloseDoc(dataSource);
+        bmm((HttpReader.CWebCache*)((nint)dataSource + 400));
+        *(int*)((nint)dataSource + 3844) = 0;
+        biy((j*)((nint)dataSource + 3448));
+    }
+    /// <summary>
+    /// The crawl thread: each site of the spec list at 3448 in turn, until the list ends or a stop
+    /// is asked for at 3432; then the crawling flag at 3840 drops.
+    /// </summary>
+    public static unsafe void WebDataSource_Crawl(HttpReader.CWebDataSource* dataSource) {
+        try {
+            j* specs = (j*)((nint)dataSource + 3448);
+            for (int i = 0; i < biw(specs) && *(int*)((nint)dataSource + 3432) == 0; i++) {
+                Spider_CrawlSite((HttpReader.CSpider*)((nint)dataSource + 1712), dataSource, biv(specs, i));
+            }
+        }
+        finally {
+            *(sbyte*)((nint)dataSource + 3840) = 0;
+        }
+    }
+    /// <summary>
+    /// Crawls one site. The reader takes the spec's connect part (URL, timeouts, login, proxy,
+    /// user agent) and starts a new WinHTTP session; the web filter takes the site's server and the
+    /// spec's include (184), exclude (224) and server (264) filters and its robots.txt switch
+    /// (180). Unless that switch is set, robots.txt is read first; a form login (block at 304) is
+    /// sent next, and its cookies stay in the session. Then the URLs of the crawl list are fetched
+    /// in the order they were found, starting with the site's URL at depth 0: each one that the
+    /// filter allows, at most once. A page is cached when it comes back with 200 and is not larger
+    /// than the size limit (168); the links of an HTML page are added one level deeper while the
+    /// depth (160) allows. Redirects are followed, other answers are recorded as errors in the
+    /// cache. The crawl of the site ends at the item limit (164), the site timeout (172, seconds),
+    /// a stop request, or when bov reports the cache full; the wait at 176 (ms) comes between
+    /// pages.
+    /// </summary>
+    public static unsafe void Spider_CrawlSite(HttpReader.CSpider* spider, HttpReader.CWebDataSource* dataSource, HttpReader.CHttpCrawlSpec* spec) {
+        HttpReader.CHttpReader* reader = bjr(spider);
+        HttpReader.CWebFilter* filter = (HttpReader.CWebFilter*)((nint)spider + 772);
+        HttpReader.CWebCache* cache = (HttpReader.CWebCache*)((nint)dataSource + 400);
+        CStringHashTable* urls = (CStringHashTable*)((nint)spider + 24);
+        bnq(spider, (HttpReader.CHttpConnectSpec*)spec);
+        HttpReader_Restart(reader);
+        bvz(filter);
+        bvy(filter, (DStringSet*)((nint)spec + 184));
+        bvx(filter, (DStringSet*)((nint)spec + 224));
+        bvw(filter, (DStringSet*)((nint)spec + 264));
+        bvu(filter, *(int*)((nint)spec + 180));
+        cxx((DStringSet*)((nint)filter + 20));
+        sbyte* url = blf((DString*)spec);
+        if (strstr(url, Text("://\0"u8)) == null) {
+            bmn(cache, url, -1);
+            return;
+        }
+        sbyte* server = strstr(url, Text("://\0"u8)) + 3;
+        csm((DString*)filter, (sbyte*)null);
+        bmc((DString*)filter, server, (int)(dab(server, 47) - server));
+        csp((DString*)filter);
+        bwe((HttpReader.CCrawlList*)spider);
+        *(int*)((nint)spider + 328) = 0;
+        CSimpleTimer* timer = (CSimpleTimer*)((nint)spider + 232);
+        SimpleTimer_Construct(timer);
+        SimpleTimer_Start(timer);
+        DString* text = (DString*)ecc(40u);
+        if (*(int*)((nint)spec + 180) == 0) {
+            Url_Resolve(text, url, Text("/robots.txt\0"u8));
+            if (HttpReaderWH_Read((CHttpReaderWH*)reader, blf(text), Text("GET\0"u8), null, 0) == 200) {
+                Spider_ReadRobots(filter, (DString*)((nint)reader + 620), blf((DString*)((nint)spec + 140)));
+            }
+        }
+        if (*(int*)((nint)spec + 304) != 0) {
+            DStringSet* data = (DStringSet*)((nint)spec + 304 + 28);
+            csm(text, blf((DString*)((nint)spec + 304 + 8)));
+            if (*(int*)((nint)spec + 304 + 4) != 0) {
+                HttpReaderWH_Read((CHttpReaderWH*)reader, blf(text), Text("POST\0"u8), cyh(data, 0), sstrlen(cyh(data, 0)));
+            }
+            else {
+                byb(text, 63);
+                bmd(text, cyh(data, 0));
+                HttpReaderWH_Read((CHttpReaderWH*)reader, blf(text), Text("GET\0"u8), null, 0);
+            }
+        }
+        Spider_AddUrl(spider, url, 0);
+        DString* why = (DString*)((nint)text + 20);
+        for (int i = 0; i < bxv(urls); i++) {
+            if (*(int*)((nint)dataSource + 3432) != 0 || bov(dataSource) != 0) {
+                break;
+            }
+            if (*(int*)((nint)spec + 164) > 0 && *(int*)((nint)spider + 328) >= *(int*)((nint)spec + 164)) {
+                break;
+            }
+            SimpleTimer_StopSingle(timer);
+            if (*(int*)((nint)spec + 172) > 0 && SimpleTimer_GetRoundedSeconds(timer) >= *(int*)((nint)spec + 172)) {
+                break;
+            }
+            csm(text, bxu(urls, i));
+            int depth = *IntArrayAt((cj*)spider, i);
+            if (!bny(spider, blf(text), why)) {
+                continue;
+            }
+            if (i > 0 && *(int*)((nint)spec + 176) > 0) {
+                System.Threading.Thread.Sleep(*(int*)((nint)spec + 176));
+            }
+            int status = HttpReaderWH_Read((CHttpReaderWH*)reader, blf(text), Text("GET\0"u8), null, 0);
+            if (IsRedirectStatus(status) != 0) {
+                if (Url_Resolve(why, blf(text), blf((DString*)((nint)reader + 92))) == 0) {
+                    Spider_AddUrl(spider, blf(why), depth);
+                }
+                continue;
+            }
+            if (status != 200) {
+                bmn(cache, blf(text), status > 0 ? status : *(int*)((nint)reader + 112));
+                continue;
+            }
+            int size = *(int*)((nint)reader + 620 + 4);
+            if (*(int*)((nint)spec + 168) > 0 && size > *(int*)((nint)spec + 168)) {
+                continue;
+            }
+            boa(spider, blf(text));
+            WebCache_AddPage(cache, blf(text), reader);
+            if (depth < *(int*)((nint)spec + 160) && stristr(blf((DString*)((nint)reader + 52)), Text("html\0"u8)) != null) {
+                Spider_AddLinks(spider, blf(text), (DString*)((nint)reader + 620), depth + 1);
+            }
+        }
+        bii(text);
+        bii(why);
+        ecb((void*)text);
+    }
+    /// <summary>
+    /// Adds url to the crawl list at depth, unless it is there already: the list's table at 24
+    /// gives each URL its index, and the int array at 0 holds the depth by that index.
+    /// </summary>
+    public static unsafe void Spider_AddUrl(HttpReader.CSpider* spider, sbyte* url, int depth) {
+        CStringHashTable* urls = (CStringHashTable*)((nint)spider + 24);
+        if (byh(urls, (CStringHashTable.HashNode*)*(int*)byu((cf*)((nint)urls + 28), byf(urls, url)), url) == null) {
+            *IntArrayAt((cj*)spider, bxv(urls)) = depth;
+            bxm(urls, url);
+        }
+    }
+    /// <summary>
+    /// Adds the target of every href in the page to the crawl list at depth, made absolute against
+    /// the page's url and without its #fragment. Each tag is copied out first, so that
+    /// GetTagAttribute looks at that tag alone.
+    /// </summary>
+    public static unsafe void Spider_AddLinks(HttpReader.CSpider* spider, sbyte* url, DString* page, int depth) {
+        DString* tag = (DString*)ecc(60u);
+        DString* href = (DString*)((nint)tag + 20);
+        DString* target = (DString*)((nint)tag + 40);
+        sbyte* p = blf(page);
+        while ((p = strchr(p, 60)) != null) {
+            sbyte* end = dab(p, 62);
+            csm(tag, (sbyte*)null);
+            bmc(tag, p, (int)(end - p));
+            if (GetTagAttribute(blf(tag), Text("href\0"u8), href, 1) == 0 && Url_Resolve(target, url, blf(href)) == 0) {
+                bvb((DUrl*)target);
+                Spider_AddUrl(spider, blf(target), depth);
+            }
+            p = *end != 0 ? end + 1 : end;
+        }
+        bii(tag);
+        bii(href);
+        bii(target);
+        ecb((void*)tag);
+    }
+    /// <summary>
+    /// Reads the Disallow paths of robots.txt into the filter's set at 20: those of the groups whose
+    /// User-agent line names part of agent, or when there is none, those of the "*" groups. An
+    /// empty Disallow allows everything and adds nothing.
+    /// </summary>
+    public static unsafe void Spider_ReadRobots(HttpReader.CWebFilter* filter, DString* robots, sbyte* agent) {
+        DStringSet* paths = (DStringSet*)((nint)filter + 20);
+        for (int pass = 0; pass < 2 && cxy(paths) == 0; pass++) {
+            bool inGroup = false;
+            bool lastWasAgent = false;
+            DString* line = (DString*)ecc(20u);
+            for (sbyte* p = blf(robots); p != null && *p != 0; ) {
+                sbyte* end = dab(p, 10);
+                csm(line, (sbyte*)null);
+                bmc(line, p, (int)(end - p));
+                int hash = css(line, (sbyte)35);
+                csx(line, hash >= 0 ? hash : bxy(line));
+                ctu(line);
+                sbyte* value = bnw(dab(blf(line), 58) + (css(line, (sbyte)58) >= 0 ? 1 : 0));
+                if (csf(line, Text("user-agent\0"u8), false)) {
+                    bool named = pass == 0 ? !strIsBlank(agent) && strcmp(value, Text("*\0"u8)) != 0 && stristr(agent, value) != null : strcmp(value, Text("*\0"u8)) == 0;
+                    inGroup = (lastWasAgent && inGroup) || named;
+                    lastWasAgent = true;
+                }
+                else {
+                    lastWasAgent = false;
+                    if (inGroup && csf(line, Text("disallow\0"u8), false) && *value != 0) {
+                        cxq(paths, value, -1);
+                    }
+                }
+                p = *end != 0 ? end + 1 : end;
+            }
+            bii(line);
+            ecb((void*)line);
+        }
+    }
+    /// <summary>
+    /// Makes href absolute against the page address url and sets result to it. Returns 0, or -1
+    /// for a link this crawler does not follow: an empty one, a #fragment of the same page, or a
+    /// scheme other than http and https. "." and ".." path segments are resolved.
+    /// </summary>
+    public static unsafe int Url_Resolve(DString* result, sbyte* url, sbyte* href) {
+        href = SkipSpaces(href);
+        if (href == null || *href == 0 || *href == 35) {
+            return -1;
+        }
+        sbyte* colon = strchr(href, 58);
+        sbyte* slash = dab(href, 47);
+        if (colon != null && colon < slash) {
+            if (_strnicmp(href, Text("http:\0"u8), 5u) != 0 && _strnicmp(href, Text("https:\0"u8), 6u) != 0) {
+                return -1;
+            }
+            csm(result, href);
+            return 0;
+        }
+        sbyte* server = strstr(url, Text("://\0"u8));
+        if (server == null) {
+            return -1;
+        }
+        sbyte* path = dab(server + 3, 47);
+        csm(result, (sbyte*)null);
+        if (*href == 47 && href[1] == 47) {
+            bmc(result, url, (int)(server - url) + 1);
+        }
+        else if (*href == 47) {
+            bmc(result, url, (int)(path - url));
+        }
+        else if (*href == 63) {
+            bmc(result, url, (int)(dab(path, 63) - url));
+        }
+        else {
+            sbyte* last = path;
+            for (sbyte* p = path; *p != 0 && *p != 63; p++) {
+                if (*p == 47) {
+                    last = p;
+                }
+            }
+            bmc(result, url, (int)(last - url));
+            byb(result, 47);
+        }
+        bmd(result, href);
+        sbyte* start = dab(strstr(blf(result), Text("://\0"u8)) + 3, 47);
+        int pos = (int)(start - blf(result));
+        while (pos < bxy(result)) {
+            sbyte* segment = blf(result) + pos;
+            if (strncmp(segment, Text("/./\0"u8), 3u) == 0 || strcmp(segment, Text("/.\0"u8)) == 0) {
+                cto(result, pos, 2);
+            }
+            else if (strncmp(segment, Text("/../\0"u8), 4u) == 0 || strcmp(segment, Text("/..\0"u8)) == 0) {
+                int back = pos;
+                while (back > (int)(start - blf(result)) && blf(result)[back - 1] != 47) {
+                    back--;
+                }
+                back = back > (int)(start - blf(result)) ? back - 1 : back;
+                cto(result, back, pos + 3 - back);
+                pos = back;
+            }
+            else if (*segment == 63 || *segment == 35) {
+                break;
+            }
+            else {
+                pos++;
+            }
+        }
+        if (bxy(result) == (int)(start - blf(result))) {
+            byb(result, 47);
+        }
+        return 0;
+    }
+    /// <summary>
+    /// Adds the page the reader holds to the cache: its body (reader 620) is written to the file
+    /// &lt;index&gt;.htm in the cache folder at 360, and a record of 80 bytes keeps the url (0), the
+    /// file (20), the title of the page (40), the modified date from Last-Modified or else now
+    /// (60), the download date (67) and the size (76). The status at reader 200 counts the page
+    /// and its bytes. All under the cache's lock at 380.
+    /// </summary>
+    public static unsafe void WebCache_AddPage(HttpReader.CWebCache* cache, sbyte* url, HttpReader.CHttpReader* reader) {
+        DString* body = (DString*)((nint)reader + 620);
+        nint item = (nint)ecc(80u);
+        csm((DString*)item, url);
+        EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
+        int index = *(int*)cache;
+        csm((DString*)(item + 20), blf((DString*)((nint)cache + 360)));
+        byb((DString*)(item + 20), 47);
+        sbyte* number = stackalloc sbyte[16];
+        bmd((DString*)(item + 20), itoa(index, number, 10));
+        bmd((DString*)(item + 20), Text(".htm\0"u8));
+        ushort* name = (ushort*)ecc((uint)(bxy((DString*)(item + 20)) * 2 + 2));
+        csk((DString*)(item + 20), name, bxy((DString*)(item + 20)) + 1);
+        void* file = CreateFileW(name, 1073741824u, 0u, null, 2u, 0u, null);
+        uint written = 0u;
+        if ((int)file != -1) {
+            WriteFile(file, (void*)blf(body), (uint)bxy(body), &written, null);
+            CloseHandle(file);
+        }
+        ecb((void*)name);
+        sbyte* title = stristr(blf(body), Text("<title\0"u8));
+        if (title != null) {
+            title = dab(title, 62);
+            sbyte* end = stristr(title, Text("</title\0"u8));
+            if (*title != 0 && end != null) {
+                bmc((DString*)(item + 40), title + 1, (int)(end - title - 1));
+                ctx((DString*)(item + 40), true);
+                ctp((DString*)(item + 40));
+            }
+        }
+        System.DateTime now = System.DateTime.UtcNow;
+        System.DateTime modified;
+        if (!System.DateTime.TryParse(new string(blf((DString*)((nint)reader + 72))), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out modified)) {
+            modified = now;
+        }
+        WebCache_SetDate((dtsFileDate*)(item + 60), modified);
+        WebCache_SetDate((dtsFileDate*)(item + 67), now);
+        *(int*)(item + 76) = bxy(body);
+        *bqe((cl*)((nint)cache + 8), index) = (int)item;
+        *(int*)cache = index + 1;
+        *(int*)((nint)cache + 4) = *(int*)((nint)cache + 4) + bxy(body);
+        LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
+        DCriticalSection.Lock guard;
+        bju(&guard, (DCriticalSection*)((nint)reader + 200));
+        *(long*)((nint)reader + 224 + 32) = *(long*)((nint)reader + 224 + 32) + bxy(body);
+        *(int*)((nint)reader + 224 + 40) = *(int*)((nint)reader + 224 + 40) + 1;
+        bjv(&guard);
+    }
+    /// <summary>
+    /// Writes the 7-byte date: the year as a ushort, then month, day, hour, minute and second.
+    /// </summary>
+    public static unsafe void WebCache_SetDate(dtsFileDate* date, System.DateTime value) {
+        *(ushort*)date = (ushort)value.Year;
+        *(sbyte*)((nint)date + 2) = (sbyte)value.Month;
+        *(sbyte*)((nint)date + 3) = (sbyte)value.Day;
+        *(sbyte*)((nint)date + 4) = (sbyte)value.Hour;
+        *(sbyte*)((nint)date + 5) = (sbyte)value.Minute;
+        *(sbyte*)((nint)date + 6) = (sbyte)value.Second;
+    }
+    /// <summary>
+    /// Feeds the next cached page, in the order the pages were cached: a CSpiderFile is opened on
+    /// its file (bor), takes the page's url as its name (bos), its title as display name and its
+    /// dates, and fills dest (bot). The file stays open, at 3848, until the next call. Returns 0,
+    /// or -1 when no page is waiting, with the position at 3844 unchanged.
+    /// </summary>
+    public static unsafe int WebDataSource_GetNextDoc(HttpReader.CWebDataSource* dataSource, dtsInputStream* dest) {
+        HttpReader.CWebCache* cache = (HttpReader.CWebCache*)((nint)dataSource + 400);
+        WebDataSource_CloseDoc(dataSource);
+        EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
+        int index = *(int*)((nint)dataSource + 3844);
+        nint item = index < bna(cache) ? *bqe((cl*)((nint)cache + 8), index) : 0;
+        LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
+        if (item == 0) {
+            return -1;
+        }
+        *(int*)((nint)dataSource + 3844) = index + 1;
+        CSpiderFile* file = (CSpiderFile*)ecc(2040u);
+        *(int*)((nint)dataSource + 3848) = (int)file;
+        if (bor(file, blf((DString*)(item + 20))) == -1) {
+            return WebDataSource_GetNextDoc(dataSource, dest);
+        }
+        bos(file, blf((DString*)item));
+        if (!strIsBlank(blf((DString*)(item + 40)))) {
+            strCopy((sbyte*)((nint)file + 52 + 512), blf((DString*)(item + 40)), 512u);
+        }
+        memmove((void*)((nint)file + 52 + 1028), (void*)(item + 60), 14u);
+        bot(file, dest);
+        return 0;
+    }
+    /// <summary>
+    /// Closes and frees the CSpiderFile at 3848, if there is one.
+    /// </summary>
+    public static unsafe void WebDataSource_CloseDoc(HttpReader.CWebDataSource* dataSource) {
+        nint file = *(int*)((nint)dataSource + 3848);
+        if (file != 0) {
+            CloseAndCleanup((DFile*)(file + 1864));
+            bii((DString*)(file + 1864 + 88));
+            bii((DString*)(file + 2000));
+            bii((DString*)(file + 2020));
+            ecb((void*)file);
+            *(int*)((nint)dataSource + 3848) = 0;
+        }
+    }
+    /// <summary>
+    /// Assigns the characters of strSrc, through the pointer overload.
+    /// </summary>
+    public static unsafe ATL.z* bsd(ATL.z* str, ATL.z* strSrc) {
+        return bsd(str, (ushort*)(*(int*)strSrc));
+    }
+    /// <summary>
+    /// Opens the stream on the file named tempName (UTF-8) for reading: the DFile at 1864 opens it
+    /// through ckv, the file info at 52 takes its name and size, the read position at 1976 starts
+    /// at 0, and the marker at 48 lets AsInputStreamBase accept the stream. Returns 0, or -1 when
+    /// the file cannot be opened.
+    /// </summary>
+    public static unsafe int cof(DFileInputStream* stream, sbyte* tempName) {
+        DFile* file = (DFile*)((nint)stream + 1864);
+        int length = (int)strlen(tempName);
+        ushort* wide = (ushort*)ecc((uint)(length * 2 + 2));
+        System.Text.Encoding.UTF8.GetChars((byte*)tempName, length, (char*)wide, length);
+        int result = ckv(file, wide, 1);
+        ecb((void*)wide);
+        if (result != 0) {
+            return -1;
+        }
+        *(int*)((nint)stream + 48) = 2004313702;
+        strCopy((sbyte*)((nint)stream + 52), tempName, 512u);
+        SetFileSize((dtsFileInfo*)((nint)stream + 52), GetFileSize(file));
+        SeekFileInputStream(stream, 0L);
+        return 0;
+    }
+    /// <summary>
+    /// Adds nelts blocks of slots to the chunked array: each block holds the number of slots at 8,
+    /// its address goes to the block table embedded at 16, the first one also to 0, and the room at
+    /// 4 grows by a block's slots. Returns false when no memory is left.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool bqk(cf* array, int nelts) {
+        for (int i = 0; i < nelts; i++) {
+            void* block = ecc((uint)(*(int*)((nint)array + 8) * 4));
+            if (block == null) {
+                return false;
+            }
+            *IntArrayAt((cj*)((nint)array + 16), *(int*)((nint)array + 20)) = (int)block;
+            if (*(int*)array == 0) {
+                *(int*)array = (int)block;
+            }
+            *(int*)((nint)array + 4) = *(int*)((nint)array + 4) + *(int*)((nint)array + 8);
+        }
+        return true;
     }
 }

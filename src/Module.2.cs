@@ -26,9 +26,9 @@ unsafe partial class Module
     }
     public static unsafe long GetReaderPosition(CInputStreamBuffer* buffer)
     {
-        // The stream reader lies inside the buffer at offset 52, and dju works on that embedded
-        // reader directly.
-        return dju((dtsInputStreamReader*)((byte*)buffer + 52));
+        // The stream reader lies inside the buffer at offset 52, and InputStreamReader_GetSize64
+        // works on that embedded reader directly.
+        return InputStreamReader_GetSize64((dtsInputStreamReader*)((byte*)buffer + 52));
     }
     public static unsafe void SetReaderEnd(CReader* reader, uint v)
     {
@@ -156,7 +156,7 @@ unsafe partial class Module
     }
     public static unsafe sbyte* GetCharBufferData(CCharBufferBase* buffer)
     {
-      return *(sbyte**)((byte*)buffer + 8);
+      return (sbyte*)*(int*)((byte*)buffer + 8);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool SetCharBufferSize(CCharBufferBase* buffer, int aSize)
@@ -339,38 +339,38 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void* MapFile(DMemoryMappedFile* file)
     {
-        void* view = *(void**)((byte*)file + 112);
+        void* view = (void*)*(int*)((byte*)file + 112);
         if (view != null)
             return view;
 
         // Protection 2 (read-only) and sizes of zero map the whole file, and the view is then
         // requested with access 4 (read).
-        void* mapping = CreateFileMappingW(*(void**)((byte*)file + 8), null, 2u, 0u, 0u, null);
-        *(void**)((byte*)file + 116) = mapping;
+        void* mapping = CreateFileMappingW((void*)*(int*)((byte*)file + 8), null, 2u, 0u, 0u, null);
+        *(int*)((byte*)file + 116) = (int)mapping;
         // If no mapping is created, the mapping slot is cleared and the null at offset 112 is
         // returned.
         if (mapping != null)
         {
-            *(void**)((byte*)file + 112) = MapViewOfFile(mapping, 4u, 0u, 0u, 0u);
+            *(int*)((byte*)file + 112) = (int)MapViewOfFile(mapping, 4u, 0u, 0u, 0u);
         }
         else
         {
             CloseHandle(null);
-            *(void**)((byte*)file + 116) = null;
+            *(int*)((byte*)file + 116) = 0;
         }
-        return *(void**)((byte*)file + 112);
+        return (void*)*(int*)((byte*)file + 112);
     }
     public static unsafe void UnmapFile(DMemoryMappedFile* file)
     {
-      void* view = *(void**)((byte*)file + 112);
+      void* view = (void*)*(int*)((byte*)file + 112);
       // Does nothing if no view is mapped. Otherwise it releases the view before the mapping
       // handle and clears both slots, so a later MapFile maps the file again.
       if (view == null)
         return;
       UnmapViewOfFile(view);
-      CloseHandle(*(void**)((byte*)file + 116));
-      *(void**)((byte*)file + 116) = null;
-      *(void**)((byte*)file + 112) = null;
+      CloseHandle((void*)*(int*)((byte*)file + 116));
+      *(int*)((byte*)file + 116) = 0;
+      *(int*)((byte*)file + 112) = 0;
     }
     /// <summary>
     /// Copies a SYSTEMTIME into the 7-byte date: the 16-bit year at 0, then one byte each for
@@ -412,7 +412,7 @@ unsafe partial class Module
     }
     public static unsafe sbyte* GetFileName(DFile* file)
     {
-        return *(sbyte**)((byte*)file + 100);
+        return (sbyte*)*(int*)((byte*)file + 100);
     }
     public static unsafe long GetFilePosition(DFile* file)
     {
@@ -426,7 +426,7 @@ unsafe partial class Module
     public static unsafe void AttachHandle(DFile* file, void* handle, int access, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool fShouldClose)
     {
       cko(file);
-      *(void**)((byte*)file + 8) = handle;
+      *(int*)((byte*)file + 8) = (int)handle;
       *(bool*)((byte*)file + 12) = fShouldClose;
       SetAccess(file, access);
       if (*(int*)((byte*)file + 8) == -1)
@@ -470,7 +470,7 @@ unsafe partial class Module
       clr(file);
       if (*((byte*)file + 13) != 0 && (*(int*)((byte*)file + 28) & 16) != 0 && css((DString*)((byte*)file + 88), aay, 0) >= 0)
       {
-        cmk(*(sbyte**)((byte*)file + 100));
+        cmk((sbyte*)*(int*)((byte*)file + 100));
       }
       *(int*)((byte*)file + 28) = *(int*)((byte*)file + 28) & -3;
       *(int*)((byte*)file + 16) = 0;
@@ -540,8 +540,8 @@ unsafe partial class Module
         var other = ((flags >> 6) & 1U) != 0U ? 5 : ((flags & 32U) == 0U ? 3 : 4);
         disposition = other;
       }
-      var handle = cme(*(sbyte**)((byte*)file + 100), (uint)*(int*)((byte*)file + 20), (uint)*(int*)((byte*)file + 24), null, (uint)disposition, 268435584u, null);
-      *(void**)((byte*)file + 8) = handle;
+      var handle = cme((sbyte*)*(int*)((byte*)file + 100), (uint)*(int*)((byte*)file + 20), (uint)*(int*)((byte*)file + 24), null, (uint)disposition, 268435584u, null);
+      *(int*)((byte*)file + 8) = (int)handle;
       // A successful open adds to the counter abb and marks the handle to be closed by this
       // object. A failed open records the Win32 error code at offset 32 and leaves the handle at
       // -1.
@@ -627,7 +627,7 @@ unsafe partial class Module
     {
       // A null pointer is assigned as an empty string with length 0.
       var length = text == null ? 0 : (int)wcslen(text);
-      cmx(str, text, length);
+      csh(str, text, length);
     }
     public static unsafe void SetFileExceptionCode(DFileException* exception, long v)
     {
@@ -670,26 +670,26 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void FillInputStream(DInputStreamBase* stream, dtsInputStream* dest)
     {
-      *(void**)((byte*)dest + 26) = stream;
-      *(void**)((byte*)dest + 30) = acr;
-      *(void**)((byte*)dest + 94) = aci;
-      *(void**)((byte*)dest + 38) = acj;
-      *(void**)((byte*)dest + 78) = ach;
-      *(void**)((byte*)dest + 34) = acg;
+      *(int*)((byte*)dest + 26) = (int)stream;
+      *(int*)((byte*)dest + 30) = (int)acr;
+      *(int*)((byte*)dest + 94) = (int)aci;
+      *(int*)((byte*)dest + 38) = (int)acj;
+      *(int*)((byte*)dest + 78) = (int)ach;
+      *(int*)((byte*)dest + 34) = (int)acg;
       var fileInfo = (byte*)stream + 52;
-      *(void**)dest = fileInfo;
-      *(void**)((byte*)dest + 42) = (byte*)stream + 564;
-      var typeName = *(sbyte**)((byte*)stream + 1828);
+      *(int*)dest = (int)fileInfo;
+      *(int*)((byte*)dest + 42) = (int)stream + 564;
+      var typeName = (sbyte*)*(int*)((byte*)stream + 1828);
       // A blank type name is passed on as null, not as an empty string.
       if (!strIsBlank(typeName))
-        *(sbyte**)((byte*)dest + 4) = typeName;
+        *(int*)((byte*)dest + 4) = (int)typeName;
       else
-        *(sbyte**)((byte*)dest + 4) = null;
+        *(int*)((byte*)dest + 4) = 0;
       var largeSize = *(long*)(fileInfo + 1606);
       // The 64-bit size is used when it is nonzero. Otherwise the 32-bit size is used, which
       // SetFileSize leaves at 0 for files over int.MaxValue.
       var size = largeSize != 0L ? largeSize : *(int*)(fileInfo + 1024);
-      diu(dest, size);
+      SetInputStreamSize(dest, size);
       *(ushort*)((byte*)dest + 12) = *(ushort*)((byte*)stream + 1080);
       *((sbyte*)dest + 12 + 2) = *((sbyte*)stream + 1080 + 2);
       *((sbyte*)dest + 12 + 3) = *((sbyte*)stream + 1080 + 3);
@@ -702,7 +702,7 @@ unsafe partial class Module
       *((sbyte*)dest + 19 + 4) = *((sbyte*)stream + 1087 + 4);
       *((sbyte*)dest + 19 + 5) = *((sbyte*)stream + 1087 + 5);
       *((sbyte*)dest + 19 + 6) = *((sbyte*)stream + 1087 + 6);
-      *(sbyte**)((byte*)dest + 46) = cyi((DStringSet*)((byte*)stream + 4));
+      *(int*)((byte*)dest + 46) = (int)cyi((DStringSet*)((byte*)stream + 4));
       *(int*)((byte*)dest + 62) = *(int*)((byte*)stream + 1836);
       *(int*)((byte*)dest + 58) = *(int*)((byte*)stream + 1852);
       *(int*)((byte*)dest + 50) = *(int*)((byte*)stream + 1860);
@@ -724,7 +724,7 @@ unsafe partial class Module
       }
       else
       {
-        var start = *(sbyte**)((byte*)stream + 1868) + offset;
+        var start = (sbyte*)*(int*)((byte*)stream + 1868) + offset;
         memmove((void*)start, (void*)(start + bytes), (uint)(length - offset - bytes));
         *(int*)((byte*)stream + 1880) = *(int*)((byte*)stream + 1880) - bytes;
       }
@@ -753,13 +753,13 @@ unsafe partial class Module
         if (!constructed)
           delete((void*)memory);
       }
-      diy((dtsFileInfo*)((byte*)copy + 52), (dtsFileInfo*)((byte*)source + 52));
+      CopyFileInfo((dtsFileInfo*)((byte*)copy + 52), (dtsFileInfo*)((byte*)source + 52));
       *(int*)((byte*)copy + 1836) = *(int*)((byte*)source + 1836);
       csm((DString*)((byte*)copy + 1840), (DString*)((byte*)source + 1840));
       csm((DString*)((byte*)copy + 1816), (DString*)((byte*)source + 1816));
       // Gives the copy a buffer sized to the source's length before cnw copies the data in.
       AllocateByteBuffer((em*)((byte*)copy + 1864), *(int*)((byte*)source + 1880));
-      cnw(copy, *(sbyte**)((byte*)source + 1868), *(int*)((byte*)source + 1880));
+      cnw(copy, (sbyte*)*(int*)((byte*)source + 1868), *(int*)((byte*)source + 1880));
       return copy;
     }
     /// <summary>
@@ -773,7 +773,7 @@ unsafe partial class Module
       if (position + bytes >= length)
         bytes = length - position;
       if (bytes > 0)
-        memmove(dest, *(sbyte**)((byte*)stream + 1868) + position, (uint)bytes);
+        memmove(dest, (sbyte*)*(int*)((byte*)stream + 1868) + position, (uint)bytes);
       *(int*)((byte*)stream + 1876) = *(int*)((byte*)stream + 1876) + bytes;
       return bytes;
     }
@@ -804,14 +804,14 @@ unsafe partial class Module
       return null;
     }
     /// <summary>
-    /// dkl copies the shared fields first. The two string properties at 76 and 108 are then set
-    /// from the text pointers at offsets 4 and 20 of other.
+    /// DataSourceFileInfo_Assign copies the shared fields first. The two string properties at 76
+    /// and 108 are then set from the text pointers at offsets 4 and 20 of other.
     /// </summary>
     public static unsafe void CopyDataSourceFileInfo(DDataSourceFileInfo* info, dtsDataSourceFileInfo* other)
     {
-      dkl((dtsDataSourceFileInfo*)info, other);
-      blg((DStringProperty*)((byte*)info + 76), *(sbyte**)((byte*)other + 4));
-      blg((DStringProperty*)((byte*)info + 108), *(sbyte**)((byte*)other + 20));
+      DataSourceFileInfo_Assign((dtsDataSourceFileInfo*)info, other);
+      blg((DStringProperty*)((byte*)info + 76), (sbyte*)*(int*)((byte*)other + 4));
+      blg((DStringProperty*)((byte*)info + 108), (sbyte*)*(int*)((byte*)other + 20));
     }
     /// <summary>
     /// Takes the name pointer from offset 0 of the stream and the two 7-byte dates from offsets 12
@@ -819,7 +819,7 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void SetFromInputStream(DDataSourceFileInfo* info, dtsInputStream* stream)
     {
-      blg((DStringProperty*)((byte*)info + 76), *(sbyte**)stream);
+      blg((DStringProperty*)((byte*)info + 76), (sbyte*)*(int*)stream);
       *(ushort*)((byte*)info + 24) = *(ushort*)((byte*)stream + 12);
       *((sbyte*)info + 24 + 2) = *((sbyte*)stream + 12 + 2);
       *((sbyte*)info + 24 + 3) = *((sbyte*)stream + 12 + 3);
@@ -854,10 +854,10 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void FreeByteBuffer(em* buffer)
     {
-      var data = *(void**)((byte*)buffer + 4);
+      var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
         ecb(data);
-      *(void**)((byte*)buffer + 4) = null;
+      *(int*)((byte*)buffer + 4) = 0;
       *((sbyte*)buffer + 8) = (sbyte)0;
       *(int*)buffer = 0;
     }
@@ -867,10 +867,10 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void AttachByteBuffer(em* buffer, sbyte* pData, int aCount, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
     {
-      var data = *(void**)((byte*)buffer + 4);
+      var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
         ecb(data);
-      *(sbyte**)((byte*)buffer + 4) = pData;
+      *(int*)((byte*)buffer + 4) = (int)pData;
       *(int*)buffer = aCount;
       *(bool*)((byte*)buffer + 8) = shouldDelete;
     }
@@ -890,10 +890,10 @@ unsafe partial class Module
     }
     public static unsafe void EmptyByteBuffer(em* buffer)
     {
-      var data = *(void**)((byte*)buffer + 4);
+      var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
         ecb(data);
-      *(void**)((byte*)buffer + 4) = null;
+      *(int*)((byte*)buffer + 4) = 0;
       *((sbyte*)buffer + 8) = (sbyte)0;
       *(int*)buffer = 0;
     }
@@ -920,7 +920,7 @@ unsafe partial class Module
     }
     public static unsafe sbyte* GetMemoryStreamData(DMemoryInputStream* stream)
     {
-        return *(sbyte**)((byte*)stream + 1868);
+        return (sbyte*)*(int*)((byte*)stream + 1868);
     }
     public static unsafe int GetMemoryStreamLength(DMemoryInputStream* stream)
     {
@@ -945,7 +945,7 @@ unsafe partial class Module
     }
     public static unsafe sbyte* GetByteBufferData(em* buffer)
     {
-        return *(sbyte**)((byte*)buffer + 4);
+        return (sbyte*)*(int*)((byte*)buffer + 4);
     }
     /// <summary>
     /// Always releases owned data first, so the old contents are lost even if the new allocation
@@ -954,14 +954,14 @@ unsafe partial class Module
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool AllocateByteBuffer(em* buffer, int aCount)
     {
-      var oldData = *(void**)((byte*)buffer + 4);
+      var oldData = (void*)*(int*)((byte*)buffer + 4);
       if (oldData != null && *((byte*)buffer + 8) != 0)
         ecb(oldData);
-      *(void**)((byte*)buffer + 4) = null;
+      *(int*)((byte*)buffer + 4) = 0;
       *((sbyte*)buffer + 8) = (sbyte)0;
       *(int*)buffer = 0;
       var newData = ecc((uint)aCount);
-      *(void**)((byte*)buffer + 4) = newData;
+      *(int*)((byte*)buffer + 4) = (int)newData;
       if (newData != null)
       {
         *((sbyte*)buffer + 8) = (sbyte)1;
@@ -992,5 +992,270 @@ unsafe partial class Module
     public static unsafe void DebugPrint(sbyte* s)
     {
         __OutputDebugString(s);
+    }
+    /// <summary>
+    /// Hidden string that the file name at 88 must contain for CloseAndCleanup to delete the file;
+    /// its text is not in this module, so it stays null.
+    /// </summary>
+    public static sbyte* aay;
+    /// <summary>
+    /// Number of files OpenFile has opened.
+    /// </summary>
+    public static int abb;
+    /// <summary>
+    /// Number of handles clr has closed.
+    /// </summary>
+    public static int abc;
+    /// <summary>Engine callback that FillInputStream stores at offset 30; nothing in this process calls it, so it stays null.</summary>
+    public static delegate* unmanaged<void> acr;
+    /// <summary>Engine callback that FillInputStream stores at offset 94; nothing in this process calls it, so it stays null.</summary>
+    public static delegate* unmanaged<void> aci;
+    /// <summary>Engine callback that FillInputStream stores at offset 38; nothing in this process calls it, so it stays null.</summary>
+    public static delegate* unmanaged<void> acj;
+    /// <summary>Engine callback that FillInputStream stores at offset 78; nothing in this process calls it, so it stays null.</summary>
+    public static delegate* unmanaged<void> ach;
+    /// <summary>Engine callback that FillInputStream stores at offset 34; nothing in this process calls it, so it stays null.</summary>
+    public static delegate* unmanaged<void> acg;
+    /// <summary>
+    /// The property's value is the DString at its offset 0 (bln reads its text at 12), so the text
+    /// is assigned there through csm; null gives an empty string.
+    /// </summary>
+    public static unsafe void blg(DStringProperty* property, sbyte* value)
+    {
+      csm((DString*)property, value);
+    }
+    /// <summary>
+    /// Makes room for aSize bytes. A buffer whose capacity at 12 is already large enough is kept.
+    /// Otherwise a new block from ecc takes over the old contents, the old block at 8 is released
+    /// through ecb when the flag at 4 says it is owned, and the new block is owned. A failed
+    /// allocation returns false and leaves the buffer as it was.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool cdn(CCharBufferBase* buffer, int aSize)
+    {
+      var capacity = *(int*)((byte*)buffer + 12);
+      if (aSize <= capacity)
+        return true;
+      var data = ecc((uint)aSize);
+      if (data == null)
+        return false;
+      var oldData = (void*)*(int*)((byte*)buffer + 8);
+      if (oldData != null)
+      {
+        memmove(data, oldData, (uint)capacity);
+        if (*(int*)((byte*)buffer + 4) != 0)
+          ecb(oldData);
+      }
+      *(int*)((byte*)buffer + 8) = (int)data;
+      *(int*)((byte*)buffer + 12) = aSize;
+      *(int*)((byte*)buffer + 4) = 1;
+      return true;
+    }
+    /// <summary>
+    /// Returns the byte at the read position (offset 16) of the text at 8 and moves the position
+    /// on. Once the position has reached the length at 20, 0 is returned and nothing moves.
+    /// </summary>
+    public static unsafe sbyte cit(CReader* reader)
+    {
+      var position = (uint)*(int*)((byte*)reader + 16);
+      if (position >= (uint)*(int*)((byte*)reader + 20))
+        return 0;
+      *(int*)((byte*)reader + 16) = (int)(position + 1U);
+      return *((sbyte*)*(int*)((byte*)reader + 8) + position);
+    }
+    /// <summary>
+    /// Closes the file and puts it back in the unopened state: CloseAndCleanup closes the handle
+    /// (and deletes a temp file of this module), then the delete byte at 13, the access, open and
+    /// share values at 16 to 24, the flags at 28, the error at 32, the position at 40 and the size
+    /// at 80 are cleared, and the name at 88 is emptied. The handle at 8 is -1 after clr.
+    /// </summary>
+    public static unsafe void cko(DFile* file)
+    {
+      CloseAndCleanup(file);
+      *((sbyte*)file + 13) = (sbyte)0;
+      *(int*)((byte*)file + 16) = 0;
+      *(int*)((byte*)file + 20) = 0;
+      *(int*)((byte*)file + 24) = 0;
+      *(int*)((byte*)file + 28) = 0;
+      *(int*)((byte*)file + 32) = 0;
+      *(long*)((byte*)file + 40) = 0L;
+      *(long*)((byte*)file + 80) = 0L;
+      csx((DString*)((byte*)file + 88), 0);
+    }
+    /// <summary>
+    /// Runs after a handle is opened or attached: the position at 40 starts at 0 and the size at
+    /// 80 is the file's length. If the length cannot be read, the size is 0 and the Win32 error
+    /// goes to offset 32.
+    /// </summary>
+    public static unsafe void cli(DFile* file)
+    {
+      long size;
+      if (GetFileSizeEx((void*)*(int*)((byte*)file + 8), &size) == 0)
+      {
+        size = 0L;
+        RecordLastError(file);
+      }
+      *(long*)((byte*)file + 40) = 0L;
+      *(long*)((byte*)file + 80) = size;
+    }
+    /// <summary>
+    /// Writes len bytes from buf through the handle at 8 and returns the count written. A failed
+    /// WriteFile returns -1 and records the Win32 error at offset 32.
+    /// </summary>
+    public static unsafe long clk(DFile* file, void* buf, long len)
+    {
+      uint written;
+      if (WriteFile((void*)*(int*)((byte*)file + 8), buf, (uint)len, &written, null) == 0)
+      {
+        RecordLastError(file);
+        return -1L;
+      }
+      return written;
+    }
+    /// <summary>
+    /// Closes the handle at 8 only when the byte at 12 says this object should close it, and counts
+    /// the close in abc. Either way the handle becomes -1 and the byte is cleared, so a handle the
+    /// caller attached without fShouldClose is only forgotten.
+    /// </summary>
+    public static unsafe void clr(DFile* file)
+    {
+      var handle = *(int*)((byte*)file + 8);
+      if (handle != -1 && *((byte*)file + 12) != 0)
+      {
+        CloseHandle((void*)handle);
+        ++abc;
+      }
+      *(int*)((byte*)file + 8) = -1;
+      *((sbyte*)file + 12) = (sbyte)0;
+    }
+    /// <summary>
+    /// The wrapper keeps no state: each of its calls (cme, cmg, cmk) converts the UTF-8 name and
+    /// goes straight to the UTF-16 Windows call, so construction only clears its one int.
+    /// </summary>
+    public static unsafe void clw(CUnicodeWinApi* api)
+    {
+      *(int*)api = 0;
+    }
+    /// <summary>
+    /// CreateFile for a UTF-8 name: the name is converted to UTF-16 for CreateFileW and the other
+    /// arguments are passed on unchanged. A null name counts as empty. Returns -1 on failure.
+    /// </summary>
+    public static unsafe void* cme(sbyte* name, uint access, uint share, void* security, uint disposition, uint flags, void* template)
+    {
+      var length = name == null ? 0 : (int)strlen(name);
+      ushort* wide = stackalloc ushort[length + 1];
+      wide[System.Text.Encoding.UTF8.GetChars(new System.ReadOnlySpan<byte>(name, length), new System.Span<char>(wide, length))] = 0;
+      return CreateFileW(wide, access, share, security, disposition, flags, template);
+    }
+    /// <summary>
+    /// GetFileAttributes for a UTF-8 name: uint.MaxValue when the path cannot be read, otherwise the
+    /// attribute bits, with 16 set for a directory.
+    /// </summary>
+    public static unsafe uint cmg(sbyte* fn)
+    {
+      var length = fn == null ? 0 : (int)strlen(fn);
+      ushort* wide = stackalloc ushort[length + 1];
+      wide[System.Text.Encoding.UTF8.GetChars(new System.ReadOnlySpan<byte>(fn, length), new System.Span<char>(wide, length))] = 0;
+      return GetFileAttributesW(wide);
+    }
+    /// <summary>
+    /// DeleteFile for a UTF-8 name. Returns 0, with the Win32 error set, when nothing was deleted.
+    /// </summary>
+    public static unsafe int cmk(sbyte* fn)
+    {
+      var length = fn == null ? 0 : (int)strlen(fn);
+      ushort* wide = stackalloc ushort[length + 1];
+      wide[System.Text.Encoding.UTF8.GetChars(new System.ReadOnlySpan<byte>(fn, length), new System.Span<char>(wide, length))] = 0;
+      return DeleteFileW(wide);
+    }
+    /// <summary>
+    /// Constructs a memory stream in the zeroed memory that @new hands out. Zero is already the
+    /// empty state of every field (the string set at 4, the file info at 52, the strings at 1816
+    /// and 1840, the buffer at 1864, the position at 1876 and the length at 1880), so only the
+    /// marker at 48 that AsInputStreamBase checks is written.
+    /// </summary>
+    public static unsafe DMemoryInputStream* cns(DMemoryInputStream* stream)
+    {
+      *(int*)((byte*)stream + 48) = 2004313702;
+      return stream;
+    }
+    /// <summary>
+    /// Makes the stream's data a copy of len bytes from data. The buffer at 1864 is reallocated
+    /// through AllocateMemoryStream only when it holds fewer than len bytes, and at most as many
+    /// bytes as it holds are copied. The length at 1880 becomes the count copied and the read
+    /// position at 1876 goes back to 0.
+    /// </summary>
+    public static unsafe void cnw(DMemoryInputStream* stream, sbyte* data, int len)
+    {
+      if (*(int*)((byte*)stream + 1864) < len)
+        AllocateMemoryStream(stream, len);
+      if (len > *(int*)((byte*)stream + 1864))
+        len = *(int*)((byte*)stream + 1864);
+      if (len > 0)
+        memmove((void*)*(int*)((byte*)stream + 1868), data, (uint)len);
+      *(int*)((byte*)stream + 1880) = len;
+      *(int*)((byte*)stream + 1876) = 0;
+    }
+    /// <summary>
+    /// Opens a new file in the temp folder for reading and writing (access 39, create always). The
+    /// name at 88 is the temp folder, aay, the hex value of a tick count that no existing file
+    /// uses yet, and nameSuffix. bDeleteOnClose goes to the byte at 13, which lets CloseAndCleanup
+    /// delete the file. Returns 0, or -1 with the Win32 error at offset 32.
+    /// </summary>
+    public static unsafe int ckt(DFile* file, sbyte* nameSuffix, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bDeleteOnClose)
+    {
+      cko(file);
+      var name = (DString*)((byte*)file + 88);
+      ushort* folder = stackalloc ushort[1024];
+      var length = (int)GetTempPathW(1024u, folder);
+      sbyte* number = stackalloc sbyte[24];
+      var tick = GetTickCount();
+      do
+      {
+        csh(name, folder, length);
+        bmd(name, aay);
+        I64_to_A(tick++, number, 24, 16U);
+        bmd(name, number);
+        bmd(name, nameSuffix);
+      }
+      while (cmg((sbyte*)*(int*)((byte*)file + 100)) != uint.MaxValue);
+      SetAccess(file, 39);
+      *(bool*)((byte*)file + 13) = bDeleteOnClose;
+      OpenFile(file);
+      return *(int*)((byte*)file + 8) == -1 ? -1 : 0;
+    }
+    /// <summary>
+    /// Opens filename, kept as UTF-8 in the name at 88, with the access bits in mode as SetAccess
+    /// reads them (File_Open passes 1 read, 3 read and write, and 39 to create). Returns 0, or -1
+    /// with the Win32 error at offset 32.
+    /// </summary>
+    public static unsafe int ckv(DFile* file, ushort* filename, int mode)
+    {
+      cko(file);
+      AssignWide((DString*)((byte*)file + 88), filename);
+      SetAccess(file, mode);
+      OpenFile(file);
+      return *(int*)((byte*)file + 8) == -1 ? -1 : 0;
+    }
+    /// <summary>
+    /// Attaches handle to the DFile at offset 160 of the stream for reading (access 1); it is
+    /// closed later only when bShouldClose is set. The stream record at offset 4 then gets the
+    /// file's size, and the read position at 146 goes back to 0.
+    /// </summary>
+    public static unsafe void chw(CFileInputStream* stream, void* handle, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bShouldClose)
+    {
+      var file = (DFile*)((byte*)stream + 160);
+      AttachHandle(file, handle, 1, bShouldClose);
+      SetInputStreamSize((dtsInputStream*)((byte*)stream + 4), *(long*)((byte*)file + 80));
+      *(long*)((byte*)stream + 146) = 0L;
+    }
+    /// <summary>
+    /// The exception object is a DString (bxp reserves it), so the Win32 error code is stored in
+    /// it as decimal text.
+    /// </summary>
+    public static unsafe void doa(CFileException* exception, int error)
+    {
+      sbyte* digits = stackalloc sbyte[34];
+      csm((DString*)exception, ltoa(error, digits, 10));
     }
 }

@@ -926,7 +926,7 @@ internal partial class Module {
         *(int*)(((byte*)a) + 4) = 0;
         *(sbyte*)(((byte*)a) + 8) = 0;
         *(int*)(((byte*)a) + 0) = 0;
-        int allocated = ecc((uint)(aCount << 1));
+        int allocated = (int)ecc((uint)(aCount << 1));
         *(int*)(((byte*)a) + 4) = allocated;
         if (allocated != 0) {
             *(sbyte*)(((byte*)a) + 8) = 1;
@@ -1328,9 +1328,9 @@ internal partial class Module {
     public static unsafe void ddb(std.fm* a) {
         int ownership = *(int*)(((byte*)a) + 20);
         if (0 < ownership) {
-            free(*(int*)(((byte*)a) + 16));
+            free((void*)*(int*)(((byte*)a) + 16));
         } else if (ownership < 0) {
-            ecb(*(int*)(((byte*)a) + 16));
+            ecb((uint)*(int*)(((byte*)a) + 16));
         }
     }
 
@@ -1503,5 +1503,427 @@ internal partial class Module {
             result = 0;
         }
         return result != 0;
+    }
+
+    /// <summary>
+    /// Appends s as one more entry; len -1 means up to the terminator. The entries lie one after
+    /// the other in the buffer at offset 12, each with its terminator, and one more zero byte ends
+    /// the list. Offset 4 holds the bytes used before that last zero and offset 8 the room.
+    /// </summary>
+    public static unsafe void cxq(DStringSet* a, sbyte* s, int len) {
+        if (len < 0) {
+            len = s != null ? (int)(strlen(s)) : 0;
+        }
+        int used = *(int*)((byte*)a + 4);
+        int size = used + len + 1;
+        if (size > *(int*)((byte*)a + 8) || *(int*)((byte*)a + 12) == 0) {
+            if (size < *(int*)((byte*)a + 8) * 2) {
+                size = *(int*)((byte*)a + 8) * 2;
+            }
+            sbyte* buffer = (sbyte*)ecc((uint)(size + 1));
+            if (buffer == null) {
+                return;
+            }
+            uint old = (uint)*(int*)((byte*)a + 12);
+            if (old != 0) {
+                memmove(buffer, (void*)old, (uint)used);
+                ecb(old);
+            }
+            *(int*)((byte*)a + 12) = (int)buffer;
+            *(int*)((byte*)a + 8) = size;
+        }
+        sbyte* p = (sbyte*)*(int*)((byte*)a + 12) + used;
+        if (len > 0) {
+            memmove(p, s, (uint)len);
+        }
+        p[len] = 0;
+        p[len + 1] = 0;
+        *(int*)((byte*)a + 4) = used + len + 1;
+        *(int*)((byte*)a + 0) += 1;
+    }
+
+    /// <summary>
+    /// Returns entry i, or null when i is outside the count.
+    /// </summary>
+    public static unsafe sbyte* cyh(DStringSet* a, int i) {
+        if (i < 0 || i >= *(int*)((byte*)a + 0)) {
+            return null;
+        }
+        sbyte* p = (sbyte*)*(int*)((byte*)a + 12);
+        for (; i > 0; i--) {
+            p += (int)(strlen(p)) + 1;
+        }
+        return p;
+    }
+
+    /// <summary>
+    /// Empties the set and keeps its buffer for reuse.
+    /// </summary>
+    public static unsafe void cxx(DStringSet* a) {
+        *(int*)((byte*)a + 0) = 0;
+        *(int*)((byte*)a + 4) = 0;
+        if (*(int*)((byte*)a + 12) != 0) {
+            *(short*)*(int*)((byte*)a + 12) = 0;
+        }
+    }
+
+    /// <summary>
+    /// Empties the set and gives its buffer back.
+    /// </summary>
+    public static unsafe void cxv(DStringSet* a) {
+        cxw(a);
+        *(int*)((byte*)a + 0) = 0;
+        *(int*)((byte*)a + 4) = 0;
+        *(int*)((byte*)a + 8) = 0;
+    }
+
+    /// <summary>
+    /// Makes a hold the same entries as other.
+    /// </summary>
+    public static unsafe void cxc(DStringSet* a, DStringSet* other) {
+        if (a != other) {
+            cxx(a);
+            cxn(a, (sbyte*)*(int*)((byte*)other + 12), *(int*)((byte*)other + 4));
+        }
+    }
+
+    /// <summary>
+    /// Appends the entries of a list laid out as the set's own buffer: zero-terminated strings with
+    /// one more zero at the end. aLen -1 measures the list with cxo; a null list adds nothing.
+    /// </summary>
+    public static unsafe void cxn(DStringSet* a, sbyte* buf, int aLen) {
+        if (buf == null) {
+            return;
+        }
+        sbyte* end = buf + (aLen < 0 ? cxo(buf) - 1 : aLen);
+        while (buf < end && *buf != 0) {
+            int len = (int)(strlen(buf));
+            cxq(a, buf, len);
+            buf += len + 1;
+        }
+    }
+
+    /// <summary>
+    /// Returns the index of the first entry equal to s, or -1.
+    /// </summary>
+    public static unsafe int cyb(DStringSet* a, sbyte* s) {
+        sbyte* p = (sbyte*)*(int*)((byte*)a + 12);
+        for (int i = 0; i < *(int*)((byte*)a + 0); i++) {
+            if (strcmp(p, s) == 0) {
+                return i;
+            }
+            p += (int)(strlen(p)) + 1;
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// Removes entry i; the entries after it move down one place.
+    /// </summary>
+    public static unsafe void cye(DStringSet* a, int i) {
+        sbyte* p = cyh(a, i);
+        if (p == null) {
+            return;
+        }
+        int len = (int)(strlen(p)) + 1;
+        sbyte* end = (sbyte*)*(int*)((byte*)a + 12) + *(int*)((byte*)a + 4);
+        memmove(p, p + len, (uint)(end - p - len + 1));
+        *(int*)((byte*)a + 4) -= len;
+        *(int*)((byte*)a + 0) -= 1;
+    }
+
+    /// <summary>
+    /// Appends nLen characters of s, growing the buffer through cvc first.
+    /// </summary>
+    public static unsafe void cva(DWString* a, ushort* s, int nLen) {
+        int length = *(int*)((byte*)a + 4);
+        if (nLen <= 0 || !cvc(a, length + nLen)) {
+            return;
+        }
+        ushort* text = (ushort*)*(int*)((byte*)a + 0);
+        memmove(text + length, s, (uint)(nLen * 2));
+        text[length + nLen] = 0;
+        *(int*)((byte*)a + 4) = length + nLen;
+    }
+
+    public static unsafe void cjq(DWString* a, ushort c) {
+        cva(a, &c, 1);
+    }
+
+    /// <summary>
+    /// Grows the buffer to newSize elements of 2 bytes, keeping the old ones. Returns 0 on success
+    /// and -1 when no memory is left, with the buffer unchanged.
+    /// </summary>
+    public static unsafe int das(fj* a, int newSize) {
+        int count = *(int*)((byte*)a + 0);
+        if (newSize <= count && *(int*)((byte*)a + 4) != 0) {
+            return 0;
+        }
+        if (newSize < count * 2) {
+            newSize = count * 2;
+        }
+        ushort* data = (ushort*)ecc((uint)(newSize << 1));
+        if (data == null) {
+            return -1;
+        }
+        uint old = (uint)*(int*)((byte*)a + 4);
+        if (old != 0) {
+            memmove(data, (void*)old, (uint)(count << 1));
+            if (*(byte*)((byte*)a + 8) != 0) {
+                ecb(old);
+            }
+        }
+        *(int*)((byte*)a + 4) = (int)data;
+        *(int*)((byte*)a + 0) = newSize;
+        *(sbyte*)((byte*)a + 8) = 1;
+        return 0;
+    }
+
+    /// <summary>
+    /// Removes count characters at pos; a range that runs past the end is cut at the end, and a pos
+    /// outside the text removes nothing.
+    /// </summary>
+    public static unsafe void cvf(DWString* a, int pos, int count) {
+        int length = *(int*)((byte*)a + 4);
+        if (pos < 0 || pos >= length || count <= 0) {
+            return;
+        }
+        if (count > length - pos) {
+            count = length - pos;
+        }
+        ushort* text = (ushort*)*(int*)((byte*)a + 0);
+        memmove(text + pos, text + pos + count, (uint)((length - pos - count + 1) * 2));
+        *(int*)((byte*)a + 4) = length - count;
+    }
+
+    /// <summary>
+    /// Inserts s before the character at pos, growing the buffer through cvc; a pos past the end
+    /// appends. A null or empty s changes nothing.
+    /// </summary>
+    public static unsafe void cve(DWString* a, ushort* s, int pos) {
+        int length = *(int*)((byte*)a + 4);
+        int cch = s != null ? (int)(wcslen(s)) : 0;
+        if (cch == 0 || !cvc(a, length + cch)) {
+            return;
+        }
+        if (pos < 0 || pos > length) {
+            pos = length;
+        }
+        ushort* text = (ushort*)*(int*)((byte*)a + 0);
+        memmove(text + pos + cch, text + pos, (uint)((length - pos + 1) * 2));
+        memmove(text + pos, s, (uint)(cch * 2));
+        *(int*)((byte*)a + 4) = length + cch;
+    }
+
+    /// <summary>
+    /// Strips trailing whitespace, the same characters cvh strips at the front, working back from
+    /// the length at offset 4.
+    /// </summary>
+    public static unsafe void cvg(DWString* a) {
+        int length = *(int*)((byte*)a + 4);
+        ushort* text = (ushort*)*(int*)((byte*)a + 0);
+        int end = length;
+        while (end > 0 && text[end - 1] <= 32 && (text[end - 1] == 32 || (text[end - 1] >= 9 && text[end - 1] <= 13))) {
+            end -= 1;
+        }
+        if (end < length) {
+            text[end] = 0;
+            *(int*)((byte*)a + 4) = end;
+        }
+    }
+
+    /// <summary>
+    /// Appends i in decimal, with a minus sign when it is negative.
+    /// </summary>
+    public static unsafe void cjp(DWString* a, int i) {
+        sbyte* digits = stackalloc sbyte[12];
+        ushort* wide = stackalloc ushort[12];
+        I64_to_A(i, digits, 12, 10U);
+        cva(a, wide, AnsiToUnicode(wide, digits, 12));
+    }
+
+    /// <summary>
+    /// Sets tail to the name's last part, the text after the last backslash or slash of the string
+    /// at offset 12 (cvx with fZeroLenOK set), so a name ending in a separator has an empty tail.
+    /// </summary>
+    public static unsafe void cvw(DFilename* a, DString* tail) {
+        csm(tail, cvx((sbyte*)*(int*)((byte*)a + 12), 1));
+    }
+
+    /// <summary>
+    /// Sets path to the part of the name before the tail that cvw takes, so the last separator
+    /// stays on the path and path followed by tail gives the name back. A name without a separator
+    /// has an empty path.
+    /// </summary>
+    public static unsafe void cwc(DFilename* a, DString* path) {
+        sbyte* name = (sbyte*)*(int*)((byte*)a + 12);
+        sbyte* tail = cvx(name, 1);
+        csm(path, name);
+        if (tail != null) {
+            csx(path, (int)(tail - name));
+        }
+    }
+
+    /// <summary>
+    /// Returns 1 when the name starts with a URL scheme: two or more ASCII letters followed by
+    /// "://", as in "http://host/". A drive form such as "c:\x" has one letter and gives 0.
+    /// </summary>
+    public static unsafe int bvm(sbyte* s) {
+        if (s == null) {
+            return 0;
+        }
+        int i = 0;
+        while (Ascii_IsAlpha((ushort)(byte)s[i])) {
+            i += 1;
+        }
+        if (i >= 2 && s[i] == 58 && s[i + 1] == 47 && s[i + 2] == 47) {
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Wide-character version of the scheme test, with the same rules.
+    /// </summary>
+    public static unsafe int bvm(ushort* s) {
+        if (s == null) {
+            return 0;
+        }
+        int i = 0;
+        while (Ascii_IsAlpha(s[i])) {
+            i += 1;
+        }
+        if (i >= 2 && s[i] == 58 && s[i + 1] == 47 && s[i + 2] == 47) {
+            return 1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Rebuilds the map's name table from its set at offset 48. The table is a pointer array at
+    /// offset 0 (capacity 0, count 4, data 8, as dat grows it): slot i points at the name of pair
+    /// i, that is entry 2i of the set, and the value follows that name's terminator. An unpaired
+    /// last entry is left out.
+    /// </summary>
+    public static unsafe void cyv(DStringMap* a) {
+        int pairs = *(int*)((byte*)a + 48) / 2;
+        sbyte* p = (sbyte*)*(int*)((byte*)a + 60);
+        *(int*)((byte*)a + 4) = 0;
+        for (int i = 0; i < pairs; i++) {
+            *(int*)dat((fh*)a, i) = (int)p;
+            p += (int)(strlen(p)) + 1;
+            p += (int)(strlen(p)) + 1;
+        }
+    }
+
+    /// <summary>
+    /// Returns the index of the first pair at or after iStart whose name equals aName under strcmp,
+    /// or -1. It searches the name table that cyv built.
+    /// </summary>
+    public static unsafe int cyy(DStringMap* a, sbyte* aName, int iStart) {
+        for (int i = iStart < 0 ? 0 : iStart; i < *(int*)((byte*)a + 4); i++) {
+            if (strcmp((sbyte*)*(int*)(i * 4 + *(int*)((byte*)a + 8)), aName) == 0) {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// Appends s as one more entry of the wide set; len -1 means up to the terminator. The layout
+    /// follows the narrow set's: entry count at 0, room in characters at 8, characters used at 12
+    /// (each entry with its terminator) and the buffer at 16, where one more zero ends the list.
+    /// </summary>
+    public static unsafe void czo(DWStringSet* a, ushort* s, int len) {
+        if (len < 0) {
+            len = s != null ? (int)(wcslen(s)) : 0;
+        }
+        int used = *(int*)((byte*)a + 12);
+        int size = used + len + 1;
+        if (size > *(int*)((byte*)a + 8) || *(int*)((byte*)a + 16) == 0) {
+            if (size < *(int*)((byte*)a + 8) * 2) {
+                size = *(int*)((byte*)a + 8) * 2;
+            }
+            ushort* buffer = (ushort*)ecc((uint)((size + 1) * 2));
+            if (buffer == null) {
+                return;
+            }
+            uint old = (uint)*(int*)((byte*)a + 16);
+            if (old != 0) {
+                memmove(buffer, (void*)old, (uint)(used * 2));
+                ecb(old);
+            }
+            *(int*)((byte*)a + 16) = (int)buffer;
+            *(int*)((byte*)a + 8) = size;
+        }
+        ushort* p = (ushort*)*(int*)((byte*)a + 16) + used;
+        if (len > 0) {
+            memmove(p, s, (uint)(len * 2));
+        }
+        p[len] = 0;
+        p[len + 1] = 0;
+        *(int*)((byte*)a + 12) = used + len + 1;
+        *(int*)((byte*)a + 0) += 1;
+    }
+
+    /// <summary>
+    /// Appends the UTF-8 string s to the wide set as one entry, decoded to UTF-16 through czo. A
+    /// null s appends an empty entry.
+    /// </summary>
+    public static unsafe void ddl(DWStringSet* a, sbyte* s) {
+        int len = s != null ? (int)(strlen(s)) : 0;
+        ushort* wide = (ushort*)ecc((uint)(len * 2 + 2));
+        if (wide == null) {
+            return;
+        }
+        int n = len > 0 ? System.Text.Encoding.UTF8.GetChars((byte*)s, len, (char*)wide, len) : 0;
+        czo(a, wide, n);
+        ecb(wide);
+    }
+
+    /// <summary>
+    /// Grows the pointer array to at least newSize slots, and to no less than twice the capacity:
+    /// the old slots are copied into a new buffer that dba stages and daz adopts. Nothing changes
+    /// when the capacity already suffices or no memory is left.
+    /// </summary>
+    public static unsafe void dau(fh* a, int newSize) {
+        int capacity = *(int*)((byte*)a + 0);
+        if (newSize <= capacity) {
+            return;
+        }
+        if (newSize < capacity * 2) {
+            newSize = capacity * 2;
+        }
+        sbyte** t = (sbyte**)ecc((uint)(newSize * 4));
+        if (t == null) {
+            return;
+        }
+        if (*(int*)((byte*)a + 8) != 0) {
+            memmove(t, (void*)*(int*)((byte*)a + 8), (uint)(capacity * 4));
+        }
+        dba(a, t);
+        daz(a, newSize);
+    }
+
+    /// <summary>
+    /// Wide-pointer version of dau, staging through dbe and adopting through dbd.
+    /// </summary>
+    public static unsafe void dbb(fk* a, int newSize) {
+        int capacity = *(int*)((byte*)a + 0);
+        if (newSize <= capacity) {
+            return;
+        }
+        if (newSize < capacity * 2) {
+            newSize = capacity * 2;
+        }
+        ushort** t = (ushort**)ecc((uint)(newSize * 4));
+        if (t == null) {
+            return;
+        }
+        if (*(int*)((byte*)a + 8) != 0) {
+            memmove(t, (void*)*(int*)((byte*)a + 8), (uint)(capacity * 4));
+        }
+        dbe(a, t);
+        dbd(a, newSize);
     }
 }

@@ -48,17 +48,12 @@ internal partial class Module
     {
         // Reads the int at offset 12 and passes it to cwf. CheckFilenameB below does the same but
         // passes it to cwk.
-        return cwf(*(int*)((nint)a + 12));
+        return cwf((sbyte*)*(int*)((nint)a + 12));
     }
 
     public unsafe static int CheckFilenameB(DFilename* a)
     {
-        return cwk(*(int*)((nint)a + 12));
-    }
-
-    public static int IsSlash(sbyte c)
-    {
-        return (c == '\\' || c == '/') ? 1 : 0;
+        return cwk((sbyte*)*(int*)((nint)a + 12));
     }
 
     public unsafe static DWString* AppendWideString(DWString* a, ushort* ws)
@@ -85,7 +80,7 @@ internal partial class Module
 
     public unsafe static ushort* GetBuffer(fj* a)
     {
-        return *(ushort**)((nint)a + 4);
+        return (ushort*)*(int*)((nint)a + 4);
     }
 
     public unsafe static int GetLength(fj* a)
@@ -98,7 +93,7 @@ internal partial class Module
         // The pointer at offset 4 is freed through ecb only when the byte flag at 8 is set.
         // Afterwards the pointer, the flag and the length are all zeroed, so a second call frees
         // nothing.
-        void* buffer = *(void**)((nint)a + 4);
+        void* buffer = (void*)*(int*)((nint)a + 4);
         if (buffer != null && *(byte*)((nint)a + 8) != 0)
             ecb(buffer);
         *(int*)((nint)a + 4) = 0;
@@ -142,7 +137,7 @@ internal partial class Module
 
     public unsafe static ushort* GetWideChars(DWString* a)
     {
-        return *(ushort**)a;
+        return (ushort*)*(int*)a;
     }
 
     public unsafe static CWriter* WriteString(CWriter* a, sbyte* s)
@@ -392,8 +387,8 @@ internal partial class Module
         *(int*)((nint)a + 12) = *(int*)((nint)other + 12);
         int count = *(int*)((nint)other + 8);
         dez(a, count);
-        memmove(*(void**)a, *(void**)other, (uint)(count * 795));
-        memmove(*(void**)((nint)a + 4), *(void**)((nint)other + 4), (uint)(count * 4));
+        memmove((void*)*(int*)a, (void*)*(int*)other, (uint)(count * 795));
+        memmove((void*)*(int*)((nint)a + 4), (void*)*(int*)((nint)other + 4), (uint)(count * 4));
     }
 
     [SpecialName]
@@ -406,6 +401,25 @@ internal partial class Module
         *(sbyte*)((nint)a + 5) = 0;
         *(sbyte*)((nint)a + 6) = 0;
         return a;
+    }
+
+    /// <summary>
+    /// Sizes the table for aMaxCount entries: the 795-byte entry array at 0 and the int array at 4
+    /// are released through ecb, and for a count above zero new zeroed arrays come from ecc. The
+    /// count goes to offset 8; the count of entries in use at 12 is left alone.
+    /// </summary>
+    public unsafe static void dez(dtsRetrievedFileTable* a, int aMaxCount)
+    {
+        ecb(*(uint*)a);
+        ecb(*(uint*)((nint)a + 4));
+        *(int*)a = 0;
+        *(int*)((nint)a + 4) = 0;
+        *(int*)((nint)a + 8) = 0;
+        if (aMaxCount <= 0)
+            return;
+        *(int*)a = (int)ecc((uint)(aMaxCount * 795));
+        *(int*)((nint)a + 4) = (int)ecc((uint)(aMaxCount * 4));
+        *(int*)((nint)a + 8) = aMaxCount;
     }
 
     public unsafe static void ReleaseRetrievedFileTable(dtsRetrievedFileTable* a)
@@ -423,7 +437,7 @@ internal partial class Module
     {
         // Frees the buffer at 40 and then zeroes it and the int at 44, so later code does not see
         // the old pointer.
-        ecb(*(void**)((nint)a + 40));
+        ecb(*(uint*)((nint)a + 40));
         *(int*)((nint)a + 40) = 0;
         *(int*)((nint)a + 44) = 0;
     }
@@ -438,11 +452,11 @@ internal partial class Module
     public unsafe static void FreeErrorInfoBuffers(dtsErrorInfo* a)
     {
         // Passes each of the five pointer fields at offsets 8 to 24 to ecb.
-        ecb(*(void**)((nint)a + 8));
-        ecb(*(void**)((nint)a + 12));
-        ecb(*(void**)((nint)a + 16));
-        ecb(*(void**)((nint)a + 20));
-        ecb(*(void**)((nint)a + 24));
+        ecb(*(uint*)((nint)a + 8));
+        ecb(*(uint*)((nint)a + 12));
+        ecb(*(uint*)((nint)a + 16));
+        ecb(*(uint*)((nint)a + 20));
+        ecb(*(uint*)((nint)a + 24));
     }
 
     public unsafe static int ErrorInfoFailed(dtsErrorInfo* a)
@@ -505,8 +519,8 @@ internal partial class Module
 
     public unsafe static sbyte* GetDisplayName(dtsSearchResultsItem* a, int fPdfUseTitleAsName, int fHtmlUseTitleAsName)
     {
-        sbyte* fileName = *(sbyte**)((nint)a + 8);
-        sbyte* title = *(sbyte**)((nint)a + 12);
+        sbyte* fileName = (sbyte*)*(int*)((nint)a + 8);
+        sbyte* title = (sbyte*)*(int*)((nint)a + 12);
         sbyte* name = FindFileNamePart(fileName);
         if (name == null)
             return fileName;
@@ -539,8 +553,8 @@ internal partial class Module
 
     public unsafe static sbyte* GetDisplayDetail(dtsSearchResultsItem* a, int fPdfUseTitleAsName, int fHtmlUseTitleAsName)
     {
-        sbyte* detail = *(sbyte**)((nint)a + 16);
-        sbyte* title = *(sbyte**)((nint)a + 12);
+        sbyte* detail = (sbyte*)*(int*)((nint)a + 16);
+        sbyte* title = (sbyte*)*(int*)((nint)a + 12);
         int typeId = *(int*)((nint)a + 67);
         // This is the mirror of GetDisplayName. When type 227 or 226 does not use the title as the
         // name, a non-blank title is shown as the detail, so it still appears somewhere.
@@ -556,9 +570,18 @@ internal partial class Module
         int typeId = *(int*)((nint)a + 67);
         // Type 212 is reported as 232 when the file name contains '|'. The resulting id is passed
         // to dgk.
-        if (typeId == 212 && strchr(*(sbyte**)((nint)a + 8), 124) != null)
+        if (typeId == 212 && strchr((sbyte*)*(int*)((nint)a + 8), 124) != null)
             typeId = 232;
         return dgk(typeId);
+    }
+
+    /// <summary>
+    /// The names of the type ids are a table of the indexing engine that this module does not
+    /// carry, so no id has a name here and null is returned.
+    /// </summary>
+    public unsafe static sbyte* dgk(int typeId)
+    {
+        return null;
     }
 
     [SpecialName]
@@ -745,7 +768,7 @@ internal partial class Module
         if (length > capacity)
             length = capacity;
         if (length > 0)
-            memmove(*(void**)((nint)a + 8), *(void**)((nint)other + 8), (uint)length);
+            memmove((void*)*(int*)((nint)a + 8), (void*)*(int*)((nint)other + 8), (uint)length);
         *(int*)a = length;
         *(int*)((nint)a + 33) = *(int*)((nint)other + 33);
         // The 21 bytes at offset 12 are copied, which is the same size that CopyBookMark copies.
@@ -754,8 +777,8 @@ internal partial class Module
 
     public unsafe static dtsInputStream* CopyInputStream(dtsInputStream* a, dtsInputStream* other)
     {
-        // Passes 74 to dko along with both structures and returns dest for chaining.
-        dko(a, other, 74);
+        // Passes 74 to InputStream_SafeCopy along with both structures and returns dest for chaining.
+        InputStream_SafeCopy(a, other, 74);
         return a;
     }
 
@@ -773,8 +796,9 @@ internal partial class Module
 
     public unsafe static dtsFileInfo* CopyFileInfo(dtsFileInfo* a, dtsFileInfo* other)
     {
-        // Passes 1622 to dkr. CopyContainerItemInfo below passes 2158 to dkv in the same way.
-        dkr(a, other, 1622);
+        // Passes 1622 to FileInfo_SafeCopy. CopyContainerItemInfo below passes 2158 to
+        // ContainerItemInfo_SafeCopy in the same way.
+        FileInfo_SafeCopy(a, other, 1622);
         return a;
     }
 
@@ -804,7 +828,7 @@ internal partial class Module
 
     public unsafe static dtsContainerItemInfo* CopyContainerItemInfo(dtsContainerItemInfo* a, dtsContainerItemInfo* other)
     {
-        dkv(a, other, 2158);
+        ContainerItemInfo_SafeCopy(a, other, 2158);
         return a;
     }
 }

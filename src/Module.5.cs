@@ -537,7 +537,7 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void WStringToString(DWString* source, DString* dest)
 	{
-		ushort* text = *(ushort**)source;
+		ushort* text = (ushort*)*(int*)source;
 		int len;
 		if (text != null)
 		{
@@ -547,7 +547,7 @@ internal partial class Module
 		{
 			len = 0;
 		}
-		Module.bke(dest, text, len);
+		Module.csh(dest, text, len);
 	}
 
 	/// <summary>
@@ -1061,11 +1061,11 @@ internal partial class Module
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, DString* s)
 	{
 		int len = *(int*)((uint)s + 4u);
-		sbyte* text = *(sbyte**)((uint)s + 12u);
+		sbyte* text = (sbyte*)*(int*)((uint)s + 12u);
 		if (len < 8192)
 		{
 			Module.bmc((DString*)((uint)builder + 96u), text, len);
-			Module.dqf(builder);
+			Module.StringBuilder_FlushFullBlocks(builder);
 		}
 		else
 		{
@@ -1082,7 +1082,7 @@ internal partial class Module
 		if (len < 8192)
 		{
 			Module.bmc((DString*)((uint)builder + 96u), s, len);
-			return Module.dqf(builder);
+			return Module.StringBuilder_FlushFullBlocks(builder);
 		}
 		return Module.dqi(builder, s, len);
 	}
@@ -1111,14 +1111,14 @@ internal partial class Module
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, ushort c)
 	{
 		Module.edk((DString*)((uint)builder + 96u), (int)c);
-		Module.dqf(builder);
+		Module.StringBuilder_FlushFullBlocks(builder);
 		return builder;
 	}
 
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, sbyte c)
 	{
 		Module.byb((DString*)((uint)builder + 96u), c);
-		Module.dqf(builder);
+		Module.StringBuilder_FlushFullBlocks(builder);
 		return builder;
 	}
 
@@ -1131,7 +1131,7 @@ internal partial class Module
 		if ((int)len < 8192)
 		{
 			Module.bmc((DString*)((uint)builder + 96u), s, (int)len);
-			Module.dqf(builder);
+			Module.StringBuilder_FlushFullBlocks(builder);
 		}
 		else
 		{
@@ -1168,5 +1168,548 @@ internal partial class Module
 	public static unsafe int XmlReaderFieldCount(CXmlReader* reader)
 	{
 		return Module.cxy((DStringSet*)((uint)reader + 88u));
+	}
+
+	/// <summary>
+	/// Makes room for n 40-byte items. Past the capacity at offset 0, the buffer at 8 is replaced by
+	/// a zeroed one from ecc for twice the capacity, or n when that is more; the old slots are moved
+	/// over byte for byte, so their strings keep their text buffers, and the old buffer is freed.
+	/// When the word at 52 is set, each new slot is filled from the template item at 12.
+	/// </summary>
+	public static unsafe void dvf(gv* table, int n)
+	{
+		int capacity = *(int*)table;
+		if (n <= capacity)
+		{
+			return;
+		}
+		int size = (n < capacity * 2) ? (capacity * 2) : n;
+		int buffer = (int)Module.ecc((uint)(size * 40));
+		if (buffer == 0)
+		{
+			return;
+		}
+		if (*(int*)((uint)table + 8u) != 0)
+		{
+			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * 40));
+			Module.ecb((uint)*(int*)((uint)table + 8u));
+		}
+		*(int*)((uint)table + 8u) = buffer;
+		*(int*)table = size;
+		if (*(int*)((uint)table + 52u) != 0)
+		{
+			for (int i = capacity; i < size; i++)
+			{
+				MacroItemAssign((CMacroTableItem*)(buffer + i * 40), (CMacroTableItem*)((uint)table + 12u));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Same growth as dvf for the 276-byte items of a to-index list; with the word at 288 set, new
+	/// slots are copied from the template item at 12 by ccx.
+	/// </summary>
+	public static unsafe void cfh(dt* list, int n)
+	{
+		int capacity = *(int*)list;
+		if (n <= capacity)
+		{
+			return;
+		}
+		int size = (n < capacity * 2) ? (capacity * 2) : n;
+		int buffer = (int)Module.ecc((uint)(size * 276));
+		if (buffer == 0)
+		{
+			return;
+		}
+		if (*(int*)((uint)list + 8u) != 0)
+		{
+			Module.memmove((void*)buffer, (void*)*(int*)((uint)list + 8u), (uint)(capacity * 276));
+			Module.ecb((uint)*(int*)((uint)list + 8u));
+		}
+		*(int*)((uint)list + 8u) = buffer;
+		*(int*)list = size;
+		if (*(int*)((uint)list + 288u) != 0)
+		{
+			for (int i = capacity; i < size; i++)
+			{
+				Module.ccx((ToIndexItem*)(buffer + i * 276), (ToIndexItem*)((uint)list + 12u));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Same growth as dvf for the 352-byte items of a text-field table; with the word at 364 set,
+	/// new slots are copied from the template item at 12 by TextFieldItemAssign.
+	/// </summary>
+	public static unsafe void dvy(gx* table, int n)
+	{
+		int capacity = *(int*)table;
+		if (n <= capacity)
+		{
+			return;
+		}
+		int size = (n < capacity * 2) ? (capacity * 2) : n;
+		int buffer = (int)Module.ecc((uint)(size * 352));
+		if (buffer == 0)
+		{
+			return;
+		}
+		if (*(int*)((uint)table + 8u) != 0)
+		{
+			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * 352));
+			Module.ecb((uint)*(int*)((uint)table + 8u));
+		}
+		*(int*)((uint)table + 8u) = buffer;
+		*(int*)table = size;
+		if (*(int*)((uint)table + 364u) != 0)
+		{
+			for (int i = capacity; i < size; i++)
+			{
+				TextFieldItemAssign((CTextFieldTableItem*)(buffer + i * 352), (CTextFieldTableItem*)((uint)table + 12u));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Same growth as dvf for the 60-byte items of a user thesaurus table; with the word at 72 set,
+	/// new slots get the template's string at 12 and string set at 32.
+	/// </summary>
+	public static unsafe void dvz(gq* table, int n)
+	{
+		int capacity = *(int*)table;
+		if (n <= capacity)
+		{
+			return;
+		}
+		int size = (n < capacity * 2) ? (capacity * 2) : n;
+		int buffer = (int)Module.ecc((uint)(size * 60));
+		if (buffer == 0)
+		{
+			return;
+		}
+		if (*(int*)((uint)table + 8u) != 0)
+		{
+			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * 60));
+			Module.ecb((uint)*(int*)((uint)table + 8u));
+		}
+		*(int*)((uint)table + 8u) = buffer;
+		*(int*)table = size;
+		if (*(int*)((uint)table + 72u) != 0)
+		{
+			for (int i = capacity; i < size; i++)
+			{
+				Module.csm((DString*)(buffer + i * 60), (DString*)((uint)table + 12u));
+				Module.cxc((DStringSet*)(buffer + i * 60 + 20), (DStringSet*)((uint)table + 32u));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Same growth as dvf for the 120-byte entries of an index library list; with the word at 132
+	/// set, new slots are copied from the template entry at 12 by cdb.
+	/// </summary>
+	public static unsafe void cfk(dq* list, int n)
+	{
+		int capacity = *(int*)list;
+		if (n <= capacity)
+		{
+			return;
+		}
+		int size = (n < capacity * 2) ? (capacity * 2) : n;
+		int buffer = (int)Module.ecc((uint)(size * 120));
+		if (buffer == 0)
+		{
+			return;
+		}
+		if (*(int*)((uint)list + 8u) != 0)
+		{
+			Module.memmove((void*)buffer, (void*)*(int*)((uint)list + 8u), (uint)(capacity * 120));
+			Module.ecb((uint)*(int*)((uint)list + 8u));
+		}
+		*(int*)((uint)list + 8u) = buffer;
+		*(int*)list = size;
+		if (*(int*)((uint)list + 132u) != 0)
+		{
+			for (int i = capacity; i < size; i++)
+			{
+				Module.cdb((IndexLibraryEntry*)(buffer + i * 120), (IndexLibraryEntry*)((uint)list + 12u));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Member-wise copy of the 276-byte to-index item: strings at 0, 44, 104, 124, 216, 236 and 256
+	/// via csm, the string set at 64 via cxc, the ints at 20 to 40 and 212, and the nested record at
+	/// 144 (ints at 144 and 148, string at 152, string set at 172).
+	/// </summary>
+	public static unsafe ToIndexItem* ccx(ToIndexItem* item, ToIndexItem* other)
+	{
+		Module.csm((DString*)item, (DString*)other);
+		*(int*)((uint)item + 20u) = *(int*)((uint)other + 20u);
+		*(int*)((uint)item + 24u) = *(int*)((uint)other + 24u);
+		Module.csm((DString*)((uint)item + 104u), (DString*)((uint)other + 104u));
+		Module.csm((DString*)((uint)item + 124u), (DString*)((uint)other + 124u));
+		*(int*)((uint)item + 28u) = *(int*)((uint)other + 28u);
+		*(int*)((uint)item + 32u) = *(int*)((uint)other + 32u);
+		*(int*)((uint)item + 36u) = *(int*)((uint)other + 36u);
+		Module.cxc((DStringSet*)((uint)item + 64u), (DStringSet*)((uint)other + 64u));
+		*(int*)((uint)item + 144u) = *(int*)((uint)other + 144u);
+		*(int*)((uint)item + 148u) = *(int*)((uint)other + 148u);
+		Module.csm((DString*)((uint)item + 152u), (DString*)((uint)other + 152u));
+		Module.cxc((DStringSet*)((uint)item + 172u), (DStringSet*)((uint)other + 172u));
+		Module.csm((DString*)((uint)item + 44u), (DString*)((uint)other + 44u));
+		*(int*)((uint)item + 212u) = *(int*)((uint)other + 212u);
+		Module.csm((DString*)((uint)item + 216u), (DString*)((uint)other + 216u));
+		Module.csm((DString*)((uint)item + 236u), (DString*)((uint)other + 236u));
+		Module.csm((DString*)((uint)item + 256u), (DString*)((uint)other + 256u));
+		*(int*)((uint)item + 40u) = *(int*)((uint)other + 40u);
+		return item;
+	}
+
+	/// <summary>
+	/// Copies a 120-byte library entry: the wide strings at 0 (index path) and 24 (index name) into
+	/// the entry's own buffers through cva, skipped when both already share one text pointer, and
+	/// the 72 bytes after them as they are.
+	/// </summary>
+	public static unsafe IndexLibraryEntry* cdb(IndexLibraryEntry* entry, IndexLibraryEntry* other)
+	{
+		for (uint offset = 0u; offset < 48u; offset += 24u)
+		{
+			DWString* str = (DWString*)((uint)entry + offset);
+			DWString* source = (DWString*)((uint)other + offset);
+			if (*(int*)str != *(int*)source)
+			{
+				*(int*)((uint)str + 4u) = 0;
+				if (*(int*)str != 0)
+				{
+					*(ushort*)*(int*)str = 0;
+				}
+				Module.cva(str, (ushort*)*(int*)source, *(int*)((uint)source + 4u));
+			}
+		}
+		Module.memmove((void*)((uint)entry + 48u), (void*)((uint)other + 48u), 72u);
+		return entry;
+	}
+
+	/// <summary>
+	/// Index of the first library entry whose index path (the wide text pointer at entry offset 0)
+	/// equals key, ignoring case as Windows paths do, or -1.
+	/// </summary>
+	public static unsafe int dtc(CIndexLibrary* library, int key)
+	{
+		for (int i = 0; i < *(int*)((uint)library + 4u); i++)
+		{
+			if (Module.wcsicmp((ushort*)*(int*)(i * 120 + *(int*)((uint)library + 8u)), (ushort*)key) == 0)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Same search as dtc over the index names, the wide text pointers at entry offset 24.
+	/// </summary>
+	public static unsafe int dtb(CIndexLibrary* library, int key)
+	{
+		for (int i = 0; i < *(int*)((uint)library + 4u); i++)
+		{
+			if (Module.wcsicmp((ushort*)*(int*)(i * 120 + *(int*)((uint)library + 8u) + 24), (ushort*)key) == 0)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Sets the wide string from len bytes of UTF-8 text, len -1 meaning up to the terminator. The
+	/// length at 4 is cleared, cvc makes room for len characters (no byte decodes to more than one
+	/// UTF-16 unit), and the units and a terminator are written at the text pointer at 0.
+	/// </summary>
+	public static unsafe void bld(DWString* str, sbyte* s, int len)
+	{
+		if (len < 0)
+		{
+			len = (s != null) ? (int)Module.strlen(s) : 0;
+		}
+		*(int*)((uint)str + 4u) = 0;
+		if (*(int*)str != 0)
+		{
+			*(ushort*)*(int*)str = 0;
+		}
+		if (len <= 0 || !Module.cvc(str, len))
+		{
+			return;
+		}
+		int count = System.Text.Encoding.UTF8.GetChars((byte*)s, len, (char*)*(int*)str, len);
+		*(ushort*)(*(int*)str + count * 2) = 0;
+		*(int*)((uint)str + 4u) = count;
+	}
+
+	/// <summary>
+	/// Appends the UTF-16 character c to the string as UTF-8 through csi, so 233 adds the two bytes
+	/// 195, 169.
+	/// </summary>
+	public static unsafe void edk(DString* str, int c)
+	{
+		ushort ch = (ushort)c;
+		Module.csi(str, &ch, 1);
+	}
+
+	/// <summary>
+	/// The maker gathers its XML text in the string at offset 0; dyo writes that text to the file
+	/// fn, replacing any file of that name. Returns 0, or -1 when the file cannot be created or
+	/// written.
+	/// </summary>
+	public static unsafe int dyo(CXmlMaker* maker, ushort* fn)
+	{
+		void* handle = Module.CreateFileW(fn, 1073741824u, 0u, null, 2u, 128u, null);
+		if ((int)handle == -1)
+		{
+			return -1;
+		}
+		uint written = 0u;
+		int ok = Module.WriteFile(handle, (void*)*(int*)((uint)maker + 12u), (uint)*(int*)((uint)maker + 4u), &written, null);
+		Module.CloseHandle(handle);
+		return (ok != 0) ? 0 : -1;
+	}
+
+	/// <summary>
+	/// Appends the open tag &lt;name&gt; to the maker's text.
+	/// </summary>
+	public static unsafe void ebd(CXmlMaker* maker, sbyte* name)
+	{
+		Module.byb((DString*)maker, 60);
+		Module.bmd((DString*)maker, name);
+		Module.byb((DString*)maker, 62);
+	}
+
+	/// <summary>
+	/// Appends the close tag &lt;/name&gt; and a line end (13, 10), so each element takes one line.
+	/// </summary>
+	public static unsafe void ebe(CXmlMaker* maker, sbyte* name)
+	{
+		Module.byb((DString*)maker, 60);
+		Module.byb((DString*)maker, 47);
+		Module.bmd((DString*)maker, name);
+		Module.byb((DString*)maker, 62);
+		Module.byb((DString*)maker, 13);
+		Module.byb((DString*)maker, 10);
+	}
+
+	/// <summary>
+	/// Appends value as element text: '&amp;' (38), '&lt;' (60) and '&gt;' (62) become &amp;amp;,
+	/// &amp;lt; and &amp;gt;, every other byte is copied as it is; a null value adds nothing.
+	/// </summary>
+	public static unsafe void ebf(CXmlMaker* maker, sbyte* value)
+	{
+		for (sbyte* p = value; p != null && *p != 0; p++)
+		{
+			if (*p == 38)
+			{
+				fixed (byte* entity = "&amp;"u8)
+				{
+					Module.bmc((DString*)maker, (sbyte*)entity, 5);
+				}
+			}
+			else if (*p == 60)
+			{
+				fixed (byte* entity = "&lt;"u8)
+				{
+					Module.bmc((DString*)maker, (sbyte*)entity, 4);
+				}
+			}
+			else if (*p == 62)
+			{
+				fixed (byte* entity = "&gt;"u8)
+				{
+					Module.bmc((DString*)maker, (sbyte*)entity, 4);
+				}
+			}
+			else
+			{
+				Module.byb((DString*)maker, *p);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Wildcard match of the whole of name against pattern, ignoring ASCII case: '*' (42) matches
+	/// any run of bytes, slashes included, '?' (63) matches one byte, and a slash and a backslash
+	/// match each other, as IsSlash counts both. Returns 1 on a match and 0 otherwise. Example:
+	/// "*.htm" matches "Index.HTM" but not "index.html", and "*/private/*" matches
+	/// "http://host/private/a.htm".
+	/// </summary>
+	public static unsafe int dzn(sbyte* name, sbyte* pattern)
+	{
+		sbyte* starPattern = null;
+		sbyte* starName = null;
+		while (*name != 0)
+		{
+			sbyte c = *pattern;
+			if (c == 42)
+			{
+				// A star first matches nothing; the pattern goes on after it.
+				pattern++;
+				starPattern = pattern;
+				starName = name;
+				continue;
+			}
+			if (c != 0 && (c == 63 || Module.crx(c) == Module.crx(*name) || (IsSlash(c) != 0 && IsSlash(*name) != 0)))
+			{
+				pattern++;
+				name++;
+				continue;
+			}
+			if (starPattern == null)
+			{
+				return 0;
+			}
+			// On a mismatch the last star takes one more byte and the rest is tried again.
+			starName++;
+			name = starName;
+			pattern = starPattern;
+		}
+		while (*pattern == 42)
+		{
+			pattern++;
+		}
+		return (*pattern == 0) ? 1 : 0;
+	}
+
+	/// <summary>
+	/// Tidies a filter before an adder stores it: the text is copied into the work string at offset
+	/// 120 of the filter (after the three sets; the filter's copy leaves it out), loses leading and
+	/// trailing spaces and control bytes 9 to 13 through ctu, and that string's text is returned,
+	/// valid until the next dzj on the same filter. Example: "  *.htm\r\n" gives "*.htm".
+	/// </summary>
+	public static unsafe sbyte* dzj(CFilenameFilter* filterSet, sbyte* filter)
+	{
+		DString* work = (DString*)((uint)filterSet + 120u);
+		Module.csm(work, filter);
+		Module.ctu(work);
+		return (sbyte*)*(int*)((uint)filterSet + 132u);
+	}
+
+	/// <summary>
+	/// Reads the attribute value that follows an attribute name in a tag into val. Spaces, control
+	/// bytes 9 to 13 and '=' (61) are skipped first. A value opening with '"' (34) or '\'' (39) runs
+	/// to the same quote or the end of the text; any other value runs to a space, a control byte 9
+	/// to 13, '&gt;' (62) or the end. With fShouldUrlDecode set, each '%' (37) followed by two hex
+	/// digits then becomes the byte they give. Example: " = \"a%20b.htm\"&gt;" gives "a b.htm" when
+	/// decoding and "a%20b.htm" otherwise.
+	/// </summary>
+	public static unsafe void dzt(sbyte* text, DString* val, int fShouldUrlDecode)
+	{
+		sbyte* start = SkipSpaces(text);
+		while (*start == 61)
+		{
+			start = SkipSpaces(start + 1);
+		}
+		sbyte* end;
+		sbyte quote = *start;
+		if (quote == 34 || quote == 39)
+		{
+			start++;
+			end = start;
+			while (*end != 0 && *end != quote)
+			{
+				end++;
+			}
+		}
+		else
+		{
+			end = start;
+			while (*end != 0 && *end != 62 && *end != 32 && (*end < 9 || *end > 13))
+			{
+				end++;
+			}
+		}
+		Module.csm(val, (sbyte*)null);
+		Module.bmc(val, start, (int)(end - start));
+		if (fShouldUrlDecode != 0)
+		{
+			sbyte* s = (sbyte*)*(int*)((uint)val + 12u);
+			int length = *(int*)((uint)val + 4u);
+			int written = 0;
+			for (int i = 0; i < length; i++)
+			{
+				if (s[i] == 37 && i + 2 < length && Ascii_IsXDigit((ushort)s[i + 1]) && Ascii_IsXDigit((ushort)s[i + 2]))
+				{
+					// '0'..'9' are 48..57; a letter ORed with 32 is lower case, and 'a' (97) is 10.
+					int high = (s[i + 1] <= 57) ? (s[i + 1] - 48) : ((s[i + 1] | 32) - 87);
+					int low = (s[i + 2] <= 57) ? (s[i + 2] - 48) : ((s[i + 2] | 32) - 87);
+					s[written] = (sbyte)(high * 16 + low);
+					i += 2;
+				}
+				else
+				{
+					s[written] = s[i];
+				}
+				written++;
+			}
+			s[written] = 0;
+			*(int*)((uint)val + 4u) = written;
+		}
+	}
+
+	/// <summary>
+	/// Splits text into entries appended to value. An entry ends at any byte of delimiter met
+	/// outside quotes; the quote character (when not 0) turns quoting on and off and is left out
+	/// of the entry unless flag is nonzero. Unquoted spaces and control bytes 9 to 13 around an
+	/// entry are dropped, and entries left empty are not added. Example: a, "b, c" ,d with
+	/// delimiter "," and quote '"' gives a, then b, c, then d.
+	/// </summary>
+	public static unsafe void bka(DStringSet* value, sbyte* text, sbyte* delimiter, sbyte quote, int flag)
+	{
+		DString* item = (DString*)Module.ecc(20u);
+		sbyte* p = text;
+		while (p != null)
+		{
+			Module.csm(item, (sbyte*)null);
+			// keep is the entry's length up to its last byte that is not unquoted white space.
+			int keep = 0;
+			bool quoted = false;
+			p = SkipSpaces(p);
+			while (*p != 0)
+			{
+				sbyte c = *p;
+				if (quote != 0 && c == quote)
+				{
+					quoted = !quoted;
+					if (flag != 0)
+					{
+						Module.byb(item, c);
+					}
+					keep = *(int*)((uint)item + 4u);
+				}
+				else
+				{
+					if (!quoted && delimiter != null && Module.strchr(delimiter, c) != null)
+					{
+						break;
+					}
+					Module.byb(item, c);
+					if (quoted || (c != 32 && (c < 9 || c > 13)))
+					{
+						keep = *(int*)((uint)item + 4u);
+					}
+				}
+				p++;
+			}
+			if (keep > 0)
+			{
+				Module.cxq(value, (sbyte*)*(int*)((uint)item + 12u), keep);
+			}
+			if (*p == 0)
+			{
+				break;
+			}
+			p++;
+		}
+		Module.bii(item);
+		Module.ecb((void*)item);
 	}
 }

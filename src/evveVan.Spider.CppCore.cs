@@ -20,7 +20,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static ushort* bsk(ATL.z* self, int nMinBufferLength)
 	{
-		ATL.CStringData* pStringData = (ATL.CStringData*)(*(byte**)self - 16);
+		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		// OR-ing the two differences is negative if either one is: a reference count above 1, or a
 		// capacity below the request. Example: count 1, capacity 8, request 20 gives 0 | -12,
 		// which is negative, so bsm runs.
@@ -28,7 +28,7 @@ internal partial class Module
 		{
 			bsm(self, nMinBufferLength);
 		}
-		return *(ushort**)self;
+		return (ushort*)*(int*)self;
 	}
 
 	/// <summary>
@@ -36,12 +36,12 @@ internal partial class Module
 	/// </summary>
 	public unsafe static ushort* bsl(ATL.z* self, int nLength)
 	{
-		ATL.CStringData* pStringData = (ATL.CStringData*)(*(byte**)self - 16);
+		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		if (((1 - *(int*)((byte*)pStringData + 12) | *(int*)((byte*)pStringData + 8) - nLength) < 0))
 		{
 			bsm(self, nLength);
 		}
-		return *(ushort**)self;
+		return (ushort*)*(int*)self;
 	}
 
 	/// <summary>
@@ -50,7 +50,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static void bsm(ATL.z* self, int nLength)
 	{
-		ATL.CStringData* pStringData = (ATL.CStringData*)(*(byte**)self - 16);
+		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		int nGrowBy = *(int*)((byte*)pStringData + 4);
 		// The header value at offset 4 acts as a floor, so the requested size never drops below
 		// it.
@@ -143,16 +143,16 @@ internal partial class Module
 	[SpecialName]
 	public unsafe static ATL.o* blr(ATL.o* self, ATL.o* strSrc)
 	{
-		ATL.CStringData* pData = bsv((ATL.CStringData*)(*(byte**)strSrc - 16));
-		*(ushort**)self = (ushort*)((byte*)pData + 16);
+		ATL.CStringData* pData = bsv((ATL.CStringData*)(*(int*)strSrc - 16));
+		*(int*)self = (int)((byte*)pData + 16);
 		return self;
 	}
 
 	[SpecialName]
 	public unsafe static ATL.z* bls(ATL.z* self, ATL.z* strSrc)
 	{
-		ATL.CStringData* pData = (ATL.CStringData*)(*(byte**)strSrc - 16);
-		*(ushort**)self = (ushort*)((byte*)bsv(pData) + 16);
+		ATL.CStringData* pData = (ATL.CStringData*)(*(int*)strSrc - 16);
+		*(int*)self = (int)((byte*)bsv(pData) + 16);
 		return self;
 	}
 
@@ -574,7 +574,7 @@ internal partial class Module
 
 	public unsafe static void bup(HttpReader.CSpider* self, dtsErrorInfo* p)
 	{
-		*(void**)((byte*)self + 1424) = p;
+		*(int*)((byte*)self + 1424) = (int)p;
 	}
 
 	/// <summary>
@@ -583,7 +583,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static void bvb(DUrl* self)
 	{
-		int anchorPos = cst((DString*)self, (sbyte)35);
+		int anchorPos = css((DString*)self, (sbyte)35);
 		if (anchorPos > -1)
 		{
 			csx((DString*)self, anchorPos);
@@ -592,7 +592,7 @@ internal partial class Module
 
 	public unsafe static ushort* bvc(DWString* self)
 	{
-		return *(ushort**)self;
+		return (ushort*)*(int*)self;
 	}
 
 	/// <summary>
@@ -655,7 +655,7 @@ internal partial class Module
 
 	public unsafe static sbyte* bvi(DUrl* self)
 	{
-		return *(sbyte**)((byte*)self + 12);
+		return (sbyte*)*(int*)((byte*)self + 12);
 	}
 
 	public unsafe static int bvj(CUrlIterator* self)
@@ -682,7 +682,7 @@ internal partial class Module
 
 	public unsafe static int bvm(DFilename* self)
 	{
-		return bvm(*(sbyte**)((byte*)self + 12));
+		return bvm((sbyte*)*(int*)((byte*)self + 12));
 	}
 
 	/// <summary>
@@ -691,7 +691,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static void bvn(DString* self, sbyte from, sbyte to)
 	{
-		sbyte* ptr = *(sbyte**)((byte*)self + 12);
+		sbyte* ptr = (sbyte*)*(int*)((byte*)self + 12);
 		int stop = (int)ptr + *(int*)((byte*)self + 4);
 		sbyte* p;
 		if (from == 0)
@@ -735,11 +735,11 @@ internal partial class Module
 		int* result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
 		{
-			result = (int*)(*(byte**)((byte*)self + 8) + i * 4);
+			result = (int*)(*(int*)((byte*)self + 8) + i * 4);
 		}
 		else
 		{
-			result = *(int**)((byte*)self + 8);
+			result = (int*)*(int*)((byte*)self + 8);
 		}
 		return result;
 	}
@@ -751,7 +751,7 @@ internal partial class Module
 
 	public unsafe static void bvv(HttpReader.CWebFilter* self, HttpReader.CHttpReader* pReader)
 	{
-		*(HttpReader.CHttpReader**)((byte*)self + 352) = pReader;
+		*(int*)((byte*)self + 352) = (int)pReader;
 	}
 
 	public unsafe static void bvw(HttpReader.CWebFilter* self, DStringSet* s)
@@ -868,11 +868,11 @@ internal partial class Module
 		sbyte** result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
 		{
-			result = (sbyte**)(*(byte**)((byte*)self + 8) + i * 4);
+			result = (sbyte**)(*(int*)((byte*)self + 8) + i * 4);
 		}
 		else
 		{
-			result = *(sbyte***)((byte*)self + 8);
+			result = (sbyte**)*(int*)((byte*)self + 8);
 		}
 		return result;
 	}
@@ -891,7 +891,7 @@ internal partial class Module
 		{
 			*(int*)((byte*)self + 4) = i + 1;
 		}
-		return (sbyte**)(*(byte**)((byte*)self + 8) + i * 4);
+		return (sbyte**)(*(int*)((byte*)self + 8) + i * 4);
 	}
 
 	public unsafe static void bws(HttpReader.CHttpReader* self, int v)
@@ -985,7 +985,7 @@ internal partial class Module
 		}
 		else
 		{
-			CStringHashTable.HashNode* node = *bxh((cf*)((byte*)self + 72), iItem);
+			CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)bxh((cf*)((byte*)self + 72), iItem);
 			if (node != null)
 			{
 				result = *(int*)((byte*)node + 8);
@@ -1039,7 +1039,7 @@ internal partial class Module
 
 	public unsafe static sbyte* bxo(DUtf8StringFromUiString* self)
 	{
-		return *(sbyte**)((byte*)self + 12);
+		return (sbyte*)*(int*)((byte*)self + 12);
 	}
 
 	[SpecialName]
@@ -1076,10 +1076,10 @@ internal partial class Module
 		}
 		else
 		{
-			CStringHashTable.HashNode* pHN = *bxh((cf*)((byte*)self + 72), iItem);
+			CStringHashTable.HashNode* pHN = (CStringHashTable.HashNode*)*(int*)bxh((cf*)((byte*)self + 72), iItem);
 			if (pHN != null)
 			{
-				result = *(sbyte**)((byte*)pHN + 4);
+				result = (sbyte*)*(int*)((byte*)pHN + 4);
 			}
 			else
 			{
@@ -1156,7 +1156,7 @@ internal partial class Module
 
 	public unsafe static void bye(DString* self)
 	{
-		Ascii_strlwr(*(sbyte**)((byte*)self + 12));
+		Ascii_strlwr((sbyte*)*(int*)((byte*)self + 12));
 	}
 
 	/// <summary>
@@ -1242,11 +1242,11 @@ internal partial class Module
 	{
 		while (n != null)
 		{
-			if (strcmp(*(sbyte**)n, s) == 0)
+			if (strcmp((sbyte*)*(int*)n, s) == 0)
 			{
 				return n;
 			}
-			n = *(CStringHashTable.HashNode**)((byte*)n + 12);
+			n = (CStringHashTable.HashNode*)*(int*)((byte*)n + 12);
 		}
 		return null;
 	}
@@ -1300,7 +1300,7 @@ internal partial class Module
 		if (inRange)
 		{
 			if (i < *(int*)((byte*)self + 8))
-				result = (CStringHashTable.HashNode**)(*(byte**)self + i * 4);
+				result = (CStringHashTable.HashNode**)(*(int*)self + i * 4);
 			else
 				result = bxh(self, i);
 		}
@@ -1326,7 +1326,7 @@ internal partial class Module
 		{
 			*(int*)((byte*)self + 12) += 1;
 			int num = *(int*)((byte*)self + 12);
-			*bxh(self, num - 1) = *v;
+			*(int*)bxh(self, num - 1) = *(int*)v;
 			result = *(int*)((byte*)self + 12) - 1;
 		}
 		else
@@ -1348,7 +1348,7 @@ internal partial class Module
 			status = -1;
 		else
 		{
-			chj((CInputStreamBuffer*)self, djr((dtsInputStreamReader*)((byte*)self + 216)), 0);
+			chj((CInputStreamBuffer*)self, InputStreamReader_GetStream((dtsInputStreamReader*)((byte*)self + 216)), 0);
 			status = 0;
 		}
 		return status;
@@ -1356,7 +1356,7 @@ internal partial class Module
 
 	public unsafe static ushort* bze(ATL.z* self)
 	{
-		return *(ushort**)self;
+		return (ushort*)*(int*)self;
 	}
 
 	public unsafe static int bzh(CReader* self)
@@ -1385,7 +1385,7 @@ internal partial class Module
 
 	public unsafe static int bzq(CWriterToFile* self)
 	{
-		return ckx((DFile*)((byte*)self + 32));
+		return IsOpen((DFile*)((byte*)self + 32));
 	}
 
 	public unsafe static int bzt(CWriter* self)
@@ -1460,7 +1460,7 @@ internal partial class Module
 		*((byte*)exists + 40) = 1;
 		*(int*)((byte*)exists + 12) = 0;
 		bwi((cf*)exists, 0);
-		*byu((cf*)hashTable, nItems) = null;
+		*(int*)byu((cf*)hashTable, nItems) = 0;
 	}
 
 	/// <summary>
@@ -1509,7 +1509,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static int cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, bool* value)
 	{
-		int idx = eax(self, name, subset);
+		int idx = XmlReaderFindField(self, name, subset);
 		sbyte* text;
 		int result;
 		if ((idx >= 0) && 
@@ -1528,7 +1528,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static sbyte* cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName)
 	{
-		int idx = eax(self, fieldName, subset);
+		int idx = XmlReaderFindField(self, fieldName, subset);
 		sbyte* result;
 		if (idx < 0)
 		{
@@ -1543,7 +1543,7 @@ internal partial class Module
 
 	public unsafe static int cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, int* value)
 	{
-		int idx = eax(self, name, subset);
+		int idx = XmlReaderFindField(self, name, subset);
 		sbyte* text;
 		int result;
 		if ((idx >= 0) && 
@@ -1562,7 +1562,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static int edd(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName, int* value)
 	{
-		int idx = eax(self, fieldName, subset);
+		int idx = XmlReaderFindField(self, fieldName, subset);
 		sbyte* text;
 		int result;
 		if ((idx < 0) || 
@@ -1626,6 +1626,288 @@ internal partial class Module
 	/// </summary>
 	public unsafe static HINSTANCE__* caz(ATL.CAtlBaseModule* self)
 	{
-		return *(HINSTANCE__**)((byte*)self + 4);
+		return (HINSTANCE__*)*(int*)((byte*)self + 4);
+	}
+
+	/// <summary>
+	/// Raises the capacity at offset 0 to aSize ints, keeping the count at 4 in use: the new buffer
+	/// is staged with bqh and adopted with bqg. A size at or below the capacity changes nothing.
+	/// </summary>
+	public unsafe static void bpr(cj* self, int aSize)
+	{
+		if (aSize <= *(int*)self)
+		{
+			return;
+		}
+		int* t = (int*)ecc((uint)(aSize * 4));
+		memmove(t, (void*)*(int*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 4) * 4));
+		bqh(self, t);
+		bqg(self, aSize);
+	}
+
+	/// <summary>
+	/// The same growth for the pointer array, staged with bqj and adopted with bqi.
+	/// </summary>
+	public unsafe static void bpt(ck* self, int aSize)
+	{
+		if (aSize <= *(int*)self)
+		{
+			return;
+		}
+		sbyte** t = (sbyte**)ecc((uint)(aSize * 4));
+		memmove(t, (void*)*(int*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 4) * 4));
+		bqj(self, t);
+		bqi(self, aSize);
+	}
+
+	/// <summary>
+	/// Empties the list: the count at offset 4 drops to 0 and the buffer stays for reuse.
+	/// </summary>
+	public unsafe static void brk(cj* self)
+	{
+		*(int*)((byte*)self + 4) = 0;
+	}
+
+	/// <summary>
+	/// Empties the filter list the same way: the count at offset 4 drops to 0, and the 144-byte
+	/// filters in the buffer stay to be overwritten by the next ones.
+	/// </summary>
+	public unsafe static void bwa(ci* self)
+	{
+		*(int*)((byte*)self + 4) = 0;
+	}
+
+	/// <summary>
+	/// Keeps only the blocks that nItems slots need and frees the others, so the blocks held (the
+	/// count at 20 of the block table embedded at 16) and the capacity at 4 shrink to match, and a
+	/// count at 12 above nItems is cut to it. With 0 every block goes, the block table's buffer is
+	/// released through bxb and the first-block pointer at 0 is cleared.
+	/// </summary>
+	public unsafe static void bwi(cf* self, int nItems)
+	{
+		int fixedSize = *(int*)((byte*)self + 8);
+		int held = *(int*)((byte*)self + 20);
+		while ((held > 0) && ((held - 1) * fixedSize >= nItems))
+		{
+			held -= 1;
+			ecb(*(uint*)(*(int*)((byte*)self + 24) + held * 4));
+		}
+		*(int*)((byte*)self + 20) = held;
+		*(int*)((byte*)self + 4) = held * fixedSize;
+		if (*(int*)((byte*)self + 12) > nItems)
+		{
+			*(int*)((byte*)self + 12) = nItems;
+		}
+		if (held == 0)
+		{
+			bxb((cj*)((byte*)self + 16));
+			*(int*)self = 0;
+		}
+	}
+
+	/// <summary>
+	/// Address of slot i. Slots live in blocks of fixed_size slots (offset 8); the block addresses
+	/// are the ints of the table embedded at offset 16 (buffer at 24, count at 20 = blocks held),
+	/// so slot i is entry i % fixed_size of block i / fixed_size. Example: fixed_size 256 and
+	/// i = 600 give entry 88 of block 2. Block 0 is also kept at offset 0, where byu reads it.
+	/// </summary>
+	public unsafe static CStringHashTable.HashNode** bxh(cf* self, int i)
+	{
+		int fixedSize = *(int*)((byte*)self + 8);
+		int block = *(int*)(*(int*)((byte*)self + 24) + i / fixedSize * 4);
+		return (CStringHashTable.HashNode**)(block + i % fixedSize * 4);
+	}
+
+	/// <summary>
+	/// Frees every block of the allocator and zeroes its fields, the block size at 28 included, so
+	/// callers that keep the size save it first (bwf, bwj). Blocks are chained through their first
+	/// int, newest first from offset 0.
+	/// </summary>
+	public unsafe static void bwl(CMemAllocator* self)
+	{
+		int block = *(int*)self;
+		while (block != 0)
+		{
+			int next = *(int*)block;
+			ecb((uint)block);
+			block = next;
+		}
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+		*(int*)((byte*)self + 8) = 0;
+		*(int*)((byte*)self + 28) = 0;
+	}
+
+	/// <summary>
+	/// Starts a new current block with room for the block size at offset 28. The block is chained
+	/// in front at offset 0, and the room after its 4-byte link becomes the free space: next free
+	/// address at 8, bytes left at 4.
+	/// </summary>
+	public unsafe static void bwq(CMemAllocator* self)
+	{
+		uint blockSize = *(uint*)((byte*)self + 28);
+		byte* block = (byte*)ecc(blockSize + 4);
+		if (block == null)
+		{
+			return;
+		}
+		*(int*)block = *(int*)self;
+		*(int*)self = (int)block;
+		*(int*)((byte*)self + 8) = (int)(block + 4);
+		*(int*)((byte*)self + 4) = (int)blockSize;
+	}
+
+	/// <summary>
+	/// Takes aSize bytes, rounded up to a multiple of 4 so that nodes stay aligned, from the current
+	/// block. A request that does not fit and is at least a block size gets a block of its own,
+	/// chained in at offset 0 so that bwl frees it; a smaller one first starts a new block through
+	/// bwq. Returns null when no memory is left. Example: with 4096-byte blocks and 10 bytes left,
+	/// 16 bytes come from a new block and 5000 bytes from a block of their own.
+	/// </summary>
+	public unsafe static sbyte* byn(CMemAllocator* self, uint aSize)
+	{
+		aSize = (aSize + 3u) & ~3u;
+		if (aSize > *(uint*)((byte*)self + 4))
+		{
+			if (aSize >= *(uint*)((byte*)self + 28))
+			{
+				byte* own = (byte*)ecc(aSize + 4);
+				if (own == null)
+				{
+					return null;
+				}
+				*(int*)own = *(int*)self;
+				*(int*)self = (int)own;
+				return (sbyte*)(own + 4);
+			}
+			bwq(self);
+			if (aSize > *(uint*)((byte*)self + 4))
+			{
+				return null;
+			}
+		}
+		sbyte* result = (sbyte*)*(int*)((byte*)self + 8);
+		*(int*)((byte*)self + 8) += (int)aSize;
+		*(int*)((byte*)self + 4) -= (int)aSize;
+		return result;
+	}
+
+	/// <summary>
+	/// Adds every entry of s to the include patterns (the set at offset 0) through
+	/// FilenameFilterAddInclude. bvy passes a spec's include list, bvw its list of servers.
+	/// </summary>
+	public unsafe static void dze(CFilenameFilter* self, DStringSet* s)
+	{
+		int count = cxy(s);
+		for (int i = 0; i < count; i++)
+		{
+			FilenameFilterAddInclude(self, cyh(s, i));
+		}
+	}
+
+	/// <summary>
+	/// Adds every entry of s to the exclude patterns (the set at offset 40) through
+	/// FilenameFilterAddExclude. bvx passes a spec's exclude list.
+	/// </summary>
+	public unsafe static void dzk(CFilenameFilter* self, DStringSet* s)
+	{
+		int count = cxy(s);
+		for (int i = 0; i < count; i++)
+		{
+			FilenameFilterAddExclude(self, cyh(s, i));
+		}
+	}
+
+	/// <summary>
+	/// Ends the path with a separator so that a name can follow: '\\' is appended unless the path
+	/// is empty or already ends in '/' or '\\'. Example: "c:\\web" becomes "c:\\web\\".
+	/// </summary>
+	public unsafe static void btu(CSFilename* self)
+	{
+		ushort* s = (ushort*)*(int*)self;
+		int nLength = (int)wcslen(s);
+		if (nLength > 0)
+		{
+			ushort last = s[nLength - 1];
+			if ((last != 47) && (last != 92))
+			{
+				btv((ATL.z*)self, 92);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Constructs a DString with room for size bytes: length, capacity, text pointer and owned flag
+	/// start at 0, then ctl reserves the buffer.
+	/// </summary>
+	[SpecialName]
+	public unsafe static DString* csb(DString* self, int size)
+	{
+		*(int*)((byte*)self + 4) = 0;
+		*(int*)((byte*)self + 8) = 0;
+		*(int*)((byte*)self + 12) = 0;
+		*((byte*)self + 16) = 0;
+		ctl(self, size);
+		return self;
+	}
+
+	/// <summary>
+	/// Flush of the base writer. The base class is only its 4-byte table of virtual functions, so
+	/// it holds no pending output; writers that buffer data flush it themselves.
+	/// </summary>
+	public unsafe static void bxl(CWriter* self)
+	{
+	}
+
+	/// <summary>
+	/// Opens filename for reading and hands the handle to chw, which attaches it to the DFile at
+	/// offset 160 (closed with the stream) and sets the stream's size; the name is then kept in
+	/// that DFile's name string at its offset 88. Returns -1, with nothing attached, when the file
+	/// cannot be opened, and 0 otherwise.
+	/// </summary>
+	public unsafe static int chv(CFileInputStream* self, sbyte* filename)
+	{
+		void* handle = cme(filename, 2147483648u, 1u, null, 3u, 268435584u, null);
+		if ((nint)handle == -1)
+		{
+			return -1;
+		}
+		chw(self, handle, true);
+		csm((DString*)((byte*)self + 160 + 88), filename);
+		return 0;
+	}
+
+	/// <summary>
+	/// How far the reader has got, in parts of scale: the position at offset 146 times scale over
+	/// the stream size (the InputStreamReader_GetSize64 rule). An empty stream gives 0. Example:
+	/// position 500 of 2000 with scale 1000 gives 250.
+	/// </summary>
+	public unsafe static int dka(dtsInputStreamReader* self, uint scale)
+	{
+		long size = InputStreamReader_GetSize64(self);
+		if (size <= 0L)
+		{
+			return 0;
+		}
+		return (int)(InputStreamReader_GetPosition(self) * scale / size);
+	}
+
+	/// <summary>
+	/// Writes one log line: the text whose address is in name, then v. bwz passes the ints at
+	/// offsets 0 and 16 of a CLogFunction.
+	/// </summary>
+	public unsafe static void crl(DLogger* self, int name, int v)
+	{
+		cqr(self, (sbyte*)name, v);
+	}
+
+	/// <summary>
+	/// Stores value as an element named name holding its decimal text, through XmlMakerStore.
+	/// Example: 42 is written as "42".
+	/// </summary>
+	public unsafe static void ede(CXmlMaker* self, sbyte* name, int value)
+	{
+		sbyte* text = stackalloc sbyte[34];
+		XmlMakerStore(self, name, ltoa(value, text, 10));
 	}
 }

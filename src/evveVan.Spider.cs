@@ -111,17 +111,17 @@ internal unsafe partial class Module
     {
         long size;
         dtsInputStreamReader* stream = (dtsInputStreamReader*)((nint)reader + 4);
-        dil((sbyte*)fi, *(int*)stream, 512);
+        strCopy((sbyte*)fi, (sbyte*)*(int*)stream, 512u);
         // A display name pointer at offset 46, when nonzero, is copied into the second 512-byte
         // slot at fi+512.
         uint displayName = (uint)(*(int*)((nint)reader + 46));
         if (displayName != 0u)
         {
-            dil((sbyte*)((nint)fi + 512), displayName, 512);
+            strCopy((sbyte*)((nint)fi + 512), (sbyte*)displayName, 512u);
         }
         else
         {
-            dil((sbyte*)fi, *(int*)stream, 512);
+            strCopy((sbyte*)fi, (sbyte*)*(int*)stream, 512u);
         }
         *(ushort*)((nint)fi + 1028) = *(ushort*)((nint)reader + 16);
         *(sbyte*)((nint)fi + 1028 + 2) = *(sbyte*)((nint)reader + 16 + 2);
@@ -802,7 +802,7 @@ internal unsafe partial class Module
         }
         if (pErrorInfo != null)
         {
-            doa(pErrorInfo, ckl((DFile*)inner));
+            doa(pErrorInfo, GetLastErrorCode((DFile*)inner));
         }
         return false;
     }
@@ -862,7 +862,7 @@ internal unsafe partial class Module
             }
             *(long*)((nint)writer + 248) = *(long*)((nint)writer + 248) * 2L;
         }
-        bxj(*(int*)((nint)writer + 232), (void*)s, len);
+        bxj((CWriter*)*(int*)((nint)writer + 232), (void*)s, len);
         *(long*)((nint)writer + 256) = newSize;
     }
 
@@ -1451,11 +1451,11 @@ internal unsafe partial class Module
             {
                 theirs = (IndexLibraryEntry*)(*(int*)((nint)other + 8));
             }
-            if (wcscmp(*(int*)((nint)mine + 24), *(int*)((nint)theirs + 24)) != 0)
+            if (wcscmp((ushort*)*(int*)((nint)mine + 24), (ushort*)*(int*)((nint)theirs + 24)) != 0)
             {
                 return 0;
             }
-            if (wcscmp(*(int*)mine, *(int*)theirs) != 0)
+            if (wcscmp((ushort*)*(int*)mine, (ushort*)*(int*)theirs) != 0)
             {
                 return 0;
             }
@@ -1597,7 +1597,7 @@ internal unsafe partial class Module
     {
         // Resets the buffer only when a file is open, dum succeeds and fclose returns 0. Otherwise
         // it returns null and leaves the state unchanged.
-        if (*(int*)((nint)fileBuf + 88) != 0 && dum(fileBuf) && fclose(*(int*)((nint)fileBuf + 88)) == 0)
+        if (*(int*)((nint)fileBuf + 88) != 0 && dum(fileBuf) && fclose((uint)*(int*)((nint)fileBuf + 88)) == 0)
         {
             *(sbyte*)((nint)fileBuf + 84) = 0;
             *(sbyte*)((nint)fileBuf + 76) = 0;
@@ -1617,8 +1617,602 @@ internal unsafe partial class Module
     /// </summary>
     public static int Codecvt_NoConvert(std.gu* codecvt, int* state, sbyte* _First1, sbyte* last1, sbyte** _Mid1, sbyte* _First2, sbyte* last2, sbyte** _Mid2)
     {
-        *_Mid1 = _First1;
-        *_Mid2 = _First2;
+        *(int*)_Mid1 = (int)_First1;
+        *(int*)_Mid2 = (int)_First2;
         return 3;
+    }
+
+    /// <summary>
+    /// The registry root names that RegistryRootFromName matches: bbh for the -2147483646 root,
+    /// bbg for -2147483647 and bbf for int.MinValue. Hidden strings: their text is not shown here.
+    /// </summary>
+    public static sbyte* bbf;
+
+    public static sbyte* bbg;
+
+    public static sbyte* bbh;
+
+    /// <summary>
+    /// Writes len bytes through the writer. The kind of writer is the first int, set by whoever
+    /// constructs it: 1 for a memory writer (WriterToMem_Write), 2 for a file writer (Write on the
+    /// DFile at offset 32), 3 for a temp writer (WriterToTemp_Write). Other kinds take nothing.
+    /// </summary>
+    public static void bxj(CWriter* writer, void* data, int len)
+    {
+        switch (*(int*)writer)
+        {
+            case 1:
+                WriterToMem_Write((CWriterToMem*)writer, (sbyte*)data, len);
+                break;
+            case 2:
+                Write((DFile*)((nint)writer + 32), data, len);
+                break;
+            case 3:
+                WriterToTemp_Write((CWriterToTemp*)writer, (sbyte*)data, len);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Moves the temp writer to a file: a new file writer (kind 2) opens a temp file that is
+    /// deleted on close, the memory writer's blocks at offset 32 are written to it in order, and
+    /// the memory writer is emptied. The file writer is then held at offset 224 and becomes the
+    /// target at 232. Returns false, with the memory writer as it was, when the file cannot be
+    /// opened or written.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool dor(CWriterToTemp* writer)
+    {
+        // The DFile embedded at offset 32 runs past the 44 bytes CWriterToFile is declared with.
+        CWriterToFile* file = (CWriterToFile*)ecc((uint)(32 + sizeof(DFile)));
+        if (file == null)
+        {
+            return false;
+        }
+        *(int*)file = 2;
+        DStringBuilder* builder = (DStringBuilder*)((nint)writer + 68);
+        bool ok = WriterToFile_OpenTemp(file, null) == 0;
+        for (int i = 0; ok && i < StringBuilder_GetBlockCount(builder); i++)
+        {
+            int size = StringBuilder_GetBlockSize(builder, i);
+            int block = i < *(int*)((nint)builder + 4) ? *(int*)(*(int*)((nint)builder + 8) + i * 4) : *(int*)((nint)builder + 108);
+            ok = size == 0 || Write((DFile*)((nint)file + 32), (void*)block, size) == size;
+        }
+        if (!ok)
+        {
+            CloseAndCleanup((DFile*)((nint)file + 32));
+            ecb((void*)file);
+            return false;
+        }
+        for (int i = 0; i < *(int*)((nint)builder + 4); i++)
+        {
+            ecb((uint)*(int*)(*(int*)((nint)builder + 8) + i * 4));
+        }
+        ddn((fh*)builder);
+        csx((DString*)((nint)builder + 96), 0);
+        *(sbyte*)((nint)writer + 220) = 0;
+        WriterToFilePtr_Construct((gj*)((nint)writer + 224), file);
+        *(int*)((nint)writer + 232) = (int)file;
+        return true;
+    }
+
+    /// <summary>
+    /// Empties the temp writer: the memory writer at offset 32 gives back its blocks and partial
+    /// text and clears its failure byte and reader flag, a file writer held at 224 is closed
+    /// (deleting its temp file) and freed, the target at 232 is the memory writer again, and the
+    /// count at 256 and the total at 264 go back to zero.
+    /// </summary>
+    public static void dop(CWriterToTemp* writer)
+    {
+        DStringBuilder* builder = (DStringBuilder*)((nint)writer + 68);
+        for (int i = 0; i < *(int*)((nint)builder + 4); i++)
+        {
+            ecb((uint)*(int*)(*(int*)((nint)builder + 8) + i * 4));
+        }
+        ddn((fh*)builder);
+        csx((DString*)((nint)builder + 96), 0);
+        *(sbyte*)((nint)writer + 64) = 0;
+        *(sbyte*)((nint)writer + 220) = 0;
+        CWriterToFile* file = WriterToFilePtr_Get((gj*)((nint)writer + 224));
+        if (file != null)
+        {
+            CloseAndCleanup((DFile*)((nint)file + 32));
+            ecb((void*)file);
+            WriterToFilePtr_Release((gj*)((nint)writer + 224));
+        }
+        *(int*)((nint)writer + 232) = (int)((nint)writer + 32);
+        *(long*)((nint)writer + 256) = 0L;
+        *(long*)((nint)writer + 264) = 0L;
+    }
+
+    /// <summary>
+    /// Destroys a reader's text buffer: the buffer at offset 8 is freed when the flag at 4 says the
+    /// reader owns it, and the pointer, the capacity at 12 and the flag are cleared.
+    /// </summary>
+    public static void cft(CReader* reader)
+    {
+        if (*(int*)((nint)reader + 4) != 0)
+        {
+            ecb((uint)*(int*)((nint)reader + 8));
+        }
+        *(int*)((nint)reader + 8) = 0;
+        *(int*)((nint)reader + 12) = 0;
+        *(int*)((nint)reader + 4) = 0;
+    }
+
+    /// <summary>
+    /// Loads block iBlock of the builder at offset 24 as the reader's text, without copying: the
+    /// buffer at 8 points into the block, which the reader does not own (flag at 4 is 0), and the
+    /// capacity at 12 and the length at 20 take the block's size. The index goes to 28. Returns
+    /// false, changing nothing, when there is no builder or no such block.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool dpn(CReader_From_StringBuilder* reader, int iBlock)
+    {
+        DStringBuilder* builder = (DStringBuilder*)(*(int*)((nint)reader + 24));
+        if (builder == null || iBlock < 0 || iBlock >= StringBuilder_GetBlockCount(builder))
+        {
+            return false;
+        }
+        int size = StringBuilder_GetBlockSize(builder, iBlock);
+        // Full blocks are listed in the pointer array at the builder's start (data at offset 8);
+        // the last block is the partial text at offset 108.
+        if (iBlock < *(int*)((nint)builder + 4))
+        {
+            *(int*)((nint)reader + 8) = *(int*)(*(int*)((nint)builder + 8) + iBlock * 4);
+        }
+        else
+        {
+            *(int*)((nint)reader + 8) = *(int*)((nint)builder + 108);
+        }
+        *(int*)((nint)reader + 4) = 0;
+        *(int*)((nint)reader + 12) = size;
+        *(int*)((nint)reader + 20) = size;
+        *(int*)((nint)reader + 28) = iBlock;
+        return true;
+    }
+
+    /// <summary>
+    /// Stores the 8192 bytes at block as the builder's next full block: a copy is made and its
+    /// address goes into the pointer array at the builder's start (capacity 0, count 4, data 8),
+    /// which dau grows. Returns false when no memory is left.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool dqg(DStringBuilder* builder, int block)
+    {
+        int count = *(int*)((nint)builder + 4);
+        void* copy = ecc(8192u);
+        if (copy == null)
+        {
+            return false;
+        }
+        dau((fh*)builder, count + 1);
+        if (*(int*)builder <= count)
+        {
+            ecb(copy);
+            return false;
+        }
+        memmove(copy, (void*)block, 8192u);
+        *(int*)(*(int*)((nint)builder + 8) + count * 4) = (int)copy;
+        *(int*)((nint)builder + 4) = count + 1;
+        return true;
+    }
+
+    /// <summary>
+    /// Appends len bytes, keeping their order with what is pending: the partial buffer at offset
+    /// 96 is first topped up to 8192 bytes and flushed, then each further 8192 bytes of s is stored
+    /// as a block through dqg without passing the partial buffer, and the rest is left there.
+    /// Returns false as soon as a block cannot be stored.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool dqi(DStringBuilder* builder, sbyte* s, int len)
+    {
+        int pending = *(int*)((nint)builder + 100);
+        if (pending > 0)
+        {
+            int fill = Math.Min(8192 - pending, len);
+            bmc((DString*)((nint)builder + 96), s, fill);
+            s += fill;
+            len -= fill;
+            if (!StringBuilder_FlushFullBlocks(builder))
+            {
+                return false;
+            }
+        }
+        while (len >= 8192)
+        {
+            if (!dqg(builder, (int)s))
+            {
+                return false;
+            }
+            s += 8192;
+            len -= 8192;
+        }
+        bmc((DString*)((nint)builder + 96), s, len);
+        return true;
+    }
+
+    /// <summary>
+    /// Binds the buffer to a stream: the descriptor is copied into the reader at offset 52, the
+    /// buffer holds no text (position 16, length 20), the end flag at 24 and the fill count at 48
+    /// are cleared, and the stream offsets at 32 and 40 are set to offset, where the next fill
+    /// reads from.
+    /// </summary>
+    public static void chj(CInputStreamBuffer* buffer, dtsInputStream* stream, int offset)
+    {
+        InputStreamReader_SetStream((dtsInputStreamReader*)((nint)buffer + 52), stream);
+        *(int*)((nint)buffer + 16) = 0;
+        *(int*)((nint)buffer + 20) = 0;
+        *(sbyte*)((nint)buffer + 24) = 0;
+        *(long*)((nint)buffer + 32) = offset;
+        *(long*)((nint)buffer + 40) = offset;
+        *(int*)((nint)buffer + 48) = 0;
+    }
+
+    /// <summary>
+    /// Opens subKey under root for reading (KEY_READ with the extra access bits in sam) and keeps
+    /// the handle at offset 0. A root of 0 is taken from the name's prefix by RegistryRootFromName,
+    /// which also skips that prefix. Returns 0, or -1 through RegistryKey_Fail with the error.
+    /// </summary>
+    public static int dqr(CRegistryKey* key, int root, sbyte* subKey, uint sam)
+    {
+        int offset = 0;
+        if (root == 0)
+        {
+            root = (int)RegistryRootFromName(subKey, &offset);
+        }
+        int handle;
+        int error = RegOpenKeyExA(root, subKey + offset, 0u, 131097u | sam, &handle);
+        if (error != 0)
+        {
+            SetLastError((uint)error);
+            return RegistryKey_Fail(key);
+        }
+        *(int*)key = handle;
+        return 0;
+    }
+
+    /// <summary>
+    /// Creates or opens subkey under root with full access (KEY_ALL_ACCESS with sam) and keeps the
+    /// handle at offset 0. Returns 0, or -1 through RegistryKey_Fail with the error.
+    /// </summary>
+    public static int drc(CRegistryKey* key, HKEY__* root, sbyte* subkey, uint sam)
+    {
+        int handle;
+        int error = RegCreateKeyExA((int)root, subkey, 0u, null, 0u, 983103u | sam, null, &handle, null);
+        if (error != 0)
+        {
+            SetLastError((uint)error);
+            return RegistryKey_Fail(key);
+        }
+        *(int*)key = handle;
+        return 0;
+    }
+
+    /// <summary>
+    /// Deletes keyPath under root, with the access bits in sam choosing the registry view. Returns
+    /// 0, or -1 with the error kept at offset 4; the key's own handle is left as it is.
+    /// </summary>
+    public static int dre(CRegistryKey* key, HKEY__* root, sbyte* keyPath, uint sam)
+    {
+        int error = RegDeleteKeyExA((int)root, keyPath, sam, 0u);
+        if (error != 0)
+        {
+            *(int*)((nint)key + 4) = error;
+            return -1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Stores value under name in the open key as a string value (REG_SZ, with its terminator).
+    /// Returns 0, or -1 with the error kept at offset 4.
+    /// </summary>
+    public static int dri(CRegistryKey* key, sbyte* name, sbyte* value)
+    {
+        int error = RegSetValueExA(*(int*)key, name, 0u, 1u, (byte*)value, strlen(value) + 1u);
+        if (error != 0)
+        {
+            *(int*)((nint)key + 4) = error;
+            return -1;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Stores the request in the session: the url as given (DString at 64), https or not (344), the
+    /// server name (UTF-16 at the pointer in 348, which WinHttpSession_Connect hands on), the port
+    /// (556; 80 or 443 unless the url names one), the path with its query (UTF-16 at 372), the verb
+    /// (UTF-16 at 396) and the post data with its size (420, 424), which must outlive the request.
+    /// </summary>
+    public static void dmo(CWinHttpSession* session, sbyte* url, sbyte* verb, sbyte* postData, int postDataSize)
+    {
+        csm((DString*)((nint)session + 64), url);
+        sbyte* server = strstr(url, Text("://\0"u8));
+        server = server != null ? server + 3 : url;
+        int secure = _strnicmp(url, Text("https:\0"u8), 6u) == 0 ? 1 : 0;
+        sbyte* path = dab(server, 47);
+        sbyte* query = dab(server, 63);
+        if (query < path)
+        {
+            path = query;
+        }
+        sbyte* port = strchr(server, 58);
+        if (port == null || port > path)
+        {
+            port = path;
+        }
+        *(int*)((nint)session + 344) = secure;
+        *(ushort*)((nint)session + 556) = (ushort)(port < path ? atoi(port + 1) : (secure != 0 ? 443 : 80));
+        WinHttpSession_SetText((int*)((nint)session + 348), server, (int)(port - server));
+        WinHttpSession_SetText((int*)((nint)session + 372), *path != 0 ? path : Text("/\0"u8), *path != 0 ? (int)strlen(path) : 1);
+        WinHttpSession_SetText((int*)((nint)session + 396), verb, (int)strlen(verb));
+        *(int*)((nint)session + 420) = (int)postData;
+        *(int*)((nint)session + 424) = postDataSize;
+    }
+
+    /// <summary>
+    /// Replaces the UTF-16 text whose pointer is in slot with len bytes of UTF-8 text.
+    /// </summary>
+    public static void WinHttpSession_SetText(int* slot, sbyte* text, int len)
+    {
+        if (*slot != 0)
+        {
+            ecb((uint)*slot);
+        }
+        ushort* wide = (ushort*)ecc((uint)(len * 2 + 2));
+        System.Text.Encoding.UTF8.GetChars((byte*)text, len, (char*)wide, len);
+        *slot = (int)wide;
+    }
+
+    /// <summary>
+    /// Opens the WinHTTP session (332) with the user agent (140), the proxy when the block at 108
+    /// has data (ProxyUrl at 116 without its scheme, port at 112) and the four timeouts at 20 of the
+    /// session's connect spec (172), when any is set.
+    /// </summary>
+    public static int dmz(CWinHttpSession* session)
+    {
+        nint spec = (nint)session + 172;
+        ushort* agent = null;
+        ushort* proxy = null;
+        if (!strIsBlank(blf((DString*)(spec + 140))))
+        {
+            agent = csk((DString*)(spec + 140));
+        }
+        if (*(int*)(spec + 108) != 0)
+        {
+            DString* name = (DString*)ecc(20u);
+            sbyte* host = strstr(blf((DString*)(spec + 116)), Text("://\0"u8));
+            csm(name, host != null ? host + 3 : blf((DString*)(spec + 116)));
+            csx(name, css(name, (sbyte)47));
+            byb(name, 58);
+            sbyte* port = stackalloc sbyte[16];
+            bmd(name, itoa(*(int*)(spec + 112), port, 10));
+            proxy = csk(name);
+            bii(name);
+            ecb((void*)name);
+        }
+        int handle = WinHttpOpen(agent, proxy != null ? 3u : 1u, proxy, null, 0u);
+        ecb((void*)agent);
+        ecb((void*)proxy);
+        if (handle == 0)
+        {
+            return dnc(session, -1, 0);
+        }
+        *(int*)((nint)session + 332) = handle;
+        if ((*(int*)(spec + 20) | *(int*)(spec + 24) | *(int*)(spec + 28) | *(int*)(spec + 32)) != 0)
+        {
+            WinHttpSetTimeouts(handle, *(int*)(spec + 20), *(int*)(spec + 24), *(int*)(spec + 28), *(int*)(spec + 32));
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Opens the request (340) on the connection with the verb and path that dmo stored, unless this
+    /// is a retry after an authentication challenge, which resends the same request with the
+    /// credentials dmr set. Then sends it with the post data.
+    /// </summary>
+    public static int dms(CWinHttpSession* session, int retry)
+    {
+        if (retry == 0)
+        {
+            int request = WinHttpOpenRequest(*(int*)((nint)session + 336), (ushort*)*(int*)((nint)session + 396), (ushort*)*(int*)((nint)session + 372), null, null, null, *(int*)((nint)session + 344) != 0 ? 8388608u : 0u);
+            *(int*)((nint)session + 340) = request;
+            if (request == 0)
+            {
+                return dnc(session, -1, 0);
+            }
+        }
+        if (WinHttpSendRequest(*(int*)((nint)session + 340), null, 0u, (void*)*(int*)((nint)session + 420), (uint)*(int*)((nint)session + 424), (uint)*(int*)((nint)session + 424), 0) == 0)
+        {
+            return dnc(session, -1, 0);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Receives the answer: the status code at 84, and the Content-Type, Last-Modified and Location
+    /// headers into the DStrings at 4, 24 and 44 (empty when the answer has none).
+    /// </summary>
+    public static int dmt(CWinHttpSession* session)
+    {
+        int request = *(int*)((nint)session + 340);
+        if (WinHttpReceiveResponse(request, null) == 0)
+        {
+            return dnc(session, -1, 0);
+        }
+        uint size = 4u;
+        WinHttpQueryHeaders(request, 536870931u, null, (void*)((nint)session + 84), &size, null);
+        ushort* text = (ushort*)ecc(4096u);
+        uint* levels = stackalloc uint[3] { 1u, 11u, 33u };
+        for (int i = 0; i < 3; i++)
+        {
+            size = 4094u;
+            csm((DString*)((nint)session + 4 + i * 20), (sbyte*)null);
+            if (WinHttpQueryHeaders(request, levels[i], null, text, &size, null) != 0)
+            {
+                csh((DString*)((nint)session + 4 + i * 20), text, (int)(size / 2u));
+            }
+        }
+        ecb((void*)text);
+        return 0;
+    }
+
+    /// <summary>
+    /// Answers a 401 or 407 with the login of the session's connect spec (User 36, Password 56,
+    /// Domain 76 as domain\user, used when the byte at 96 is set). Basic is chosen only when the
+    /// byte at 97 allows it; otherwise Negotiate, NTLM or Digest, in that order, when the server
+    /// offers them. Returns -1 when there is no login or no scheme to use.
+    /// </summary>
+    public static int dmr(CWinHttpSession* session)
+    {
+        nint auth = (nint)session + 172 + 36;
+        uint supported;
+        uint first;
+        uint target;
+        int request = *(int*)((nint)session + 340);
+        if (*(byte*)(auth + 60) == 0 || WinHttpQueryAuthSchemes(request, &supported, &first, &target) == 0)
+        {
+            return -1;
+        }
+        uint scheme = (supported & 1u) != 0u && *(byte*)(auth + 61) != 0 ? 1u : ((supported & 16u) != 0u ? 16u : ((supported & 2u) != 0u ? 2u : supported & 8u));
+        if (scheme == 0u)
+        {
+            return -1;
+        }
+        DString* user = (DString*)ecc(20u);
+        if (!strIsBlank(blf((DString*)(auth + 40))))
+        {
+            csm(user, (DString*)(auth + 40));
+            byb(user, 92);
+        }
+        bmb(user, (DString*)auth);
+        ushort* userText = csk(user);
+        ushort* password = csk((DString*)(auth + 20));
+        int result = WinHttpSetCredentials(request, target, scheme, userText, password, null);
+        ecb((void*)userText);
+        ecb((void*)password);
+        bii(user);
+        ecb((void*)user);
+        return result != 0 ? 0 : dnc(session, -1, 0);
+    }
+
+    /// <summary>
+    /// Records the last WinHTTP error at 88 and code at 104, and returns result, so that a failing
+    /// step can return through it.
+    /// </summary>
+    public static int dnc(CWinHttpSession* session, int result, int code)
+    {
+        *(int*)((nint)session + 88) = (int)GetLastError();
+        *(int*)((nint)session + 104) = code;
+        return result;
+    }
+
+    /// <summary>
+    /// Records an error pair on the reader, at 112 and 116.
+    /// </summary>
+    public static void dll(HttpReader.CHttpReader* reader, int code, int detail)
+    {
+        *(int*)((nint)reader + 112) = code;
+        *(int*)((nint)reader + 116) = detail;
+    }
+
+    /// <summary>
+    /// Resets the reader for a new site: the WinHTTP handles and session of the session at 644 are
+    /// closed, so the next request opens a new session with the current connect spec, and the
+    /// answer (strings at 52, 72, 92, 128, 152, status at 192, error at 112, body at 620) is cleared.
+    /// </summary>
+    public static void dlm(HttpReader.CHttpReader* reader)
+    {
+        CWinHttpSession* session = (CWinHttpSession*)((nint)reader + 644);
+        WinHttpSession_CloseHandles(session);
+        if (*(int*)((nint)session + 332) != 0)
+        {
+            WinHttpCloseHandle((uint)*(int*)((nint)session + 332));
+            *(int*)((nint)session + 332) = 0;
+        }
+        int* fields = stackalloc int[6] { 52, 72, 92, 128, 152, 620 };
+        for (int i = 0; i < 6; i++)
+        {
+            csm((DString*)((nint)reader + fields[i]), (sbyte*)null);
+        }
+        *(int*)((nint)reader + 192) = 0;
+        dll(reader, 0, 0);
+    }
+
+    /// <summary>
+    /// Constructs the WinHTTP reader in zeroed memory: the CHttpReader part, with the critical
+    /// section of its download status at 200, then its body at 620 and its session at 644.
+    /// </summary>
+    public static HttpReader.CHttpReader* dno()
+    {
+        HttpReader.CHttpReader* reader = (HttpReader.CHttpReader*)ecc(1204u);
+        InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)reader + 200));
+        return reader;
+    }
+
+    /// <summary>
+    /// Closes the reader's session and frees the reader with all it holds.
+    /// </summary>
+    public static void HttpReaderWH_Delete(CHttpReaderWH* reader)
+    {
+        dlm((HttpReader.CHttpReader*)reader);
+        int* fields = stackalloc int[13] { 52, 72, 92, 128, 152, 224, 272, 620, 648, 668, 688, 708, 776 };
+        for (int i = 0; i < 13; i++)
+        {
+            bii((DString*)((nint)reader + fields[i]));
+        }
+        HttpConnectSpec_Destroy((HttpReader.CHttpConnectSpec*)((nint)reader + 440));
+        HttpConnectSpec_Destroy((HttpReader.CHttpConnectSpec*)((nint)reader + 644 + 172));
+        for (int i = 0; i < 3; i++)
+        {
+            ecb((uint)*(int*)((nint)reader + 644 + 348 + i * 24));
+        }
+        DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((nint)reader + 200));
+        ecb((void*)reader);
+    }
+
+    /// <summary>
+    /// Fetches url with the reader's connect spec (440) and returns the HTTP status, or -1 when no
+    /// answer came (the error is then at 112). The answer's headers go to the reader (52, 72, 92,
+    /// status 192) and a 2xx body to the DString at 620. The download status (224, under the lock
+    /// at 200) follows the request: the url, then the bytes as they arrive and the size.
+    /// </summary>
+    public static int HttpReaderWH_Read(CHttpReaderWH* reader, sbyte* url, sbyte* verb, sbyte* postData, int postDataSize)
+    {
+        CWinHttpSession* session = (CWinHttpSession*)((nint)reader + 644);
+        DString* body = (DString*)((nint)reader + 620);
+        DCriticalSection.Lock guard;
+        WinHttpSession_SetConnectSpec(session, (HttpReader.CHttpConnectSpec*)((nint)reader + 440));
+        bju(&guard, (DCriticalSection*)((nint)reader + 200));
+        csm((DString*)((nint)reader + 224), url);
+        *(int*)((nint)reader + 224 + 20) = 0;
+        *(int*)((nint)reader + 224 + 24) = 0;
+        bjv(&guard);
+        csm(body, (sbyte*)null);
+        *(int*)((nint)session + 84) = 0;
+        int result = WinHttpSession_Request(session, url, verb, postData, postDataSize);
+        HttpReaderWH_CopyResponseInfo(reader);
+        if (result != 0 && *(int*)((nint)reader + 192) == 0)
+        {
+            return HttpReaderWH_SetError(reader);
+        }
+        if (result == 0)
+        {
+            sbyte* buffer = (sbyte*)ecc(8192u);
+            uint read;
+            while (WinHttpReadData(*(int*)((nint)session + 340), buffer, 8192u, &read) != 0 && read != 0u)
+            {
+                bmc(body, buffer, (int)read);
+                bju(&guard, (DCriticalSection*)((nint)reader + 200));
+                *(int*)((nint)reader + 224 + 24) = *(int*)((nint)reader + 224 + 24) + (int)read;
+                bjv(&guard);
+            }
+            ecb((void*)buffer);
+        }
+        bju(&guard, (DCriticalSection*)((nint)reader + 200));
+        *(int*)((nint)reader + 224 + 20) = bxy(body);
+        bjv(&guard);
+        return *(int*)((nint)reader + 192);
     }
 }

@@ -470,7 +470,7 @@ internal partial class Module
     int maxDigits1 = maxDigits;
     // Character 48 is '0'. Without zero padding, 0 is passed as the pad character instead.
     sbyte padChar = bZeroPad ? (sbyte) 48 : (sbyte) 0;
-    Module.strFormatNum(v1, dest1, (uint) maxDigits1, padChar, 16);
+    Module.strFormatNum((int) v1, dest1, (uint) maxDigits1, padChar, 16);
   }
 
   /// <summary>
@@ -985,4 +985,369 @@ internal partial class Module
     }
     return -1;
   }
+
+  /// <summary>
+  /// The shared logger that the crc wrappers forward to; nothing is logged while it is null.
+  /// </summary>
+  public static unsafe DLogger* anh;
+
+  /// <summary>
+  /// The module's heap entry points: every native buffer is taken with ecc and given back with ecb.
+  /// </summary>
+  public static unsafe void* ecc(uint size) => Module.malloc(size);
+
+  public static unsafe void ecb(uint p) => Module.free((void*) p);
+
+  public static unsafe void ecb(void* p) => Module.free(p);
+
+  /// <summary>
+  /// Makes room for size bytes plus the terminator and keeps the text. A new buffer is at least
+  /// twice the old capacity, so a run of appends copies the text only a few times. Returns false
+  /// when no memory is left, with the string unchanged.
+  /// </summary>
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool ctl(DString* a, int size)
+  {
+    int old = *(int*) ((byte*) a + 12);
+    int capacity = *(int*) ((byte*) a + 8);
+    if (old != 0 && size <= capacity)
+      return true;
+    if (size < capacity * 2)
+      size = capacity * 2;
+    sbyte* text = (sbyte*) Module.ecc((uint) (size + 1));
+    if (text == null)
+      return false;
+    int length = old != 0 ? *(int*) ((byte*) a + 4) : 0;
+    if (old != 0)
+    {
+      Module.memmove((void*) text, (void*) old, (uint) length);
+      if (*((byte*) a + 16) != 0)
+        Module.ecb((uint) old);
+    }
+    text[length] = (sbyte) 0;
+    *(int*) ((byte*) a + 4) = length;
+    *(int*) ((byte*) a + 8) = size;
+    *(int*) ((byte*) a + 12) = (int) text;
+    *((sbyte*) a + 16) = (sbyte) 1;
+    return true;
+  }
+
+  /// <summary>
+  /// Copies the other string's length in bytes, embedded zeros included.
+  /// </summary>
+  public static unsafe void csn(DString* a, DString* other)
+  {
+    int length = *(int*) ((byte*) other + 4);
+    if (!Module.ctl(a, length))
+      return;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    if (length > 0)
+      Module.memmove((void*) text, (void*) *(int*) ((byte*) other + 12), (uint) length);
+    text[length] = (sbyte) 0;
+    *(int*) ((byte*) a + 4) = length;
+  }
+
+  /// <summary>
+  /// Sets the text from a C string; a null s leaves an empty string.
+  /// </summary>
+  public static unsafe DString* csm(DString* a, sbyte* s)
+  {
+    int length = s != null ? (int) Module.strlen(s) : 0;
+    if (!Module.ctl(a, length))
+      return a;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    if (length > 0 && text != s)
+      Module.memmove((void*) text, (void*) s, (uint) length);
+    text[length] = (sbyte) 0;
+    *(int*) ((byte*) a + 4) = length;
+    return a;
+  }
+
+  /// <summary>
+  /// Appends bytes from source, which may hold zeros; bytes of 0 or less append nothing.
+  /// </summary>
+  public static unsafe void bmc(DString* a, sbyte* source, int bytes)
+  {
+    int length = *(int*) ((byte*) a + 12) != 0 ? *(int*) ((byte*) a + 4) : 0;
+    if (bytes <= 0 || !Module.ctl(a, length + bytes))
+      return;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    Module.memmove((void*) (text + length), (void*) source, (uint) bytes);
+    text[length + bytes] = (sbyte) 0;
+    *(int*) ((byte*) a + 4) = length + bytes;
+  }
+
+  public static unsafe void byb(DString* a, sbyte c) => Module.bmc(a, &c, 1);
+
+  /// <summary>
+  /// Removes count bytes at pos; a range that runs past the end is cut at the end.
+  /// </summary>
+  public static unsafe void cto(DString* a, int pos, int count)
+  {
+    int length = *(int*) ((byte*) a + 4);
+    if (pos < 0 || pos >= length || count <= 0)
+      return;
+    if (count > length - pos)
+      count = length - pos;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    Module.memmove((void*) (text + pos), (void*) (text + pos + count), (uint) (length - pos - count + 1));
+    *(int*) ((byte*) a + 4) = length - count;
+  }
+
+  /// <summary>
+  /// Inserts s before the byte at pos; a pos past the end appends.
+  /// </summary>
+  public static unsafe void ctn(DString* a, sbyte* s, int pos)
+  {
+    int length = *(int*) ((byte*) a + 12) != 0 ? *(int*) ((byte*) a + 4) : 0;
+    int cch = s != null ? (int) Module.strlen(s) : 0;
+    if (cch == 0 || !Module.ctl(a, length + cch))
+      return;
+    if (pos < 0 || pos > length)
+      pos = length;
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    Module.memmove((void*) (text + pos + cch), (void*) (text + pos), (uint) (length - pos + 1));
+    Module.memmove((void*) (text + pos), (void*) s, (uint) cch);
+    *(int*) ((byte*) a + 4) = length + cch;
+  }
+
+  /// <summary>
+  /// Drops trailing space and characters 9 to 13; cts is the leading counterpart.
+  /// </summary>
+  public static unsafe void ctp(DString* a)
+  {
+    int length = *(int*) ((byte*) a + 4);
+    sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
+    while (length > 0 && text[length - 1] <= 32 && (text[length - 1] == 32 || (text[length - 1] >= 9 && text[length - 1] <= 13)))
+      length--;
+    Module.csx(a, length);
+  }
+
+  /// <summary>
+  /// Cuts the text at pos; a pos outside the text leaves it as it is.
+  /// </summary>
+  public static unsafe void csx(DString* a, int pos)
+  {
+    if (pos < 0 || pos >= *(int*) ((byte*) a + 4))
+      return;
+    *((sbyte*) *(int*) ((byte*) a + 12) + pos) = (sbyte) 0;
+    *(int*) ((byte*) a + 4) = pos;
+  }
+
+  /// <summary>
+  /// Encodes nChars UTF-16 units as UTF-8 into dest, at most destSize bytes with the terminator,
+  /// and returns the bytes written without it. A surrogate pair becomes one 4-byte sequence.
+  /// </summary>
+  public static unsafe uint dtssUtf8Encode(sbyte* dest, int destSize, ushort* s, int nChars, int flags)
+  {
+    byte* p = (byte*) dest;
+    byte* end = p + destSize - 1;
+    for (int i = 0; i < nChars && s[i] != 0; i++)
+    {
+      uint c = s[i];
+      if (c >= 0xD800 && c < 0xDC00 && i + 1 < nChars && s[i + 1] >= 0xDC00 && s[i + 1] < 0xE000)
+      {
+        c = 0x10000 + ((c - 0xD800) << 10) + (uint) (s[++i] - 0xDC00);
+      }
+      int n = c < 0x80 ? 1 : (c < 0x800 ? 2 : (c < 0x10000 ? 3 : 4));
+      if (p + n > end)
+        break;
+      if (n == 1)
+      {
+        *p++ = (byte) c;
+        continue;
+      }
+      *p++ = (byte) ((0xF00 >> n) | (c >> (6 * (n - 1))));
+      for (int k = n - 2; k >= 0; k--)
+        *p++ = (byte) (0x80 | ((c >> (6 * k)) & 0x3F));
+    }
+    *p = 0;
+    return (uint) (p - (byte*) dest);
+  }
+
+  /// <summary>
+  /// Decodes the UTF-8 text into buffer, at most buffChars units with the terminator, and returns
+  /// the units written without it.
+  /// </summary>
+  public static unsafe int csk(DString* a, ushort* buffer, int buffChars)
+  {
+    int length = *(int*) ((byte*) a + 4);
+    int n = *(int*) ((byte*) a + 12) == 0 || length == 0 ? 0 : System.Text.Encoding.UTF8.GetChars((byte*) *(int*) ((byte*) a + 12), length, (char*) buffer, buffChars - 1);
+    buffer[n] = (ushort) 0;
+    return n;
+  }
+
+  /// <summary>
+  /// Writes v in radix (16 reads it as unsigned) into dest. With a nonzero padChar the text is
+  /// padded on the left to maxDigits. Returns false, with dest empty, when the digits do not fit.
+  /// </summary>
+  [return: MarshalAs(UnmanagedType.U1)]
+  public static unsafe bool edi(int v, sbyte* dest, uint maxDigits, sbyte padChar, int radix)
+  {
+    sbyte* digits = stackalloc sbyte[36];
+    Module.I64_to_A(radix == 10 ? (long) v : (long) (uint) v, digits, 36, (uint) radix);
+    uint length = Module.strlen(digits);
+    *dest = (sbyte) 0;
+    if (length > maxDigits)
+      return false;
+    uint pad = padChar != 0 ? maxDigits - length : 0U;
+    for (uint i = 0; i < pad; i++)
+      dest[i] = padChar;
+    Module.memmove((void*) (dest + pad), (void*) digits, length + 1U);
+    return true;
+  }
+
+  /// <summary>
+  /// Sets a to v in decimal with comma between each group of three digits, as in 1,234,567.
+  /// </summary>
+  public static unsafe void crw(DString* a, long v, sbyte* comma)
+  {
+    sbyte* digits = stackalloc sbyte[24];
+    Module.I64_to_A(v, digits, 24, 10U);
+    int first = *digits == 45 ? 1 : 0;
+    int length = (int) Module.strlen(digits);
+    Module.csm(a, (sbyte*) null);
+    for (int i = 0; i < length; i++)
+    {
+      if (i > first && (length - i) % 3 == 0)
+        Module.bmd(a, comma);
+      Module.byb(a, digits[i]);
+    }
+  }
+
+  /// <summary>
+  /// Refreshes byte 578, the logger's "on" flag, from whether its log file (handle at 548) is open.
+  /// </summary>
+  public static unsafe void cqh(DLogger* a) => *((byte*) a + 578) = *(int*) ((byte*) a + 548) != 0 ? (byte) 1 : (byte) 0;
+
+  /// <summary>
+  /// Opens the log file named fn, appending when bAppend is set, and turns the logger on.
+  /// </summary>
+  public static unsafe void cqo(DLogger* a, sbyte* fn, [MarshalAs(UnmanagedType.U1)] bool bAppend)
+  {
+    ushort* wide = stackalloc ushort[(int) Module.strlen(fn) + 1];
+    Module.AnsiToUnicode(wide, fn, (int) Module.strlen(fn) + 1);
+    void* handle = Module.CreateFileW(wide, 1073741824U, 1U, null, bAppend ? 4U : 2U, 0U, null);
+    if ((int) handle == -1)
+      return;
+    if (bAppend && Module.GetHandleObject((int) handle) is System.IO.Stream stream)
+      stream.Seek(0L, System.IO.SeekOrigin.End);
+    *(int*) ((byte*) a + 548) = (int) handle;
+    Module.cqh(a);
+  }
+
+  /// <summary>
+  /// Writes s and a line end to the log file.
+  /// </summary>
+  public static unsafe void cqr(DLogger* a, sbyte* s)
+  {
+    uint written;
+    void* handle = (void*) *(int*) ((byte*) a + 548);
+    Module.WriteFile(handle, (void*) s, Module.strlen(s), &written, null);
+    sbyte* eol = stackalloc sbyte[2] { (sbyte) 13, (sbyte) 10 };
+    Module.WriteFile(handle, (void*) eol, 2U, &written, null);
+  }
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, sbyte* t) => Module.cqz(a, s, t, (sbyte*) null);
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, sbyte* t, sbyte* u) => Module.cqz(a, s, t, u);
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, int v) => Module.cqr(a, s, (long) v);
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, long v)
+  {
+    sbyte* text = stackalloc sbyte[24];
+    Module.I64_to_A(v, text, 24, 10U);
+    Module.cqz(a, s, text, (sbyte*) null);
+  }
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, void* ptr)
+  {
+    sbyte* text = stackalloc sbyte[12];
+    Module.edi((int) ptr, text, 8U, (sbyte) 48, 16);
+    Module.cqz(a, s, text, (sbyte*) null);
+  }
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, int v1, int v2)
+  {
+    sbyte* text = stackalloc sbyte[24];
+    sbyte* text2 = stackalloc sbyte[24];
+    Module.I64_to_A((long) v1, text, 24, 10U);
+    Module.I64_to_A((long) v2, text2, 24, 10U);
+    Module.cqz(a, s, text, text2);
+  }
+
+  /// <summary>
+  /// The wide forms encode each part as UTF-8 and write it through the narrow ones.
+  /// </summary>
+  public static unsafe void cqr(DLogger* a, ushort* s) => Module.cqr(a, s, (ushort*) null, (ushort*) null);
+
+  public static unsafe void cqr(DLogger* a, ushort* s, ushort* t, ushort* u)
+  {
+    DString* text = (DString*) Module.ecc(20U);
+    Module.csh(text, s, (int) Module.wcslen(s));
+    Module.cqr(a, Module.blf(text), t, u);
+    Module.bii(text);
+    Module.ecb((void*) text);
+  }
+
+  public static unsafe void cqr(DLogger* a, ushort* s, ushort* t) => Module.cqr(a, s, t, (ushort*) null);
+
+  public static unsafe void cqr(DLogger* a, sbyte* s, ushort* t, ushort* u)
+  {
+    DString* parts = (DString*) Module.ecc(60U);
+    Module.csm(parts, s);
+    if (t != null)
+      Module.csh((DString*) ((byte*) parts + 20), t, (int) Module.wcslen(t));
+    if (u != null)
+      Module.csh((DString*) ((byte*) parts + 40), u, (int) Module.wcslen(u));
+    Module.cqz(a, Module.blf(parts), Module.blf((DString*) ((byte*) parts + 20)), Module.blf((DString*) ((byte*) parts + 40)));
+    for (int i = 0; i < 3; i++)
+      Module.bii((DString*) ((byte*) parts + i * 20));
+    Module.ecb((void*) parts);
+  }
+
+  public static unsafe void cqr(DLogger* a, ushort* s, int v)
+  {
+    ushort* text = stackalloc ushort[24];
+    Module.AnsiToUnicode(text, Module.ltoa(v, (sbyte*) (text + 12), 10), 12);
+    Module.cqr(a, s, text, (ushort*) null);
+  }
+
+  public static unsafe void cqr(DLogger* a, ushort* s, void* ptr) => Module.cqr(a, s, (int) ptr);
+
+  public static unsafe void cqr(DLogger* a, ushort* s, int v1, int v2)
+  {
+    ushort* text = stackalloc ushort[48];
+    Module.AnsiToUnicode(text, Module.ltoa(v1, (sbyte*) (text + 12), 10), 12);
+    Module.AnsiToUnicode(text + 24, Module.ltoa(v2, (sbyte*) (text + 36), 10), 12);
+    Module.cqr(a, s, text, text + 24);
+  }
+
+  /// <summary>
+  /// Writes up to three parts on one log line, separated by spaces; null parts are left out.
+  /// </summary>
+  public static unsafe void cqz(DLogger* a, sbyte* s, sbyte* t, sbyte* u)
+  {
+    DString* line = (DString*) Module.ecc(20U);
+    Module.csm(line, s);
+    if (t != null)
+    {
+      Module.byb(line, (sbyte) 32);
+      Module.bmd(line, t);
+    }
+    if (u != null)
+    {
+      Module.byb(line, (sbyte) 32);
+      Module.bmd(line, u);
+    }
+    Module.cqr(a, Module.blf(line));
+    Module.bii(line);
+    Module.ecb((void*) line);
+  }
+
+  /// <summary>
+  /// Logs what happened to the file fn.
+  /// </summary>
+  public static unsafe void cra(DLogger* a, sbyte* fn, sbyte* what) => Module.cqz(a, what, fn, (sbyte*) null);
 }

@@ -7,6 +7,8 @@
  * under the instance lock.
  */
 using System;
+using System.IO;
+using System.Text;
 using System.Threading;
 using evveVan.Engine;
 using Microsoft.VisualC;
@@ -147,8 +149,26 @@ namespace evveVan.Spider
 
 		public FormAuthenticationInfo FormAuthentication;
 
+		/// <summary>
+		/// A site with no settings yet: the nested settings objects are created, nothing else is set.
+		/// </summary>
+		public WebSite()
+		{
+			Proxy = new ProxyInfo();
+			Authentication = new AuthenticationInfo();
+			FormAuthentication = new FormAuthenticationInfo();
+		}
+
+		/// <summary>
+		/// The nested objects are created before Copy because Copy fills them through their own
+		/// Copy methods, so the clone gets its own ProxyInfo, AuthenticationInfo and
+		/// FormAuthenticationInfo instead of sharing other's; a null nested object in other throws.
+		/// </summary>
 		public WebSite(WebSite other)
 		{
+			Proxy = new ProxyInfo();
+			Authentication = new AuthenticationInfo();
+			FormAuthentication = new FormAuthenticationInfo();
 			Copy(other);
 		}
 
@@ -243,6 +263,202 @@ namespace evveVan.Spider
 		static HttpDataSource()
 		{
 			SpiderInit.Initialize();
+		}
+
+		/// <summary>
+		/// Creates the native data source and an empty crawl list. Pages are cached in a new folder
+		/// under the temp folder unless CacheFolder is set before the crawl starts.
+		/// </summary>
+		public unsafe HttpDataSource()
+		{
+			CacheFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			pDataSource = Module.WebDataSource_Construct((HttpReader.CWebDataSource*)Module.@new(3860u));
+			crawlList = (j*)Module.@new(392u);
+		}
+
+		~HttpDataSource()
+		{
+			Dispose(false);
+		}
+
+		/// <summary>
+		/// Adds a site to crawl: its settings become one CHttpCrawlSpec of the crawl list, appended
+		/// with bjz and filled in place. The next Rewind crawls it.
+		/// </summary>
+		public unsafe void AddWebSite(WebSite site)
+		{
+			HttpReader.CHttpCrawlSpec* empty = (HttpReader.CHttpCrawlSpec*)Module.@new(372u);
+			byte* spec = (byte*)Module.biv(crawlList, Module.bjz(crawlList, empty));
+			Module.delete(empty);
+			SetText(spec, site.Url);
+			for (int i = 0; i < 4; i++)
+			{
+				*(int*)(spec + 20 + i * 4) = site.PageTimeoutSeconds * 1000;
+			}
+			SetText(spec + 36, site.Authentication.User);
+			SetText(spec + 56, site.Authentication.Password);
+			SetText(spec + 76, site.Authentication.Domain);
+			spec[96] = (byte)(site.Authentication.HaveData ? 1 : 0);
+			spec[97] = (byte)(site.Authentication.AllowBasicAuthentication ? 1 : 0);
+			spec[98] = (byte)(site.Authentication.AllowIntranetAutologon ? 1 : 0);
+			*(int*)(spec + 108) = site.Proxy.HaveData ? 1 : 0;
+			*(int*)(spec + 112) = site.Proxy.ProxyPort;
+			SetText(spec + 116, site.Proxy.ProxyUrl);
+			SetText(spec + 140, site.UserAgent);
+			*(int*)(spec + 160) = site.CrawlDepth;
+			*(int*)(spec + 164) = site.MaxItemsToIndex;
+			*(int*)(spec + 168) = site.MaxSizeToIndex;
+			*(int*)(spec + 172) = site.SiteTimeoutSeconds;
+			*(int*)(spec + 176) = site.WaitBetweenPagesMillis;
+			*(int*)(spec + 180) = site.IgnoreRobotsTxt ? 1 : 0;
+			AddEntries(spec + 184, site.IncludeFilters, true);
+			AddEntries(spec + 224, site.ExcludeFilters, true);
+			AddEntries(spec + 264, site.ServerFilters, true);
+			*(int*)(spec + 304) = site.FormAuthentication.HaveData ? 1 : 0;
+			*(int*)(spec + 308) = site.FormAuthentication.AuthenticateViaPost ? 1 : 0;
+			SetText(spec + 312, site.FormAuthentication.FormAuthenticationUrl);
+			AddEntries(spec + 332, site.FormAuthentication.FormAuthenticationData, false);
+		}
+
+		/// <summary>
+		/// Feeds the next crawled page, in the order the crawl cached the pages. While the crawl is
+		/// running and no page is waiting, it waits for one; false once every page has been fed.
+		/// </summary>
+		public override unsafe bool GetNextDoc()
+		{
+			byte* stream = (byte*)Module.@new(98u);
+			try
+			{
+				while (true)
+				{
+					bool crawling = IsCrawling();
+					Monitor.Enter(this);
+					bool fed = pDataSource != null && Module.WebDataSource_GetNextDoc(pDataSource, (dtsInputStream*)stream) == 0;
+					if (fed)
+					{
+						DocName = NativeText(*(int*)stream);
+						DocDisplayName = NativeText(*(int*)(stream + 42));
+						DocModifiedDate = MakeNetDate((dtsFileDate*)(stream + 12));
+						DocCreatedDate = MakeNetDate((dtsFileDate*)(stream + 19));
+						DocStream = new MemoryStream(File.ReadAllBytes(NativeText(*(int*)(*(int*)(stream + 26) + 2032))));
+					}
+					Monitor.Exit(this);
+					if (fed || !crawling)
+					{
+						return fed;
+					}
+					Thread.Sleep(20);
+				}
+			}
+			finally
+			{
+				Module.delete(stream);
+			}
+		}
+
+		/// <summary>
+		/// The progress of the crawl, from the reader's download status: the URL being fetched and
+		/// its size, and the bytes and pages cached so far.
+		/// </summary>
+		public unsafe CrawlStatus GetCrawlStatus()
+		{
+			CrawlStatus status = new CrawlStatus();
+			byte* download = (byte*)Module.@new(80u);
+			Monitor.Enter(this);
+			Module.bjy((HttpReader.DownloadStatus*)download);
+			if (pDataSource != null)
+			{
+				Module.bjq(pDataSource, (HttpReader.DownloadStatus*)download);
+			}
+			Monitor.Exit(this);
+			status.CurrentUrl = NativeText(*(int*)(download + 12));
+			status.CurrentItemSize = *(int*)(download + 20);
+			status.CurrentItemBytesDownloaded = *(int*)(download + 24);
+			status.TotalBytesDownloaded = *(long*)(download + 32);
+			status.TotalItemsDownloaded = *(int*)(download + 40);
+			status.IsCrawling = IsCrawling();
+			Module.bii((DString*)download);
+			Module.bii((DString*)(download + 48));
+			Module.delete(download);
+			return status;
+		}
+
+		/// <summary>
+		/// Empties the cache, hands the crawl list to the native source with bla and starts the
+		/// crawl through bkq.
+		/// </summary>
+		protected unsafe void StartCrawl()
+		{
+			Monitor.Enter(this);
+			Directory.CreateDirectory(CacheFolder);
+			Module.WebDataSource_Reset(pDataSource);
+			SetText((byte*)pDataSource + 400 + 360, CacheFolder);
+			for (int i = 0; i < Module.biw(crawlList); i++)
+			{
+				Module.bla(pDataSource, Module.biv(crawlList, i));
+			}
+			Module.bkq(pDataSource);
+			Monitor.Exit(this);
+		}
+
+		/// <summary>
+		/// Stops a running crawl and frees the native source and the crawl list through their
+		/// deleting destructors, once.
+		/// </summary>
+		protected virtual unsafe void Dispose(bool disposing)
+		{
+			if (!disposed)
+			{
+				if (pDataSource != null)
+				{
+					Module.WebDataSource_Delete(pDataSource, 1u);
+					pDataSource = null;
+				}
+				if (crawlList != null)
+				{
+					Module.biu(crawlList, 1u);
+					crawlList = null;
+				}
+				disposed = true;
+			}
+		}
+
+		/// <summary>
+		/// Sets the native string at target from text, through the UTF-16 copy that bkc makes.
+		/// </summary>
+		private static unsafe void SetText(byte* target, string text)
+		{
+			CConvertedDotNetString converted;
+			Module.bkc(&converted, text);
+			Module.bke((DString*)target, Module.bkf(&converted));
+			Module.bkd(&converted);
+		}
+
+		/// <summary>
+		/// Appends text to the native string set at set: as one entry, or with split, each of its
+		/// words (separated by spaces, commas or semicolons) as an entry.
+		/// </summary>
+		private static unsafe void AddEntries(byte* set, string text, bool split)
+		{
+			DString* entry = (DString*)Module.@new(20u);
+			foreach (string word in split ? (text ?? "").Split(new char[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries) : new string[] { text })
+			{
+				if (!string.IsNullOrEmpty(word))
+				{
+					SetText((byte*)entry, word);
+					Module.cxq((DStringSet*)set, Module.blf(entry), -1);
+				}
+			}
+			Module.bii(entry);
+			Module.delete(entry);
+		}
+
+		/// <summary>
+		/// The UTF-8 text at a native address; an empty string for 0.
+		/// </summary>
+		private static unsafe string NativeText(int text)
+		{
+			return text == 0 ? "" : new string((sbyte*)text, 0, (int)Module.strlen((sbyte*)text), Encoding.UTF8);
 		}
 
 		/// <summary>

@@ -1,0 +1,417 @@
+/*
+ * The native classes that the Module helpers reach through raw byte offsets, declared as the
+ * C++/CLI compiler declares a native class: an opaque value type of the size its callers' offsets
+ * need. None of them is ever built on the managed side; each is allocated on the native heap.
+ */
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass]
+internal struct CAbortChecker { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct CCharBufferBase { }
+[StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass]
+internal struct CCharWriteBuffer { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CConvertedDotNetString { }
+[StructLayout(LayoutKind.Sequential, Size = 164), NativeCppClass]
+internal struct CDisplayOptionsItem { }
+[StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+internal struct CFile { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CFileException { }
+[StructLayout(LayoutKind.Sequential, Size = 276), NativeCppClass]
+internal struct CFileInputStream { }
+[StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+internal struct CFileStatus { }
+[StructLayout(LayoutKind.Sequential, Size = 68), NativeCppClass]
+internal struct CFileTypeTableItem { }
+[StructLayout(LayoutKind.Sequential, Size = 144), NativeCppClass]
+internal struct CFilenameFilter { }
+[StructLayout(LayoutKind.Sequential, Size = 68), NativeCppClass]
+internal struct CHttpFormAuthInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 816), NativeCppClass]
+internal struct CHttpReaderWH { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CIndentTable { }
+[StructLayout(LayoutKind.Sequential, Size = 164), NativeCppClass]
+internal struct CIndexLibrary { }
+[StructLayout(LayoutKind.Sequential, Size = 560), NativeCppClass]
+internal struct CIndexSettings { }
+[StructLayout(LayoutKind.Sequential, Size = 264), NativeCppClass]
+internal struct CIndexTaskItem { }
+[StructLayout(LayoutKind.Sequential, Size = 220), NativeCppClass]
+internal struct CInputFileBuffer { }
+[StructLayout(LayoutKind.Sequential, Size = 212), NativeCppClass]
+internal struct CInputStreamBuffer { }
+[StructLayout(LayoutKind.Sequential, Size = 36), NativeCppClass]
+internal struct CLineReader { }
+[StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+internal struct CLogFunction { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct CMacroTableItem { }
+[StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass]
+internal struct CMemAllocator { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct CReader { }
+[StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass]
+internal struct CReader_From_StringBuilder { }
+[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+internal struct CRegistryKey { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CSFilename { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct CSimpleTimer { }
+[StructLayout(LayoutKind.Sequential, Size = 2040), NativeCppClass]
+internal struct CSpiderFile { }
+[StructLayout(LayoutKind.Sequential, Size = 48), NativeCppClass]
+internal struct CSplitRulesTableItem { }
+[StructLayout(LayoutKind.Sequential, Size = 44), NativeCppClass]
+internal struct CStemmingRule { }
+[StructLayout(LayoutKind.Sequential, Size = 148), NativeCppClass]
+internal struct CStringHashTable
+{
+    [StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+    internal struct HashNode { }
+}
+[StructLayout(LayoutKind.Sequential, Size = 355), NativeCppClass]
+internal struct CTextFieldTableItem { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct CTextSegment { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CUiStringFromUtf8 { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CUnicodeWinApi { }
+[StructLayout(LayoutKind.Sequential, Size = 60), NativeCppClass]
+internal struct CUrlIterator { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct CUserThesaurusItem { }
+[StructLayout(LayoutKind.Sequential, Size = 560), NativeCppClass]
+internal struct CWinHttpSession { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CWriter { }
+[StructLayout(LayoutKind.Sequential, Size = 44), NativeCppClass]
+internal struct CWriterToFile { }
+[StructLayout(LayoutKind.Sequential, Size = 192), NativeCppClass]
+internal struct CWriterToMem { }
+[StructLayout(LayoutKind.Sequential, Size = 268), NativeCppClass]
+internal struct CWriterToTemp { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct CXmlMaker { }
+[StructLayout(LayoutKind.Sequential, Size = 132), NativeCppClass]
+internal struct CXmlReader
+{
+    [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+    internal struct Selection { }
+    [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+    internal struct FieldSet { }
+}
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct DCriticalSection
+{
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct Lock { }
+}
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct DDataSourceBase { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct DDataSourceBase2 { }
+[StructLayout(LayoutKind.Sequential, Size = 112), NativeCppClass]
+internal struct DDataSourceFileInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 108), NativeCppClass]
+internal struct DFile { }
+[StructLayout(LayoutKind.Sequential, Size = 7), NativeCppClass]
+internal struct DFileDate { }
+[StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+internal struct DFileException { }
+[StructLayout(LayoutKind.Sequential, Size = 1980), NativeCppClass]
+internal struct DFileInputStream { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct DFilename { }
+[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+internal struct DFlag { }
+[StructLayout(LayoutKind.Sequential, Size = 1864), NativeCppClass]
+internal struct DInputStreamBase { }
+[StructLayout(LayoutKind.Sequential, Size = 584), NativeCppClass]
+internal struct DLogger { }
+[StructLayout(LayoutKind.Sequential, Size = 1884), NativeCppClass]
+internal struct DMemoryInputStream { }
+[StructLayout(LayoutKind.Sequential, Size = 120), NativeCppClass]
+internal struct DMemoryMappedFile { }
+[StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+internal struct DString { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct DString256 { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct DString80 { }
+[StructLayout(LayoutKind.Sequential, Size = 112), NativeCppClass]
+internal struct DStringBuilder { }
+[StructLayout(LayoutKind.Sequential, Size = 64), NativeCppClass]
+internal struct DStringMap { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct DStringProperty { }
+[StructLayout(LayoutKind.Sequential, Size = 40), NativeCppClass]
+internal struct DStringSet { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct DStringSetProperty { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct DUrl { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct DUtf8StringFromUiString { }
+[StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+internal struct DWString { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct DWStringFromUiString { }
+[StructLayout(LayoutKind.Sequential, Size = 40), NativeCppClass]
+internal struct DWStringSet { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct HINSTANCE__ { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct HKEY__ { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct HRSRC__ { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct HexNum { }
+[StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass]
+internal struct IndexLibraryEntry { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct NumImage { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct PadHexNum { }
+[StructLayout(LayoutKind.Sequential, Size = 260), NativeCppClass]
+internal struct ToIndexItem { }
+[StructLayout(LayoutKind.Sequential, Size = 44), NativeCppClass]
+internal struct TokenizedFilename { }
+[StructLayout(LayoutKind.Sequential, Size = 14), NativeCppClass]
+internal struct XDouble { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct _Ctypevec { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct _RTL_CRITICAL_SECTION { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct _SYSTEMTIME { }
+[StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+internal struct _iobuf { }
+[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+internal struct cboutput { }
+[StructLayout(LayoutKind.Sequential, Size = 44), NativeCppClass]
+internal struct cf { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct cg { }
+[StructLayout(LayoutKind.Sequential, Size = 164), NativeCppClass]
+internal struct ci { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct cj { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct ck { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct cl { }
+[StructLayout(LayoutKind.Sequential, Size = 140), NativeCppClass]
+internal struct dq { }
+[StructLayout(LayoutKind.Sequential, Size = 296), NativeCppClass]
+internal struct dt { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsBookMark { }
+[StructLayout(LayoutKind.Sequential, Size = 1606), NativeCppClass]
+internal struct dtsContainerItemInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsCrashHandlerInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 48), NativeCppClass]
+internal struct dtsDataSource { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct dtsDataSourceFileInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsEngineFunctions { }
+[StructLayout(LayoutKind.Sequential, Size = 48), NativeCppClass]
+internal struct dtsErrorInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 7), NativeCppClass]
+public struct dtsFileDate { }
+[StructLayout(LayoutKind.Sequential, Size = 1614), NativeCppClass]
+internal struct dtsFileInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsFileMapEntry { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsFileSpec { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct dtsHitLocation { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsIndexJob { }
+[StructLayout(LayoutKind.Sequential, Size = 98), NativeCppClass]
+internal struct dtsInputStream { }
+[StructLayout(LayoutKind.Sequential, Size = 150), NativeCppClass]
+internal struct dtsInputStreamReader { }
+[StructLayout(LayoutKind.Sequential, Size = 48), NativeCppClass]
+internal struct dtsMapHitsJob { }
+[StructLayout(LayoutKind.Sequential, Size = 6744), NativeCppClass]
+internal struct dtsOptions { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsOutputInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsRecognitionSignature { }
+[StructLayout(LayoutKind.Sequential, Size = 10), NativeCppClass]
+internal struct dtsRetrievedFile { }
+[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+internal struct dtsRetrievedFileTable { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsSearchJob { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsSearchProgressInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct dtsSearchReportJob { }
+[StructLayout(LayoutKind.Sequential, Size = 71), NativeCppClass]
+internal struct dtsSearchResultsItem { }
+[StructLayout(LayoutKind.Sequential, Size = 37), NativeCppClass]
+internal struct dtsTextBlock { }
+[StructLayout(LayoutKind.Sequential, Size = 50), NativeCppClass]
+internal struct dtsViewerInfo { }
+[StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+internal struct em { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct fh { }
+[StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+internal struct fj { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct fk { }
+[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+internal struct gj { }
+[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+internal struct gk { }
+[StructLayout(LayoutKind.Sequential, Size = 80), NativeCppClass]
+internal struct gq { }
+[StructLayout(LayoutKind.Sequential, Size = 64), NativeCppClass]
+internal struct gr { }
+[StructLayout(LayoutKind.Sequential, Size = 60), NativeCppClass]
+internal struct gv { }
+[StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
+internal struct gw { }
+[StructLayout(LayoutKind.Sequential, Size = 372), NativeCppClass]
+internal struct gx { }
+[StructLayout(LayoutKind.Sequential, Size = 392), NativeCppClass]
+public struct j { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct tagVARIANT { }
+[StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+internal struct tm { }
+[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+internal struct u { }
+namespace HttpReader
+{
+    [StructLayout(LayoutKind.Sequential, Size = 620), NativeCppClass]
+    internal struct CHttpReader { }
+    [StructLayout(LayoutKind.Sequential, Size = 3860), NativeCppClass]
+    public struct CWebDataSource { }
+    [StructLayout(LayoutKind.Sequential, Size = 372), NativeCppClass]
+    internal struct CHttpCrawlSpec { }
+    [StructLayout(LayoutKind.Sequential, Size = 160), NativeCppClass]
+    internal struct CHttpConnectSpec { }
+    [StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
+    internal struct CHttpTimeoutInfo { }
+    [StructLayout(LayoutKind.Sequential, Size = 648), NativeCppClass]
+    internal struct CWebFilter { }
+    [StructLayout(LayoutKind.Sequential, Size = 1428), NativeCppClass]
+    internal struct CSpider { }
+    [StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass]
+    internal struct CHttpProxyInfo { }
+    [StructLayout(LayoutKind.Sequential, Size = 80), NativeCppClass]
+    internal struct DownloadStatus { }
+    [StructLayout(LayoutKind.Sequential, Size = 360), NativeCppClass]
+    internal struct CWebCache { }
+    [StructLayout(LayoutKind.Sequential, Size = 72), NativeCppClass]
+    internal struct CHttpAuthInfo { }
+    [StructLayout(LayoutKind.Sequential, Size = 68), NativeCppClass]
+    internal struct CProxySettings { }
+    [StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
+    internal struct DownloadStatusTS { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct CHttpReaderStatusReporter { }
+    [StructLayout(LayoutKind.Sequential, Size = 216), NativeCppClass]
+    internal struct CCrawlList { }
+}
+namespace ATL
+{
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct z { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct o { }
+    [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+    internal struct CStringData { }
+    [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+    internal struct dn { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct CRegKey { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct CHandle { }
+    [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
+    internal struct CComVariant { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct CComBSTR { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct ATLSTRINGRESOURCEIMAGE { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct CComCriticalSection { }
+    [StructLayout(LayoutKind.Sequential, Size = 36), NativeCppClass]
+    internal struct _ATL_WIN_MODULE70 { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct CAtlException { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct IAtlStringMgr { }
+    [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+    internal struct CAtlBaseModule { }
+}
+namespace std
+{
+    [StructLayout(LayoutKind.Sequential, Size = 56), NativeCppClass]
+    internal struct fo { }
+    [StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass]
+    internal struct dk
+    {
+        [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+        internal struct iterator { }
+        [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+        internal struct const_iterator { }
+    }
+    [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+    internal struct ios_base { }
+    [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
+    internal struct fm { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct dp { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct gu { }
+    [StructLayout(LayoutKind.Sequential, Size = 52), NativeCppClass]
+    internal struct fl { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct _Timevec { }
+    [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
+    internal struct gt { }
+    [StructLayout(LayoutKind.Sequential, Size = 92), NativeCppClass]
+    internal struct gs { }
+    [StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
+    internal struct gn { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct dj { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct codecvt_base { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct fp { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct fb
+    {
+        [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
+        internal struct sentry { }
+    }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct dr { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct _Mutex { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct _Locinfo { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+    internal struct locale
+    {
+        [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+        internal struct id { }
+        [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+        internal struct facet { }
+    }
+}

@@ -1,0 +1,83 @@
+using System.Linq;
+using System.Text;
+using System.Threading;
+using evveVan.Spider;
+using Xunit;
+
+namespace evveVan.Spider.Tests
+{
+    public class CrawlTests
+    {
+        [Fact]
+        public void CrawlFeedsEachLinkedPageOnceWithItsTitleAndContent()
+        {
+            using var other = new TestSite().Page("/x.html", TestSite.Html("Elsewhere"));
+            using var site = new TestSite();
+            string home = TestSite.Html("Home", "a.html", "b/c.html", "a.html#part", "missing.html", other.Root + "/x.html");
+            string a = TestSite.Html("Page A", "/", "b/c.html");
+            string c = TestSite.Html(" Page\n C ", "../a.html", "./c.html");
+            site.Page("/", home).Page("/a.html", a).Page("/b/c.html", c);
+            using var source = new InspectableSource();
+
+            var fed = TestSite.Crawl(source, site.Site());
+            CrawlStatus status = source.GetCrawlStatus();
+
+            Assert.Equal(new[] { site.Root + "/", site.Root + "/a.html", site.Root + "/b/c.html" }, fed.Select(page => page.Name));
+            Assert.Equal(new[] { "Home", "Page A", "Page C" }, fed.Select(page => page.Title));
+            Assert.Equal(new[] { home, a, c }, fed.Select(page => page.Text));
+            Assert.Equal(3, status.TotalItemsDownloaded);
+            Assert.Equal(Encoding.UTF8.GetByteCount(home + a + c), status.TotalBytesDownloaded);
+            Assert.Empty(other.Requests);
+            Assert.Equal(404, source.ErrorOf(site.Root + "/missing.html"));
+            Assert.Equal(0, source.ErrorOf(site.Root + "/a.html"));
+        }
+
+        [Fact]
+        public void IsCrawlingHoldsUntilTheLastPageAndRewindDoesNotRestartARunningCrawl()
+        {
+            using var site = new TestSite().Page("/", TestSite.Html("Home", "slow.html")).Page("/slow.html", TestSite.Html("Slow"), delayMillis: 1500);
+            var source = new HttpDataSource();
+            source.AddWebSite(site.Site());
+
+            source.Rewind();
+            SpinWait.SpinUntil(() => site.Requests.Any(request => request.Url.AbsolutePath == "/slow.html"), 10000);
+            bool during = source.IsCrawling();
+            CrawlStatus running = source.GetCrawlStatus();
+            source.Rewind();
+            int pages = 0;
+            while (source.GetNextDoc())
+            {
+                pages++;
+            }
+
+            Assert.True(during);
+            Assert.True(running.IsCrawling);
+            Assert.Equal(site.Root + "/slow.html", running.CurrentUrl);
+            Assert.False(source.IsCrawling());
+            Assert.False(source.GetCrawlStatus().IsCrawling);
+            Assert.Equal(2, pages);
+            Assert.Equal(2, site.Requests.Count);
+            source.Dispose();
+            source.Dispose();
+        }
+
+        [Fact]
+        public void DisposeStopsARunningCrawl()
+        {
+            using var site = new TestSite().Page("/", TestSite.Html("Home", "1.html", "2.html", "3.html"));
+            for (int i = 1; i <= 3; i++)
+            {
+                site.Page("/" + i + ".html", TestSite.Html("Page " + i), delayMillis: 400);
+            }
+            var source = new HttpDataSource();
+            source.AddWebSite(site.Site());
+            source.Rewind();
+            SpinWait.SpinUntil(() => site.Requests.Count >= 2, 10000);
+
+            source.Dispose();
+            Thread.Sleep(1500);
+
+            Assert.True(site.Requests.Count < 4);
+        }
+    }
+}
