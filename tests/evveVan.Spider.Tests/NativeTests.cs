@@ -1,0 +1,117 @@
+using System.Text;
+using Xunit;
+
+namespace evveVan.Spider.Tests
+{
+    public unsafe class NativeTests
+    {
+        private static sbyte* Text(string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            sbyte* native = (sbyte*)Module.ecc((uint)bytes.Length + 1);
+            new System.Span<byte>(bytes).CopyTo(new System.Span<byte>(native, bytes.Length));
+            return native;
+        }
+
+        private static string Read(DString* ds)
+        {
+            return new string(Module.blf(ds), 0, *(int*)((byte*)ds + 4), Encoding.UTF8);
+        }
+
+        [Fact]
+        public void AllocationsFitIn31BitsAndComeZeroed()
+        {
+            for (uint size = 1; size < 1u << 22; size *= 7)
+            {
+                byte* p = (byte*)Module.malloc(size);
+                Assert.True((ulong)p < 0x80000000UL && p != null);
+                Assert.Equal(0, p[size - 1]);
+                p[size - 1] = 1;
+                Module.free(p);
+            }
+            byte* grown = (byte*)Module.realloc(Module.malloc(8), 100000);
+            Assert.True((ulong)grown < 0x80000000UL);
+            Module.free(grown);
+        }
+
+        [Fact]
+        public void DStringGrowsPastItsCapacityAndKeepsItsBytes()
+        {
+            DString* ds = (DString*)Module.ecc(20);
+            Module.csm(ds, Text("ab"));
+            for (int i = 0; i < 1000; i++)
+            {
+                Module.byb(ds, (sbyte)('0' + i % 10));
+            }
+            DString* copy = (DString*)Module.ecc(20);
+            Module.csm(copy, ds);
+            Module.csm(ds, Text("x"));
+
+            Assert.Equal(1002, *(int*)((byte*)copy + 4));
+            Assert.True(*(int*)((byte*)copy + 8) >= 1002);
+            Assert.StartsWith("ab0123456789", Read(copy));
+            Assert.EndsWith("6789", Read(copy));
+            Assert.Equal("x", Read(ds));
+            Module.bii(ds);
+            Module.bii(copy);
+        }
+
+        [Fact]
+        public void SpecSetGrowsAndHoldsItsOwnCopies()
+        {
+            j* set = (j*)Module.ecc(392);
+            HttpReader.CHttpCrawlSpec* spec = (HttpReader.CHttpCrawlSpec*)Module.ecc(372);
+            for (int i = 0; i < 20; i++)
+            {
+                Module.csm((DString*)spec, Text("http://127.0.0.1/" + i));
+                Module.cxq((DStringSet*)((byte*)spec + 184), Text("*." + i), -1);
+                *(int*)((byte*)spec + 160) = i;
+                Assert.Equal(i, Module.bjz(set, spec));
+            }
+            Module.csm((DString*)spec, Text("changed"));
+
+            Assert.Equal(20, Module.biw(set));
+            Assert.True(*(int*)set >= 20);
+            for (int i = 0; i < 20; i++)
+            {
+                byte* copy = (byte*)Module.biv(set, i);
+                Assert.Equal("http://127.0.0.1/" + i, Read((DString*)copy));
+                Assert.Equal(i, *(int*)(copy + 160));
+                Assert.Equal(i + 1, Module.cxy((DStringSet*)(copy + 184)));
+                Assert.Equal("*." + i, new string(Module.cyh((DStringSet*)(copy + 184), i)));
+            }
+            Module.biy(set);
+            Assert.Equal(0, Module.biw(set));
+        }
+
+        [Fact]
+        public void LinksResolveAgainstThePageAddress()
+        {
+            DString* result = (DString*)Module.ecc(20);
+            string Resolve(string page, string href) => Module.Url_Resolve(result, Text(page), Text(href)) == 0 ? Read(result) : null;
+
+            Assert.Equal("http://h:8/a/c.html", Resolve("http://h:8/a/b.html?x=1", "c.html"));
+            Assert.Equal("http://h:8/c.html", Resolve("http://h:8/a/b/d.html", "../../c.html"));
+            Assert.Equal("http://h:8/a/c.html", Resolve("http://h:8/a/b.html", "./c.html"));
+            Assert.Equal("http://h:8/", Resolve("http://h:8/a/b.html", "/"));
+            Assert.Equal("http://h:8/a/b.html?y=2", Resolve("http://h:8/a/b.html?x=1", "?y=2"));
+            Assert.Equal("http://other/p", Resolve("http://h:8/a/b.html", "//other/p"));
+            Assert.Equal("https://other/", Resolve("http://h:8/", "https://other/"));
+            Assert.Null(Resolve("http://h:8/", "mailto:a@b"));
+            Assert.Null(Resolve("http://h:8/", "#top"));
+        }
+
+        [Fact]
+        public void FilenamePatternsMatchTheTailOrWithASlashTheWholeUrl()
+        {
+            DStringSet* set = (DStringSet*)Module.ecc(40);
+            Module.cxq(set, Text("*.HTM?"), -1);
+            Module.cxq(set, Text("*/private/*"), -1);
+
+            Assert.NotEqual(0, Module.MatchesAnyFilter(Text("http://h/a/page.html"), Text("page.html"), set));
+            Assert.NotEqual(0, Module.MatchesAnyFilter(Text("http://h/private/x.txt"), Text("x.txt"), set));
+            Assert.Equal(0, Module.MatchesAnyFilter(Text("http://h/page.html/notes.txt"), Text("notes.txt"), set));
+            Assert.Equal(0, Module.MatchesAnyFilter(Text("http://h/a/page.htm"), Text("page.htm"), set));
+        }
+    }
+}
