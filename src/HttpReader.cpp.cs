@@ -1198,26 +1198,12 @@ internal partial class Module {
         bii((DString*)((nint)spec + 140));
     }
     /// <summary>
-    /// Grows the room at offset 0 to at least newCount specs, at least doubling it. The specs move
-    /// to the new buffer byte for byte, so the strings they own move with them; new slots are
-    /// zeroed, which is an empty spec.
+    /// Grows the room at offset 0 to at least newCount specs through RecordTableGrow: the specs
+    /// move byte for byte, so the strings they own move with them, and new slots are zeroed, which
+    /// is an empty spec.
     /// </summary>
     public static unsafe void biz(j* pSpecSet, int newCount) {
-        int room = *(int*)pSpecSet;
-        if (newCount <= room) {
-            return;
-        }
-        if (newCount < room * 2) {
-            newCount = room * 2;
-        }
-        void* buffer = ecc((uint)(newCount * 372));
-        uint data_off = (uint)(*(int*)((nint)pSpecSet + 8));
-        if (data_off != 0u) {
-            memmove(buffer, (void*)data_off, (uint)(*(int*)((nint)pSpecSet + 4) * 372));
-            ecb(data_off);
-        }
-        *(int*)((nint)pSpecSet + 8) = (int)buffer;
-        *(int*)pSpecSet = newCount;
+        RecordTableGrow(pSpecSet, newCount, 372);
     }
     /// <summary>
     /// The block holds a critical section at 0 and the status at 24; the copy into status is made

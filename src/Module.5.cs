@@ -1171,36 +1171,47 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Makes room for n 40-byte items. Past the capacity at offset 0, the buffer at 8 is replaced by
-	/// a zeroed one from ecc for twice the capacity, or n when that is more; the old slots are moved
-	/// over byte for byte, so their strings keep their text buffers, and the old buffer is freed.
-	/// When the word at 52 is set, each new slot is filled from the template item at 12.
+	/// Makes room for n items of itemSize bytes in a table with its capacity at offset 0 and its
+	/// buffer at 8. Past the capacity, the buffer is replaced by a zeroed one from ecc for twice the
+	/// capacity, or n when that is more; the old slots are moved over byte for byte, so their
+	/// strings keep their text buffers, and the old buffer is freed. Returns the old capacity, which
+	/// is the first new slot, or -1 when the table did not grow.
 	/// </summary>
-	public static unsafe void dvf(gv* table, int n)
+	public static unsafe int RecordTableGrow(void* table, int n, int itemSize)
 	{
 		int capacity = *(int*)table;
 		if (n <= capacity)
 		{
-			return;
+			return -1;
 		}
 		int size = (n < capacity * 2) ? (capacity * 2) : n;
-		int buffer = (int)Module.ecc((uint)(size * 40));
+		int buffer = (int)Module.ecc((uint)(size * itemSize));
 		if (buffer == 0)
 		{
-			return;
+			return -1;
 		}
 		if (*(int*)((uint)table + 8u) != 0)
 		{
-			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * 40));
+			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * itemSize));
 			Module.ecb((uint)*(int*)((uint)table + 8u));
 		}
 		*(int*)((uint)table + 8u) = buffer;
 		*(int*)table = size;
-		if (*(int*)((uint)table + 52u) != 0)
+		return capacity;
+	}
+
+	/// <summary>
+	/// Makes room for n 40-byte items through RecordTableGrow; when the word at 52 is set, each new
+	/// slot is filled from the template item at 12.
+	/// </summary>
+	public static unsafe void dvf(gv* table, int n)
+	{
+		int first = RecordTableGrow(table, n, 40);
+		if (first >= 0 && *(int*)((uint)table + 52u) != 0)
 		{
-			for (int i = capacity; i < size; i++)
+			for (int i = first; i < *(int*)table; i++)
 			{
-				MacroItemAssign((CMacroTableItem*)(buffer + i * 40), (CMacroTableItem*)((uint)table + 12u));
+				MacroItemAssign((CMacroTableItem*)(*(int*)((uint)table + 8u) + i * 40), (CMacroTableItem*)((uint)table + 12u));
 			}
 		}
 	}
@@ -1211,29 +1222,12 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void cfh(dt* list, int n)
 	{
-		int capacity = *(int*)list;
-		if (n <= capacity)
+		int first = RecordTableGrow(list, n, 276);
+		if (first >= 0 && *(int*)((uint)list + 288u) != 0)
 		{
-			return;
-		}
-		int size = (n < capacity * 2) ? (capacity * 2) : n;
-		int buffer = (int)Module.ecc((uint)(size * 276));
-		if (buffer == 0)
-		{
-			return;
-		}
-		if (*(int*)((uint)list + 8u) != 0)
-		{
-			Module.memmove((void*)buffer, (void*)*(int*)((uint)list + 8u), (uint)(capacity * 276));
-			Module.ecb((uint)*(int*)((uint)list + 8u));
-		}
-		*(int*)((uint)list + 8u) = buffer;
-		*(int*)list = size;
-		if (*(int*)((uint)list + 288u) != 0)
-		{
-			for (int i = capacity; i < size; i++)
+			for (int i = first; i < *(int*)list; i++)
 			{
-				Module.ccx((ToIndexItem*)(buffer + i * 276), (ToIndexItem*)((uint)list + 12u));
+				Module.ccx((ToIndexItem*)(*(int*)((uint)list + 8u) + i * 276), (ToIndexItem*)((uint)list + 12u));
 			}
 		}
 	}
@@ -1244,29 +1238,12 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void dvy(gx* table, int n)
 	{
-		int capacity = *(int*)table;
-		if (n <= capacity)
+		int first = RecordTableGrow(table, n, 352);
+		if (first >= 0 && *(int*)((uint)table + 364u) != 0)
 		{
-			return;
-		}
-		int size = (n < capacity * 2) ? (capacity * 2) : n;
-		int buffer = (int)Module.ecc((uint)(size * 352));
-		if (buffer == 0)
-		{
-			return;
-		}
-		if (*(int*)((uint)table + 8u) != 0)
-		{
-			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * 352));
-			Module.ecb((uint)*(int*)((uint)table + 8u));
-		}
-		*(int*)((uint)table + 8u) = buffer;
-		*(int*)table = size;
-		if (*(int*)((uint)table + 364u) != 0)
-		{
-			for (int i = capacity; i < size; i++)
+			for (int i = first; i < *(int*)table; i++)
 			{
-				TextFieldItemAssign((CTextFieldTableItem*)(buffer + i * 352), (CTextFieldTableItem*)((uint)table + 12u));
+				TextFieldItemAssign((CTextFieldTableItem*)(*(int*)((uint)table + 8u) + i * 352), (CTextFieldTableItem*)((uint)table + 12u));
 			}
 		}
 	}
@@ -1277,30 +1254,13 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void dvz(gq* table, int n)
 	{
-		int capacity = *(int*)table;
-		if (n <= capacity)
+		int first = RecordTableGrow(table, n, 60);
+		if (first >= 0 && *(int*)((uint)table + 72u) != 0)
 		{
-			return;
-		}
-		int size = (n < capacity * 2) ? (capacity * 2) : n;
-		int buffer = (int)Module.ecc((uint)(size * 60));
-		if (buffer == 0)
-		{
-			return;
-		}
-		if (*(int*)((uint)table + 8u) != 0)
-		{
-			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * 60));
-			Module.ecb((uint)*(int*)((uint)table + 8u));
-		}
-		*(int*)((uint)table + 8u) = buffer;
-		*(int*)table = size;
-		if (*(int*)((uint)table + 72u) != 0)
-		{
-			for (int i = capacity; i < size; i++)
+			for (int i = first; i < *(int*)table; i++)
 			{
-				Module.csm((DString*)(buffer + i * 60), (DString*)((uint)table + 12u));
-				Module.cxc((DStringSet*)(buffer + i * 60 + 20), (DStringSet*)((uint)table + 32u));
+				Module.csm((DString*)(*(int*)((uint)table + 8u) + i * 60), (DString*)((uint)table + 12u));
+				Module.cxc((DStringSet*)(*(int*)((uint)table + 8u) + i * 60 + 20), (DStringSet*)((uint)table + 32u));
 			}
 		}
 	}
@@ -1311,29 +1271,12 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void cfk(dq* list, int n)
 	{
-		int capacity = *(int*)list;
-		if (n <= capacity)
+		int first = RecordTableGrow(list, n, 120);
+		if (first >= 0 && *(int*)((uint)list + 132u) != 0)
 		{
-			return;
-		}
-		int size = (n < capacity * 2) ? (capacity * 2) : n;
-		int buffer = (int)Module.ecc((uint)(size * 120));
-		if (buffer == 0)
-		{
-			return;
-		}
-		if (*(int*)((uint)list + 8u) != 0)
-		{
-			Module.memmove((void*)buffer, (void*)*(int*)((uint)list + 8u), (uint)(capacity * 120));
-			Module.ecb((uint)*(int*)((uint)list + 8u));
-		}
-		*(int*)((uint)list + 8u) = buffer;
-		*(int*)list = size;
-		if (*(int*)((uint)list + 132u) != 0)
-		{
-			for (int i = capacity; i < size; i++)
+			for (int i = first; i < *(int*)list; i++)
 			{
-				Module.cdb((IndexLibraryEntry*)(buffer + i * 120), (IndexLibraryEntry*)((uint)list + 12u));
+				Module.cdb((IndexLibraryEntry*)(*(int*)((uint)list + 8u) + i * 120), (IndexLibraryEntry*)((uint)list + 12u));
 			}
 		}
 	}

@@ -3,8 +3,9 @@
  * and for the stdio FILE calls it makes. Handles are small ints from one table, so they fit the
  * 32-bit fields the native part keeps them in: files are FileStreams, a file mapping copies the file
  * into the 31-bit heap. A critical section is a Monitor keyed by the section's address. There is no
- * registry and no resource section here: registry calls fail with "not found" and resource lookups
- * find nothing.
+ * registry and no resource section here: registry keys are not found (ERROR_FILE_NOT_FOUND, 2) and
+ * so none can be opened, created or written (ERROR_INVALID_HANDLE, 6); resource lookups find
+ * nothing (1812, 1813).
  */
 using System;
 using System.Collections.Generic;
@@ -162,17 +163,6 @@ internal unsafe partial class Module
         return (void*)-1;
     }
 
-    public static int ReadFile(void* handle, void* buffer, uint count, uint* read, void* overlapped)
-    {
-        if (GetHandleObject((int)handle) is not FileStream stream)
-        {
-            lastError = 6;
-            return 0;
-        }
-        *read = (uint)stream.Read(new Span<byte>(buffer, (int)count));
-        return 1;
-    }
-
     public static int WriteFile(void* handle, void* buffer, uint count, uint* written, void* overlapped)
     {
         if (GetHandleObject((int)handle) is not FileStream stream)
@@ -290,5 +280,112 @@ internal unsafe partial class Module
             memmove(p + 4, s, length * 2);
         }
         return (ushort*)(p + 4);
+    }
+
+    /// <summary>
+    /// Returns the attribute bits of the path (16 directory, 1 read-only, 128 normal), or
+    /// uint.MaxValue with the last error set when the path cannot be found or read.
+    /// </summary>
+    public static uint GetFileAttributesW(ushort* name)
+    {
+        try
+        {
+            return (uint)File.GetAttributes(new string((char*)name));
+        }
+        catch (FileNotFoundException)
+        {
+            lastError = 2;
+        }
+        catch (DirectoryNotFoundException)
+        {
+            lastError = 3;
+        }
+        catch (System.UnauthorizedAccessException)
+        {
+            lastError = 5;
+        }
+        catch (System.ArgumentException)
+        {
+            lastError = 123;
+        }
+        return uint.MaxValue;
+    }
+
+    public static int GetFileSizeEx(void* file, long* size)
+    {
+        if (GetHandleObject((int)file) is not FileStream stream)
+        {
+            lastError = 6;
+            return 0;
+        }
+        *size = stream.Length;
+        return 1;
+    }
+
+    /// <summary>
+    /// Writes the temp folder, ending in a separator, and returns its length. When the buffer is
+    /// too small, nothing is written and the size needed, terminator included, is returned.
+    /// </summary>
+    public static uint GetTempPathW(uint bufferLength, ushort* buffer)
+    {
+        string path = Path.GetTempPath();
+        if ((uint)path.Length + 1u > bufferLength)
+        {
+            return (uint)path.Length + 1u;
+        }
+        for (int i = 0; i < path.Length; i++)
+        {
+            buffer[i] = path[i];
+        }
+        buffer[path.Length] = 0;
+        return (uint)path.Length;
+    }
+
+    /// <summary>
+    /// Returns null with ERROR_RESOURCE_DATA_NOT_FOUND (1812): there is no resource data to load.
+    /// </summary>
+    public static void* LoadResource(HINSTANCE__* module, HRSRC__* resource)
+    {
+        SetLastError(1812u);
+        return null;
+    }
+
+    /// <summary>
+    /// The data address of a loaded resource, which is the handle LoadResource returned.
+    /// </summary>
+    public static void* LockResource(void* resourceData)
+    {
+        return resourceData;
+    }
+
+    /// <summary>
+    /// Returns 0 with ERROR_RESOURCE_DATA_NOT_FOUND (1812): no resource has a size here.
+    /// </summary>
+    public static uint SizeofResource(HINSTANCE__* module, HRSRC__* resource)
+    {
+        SetLastError(1812u);
+        return 0u;
+    }
+
+    public static int RegOpenKeyExA(int key, sbyte* subKey, uint options, uint sam, int* result)
+    {
+        *result = 0;
+        return 2;
+    }
+
+    public static int RegCreateKeyExA(int key, sbyte* subKey, uint reserved, sbyte* keyClass, uint options, uint sam, void* security, int* result, uint* disposition)
+    {
+        *result = 0;
+        return 2;
+    }
+
+    public static int RegDeleteKeyExA(int key, sbyte* subKey, uint sam, uint reserved)
+    {
+        return 2;
+    }
+
+    public static int RegSetValueExA(int key, sbyte* name, uint reserved, uint type, byte* data, uint size)
+    {
+        return 6;
     }
 }

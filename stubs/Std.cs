@@ -1,10 +1,19 @@
 /*
- * Stand-in for the parts of the C++ standard library (MSVC's std::ios_base, std::basic_ios<char>,
- * std::codecvt<char,char,int> and std::fpos<int>) that the Module helpers call. The objects keep
- * the 32-bit layout of that library: an ios_base has its standard-stream index at 4, the state bits
- * at 8, the exception mask at 12, the format flags at 16, the precision at 20, the width at 24, the
- * word arrays at 28, the callbacks at 32 and the locale pointer at 36; a facet has its reference
- * count at 4. Failures that the exception mask asks for are thrown as IOException.
+ * Stand-in for the parts of MSVC's C++ standard library that the Module helpers call:
+ * std::ios_base and std::basic_ios<char> (setup, clear, destructor), std::codecvt<char,char,int>
+ * and std::use_facet of it, std::fpos<int>, std::_Mutex, std::basic_streambuf<char> (sgetc,
+ * sbumpc, _Init), std::basic_filebuf<char> (_Endwrite, _Initcvt, its initial state, its destructor
+ * as part of std::basic_ifstream), std::basic_istream<char>::get, std::ctype<char>'s constructor
+ * and std::basic_string<char>::assign(count, ch). The objects keep that library's 32-bit layout:
+ * an ios_base has its standard-stream index at 4, the state bits at 8, the exception mask at 12,
+ * the format flags at 16, the precision at 20, the width at 24, the word arrays at 28, the
+ * callbacks at 32 and the locale pointer at 36; a facet has its reference count at 4; a streambuf
+ * has its lock at 4, the get and put pointers at 8 and 12, the addresses of the first-pointer slots
+ * at 16 and 20, the next pointers at 24 and 28 with their slot addresses at 32 and 36, the counts
+ * at 40 and 44 with their slot addresses at 48 and 52; a filebuf adds the codecvt facet at 60, the
+ * "wrote some" flag at 76, the state at 80, the close flag at 84 and the FILE (a handle of the
+ * table in Kernel32.cs) at 88. A mutex is the critical section of Kernel32.cs keyed by its
+ * address. Failures that the exception mask asks for are thrown as IOException.
  */
 using System.IO;
 using System.Runtime.InteropServices;
@@ -108,5 +117,266 @@ internal unsafe partial class Module
     {
         *(int*)((byte*)_This + 4) = (int)_Refs;
         return _This;
+    }
+
+    /// <summary>
+    /// std::basic_filebuf&lt;char&gt;::_Stinit, the initial conversion state a filebuf starts
+    /// from.
+    /// </summary>
+    public static readonly int bdv = 0;
+
+    // The codecvt facet that use_facet hands out, made on first use (use_facet's _Psave).
+    private static int codecvtFacet;
+
+    /// <summary>
+    /// std::_Mutex::_Lock.
+    /// </summary>
+    public static void ecp(std._Mutex* _This)
+    {
+        EnterCriticalSection((_RTL_CRITICAL_SECTION*)_This);
+    }
+
+    /// <summary>
+    /// std::_Mutex::_Unlock.
+    /// </summary>
+    public static void ecq(std._Mutex* _This)
+    {
+        LeaveCriticalSection((_RTL_CRITICAL_SECTION*)_This);
+    }
+
+    /// <summary>
+    /// std::ctype&lt;char&gt;(table, deletetable, refs): the facet's reference count at 4 starts
+    /// at _Refs; the ctype vector at 8 gets no locale handle or code page, the table pointer at 16
+    /// and, at 20, -1 when the table is to be freed with the facet (as ddb reads it), else 0.
+    /// </summary>
+    public static std.fm* dcm(std.fm* _This, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
+    {
+        *(int*)((byte*)_This + 4) = (int)_Refs;
+        *(int*)((byte*)_This + 8) = 0;
+        *(int*)((byte*)_This + 12) = 0;
+        *(int*)((byte*)_This + 16) = _Table;
+        *(int*)((byte*)_This + 20) = _Table != 0 && _Deletetable ? -1 : 0;
+        return _This;
+    }
+
+    /// <summary>
+    /// std::basic_streambuf&lt;char&gt;::sgetc: the character at the get position when the get
+    /// area has one, else what underflow gives.
+    /// </summary>
+    public static int dbh(std.fo* _This)
+    {
+        int* next = (int*)*(int*)((byte*)_This + 32);
+        if (*next != 0 && *(int*)*(int*)((byte*)_This + 48) > 0)
+        {
+            return *(byte*)*next;
+        }
+        return StreambufUnderflow(_This);
+    }
+
+    /// <summary>
+    /// std::basic_streambuf&lt;char&gt;::sbumpc: takes the character at the get position and
+    /// moves past it; with an empty get area, uflow asks underflow first and gives -1 when it
+    /// fails.
+    /// </summary>
+    public static int dbp(std.fo* _This)
+    {
+        int* next = (int*)*(int*)((byte*)_This + 32);
+        int* count = (int*)*(int*)((byte*)_This + 48);
+        if ((*next == 0 || *count <= 0) && StreambufUnderflow(_This) == -1)
+        {
+            return -1;
+        }
+        *count -= 1;
+        *next += 1;
+        return *(byte*)(*next - 1);
+    }
+
+    /// <summary>
+    /// std::basic_istream&lt;char&gt;::get(): the basic_ios lies at the offset that entry 1 of
+    /// the vbtable at 0 gives, the count of characters read is at 4. A stream that is not good
+    /// fails (failbit) and gives -1; otherwise one character is taken from the stream buffer, and
+    /// its end sets eofbit and failbit.
+    /// </summary>
+    public static int daj(std.fb* _This)
+    {
+        std.fl* ios = (std.fl*)((byte*)_This + *(int*)(*(int*)_This + 4));
+        *(int*)((byte*)_This + 4) = 0;
+        if (dbn((std.ios_base*)ios) != 0)
+        {
+            dbl(ios, 2, false);
+            return -1;
+        }
+        int meta = dbp(dbo(ios));
+        if (meta == -1)
+        {
+            dbl(ios, 3, false);
+        }
+        else
+        {
+            *(int*)((byte*)_This + 4) = 1;
+        }
+        return meta;
+    }
+
+    /// <summary>
+    /// std::basic_string&lt;char&gt;::assign(count, ch): the text (inline at 4 while the room at
+    /// 24 is below 16, else on the heap at the pointer at 4) becomes _Count copies of _Ch, with the
+    /// length at 20.
+    /// </summary>
+    public static std.dk* cej(std.dk* _This, uint _Count, sbyte _Ch)
+    {
+        uint room = (uint)*(int*)((byte*)_This + 24);
+        if (_Count > room)
+        {
+            sbyte* buffer = (sbyte*)@new(_Count + 1);
+            if (16u <= room)
+            {
+                delete((void*)*(int*)((byte*)_This + 4));
+            }
+            *(int*)((byte*)_This + 4) = (int)buffer;
+            *(int*)((byte*)_This + 24) = (int)_Count;
+        }
+        sbyte* text = 16u <= (uint)*(int*)((byte*)_This + 24) ? (sbyte*)*(int*)((byte*)_This + 4) : (sbyte*)((byte*)_This + 4);
+        for (uint i = 0; i < _Count; i++)
+        {
+            text[i] = _Ch;
+        }
+        text[_Count] = 0;
+        *(int*)((byte*)_This + 20) = (int)_Count;
+        return _This;
+    }
+
+    /// <summary>
+    /// std::basic_streambuf&lt;char&gt;::_Init(): points the six slot addresses at the
+    /// streambuf's own pointers and counts, then empties the get and put areas.
+    /// </summary>
+    public static void dux(std.fo* _This)
+    {
+        byte* p = (byte*)_This;
+        *(int*)(p + 16) = (int)(p + 8);
+        *(int*)(p + 20) = (int)(p + 12);
+        *(int*)(p + 32) = (int)(p + 24);
+        *(int*)(p + 36) = (int)(p + 28);
+        *(int*)(p + 48) = (int)(p + 40);
+        *(int*)(p + 52) = (int)(p + 44);
+        *(int*)(p + 8) = 0;
+        *(int*)(p + 12) = 0;
+        *(int*)(p + 24) = 0;
+        *(int*)(p + 28) = 0;
+        *(int*)(p + 40) = 0;
+        *(int*)(p + 44) = 0;
+    }
+
+    /// <summary>
+    /// std::basic_filebuf&lt;char&gt;::_Endwrite: without a facet or with nothing written there
+    /// is no shift sequence to put. Otherwise the facet's unshift is asked for one: noconv (3)
+    /// needs nothing, ok (0) has its bytes written to the FILE, and anything else fails.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool dum(std.gs* _This)
+    {
+        if (*(int*)((byte*)_This + 60) == 0 || *(byte*)((byte*)_This + 76) == 0)
+        {
+            return true;
+        }
+        sbyte* buffer = stackalloc sbyte[8];
+        sbyte* mid = buffer;
+        int result = CodecvtUnshift((std.gu*)*(int*)((byte*)_This + 60), (int*)((byte*)_This + 80), buffer, buffer + 8, &mid);
+        if (result == 3)
+        {
+            return true;
+        }
+        uint written = 0;
+        if (result != 0 || (mid > buffer && WriteFile((void*)*(int*)((byte*)_This + 88), buffer, (uint)(mid - buffer), &written, null) == 0))
+        {
+            return false;
+        }
+        *(byte*)((byte*)_This + 76) = 0;
+        return true;
+    }
+
+    /// <summary>
+    /// std::basic_filebuf&lt;char&gt;::_Initcvt: a facet that never converts leaves the filebuf
+    /// without one (0 at 60); any other is kept there and the get area is emptied.
+    /// </summary>
+    public static void dun(std.gs* _This, std.gu* _Newpcvt)
+    {
+        if (CodecvtAlwaysNoConv((std.codecvt_base*)_Newpcvt))
+        {
+            *(int*)((byte*)_This + 60) = 0;
+            return;
+        }
+        *(int*)((byte*)_This + 60) = (int)_Newpcvt;
+        *(int*)*(int*)((byte*)_This + 16) = 0;
+        *(int*)*(int*)((byte*)_This + 32) = 0;
+        *(int*)*(int*)((byte*)_This + 48) = 0;
+    }
+
+    /// <summary>
+    /// std::use_facet&lt;std::codecvt&lt;char,char,int&gt;&gt;: the locales here hold no facets of
+    /// their own, so every locale gives the one shared facet, made through CodecvtGetCategory on
+    /// first use as use_facet does when the locale lacks it.
+    /// </summary>
+    public static std.gu* dvr(std.locale* _Loc)
+    {
+        if (codecvtFacet == 0)
+        {
+            int facet = 0;
+            CodecvtGetCategory((std.locale.facet**)&facet);
+            // Of two threads that make one at once, the second gives its facet back.
+            if (System.Threading.Interlocked.CompareExchange(ref codecvtFacet, facet, 0) != 0)
+            {
+                delete((void*)facet);
+            }
+        }
+        return (std.gu*)codecvtFacet;
+    }
+
+    /// <summary>
+    /// std::basic_ifstream&lt;char&gt;'s destructor, called on the stream's basic_ios, which lies
+    /// 92 bytes past its filebuf: the filebuf closes its FILE when it owns it (flag at 84), and
+    /// its lock at 4 goes away.
+    /// </summary>
+    public static void dto(std.gn* _This)
+    {
+        std.gs* filebuf = (std.gs*)((byte*)_This - 92);
+        if (*(byte*)((byte*)filebuf + 84) != 0)
+        {
+            FileBuf_Close(filebuf);
+        }
+        DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((byte*)filebuf + 4));
+    }
+
+    /// <summary>
+    /// std::basic_ios&lt;char&gt;'s destructor, that is ios_base's: unless it is a standard stream
+    /// still open elsewhere (index at 4), the word arrays at 28 and the callbacks at 32 (lists
+    /// linked through their first word) and the locale at 36 are freed.
+    /// </summary>
+    public static void dzb(std.fl* _This)
+    {
+        int index = *(int*)((byte*)_This + 4);
+        if (index != 0)
+        {
+            lock (stdStreams)
+            {
+                if (--stdStreamOpens[index] > 0)
+                {
+                    return;
+                }
+            }
+        }
+        for (int offset = 28; offset <= 32; offset += 4)
+        {
+            int node = *(int*)((byte*)_This + offset);
+            while (node != 0)
+            {
+                int next = *(int*)node;
+                delete((void*)node);
+                node = next;
+            }
+            *(int*)((byte*)_This + offset) = 0;
+        }
+        delete((void*)*(int*)((byte*)_This + 36));
+        *(int*)((byte*)_This + 36) = 0;
     }
 }

@@ -35,7 +35,6 @@ internal unsafe partial class Module
         public WinHttpConnection Connection;
         public string Verb;
         public string Url;
-        public string Headers = "";
         public string Authorization;
         public string AuthorizationHeader = "Authorization";
         public HttpResponseMessage Response;
@@ -103,17 +102,6 @@ internal unsafe partial class Module
         return AddHandle(new WinHttpRequest { Connection = c, Verb = verb != null ? new string((char*)verb) : "GET", Url = url });
     }
 
-    public static int WinHttpAddRequestHeaders(int request, ushort* headers, uint length, uint modifiers)
-    {
-        if (GetHandleObject(request) is not WinHttpRequest r)
-        {
-            SetLastError(6u);
-            return 0;
-        }
-        r.Headers += length == uint.MaxValue ? new string((char*)headers) : new string((char*)headers, 0, (int)length);
-        return 1;
-    }
-
     /// <summary>
     /// Sends the request with the optional data as a form body and reads the whole response. A
     /// failure sets 12002 (timeout), 12029 (cannot connect) or 12030 (connection aborted).
@@ -129,14 +117,6 @@ internal unsafe partial class Module
         if (r.Connection.Session.Agent != null)
         {
             message.Headers.TryAddWithoutValidation("User-Agent", r.Connection.Session.Agent);
-        }
-        foreach (string line in r.Headers.Split("\r\n", StringSplitOptions.RemoveEmptyEntries))
-        {
-            int colon = line.IndexOf(':');
-            if (colon > 0)
-            {
-                message.Headers.TryAddWithoutValidation(line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim());
-            }
         }
         if (r.Authorization != null)
         {
