@@ -1267,7 +1267,8 @@ internal partial class Module {
     /// True when url may be crawled. The filter keeps the site's server (host:port) in the DString
     /// at 0, the robots.txt Disallow paths in the set at 20 (obeyed unless the int at 644 is set),
     /// the include and exclude patterns in the filename filter at 356 and the other servers that
-    /// may be followed in the one at 500. On false, why says which rule refused the URL.
+    /// may be followed in the one at 500; a pattern without a slash is matched against the file
+    /// name, without the query. On false, why says which rule refused the URL.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool bpf(HttpReader.CWebFilter* filter, sbyte* url, DString* why) {
@@ -1278,42 +1279,40 @@ internal partial class Module {
         }
         server += 3;
         sbyte* path = dab(server, 47);
-        DString* host = (DString*)ecc(20u);
-        bmc(host, server, (int)(path - server));
-        csp(host);
-        bool sameServer = strcmp(blf(host), blf((DString*)filter)) == 0 || MatchesAnyFilter(blf(host), blf(host), (DStringSet*)((nint)filter + 500)) != 0;
-        bii(host);
-        ecb((void*)host);
-        if (!sameServer) {
-            csm(why, Text("on another server\0"u8));
-            return false;
-        }
-        if (*(int*)((nint)filter + 644) == 0) {
-            DStringSet* robots = (DStringSet*)((nint)filter + 20);
-            for (int i = 0; i < cxy(robots); i++) {
-                sbyte* prefix = cyh(robots, i);
-                if (strncmp(*path != 0 ? path : Text("/\0"u8), prefix, strlen(prefix)) == 0) {
-                    csm(why, Text("disallowed by robots.txt\0"u8));
-                    return false;
-                }
-            }
-        }
         sbyte* tail = path;
         for (sbyte* p = path; *p != 0 && *p != 63; p++) {
             if (*p == 47) {
                 tail = p + 1;
             }
         }
+        sbyte* reason = null;
+        DString* part = (DString*)ecc(20u);
+        bmc(part, server, (int)(path - server));
+        csp(part);
+        if (strcmp(blf(part), blf((DString*)filter)) != 0 && MatchesAnyFilter(blf(part), blf(part), (DStringSet*)((nint)filter + 500)) == 0) {
+            reason = Text("on another server\0"u8);
+        }
+        DStringSet* robots = (DStringSet*)((nint)filter + 20);
+        for (int i = 0; reason == null && *(int*)((nint)filter + 644) == 0 && i < cxy(robots); i++) {
+            if (strncmp(*path != 0 ? path : Text("/\0"u8), cyh(robots, i), strlen(cyh(robots, i))) == 0) {
+                reason = Text("disallowed by robots.txt\0"u8);
+            }
+        }
+        csm(part, (sbyte*)null);
+        bmc(part, tail, (int)(dab(tail, 63) - tail));
         CFilenameFilter* names = (CFilenameFilter*)((nint)filter + 356);
-        if (cxy((DStringSet*)names) > 0 && MatchesAnyFilter(url, tail, (DStringSet*)names) == 0) {
-            csm(why, Text("not included by the filters\0"u8));
-            return false;
+        if (reason == null && cxy((DStringSet*)names) > 0 && MatchesAnyFilter(url, blf(part), (DStringSet*)names) == 0) {
+            reason = Text("not included by the filters\0"u8);
         }
-        if (MatchesAnyFilter(url, tail, (DStringSet*)((nint)names + 40)) != 0) {
-            csm(why, Text("excluded by the filters\0"u8));
-            return false;
+        if (reason == null && MatchesAnyFilter(url, blf(part), (DStringSet*)((nint)names + 40)) != 0) {
+            reason = Text("excluded by the filters\0"u8);
         }
-        return true;
+        bii(part);
+        ecb((void*)part);
+        if (reason != null) {
+            csm(why, reason);
+        }
+        return reason == null;
     }
     /// <summary>
     /// Grows the slot array to aSize slots, keeping the slots in use: the new buffer is staged
@@ -1406,9 +1405,9 @@ internal partial class Module {
         return dataSource;
     }
     /// <summary>
-    /// The deleting destructor: asks a running crawl to stop and waits for it, empties the cache,
-    /// closes the page being fed, and frees the reader, the tables, the spec list and, with bit 0
-    /// of deleting, the source itself.
+    /// The deleting destructor: asks a running crawl to stop and waits for it, closes the page
+    /// being fed, empties the cache, and frees the reader, the tables, the web filter's sets, the
+    /// spec list and, with bit 0 of deleting, the source itself.
     /// </summary>
     public static unsafe void* WebDataSource_Delete(HttpReader.CWebDataSource* dataSource, uint deleting) {
         bog(dataSource);
@@ -1416,20 +1415,25 @@ internal partial class Module {
         while (blz(dataSource)) {
             System.Threading.Thread.Sleep(10);
         }
+        WebDataSource_CloseDoc(dataSource);
         bmm((HttpReader.CWebCache*)((nint)dataSource + 400));
-        bqd((cl*)((nint)dataSource + 400 + 8));
+        bwl((CMemAllocator*)((nint)dataSource + 400 + 212 + 116));
         bii((DString*)((nint)dataSource + 400 + 360));
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((nint)dataSource + 400 + 380));
-        WebDataSource_CloseDoc(dataSource);
-        HttpReader.CHttpReader* reader = bjr((HttpReader.CSpider*)((nint)dataSource + 1712));
-        HttpReader_Restart(reader);
-        HttpReaderWH_Delete((CHttpReaderWH*)reader);
         HttpReader.CSpider* spider = (HttpReader.CSpider*)((nint)dataSource + 1712);
+        HttpReaderWH_Delete((CHttpReaderWH*)bjr(spider));
         bwe((HttpReader.CCrawlList*)spider);
+        bwl((CMemAllocator*)((nint)spider + 24 + 116));
         bxb((cj*)spider);
-        bvz((HttpReader.CWebFilter*)((nint)spider + 772));
         bii((DString*)((nint)spider + 772));
         cxw((DStringSet*)((nint)spider + 772 + 20));
+        for (int i = 0; i < 2; i++) {
+            nint names = (nint)spider + 772 + 356 + i * 144;
+            cxw((DStringSet*)names);
+            cxw((DStringSet*)(names + 40));
+            cxw((DStringSet*)(names + 80));
+            bii((DString*)(names + 120));
+        }
         biy((j*)((nint)dataSource + 3448));
         if ((deleting & 1u) != 0u) {
             delete((void*)dataSource);
@@ -1532,7 +1536,8 @@ internal partial class Module {
                 break;
             }
             SimpleTimer_StopSingle(timer);
-            if (*(int*)((nint)spec + 172) > 0 && SimpleTimer_GetRoundedSeconds(timer) >= *(int*)((nint)spec + 172)) {
+            SimpleTimer_Update(timer);
+            if (*(int*)((nint)spec + 172) > 0 && *(int*)((nint)timer + 20) >= *(int*)((nint)spec + 172)) {
                 break;
             }
             csm(text, bxu(urls, i));
@@ -1650,9 +1655,11 @@ internal partial class Module {
         if (href == null || *href == 0 || *href == 35) {
             return -1;
         }
-        sbyte* colon = strchr(href, 58);
-        sbyte* slash = dab(href, 47);
-        if (colon != null && colon < slash) {
+        sbyte* scheme = href;
+        while (Ascii_IsAlpha((ushort)*scheme) || (*scheme >= 48 && *scheme <= 57) || *scheme == 43 || *scheme == 45 || *scheme == 46) {
+            scheme++;
+        }
+        if (*scheme == 58 && scheme > href) {
             if (_strnicmp(href, Text("http:\0"u8), 5u) != 0 && _strnicmp(href, Text("https:\0"u8), 6u) != 0) {
                 return -1;
             }

@@ -79,5 +79,25 @@ namespace evveVan.Spider.Tests
 
             Assert.True(site.Requests.Count < 4);
         }
+
+        [Fact]
+        public void RewindAfterACrawlCrawlsEverySiteAgain()
+        {
+            using var first = new TestSite().Page("/", TestSite.Html("First", "a.html")).Page("/a.html", TestSite.Html("A"));
+            using var second = new TestSite().Page("/", TestSite.Html("Second", "b.html", first.Root + "/a.html")).Page("/b.html", TestSite.Html("B"));
+            using var source = new HttpDataSource();
+
+            var once = TestSite.Crawl(source, first.Site(), second.Site()).Select(page => page.Title).ToList();
+            source.Rewind();
+            var again = new System.Collections.Generic.List<string>();
+            while (source.GetNextDoc())
+            {
+                again.Add(source.DocDisplayName);
+            }
+
+            Assert.Equal(new[] { "First", "A", "Second", "B" }, once);
+            Assert.Equal(once, again);
+            Assert.Equal(4, source.GetCrawlStatus().TotalItemsDownloaded);
+        }
     }
 }

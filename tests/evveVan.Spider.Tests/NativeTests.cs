@@ -91,6 +91,7 @@ namespace evveVan.Spider.Tests
             string Resolve(string page, string href) => Module.Url_Resolve(result, Text(page), Text(href)) == 0 ? Read(result) : null;
 
             Assert.Equal("http://h:8/a/c.html", Resolve("http://h:8/a/b.html?x=1", "c.html"));
+            Assert.Equal("http://h:8/a/c.html?at=12:00", Resolve("http://h:8/a/b.html", "c.html?at=12:00"));
             Assert.Equal("http://h:8/c.html", Resolve("http://h:8/a/b/d.html", "../../c.html"));
             Assert.Equal("http://h:8/a/c.html", Resolve("http://h:8/a/b.html", "./c.html"));
             Assert.Equal("http://h:8/", Resolve("http://h:8/a/b.html", "/"));
