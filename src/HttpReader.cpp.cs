@@ -1587,7 +1587,8 @@ internal partial class Module {
     /// <summary>
     /// Adds the target of every href in the page to the crawl list at depth, made absolute against
     /// the page's url and without its #fragment. Each tag is copied out first, so that
-    /// GetTagAttribute looks at that tag alone.
+    /// GetTagAttribute looks at that tag alone, and only an href attribute counts: one that follows
+    /// white space and has a value, not a word such as hreflang or data-href.
     /// </summary>
     public static unsafe void Spider_AddLinks(HttpReader.CSpider* spider, sbyte* url, DString* page, int depth) {
         DString* tag = (DString*)ecc(60u);
@@ -1598,9 +1599,12 @@ internal partial class Module {
             sbyte* end = dab(p, 62);
             csm(tag, (sbyte*)null);
             bmc(tag, p, (int)(end - p));
-            if (GetTagAttribute(blf(tag), Text("href\0"u8), href, 1) == 0 && Url_Resolve(target, url, blf(href)) == 0) {
-                bvb((DUrl*)target);
-                Spider_AddUrl(spider, blf(target), depth);
+            for (sbyte* at = blf(tag); (at = stristr(at + 1, Text("href\0"u8))) != null; ) {
+                if (at[-1] <= 32 && GetTagAttribute(at, Text("href\0"u8), href, 0) == 0 && Url_Resolve(target, url, blf(href)) == 0) {
+                    bvb((DUrl*)target);
+                    Spider_AddUrl(spider, blf(target), depth);
+                    break;
+                }
             }
             p = *end != 0 ? end + 1 : end;
         }

@@ -1596,7 +1596,7 @@ internal partial class Module {
             return;
         }
         sbyte* end = buf + (aLen < 0 ? cxo(buf) - 1 : aLen);
-        while (buf < end && *buf != 0) {
+        while (buf < end) {
             int len = (int)(strlen(buf));
             cxq(a, buf, len);
             buf += len + 1;

@@ -533,7 +533,7 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// A null wide pointer goes to bke with length 0 instead of being measured with wcslen.
+	/// A null wide pointer goes to csh with length 0 instead of being measured with wcslen.
 	/// </summary>
 	public static unsafe void WStringToString(DWString* source, DString* dest)
 	{
@@ -1055,8 +1055,8 @@ internal partial class Module
 
 	/// <summary>
 	/// Length is read from offset 4 and text from offset 12. Texts under 8192 bytes are appended to
-	/// the staging string at offset 96 and then dqf runs; longer ones go straight to dqi, bypassing
-	/// the staging string.
+	/// the staging string at offset 96 and then StringBuilder_FlushFullBlocks runs; longer ones go
+	/// straight to dqi, bypassing the staging string.
 	/// </summary>
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, DString* s)
 	{
@@ -1075,7 +1075,8 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same 8192-byte split as BuilderAppend, but returns the result of dqf or dqi.
+	/// Same 8192-byte split as BuilderAppend, but returns the result of StringBuilder_FlushFullBlocks
+	/// or dqi.
 	/// </summary>
 	public static unsafe bool BuilderWrite(DStringBuilder* builder, sbyte* s, int len)
 	{
@@ -1106,7 +1107,7 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Single characters always go through the staging string and dqf.
+	/// Single characters always go through the staging string and StringBuilder_FlushFullBlocks.
 	/// </summary>
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, ushort c)
 	{
@@ -1537,16 +1538,22 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Reads the attribute value that follows an attribute name in a tag into val. Spaces, control
-	/// bytes 9 to 13 and '=' (61) are skipped first. A value opening with '"' (34) or '\'' (39) runs
-	/// to the same quote or the end of the text; any other value runs to a space, a control byte 9
-	/// to 13, '&gt;' (62) or the end. With fShouldUrlDecode set, each '%' (37) followed by two hex
-	/// digits then becomes the byte they give. Example: " = \"a%20b.htm\"&gt;" gives "a b.htm" when
-	/// decoding and "a%20b.htm" otherwise.
+	/// Reads the attribute value that follows an attribute name in a tag into val. Spaces and control
+	/// bytes 9 to 13 are skipped, then an '=' (61) must come, or val is left empty: the name was part
+	/// of another word. Spaces after the '=' are skipped too. A value opening with '"' (34) or '\''
+	/// (39) runs to the same quote or the end of the text; any other value runs to a space, a control
+	/// byte 9 to 13, '&gt;' (62) or the end. With fShouldUrlDecode set, each '%' (37) followed by two
+	/// hex digits then becomes the byte they give. Example: " = \"a%20b.htm\"&gt;" gives "a b.htm"
+	/// when decoding and "a%20b.htm" otherwise.
 	/// </summary>
 	public static unsafe void dzt(sbyte* text, DString* val, int fShouldUrlDecode)
 	{
 		sbyte* start = SkipSpaces(text);
+		if (*start != 61)
+		{
+			Module.csm(val, (sbyte*)null);
+			return;
+		}
 		while (*start == 61)
 		{
 			start = SkipSpaces(start + 1);

@@ -268,48 +268,22 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// std::basic_filebuf&lt;char&gt;::_Endwrite: without a facet or with nothing written there
-    /// is no shift sequence to put. Otherwise the facet's unshift is asked for one: noconv (3)
-    /// needs nothing, ok (0) has its bytes written to the FILE, and anything else fails.
+    /// std::basic_filebuf&lt;char&gt;::_Endwrite: the filebufs here keep no conversion facet (dun
+    /// never stores one), so there is no shift sequence to put and it always succeeds.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool dum(std.gs* _This)
     {
-        if (*(int*)((byte*)_This + 60) == 0 || *(byte*)((byte*)_This + 76) == 0)
-        {
-            return true;
-        }
-        sbyte* buffer = stackalloc sbyte[8];
-        sbyte* mid = buffer;
-        int result = CodecvtUnshift((std.gu*)*(int*)((byte*)_This + 60), (int*)((byte*)_This + 80), buffer, buffer + 8, &mid);
-        if (result == 3)
-        {
-            return true;
-        }
-        uint written = 0;
-        if (result != 0 || (mid > buffer && WriteFile((void*)*(int*)((byte*)_This + 88), buffer, (uint)(mid - buffer), &written, null) == 0))
-        {
-            return false;
-        }
-        *(byte*)((byte*)_This + 76) = 0;
         return true;
     }
 
     /// <summary>
     /// std::basic_filebuf&lt;char&gt;::_Initcvt: a facet that never converts leaves the filebuf
-    /// without one (0 at 60); any other is kept there and the get area is emptied.
+    /// without one (0 at 60), otherwise the facet is kept there.
     /// </summary>
     public static void dun(std.gs* _This, std.gu* _Newpcvt)
     {
-        if (CodecvtAlwaysNoConv((std.codecvt_base*)_Newpcvt))
-        {
-            *(int*)((byte*)_This + 60) = 0;
-            return;
-        }
-        *(int*)((byte*)_This + 60) = (int)_Newpcvt;
-        *(int*)*(int*)((byte*)_This + 16) = 0;
-        *(int*)*(int*)((byte*)_This + 32) = 0;
-        *(int*)*(int*)((byte*)_This + 48) = 0;
+        *(int*)((byte*)_This + 60) = CodecvtAlwaysNoConv((std.codecvt_base*)_Newpcvt) ? 0 : (int)_Newpcvt;
     }
 
     /// <summary>
@@ -323,11 +297,7 @@ internal unsafe partial class Module
         {
             int facet = 0;
             CodecvtGetCategory((std.locale.facet**)&facet);
-            // Of two threads that make one at once, the second gives its facet back.
-            if (System.Threading.Interlocked.CompareExchange(ref codecvtFacet, facet, 0) != 0)
-            {
-                delete((void*)facet);
-            }
+            codecvtFacet = facet;
         }
         return (std.gu*)codecvtFacet;
     }

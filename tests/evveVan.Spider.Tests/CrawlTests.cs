@@ -14,19 +14,21 @@ namespace evveVan.Spider.Tests
             using var other = new TestSite().Page("/x.html", TestSite.Html("Elsewhere"));
             using var site = new TestSite();
             string home = TestSite.Html("Home", "a.html", "b/c.html", "a.html#part", "missing.html", other.Root + "/x.html");
-            string a = TestSite.Html("Page A", "/", "b/c.html");
+            string a = TestSite.Html("Page A", "/", "b/c.html") + "<link hreflang=\"de\" data-href=\"wrong.html\" href=\"d.html\">";
             string c = TestSite.Html(" Page\n C ", "../a.html", "./c.html");
-            site.Page("/", home).Page("/a.html", a).Page("/b/c.html", c);
+            string d = TestSite.Html("Page D");
+            site.Page("/", home).Page("/a.html", a).Page("/b/c.html", c).Page("/d.html", d);
             using var source = new InspectableSource();
 
             var fed = TestSite.Crawl(source, site.Site());
             CrawlStatus status = source.GetCrawlStatus();
 
-            Assert.Equal(new[] { site.Root + "/", site.Root + "/a.html", site.Root + "/b/c.html" }, fed.Select(page => page.Name));
-            Assert.Equal(new[] { "Home", "Page A", "Page C" }, fed.Select(page => page.Title));
-            Assert.Equal(new[] { home, a, c }, fed.Select(page => page.Text));
-            Assert.Equal(3, status.TotalItemsDownloaded);
-            Assert.Equal(Encoding.UTF8.GetByteCount(home + a + c), status.TotalBytesDownloaded);
+            Assert.Equal(new[] { site.Root + "/", site.Root + "/a.html", site.Root + "/b/c.html", site.Root + "/d.html" }, fed.Select(page => page.Name));
+            Assert.Equal(new[] { "Home", "Page A", "Page C", "Page D" }, fed.Select(page => page.Title));
+            Assert.Equal(new[] { home, a, c, d }, fed.Select(page => page.Text));
+            Assert.Equal(4, status.TotalItemsDownloaded);
+            Assert.Equal(Encoding.UTF8.GetByteCount(home + a + c + d), status.TotalBytesDownloaded);
+            Assert.DoesNotContain(site.Requests, request => request.Url.AbsolutePath.Contains("wrong") || request.Url.AbsolutePath.Contains("de"));
             Assert.Empty(other.Requests);
             Assert.Equal(404, source.ErrorOf(site.Root + "/missing.html"));
             Assert.Equal(0, source.ErrorOf(site.Root + "/a.html"));

@@ -436,14 +436,14 @@ namespace evveVan.Spider
 
 		/// <summary>
 		/// Appends text to the native string set at set: as one entry, or with split, each of its
-		/// words (separated by spaces, commas or semicolons) as an entry.
+		/// words (separated by white space, commas or semicolons) as an entry.
 		/// </summary>
 		private static unsafe void AddEntries(byte* set, string text, bool split)
 		{
 			DString* entry = (DString*)Module.@new(20u);
-			foreach (string word in split ? (text ?? "").Split(new char[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries) : new string[] { text })
+			foreach (string word in split ? (text ?? "").Split(new char[] { ' ', '\t', '\r', '\n', ',', ';' }, StringSplitOptions.RemoveEmptyEntries) : new string[] { text })
 			{
-				if (!string.IsNullOrEmpty(word))
+				if (!string.IsNullOrWhiteSpace(word))
 				{
 					SetText((byte*)entry, word);
 					Module.cxq((DStringSet*)set, Module.blf(entry), -1);
