@@ -1315,29 +1315,15 @@ internal partial class Module {
         return reason == null;
     }
     /// <summary>
-    /// Grows the slot array to aSize slots, keeping the slots in use: the new buffer is staged
-    /// with bqv and adopted with bqu.
+    /// Grows the slot array to at least aSize slots, keeping the slots in use. It has the layout of
+    /// the pointer array that dau grows (at least doubling, staging and adopting the new buffer),
+    /// so dau does the work; bqr does the same for the int array.
     /// </summary>
     public static unsafe void bqn(cg* array, int aSize) {
-        if (aSize <= *(int*)array) {
-            return;
-        }
-        CStringHashTable.HashNode*** t = (CStringHashTable.HashNode***)ecc((uint)(aSize * 4));
-        memmove(t, (void*)*(int*)((nint)array + 8), (uint)(*(int*)((nint)array + 4) * 4));
-        bqv(array, t);
-        bqu(array, aSize);
+        dau((fh*)array, aSize);
     }
-    /// <summary>
-    /// The same growth for the int array, through bqz and bqy.
-    /// </summary>
     public static unsafe void bqr(cl* array, int aSize) {
-        if (aSize <= *(int*)array) {
-            return;
-        }
-        int* t = (int*)ecc((uint)(aSize * 4));
-        memmove(t, (void*)*(int*)((nint)array + 8), (uint)(*(int*)((nint)array + 4) * 4));
-        bqz(array, t);
-        bqy(array, aSize);
+        dau((fh*)array, aSize);
     }
     /// <summary>
     /// The engine's record for this source: its size tag (48) and the source itself at 4. The

@@ -1630,34 +1630,20 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Raises the capacity at offset 0 to aSize ints, keeping the count at 4 in use: the new buffer
-	/// is staged with bqh and adopted with bqg. A size at or below the capacity changes nothing.
+	/// Raises the capacity at offset 0 to at least aSize ints, keeping the count at 4 in use. The
+	/// array has the layout of the pointer array that dau grows, so dau does the work.
 	/// </summary>
 	public unsafe static void bpr(cj* self, int aSize)
 	{
-		if (aSize <= *(int*)self)
-		{
-			return;
-		}
-		int* t = (int*)ecc((uint)(aSize * 4));
-		memmove(t, (void*)*(int*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 4) * 4));
-		bqh(self, t);
-		bqg(self, aSize);
+		dau((fh*)self, aSize);
 	}
 
 	/// <summary>
-	/// The same growth for the pointer array, staged with bqj and adopted with bqi.
+	/// The same growth for the pointer array, through dau.
 	/// </summary>
 	public unsafe static void bpt(ck* self, int aSize)
 	{
-		if (aSize <= *(int*)self)
-		{
-			return;
-		}
-		sbyte** t = (sbyte**)ecc((uint)(aSize * 4));
-		memmove(t, (void*)*(int*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 4) * 4));
-		bqj(self, t);
-		bqi(self, aSize);
+		dau((fh*)self, aSize);
 	}
 
 	/// <summary>

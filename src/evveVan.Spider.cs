@@ -1654,8 +1654,8 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Moves the temp writer to a file: a new file writer (kind 2) opens a temp file that is
-    /// deleted on close, the memory writer's blocks at offset 32 are written to it in order, and
+    /// Moves the temp writer to a file: a new file writer (kind 2) opens a temp file, the memory
+    /// writer's blocks at offset 32 are written to it in order, and
     /// the memory writer is emptied. The file writer is then held at offset 224 and becomes the
     /// target at 232. Returns false, with the memory writer as it was, when the file cannot be
     /// opened or written.
@@ -1681,6 +1681,7 @@ internal unsafe partial class Module
         if (!ok)
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
+            bii((DString*)((nint)file + 32 + 88));
             ecb((void*)file);
             return false;
         }
@@ -1698,9 +1699,9 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Empties the temp writer: the memory writer at offset 32 gives back its blocks and partial
-    /// text and clears its failure byte and reader flag, a file writer held at 224 is closed
-    /// (deleting its temp file) and freed, the target at 232 is the memory writer again, and the
-    /// count at 256 and the total at 264 go back to zero.
+    /// text and clears its failure byte and reader flag, a file writer held at 224 is closed and
+    /// freed, the target at 232 is the memory writer (kind 1) again, and the count at 256 and the
+    /// total at 264 go back to zero.
     /// </summary>
     public static void dop(CWriterToTemp* writer)
     {
@@ -1717,9 +1718,11 @@ internal unsafe partial class Module
         if (file != null)
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
+            bii((DString*)((nint)file + 32 + 88));
             ecb((void*)file);
             WriterToFilePtr_Release((gj*)((nint)writer + 224));
         }
+        *(int*)((nint)writer + 32) = 1;
         *(int*)((nint)writer + 232) = (int)((nint)writer + 32);
         *(long*)((nint)writer + 256) = 0L;
         *(long*)((nint)writer + 264) = 0L;
