@@ -1199,8 +1199,9 @@ unsafe partial class Module
     /// <summary>
     /// Opens a new file in the temp folder for reading and writing (access 39, create always). The
     /// name at 88 is the temp folder, aay, the hex value of a tick count that no existing file
-    /// uses yet, and nameSuffix. bDeleteOnClose goes to the byte at 13, which lets CloseAndCleanup
-    /// delete the file. Returns 0, or -1 with the Win32 error at offset 32.
+    /// uses yet, and nameSuffix. bDeleteOnClose goes to the byte at 13, which CloseAndCleanup reads
+    /// together with aay before it deletes the file. Returns 0, or -1 with the Win32 error at offset
+    /// 32 or when the temp folder's name is 1024 characters or more.
     /// </summary>
     public static unsafe int ckt(DFile* file, sbyte* nameSuffix, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bDeleteOnClose)
     {
@@ -1208,6 +1209,8 @@ unsafe partial class Module
       var name = (DString*)((byte*)file + 88);
       ushort* folder = stackalloc ushort[1024];
       var length = (int)GetTempPathW(1024u, folder);
+      if (length >= 1024)
+        return -1;
       sbyte* number = stackalloc sbyte[24];
       var tick = GetTickCount();
       do

@@ -406,7 +406,8 @@ internal partial class Module
     /// <summary>
     /// Sizes the table for aMaxCount entries: the 795-byte entry array at 0 and the int array at 4
     /// are released through ecb, and for a count above zero new zeroed arrays come from ecc. The
-    /// count goes to offset 8; the count of entries in use at 12 is left alone.
+    /// count goes to offset 8 when both arrays were had; the count of entries in use at 12 is left
+    /// alone.
     /// </summary>
     public unsafe static void dez(dtsRetrievedFileTable* a, int aMaxCount)
     {
@@ -419,7 +420,8 @@ internal partial class Module
             return;
         *(int*)a = (int)ecc((uint)(aMaxCount * 795));
         *(int*)((nint)a + 4) = (int)ecc((uint)(aMaxCount * 4));
-        *(int*)((nint)a + 8) = aMaxCount;
+        if (*(int*)a != 0 && *(int*)((nint)a + 4) != 0)
+            *(int*)((nint)a + 8) = aMaxCount;
     }
 
     public unsafe static void ReleaseRetrievedFileTable(dtsRetrievedFileTable* a)

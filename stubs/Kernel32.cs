@@ -3,9 +3,9 @@
  * and for the stdio FILE calls it makes. Handles are small ints from one table, so they fit the
  * 32-bit fields the native part keeps them in: files are FileStreams, a file mapping copies the file
  * into the 31-bit heap. A critical section is a Monitor keyed by the section's address. There is no
- * registry and no resource section here: registry keys are not found (ERROR_FILE_NOT_FOUND, 2) and
- * so none can be opened, created or written (ERROR_INVALID_HANDLE, 6); resource lookups find
- * nothing (1812, 1813).
+ * registry and no resource section here: opening, creating or deleting a registry key or value
+ * gives ERROR_FILE_NOT_FOUND (2), writing or closing a key ERROR_INVALID_HANDLE (6); resource
+ * lookups find nothing (1812, 1813).
  */
 using System;
 using System.Collections.Generic;
@@ -56,7 +56,15 @@ internal unsafe partial class Module
                 return 0;
             }
         }
-        (obj as IDisposable)?.Dispose();
+        try
+        {
+            (obj as IDisposable)?.Dispose();
+        }
+        catch (IOException)
+        {
+            lastError = 112;
+            return 0;
+        }
         return 1;
     }
 
@@ -170,7 +178,15 @@ internal unsafe partial class Module
             lastError = 6;
             return 0;
         }
-        stream.Write(new ReadOnlySpan<byte>(buffer, (int)count));
+        try
+        {
+            stream.Write(new ReadOnlySpan<byte>(buffer, (int)count));
+        }
+        catch (Exception e) when (e is IOException || e is NotSupportedException)
+        {
+            lastError = e is NotSupportedException ? 5u : 112u;
+            return 0;
+        }
         *written = count;
         return 1;
     }
@@ -183,7 +199,15 @@ internal unsafe partial class Module
             lastError = 2;
             return 0;
         }
-        File.Delete(path);
+        try
+        {
+            File.Delete(path);
+        }
+        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+        {
+            lastError = e is IOException ? 32u : 5u;
+            return 0;
+        }
         return 1;
     }
 
@@ -208,8 +232,16 @@ internal unsafe partial class Module
             return null;
         }
         void* view = malloc((uint)stream.Length);
+        if (view == null || !stream.CanRead)
+        {
+            free(view);
+            lastError = view == null ? 8u : 5u;
+            return null;
+        }
+        long position = stream.Position;
         stream.Position = 0;
         stream.ReadExactly(new Span<byte>(view, (int)stream.Length));
+        stream.Position = position;
         return view;
     }
 
@@ -307,6 +339,10 @@ internal unsafe partial class Module
         catch (System.ArgumentException)
         {
             lastError = 123;
+        }
+        catch (IOException)
+        {
+            lastError = 206;
         }
         return uint.MaxValue;
     }
