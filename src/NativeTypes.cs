@@ -14,8 +14,6 @@ internal struct CCharBufferBase { }
 internal struct CCharWriteBuffer { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
 internal struct CConvertedDotNetString { }
-[StructLayout(LayoutKind.Sequential, Size = 164), NativeCppClass]
-internal struct CDisplayOptionsItem { }
 [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
 internal struct CFile { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
@@ -24,8 +22,6 @@ internal struct CFileException { }
 internal struct CFileInputStream { }
 [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
 internal struct CFileStatus { }
-[StructLayout(LayoutKind.Sequential, Size = 68), NativeCppClass]
-internal struct CFileTypeTableItem { }
 [StructLayout(LayoutKind.Sequential, Size = 144), NativeCppClass]
 internal struct CFilenameFilter { }
 [StructLayout(LayoutKind.Sequential, Size = 68), NativeCppClass]
@@ -36,16 +32,10 @@ internal struct CHttpReaderWH { }
 internal struct CIndentTable { }
 [StructLayout(LayoutKind.Sequential, Size = 164), NativeCppClass]
 internal struct CIndexLibrary { }
-[StructLayout(LayoutKind.Sequential, Size = 560), NativeCppClass]
-internal struct CIndexSettings { }
-[StructLayout(LayoutKind.Sequential, Size = 264), NativeCppClass]
-internal struct CIndexTaskItem { }
 [StructLayout(LayoutKind.Sequential, Size = 220), NativeCppClass]
 internal struct CInputFileBuffer { }
 [StructLayout(LayoutKind.Sequential, Size = 212), NativeCppClass]
 internal struct CInputStreamBuffer { }
-[StructLayout(LayoutKind.Sequential, Size = 36), NativeCppClass]
-internal struct CLineReader { }
 [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
 internal struct CLogFunction { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
@@ -76,8 +66,6 @@ internal struct CStringHashTable
 }
 [StructLayout(LayoutKind.Sequential, Size = 355), NativeCppClass]
 internal struct CTextFieldTableItem { }
-[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
-internal struct CTextSegment { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
 internal struct CUiStringFromUtf8 { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
@@ -192,8 +180,6 @@ internal struct _RTL_CRITICAL_SECTION { }
 internal struct _SYSTEMTIME { }
 [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
 internal struct _iobuf { }
-[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct cboutput { }
 [StructLayout(LayoutKind.Sequential, Size = 44), NativeCppClass]
 internal struct cf { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
@@ -288,8 +274,6 @@ internal struct gw { }
 internal struct gx { }
 [StructLayout(LayoutKind.Sequential, Size = 392), NativeCppClass]
 public struct j { }
-[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-internal struct tagVARIANT { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
 internal struct tm { }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
@@ -318,8 +302,6 @@ namespace HttpReader
     internal struct CWebCache { }
     [StructLayout(LayoutKind.Sequential, Size = 72), NativeCppClass]
     internal struct CHttpAuthInfo { }
-    [StructLayout(LayoutKind.Sequential, Size = 68), NativeCppClass]
-    internal struct CProxySettings { }
     [StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
     internal struct DownloadStatusTS { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
@@ -335,22 +317,10 @@ namespace ATL
     internal struct o { }
     [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
     internal struct CStringData { }
-    [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
-    internal struct dn { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct CRegKey { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct CHandle { }
-    [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
-    internal struct CComVariant { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct CComBSTR { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
     internal struct ATLSTRINGRESOURCEIMAGE { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
     internal struct CComCriticalSection { }
-    [StructLayout(LayoutKind.Sequential, Size = 36), NativeCppClass]
-    internal struct _ATL_WIN_MODULE70 { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
     internal struct CAtlException { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
@@ -380,16 +350,12 @@ namespace std
     internal struct gu { }
     [StructLayout(LayoutKind.Sequential, Size = 52), NativeCppClass]
     internal struct fl { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct _Timevec { }
     [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
     internal struct gt { }
     [StructLayout(LayoutKind.Sequential, Size = 92), NativeCppClass]
     internal struct gs { }
     [StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
     internal struct gn { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct dj { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
     internal struct codecvt_base { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
@@ -400,8 +366,6 @@ namespace std
         [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
         internal struct sentry { }
     }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct dr { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
     internal struct _Mutex { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
