@@ -332,20 +332,25 @@ namespace evveVan.Spider
 				while (true)
 				{
 					bool crawling = IsCrawling();
+					string file = null;
 					Monitor.Enter(this);
-					bool fed = pDataSource != null && Module.WebDataSource_GetNextDoc(pDataSource, (dtsInputStream*)stream) == 0;
-					if (fed)
+					if (pDataSource != null && Module.WebDataSource_GetNextDoc(pDataSource, (dtsInputStream*)stream) == 0)
 					{
 						DocName = NativeText(*(int*)stream);
 						DocDisplayName = NativeText(*(int*)(stream + 42));
 						DocModifiedDate = MakeNetDate((dtsFileDate*)(stream + 12));
 						DocCreatedDate = MakeNetDate((dtsFileDate*)(stream + 19));
-						DocStream = new MemoryStream(File.ReadAllBytes(NativeText(*(int*)(*(int*)(stream + 26) + 2032))));
+						file = NativeText(*(int*)(*(int*)(stream + 26) + 2032));
 					}
 					Monitor.Exit(this);
-					if (fed || !crawling)
+					if (file != null)
 					{
-						return fed;
+						DocStream = new MemoryStream(File.ReadAllBytes(file));
+						return true;
+					}
+					if (!crawling)
+					{
+						return false;
 					}
 					Thread.Sleep(20);
 				}
