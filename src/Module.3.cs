@@ -1906,24 +1906,9 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Wide-pointer version of dau, staging through dbe and adopting through dbd.
+    /// The same growth for the wide-pointer array, which has dau's layout.
     /// </summary>
     public static unsafe void dbb(fk* a, int newSize) {
-        int capacity = *(int*)((byte*)a + 0);
-        if (newSize <= capacity) {
-            return;
-        }
-        if (newSize < capacity * 2) {
-            newSize = capacity * 2;
-        }
-        ushort** t = (ushort**)ecc((uint)(newSize * 4));
-        if (t == null) {
-            return;
-        }
-        if (*(int*)((byte*)a + 8) != 0) {
-            memmove(t, (void*)*(int*)((byte*)a + 8), (uint)(capacity * 4));
-        }
-        dbe(a, t);
-        dbd(a, newSize);
+        dau((fh*)a, newSize);
     }
 }
