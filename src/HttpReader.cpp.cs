@@ -1827,19 +1827,18 @@ internal partial class Module {
         return bsd(str, (ushort*)(*(int*)strSrc));
     }
     /// <summary>
-    /// Opens the stream on the file named tempName (UTF-8) for reading: the DFile at 1864 opens it
-    /// through ckv, the file info at 52 takes its name and size, the read position at 1976 starts
+    /// Opens the stream on the file named tempName (UTF-8) for reading: the DFile at 1864 takes the
+    /// name as it is and opens it as ckv does (SetAccess with read, OpenFile), the file info at 52 takes its name and size, the read position at 1976 starts
     /// at 0, and the marker at 48 lets AsInputStreamBase accept the stream. Returns 0, or -1 when
     /// the file cannot be opened.
     /// </summary>
     public static unsafe int cof(DFileInputStream* stream, sbyte* tempName) {
         DFile* file = (DFile*)((nint)stream + 1864);
-        int length = (int)strlen(tempName);
-        ushort* wide = (ushort*)ecc((uint)(length * 2 + 2));
-        System.Text.Encoding.UTF8.GetChars((byte*)tempName, length, (char*)wide, length);
-        int result = ckv(file, wide, 1);
-        ecb((void*)wide);
-        if (result != 0) {
+        cko(file);
+        csm((DString*)((nint)file + 88), tempName);
+        SetAccess(file, 1);
+        OpenFile(file);
+        if (IsOpen(file) == 0) {
             return -1;
         }
         *(int*)((nint)stream + 48) = 2004313702;

@@ -1453,24 +1453,15 @@ internal partial class Module
 		{
 			if (*p == 38)
 			{
-				fixed (byte* entity = "&amp;"u8)
-				{
-					Module.bmc((DString*)maker, (sbyte*)entity, 5);
-				}
+				Module.bmd((DString*)maker, Text("&amp;\0"u8));
 			}
 			else if (*p == 60)
 			{
-				fixed (byte* entity = "&lt;"u8)
-				{
-					Module.bmc((DString*)maker, (sbyte*)entity, 4);
-				}
+				Module.bmd((DString*)maker, Text("&lt;\0"u8));
 			}
 			else if (*p == 62)
 			{
-				fixed (byte* entity = "&gt;"u8)
-				{
-					Module.bmc((DString*)maker, (sbyte*)entity, 4);
-				}
+				Module.bmd((DString*)maker, Text("&gt;\0"u8));
 			}
 			else
 			{
