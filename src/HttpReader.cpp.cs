@@ -1828,9 +1828,9 @@ internal partial class Module {
     }
     /// <summary>
     /// Opens the stream on the file named tempName (UTF-8) for reading: the DFile at 1864 takes the
-    /// name as it is and opens it as ckv does (SetAccess with read, OpenFile), the file info at 52 takes its name and size, the read position at 1976 starts
-    /// at 0, and the marker at 48 lets AsInputStreamBase accept the stream. Returns 0, or -1 when
-    /// the file cannot be opened.
+    /// name as it is and opens it as ckv does (SetAccess with read, OpenFile), the file info at 52
+    /// takes its name and size, the read position at 1976 starts at 0, and the marker at 48 lets
+    /// AsInputStreamBase accept the stream. Returns 0, or -1 when the file cannot be opened.
     /// </summary>
     public static unsafe int cof(DFileInputStream* stream, sbyte* tempName) {
         DFile* file = (DFile*)((nint)stream + 1864);
