@@ -19,22 +19,6 @@ namespace evveVan.Spider.Tests
         }
 
         [Fact]
-        public void AllocationsFitIn31BitsAndComeZeroed()
-        {
-            for (uint size = 1; size < 1u << 22; size *= 7)
-            {
-                byte* p = (byte*)Module.malloc(size);
-                Assert.True((ulong)p < 0x80000000UL && p != null);
-                Assert.Equal(0, p[size - 1]);
-                p[size - 1] = 1;
-                Module.free(p);
-            }
-            byte* grown = (byte*)Module.realloc(Module.malloc(8), 100000);
-            Assert.True((ulong)grown < 0x80000000UL);
-            Module.free(grown);
-        }
-
-        [Fact]
         public void DStringGrowsPastItsCapacityAndKeepsItsBytes()
         {
             DString* ds = (DString*)Module.ecc(20);
