@@ -208,7 +208,7 @@ internal partial class Module {
     }
     /// <summary>
     /// The two DStrings at 0 and 48 go through csm. The remaining fields are ints, except offset
-    /// 32, which is copied as one 64-bit value.
+    /// 32, which is copied as one 64-bit value, and the byte at 72.
     /// </summary>
     public static unsafe void bjw(HttpReader.DownloadStatus* target, HttpReader.DownloadStatus* other) {
         csm((DString*)target, (DString*)other);
@@ -219,6 +219,7 @@ internal partial class Module {
         *(int*)((nint)target + 40) = *(int*)((nint)other + 40);
         *(int*)((nint)target + 68) = *(int*)((nint)other + 68);
         csm((DString*)((nint)target + 48), (DString*)((nint)other + 48));
+        *(sbyte*)((nint)target + 72) = *(sbyte*)((nint)other + 72);
         *(int*)((nint)target + 76) = *(int*)((nint)other + 76);
     }
     /// <summary>

@@ -189,13 +189,15 @@ unsafe partial class Module
         if (ch <= 65535U)
         {
           // In strict mode, a lone surrogate code (0xD800 to 0xDFFF) is rejected, and source is
-          // stepped back so it points at the bad unit.
+          // stepped back so it points at the bad unit. In lenient mode it becomes U+FFFD.
           if (flags == 0 && ch >= 55296U && ch <= 57343U)
           {
             --source;
             result = 3;
             break;
           }
+          if (ch >= 55296U && ch <= 57343U)
+            ch = 65533U;
           *target++ = (ushort)ch;
         }
         else if (ch > 1114111U)
@@ -209,9 +211,11 @@ unsafe partial class Module
         }
         else
         {
-          // A supplementary character needs two output units, so one free slot is not enough.
+          // A supplementary character needs two output units, so one free slot is not enough, and
+          // source is stepped back so the character is converted on resume.
           if (target + 1 >= targetEnd)
           {
+            --source;
             result = 2;
             break;
           }
@@ -238,6 +242,7 @@ unsafe partial class Module
       uint* target = *targetStart;
       while (source < sourceEnd)
       {
+        ushort* charStart = source;
         uint ch = *source++;
         if (ch >= 55296U && ch <= 56319U && source < sourceEnd)
         {
@@ -266,6 +271,7 @@ unsafe partial class Module
         }
         if (target >= targetEnd)
         {
+          source = charStart;
           result = 2;
           break;
         }
@@ -306,10 +312,14 @@ unsafe partial class Module
         switch (*source)
         {
           // Rejects overlong and out-of-range forms by the lead byte. After E0 the second byte
-          // must be at least A0, so E0 80 80 fails; F0 needs at least 90, and F4 at most 8F, which
-          // stops code points above 0x10FFFF.
+          // must be at least A0, so E0 80 80 fails; ED needs at most 9F, which stops surrogates;
+          // F0 needs at least 90, and F4 at most 8F, which stops code points above 0x10FFFF.
           case 224:
             if (second < 160)
+              return 0;
+            break;
+          case 237:
+            if (second > 159)
               return 0;
             break;
           case 240:
@@ -352,6 +362,12 @@ unsafe partial class Module
         if (mapping != null)
         {
             *(int*)((byte*)file + 112) = (int)MapViewOfFile(mapping, 4u, 0u, 0u, 0u);
+            // A mapping whose view fails is closed, as UnmapFile only closes it beside a view.
+            if (*(int*)((byte*)file + 112) == 0)
+            {
+                CloseHandle(mapping);
+                *(int*)((byte*)file + 116) = 0;
+            }
         }
         else
         {

@@ -338,10 +338,10 @@ internal partial class Module {
             if (fZeroLenOK == 0) {
                 pos -= 1;
             }
-            // A one-character name with fZeroLenOK equal to 0 leaves nothing to scan and returns
-            // null.
+            // A one-character name with fZeroLenOK equal to 0 leaves nothing to scan and is
+            // returned whole.
             if (pos < 0) {
-                return null;
+                return fn;
             }
 
             int i = pos;

@@ -296,11 +296,11 @@ internal partial class Module
         byte* x = (byte*)a;
         byte* y = (byte*)other;
         // Options with different size fields are never equal. Identical bytes across the whole
-        // size return true at once.
+        // size (6988 where it is zero, as in CopyOptions) return true at once.
         int size = *(int*)x;
         if (*(int*)y != size)
             return false;
-        if (memcmp(x, y, (uint)size) == 0)
+        if (memcmp(x, y, (uint)(size != 0 ? size : 6988)) == 0)
             return true;
         // Slow path: fields are compared one by one. Strings are compared with strcmp, so bytes
         // after a terminator do not matter. Offsets that are not listed, such as the one clamped

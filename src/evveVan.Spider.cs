@@ -113,7 +113,7 @@ internal unsafe partial class Module
         dtsInputStreamReader* stream = (dtsInputStreamReader*)((nint)reader + 4);
         strCopy((sbyte*)fi, (sbyte*)*(int*)stream, 512u);
         // A display name pointer at offset 46, when nonzero, is copied into the second 512-byte
-        // slot at fi+512.
+        // slot at fi+512; otherwise the name goes there too.
         uint displayName = (uint)(*(int*)((nint)reader + 46));
         if (displayName != 0u)
         {
@@ -121,7 +121,7 @@ internal unsafe partial class Module
         }
         else
         {
-            strCopy((sbyte*)fi, (sbyte*)*(int*)stream, 512u);
+            strCopy((sbyte*)((nint)fi + 512), (sbyte*)*(int*)stream, 512u);
         }
         *(ushort*)((nint)fi + 1028) = *(ushort*)((nint)reader + 16);
         *(sbyte*)((nint)fi + 1028 + 2) = *(sbyte*)((nint)reader + 16 + 2);

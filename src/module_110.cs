@@ -346,7 +346,11 @@ internal partial class Module
     return s;
   }
 
-  public static unsafe sbyte* ultoa(uint i, sbyte* dest, int radix) => Module.ltoa((int) i, dest, radix);
+  public static unsafe sbyte* ultoa(uint i, sbyte* dest, int radix)
+  {
+    Module.I64_to_A((long) i, dest, 34, (uint) radix);
+    return dest;
+  }
 
   public static unsafe sbyte* itoa(int i, sbyte* dest, int radix) => Module.ltoa(i, dest, radix);
 

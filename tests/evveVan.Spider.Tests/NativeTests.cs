@@ -69,6 +69,48 @@ namespace evveVan.Spider.Tests
         }
 
         [Fact]
+        public void StatusAndFileInfoCopiesAreWhole()
+        {
+            byte* status = (byte*)Module.ecc(80);
+            byte* other = (byte*)Module.ecc(80);
+            other[72] = 1;
+            Module.bjw((HttpReader.DownloadStatus*)status, (HttpReader.DownloadStatus*)other);
+            Assert.Equal(1, status[72]);
+
+            byte* reader = (byte*)Module.ecc(160);
+            byte* info = (byte*)Module.ecc(1620);
+            *(int*)(reader + 4) = (int)Text("page.html");
+            Module.InputStreamReader_GetFileInfo((dtsInputStreamReader*)reader, (dtsFileInfo*)info);
+            Assert.Equal("page.html", new string((sbyte*)info + 512));
+        }
+
+        [Fact]
+        public void ConversionsResumeWhereTheOutputFilledAndKeepUnsignedValues()
+        {
+            uint* wide = stackalloc uint[] { 65, 0x1F600 };
+            uint* source = wide;
+            ushort* units = stackalloc ushort[2];
+            ushort* target = units;
+            Assert.Equal(2, Module.ConvertUTF32toUTF16(&source, wide + 2, &target, units + 2, 0));
+            target = units;
+            Assert.Equal(0, Module.ConvertUTF32toUTF16(&source, wide + 2, &target, units + 2, 0));
+            Assert.Equal(new ushort[] { 0xD83D, 0xDE00 }, new[] { units[0], units[1] });
+
+            ushort* text = stackalloc ushort[] { 0xD83D, 0xDE00, 66 };
+            ushort* from = text;
+            uint* chars = stackalloc uint[1];
+            uint* to = chars;
+            Assert.Equal(2, Module.ConvertUTF16toUTF32(&from, text + 3, &to, chars + 1, 0));
+            Assert.Equal(0x1F600u, chars[0]);
+            to = chars;
+            Assert.Equal(0, Module.ConvertUTF16toUTF32(&from, text + 3, &to, chars + 1, 0));
+            Assert.Equal(66u, chars[0]);
+
+            sbyte* digits = (sbyte*)Module.ecc(36);
+            Assert.Equal("3000000000", new string(Module.ultoa(3000000000u, digits, 10)));
+        }
+
+        [Fact]
         public void LinksResolveAgainstThePageAddress()
         {
             DString* result = (DString*)Module.ecc(20);
