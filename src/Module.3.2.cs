@@ -781,6 +781,11 @@ internal partial class Module
                     break;
                 }
 
+                if (ch >= 55296u && ch <= 57343u)
+                {
+                    ch = 65533u;
+                }
+
                 *target = (ushort)ch;
                 target++;
                 next++;
@@ -920,6 +925,13 @@ internal partial class Module
                     }
 
                     break;
+                case 237:
+                    if (second > 159)
+                    {
+                        return 0;
+                    }
+
+                    break;
                 case 240:
                     if (second < 144)
                     {
@@ -977,6 +989,11 @@ internal partial class Module
         if (mapping != 0)
         {
             *(int*)((nint)self + 96) = (int)MapViewOfFile((void*)mapping, 4u, 0u, 0u, 0u);
+            if (*(int*)((nint)self + 96) == 0)
+            {
+                CloseHandle((void*)mapping);
+                *(int*)((nint)self + 100) = 0;
+            }
         }
         else
         {

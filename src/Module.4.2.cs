@@ -828,7 +828,8 @@ internal class Module
 	}
 	public static unsafe sbyte* ultoa(uint i, sbyte* dest, int radix)
 	{
-		return ltoa(unchecked((int)(i)), dest, radix);
+		I64_to_A(i, dest, 34, (uint)radix);
+		return dest;
 	}
 	public static unsafe sbyte* itoa(int i, sbyte* dest, int radix)
 	{

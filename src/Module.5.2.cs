@@ -755,7 +755,7 @@ internal partial class Module
 			}
 			if (lastIndex < 0)
 			{
-				return null;
+				return fn;
 			}
 			int index = lastIndex;
 			while (true)

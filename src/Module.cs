@@ -627,10 +627,10 @@ internal partial class Module
   public static unsafe sbyte* StringCStr(
     std.dk* self)
   {
-    // Capacity below 15 means the characters live inline at byte 4; otherwise byte 4 holds a
+    // Capacity below 16 means the characters live inline at byte 4; otherwise byte 4 holds a
     // pointer to them. For example, capacity 15 selects the inline buffer and 31 selects the
     // pointer.
-    return 15U > (uint) *((int*) self + 6) ? (sbyte*) self + 4 : *(sbyte**) ((System.IntPtr) self + 4);
+    return 16U > (uint) *((int*) self + 6) ? (sbyte*) self + 4 : *(sbyte**) ((System.IntPtr) self + 4);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
@@ -652,7 +652,7 @@ internal partial class Module
   public static unsafe sbyte* StringData(
     std.dk* self)
   {
-    return 15U > (uint) *((int*) self + 6) ? (sbyte*) self + 4 : *(sbyte**) ((System.IntPtr) self + 4);
+    return 16U > (uint) *((int*) self + 6) ? (sbyte*) self + 4 : *(sbyte**) ((System.IntPtr) self + 4);
   }
 
   /// <summary>

@@ -541,7 +541,7 @@ internal partial class Module
             }
             else
             {
-                  Module.cwp((sbyte*)fi, (sbyte*)(*(int*)stream), 512);
+                  Module.cwp((sbyte*)fi + 512, (sbyte*)(*(int*)stream), 512);
             }
             *(ushort*)((byte*)fi + 1028) = *(ushort*)((byte*)a + 16);
             *(sbyte*)((byte*)fi + 1028 + 2) = *(sbyte*)((byte*)a + 16 + 2);

@@ -935,7 +935,7 @@ internal partial class Module
 		{
 			return false;
 		}
-		if (memcmp((void*)a, (void*)other, (uint)num) == 0)
+		if (memcmp((void*)a, (void*)other, (uint)(num != 0 ? num : 6988)) == 0)
 		{
 			return true;
 		}
