@@ -1,4 +1,4 @@
-internal class Module
+internal partial class Module
 {
     public static unsafe void bzh(DFile* a)
 	{
