@@ -4,7 +4,7 @@
  * zero means "use the default size", only the smaller of the two sizes is copied, and the
  * destination keeps its own size field. Other helpers clamp option values, compare dates, options
  * and strings, and pick a display name, detail and type name for a search result from its file
- * name and title. Resizing, freeing and type-name lookup go to the helpers dez, ecb and dgk.
+ * name and title. Resizing, freeing and type-name lookup go to the helpers AllocateRetrievedFileTable, free and GetTypeNameById.
  */
 using System;
 using System.Linq;
@@ -16,7 +16,7 @@ internal partial class Module
 {
     /// <summary>
     /// Case-insensitive compare that turns only ASCII a–z into upper case before subtracting, so
-    /// other bytes are compared as signed values. Example: "abc" against "ABD" gives 'C' minus 'D',
+    /// other bytes are compared as signed values. Example: "closedFileCount" against "ABD" gives 'C' minus 'D',
     /// which is -1.
     /// </summary>
     public unsafe static int Ascii_stricmp(sbyte* a, sbyte* b)
@@ -36,7 +36,7 @@ internal partial class Module
             d = *b;
         }
         // The loop stops when either string ends. Here a string that still has characters left
-        // counts as greater, so "abc" against "ab" returns 1 and "ab" against "abc" returns -1.
+        // counts as greater, so "closedFileCount" against "ab" returns 1 and "ab" against "closedFileCount" returns -1.
         if (a != null && c != 0)
             return 1;
         if (b != null && d != 0)
@@ -46,24 +46,24 @@ internal partial class Module
 
     public unsafe static int CheckFilenameA(DFilename* a)
     {
-        // Reads the int at offset 12 and passes it to cwf. CheckFilenameB below does the same but
-        // passes it to cwk.
-        return cwf((sbyte*)*(int*)((nint)a + 12));
+        // Reads the int at offset 12 and passes it to IsUncPath. CheckFilenameB below does the same but
+        // passes it to HasDrivePrefix.
+        return IsUncPath((sbyte*)*(int*)((nint)a + 12));
     }
 
     public unsafe static int CheckFilenameB(DFilename* a)
     {
-        return cwk((sbyte*)*(int*)((nint)a + 12));
+        return HasDrivePrefix((sbyte*)*(int*)((nint)a + 12));
     }
 
     public unsafe static DWString* AppendWideString(DWString* a, ushort* ws)
     {
-        // Null and empty inputs are skipped, so cva only ever gets a positive length. The same
+        // Null and empty inputs are skipped, so DWString_AppendChars only ever gets a positive length. The same
         // pointer is returned so calls can be chained.
         if (ws != null && *ws != 0)
         {
             int length = (int)wcslen(ws);
-            cva(a, ws, length);
+            DWString_AppendChars(a, ws, length);
         }
         return a;
     }
@@ -90,12 +90,12 @@ internal partial class Module
 
     public unsafe static void ReleaseBuffer(fj* a)
     {
-        // The pointer at offset 4 is freed through ecb only when the byte flag at 8 is set.
+        // The pointer at offset 4 is freed through free only when the byte flag at 8 is set.
         // Afterwards the pointer, the flag and the length are all zeroed, so a second call frees
         // nothing.
         void* buffer = (void*)*(int*)((nint)a + 4);
         if (buffer != null && *(byte*)((nint)a + 8) != 0)
-            ecb(buffer);
+            free(buffer);
         *(int*)((nint)a + 4) = 0;
         *(sbyte*)((nint)a + 8) = 0;
         *(int*)a = 0;
@@ -103,7 +103,7 @@ internal partial class Module
 
     public unsafe static void ResetString(DString* a)
     {
-        ctx(a, true);
+        DString_CollapseWhitespace(a, true);
     }
 
     public unsafe static sbyte* GetText(NumImage* a)
@@ -142,9 +142,9 @@ internal partial class Module
 
     public unsafe static CWriter* WriteString(CWriter* a, sbyte* s)
     {
-        // A null string is passed on to bxj with length 0 and is not dereferenced.
+        // A null string is passed on to Writer_Write with length 0 and is not dereferenced.
         int length = s != null ? (int)strlen(s) : 0;
-        bxj(a, s, length);
+        Writer_Write(a, s, length);
         return a;
     }
 
@@ -376,9 +376,9 @@ internal partial class Module
         *(int*)((nint)a + 4) = 0;
         *(int*)((nint)a + 8) = 0;
         *(int*)((nint)a + 12) = 0;
-        // The four header ints are zeroed first, so dez starts from an empty table before sizing
+        // The four header ints are zeroed first, so AllocateRetrievedFileTable starts from an empty table before sizing
         // it for aMaxCount.
-        dez(a, aMaxCount);
+        AllocateRetrievedFileTable(a, aMaxCount);
         return a;
     }
 
@@ -386,7 +386,7 @@ internal partial class Module
     {
         *(int*)((nint)a + 12) = *(int*)((nint)other + 12);
         int count = *(int*)((nint)other + 8);
-        dez(a, count);
+        AllocateRetrievedFileTable(a, count);
         memmove((void*)*(int*)a, (void*)*(int*)other, (uint)(count * 795));
         memmove((void*)*(int*)((nint)a + 4), (void*)*(int*)((nint)other + 4), (uint)(count * 4));
     }
@@ -405,29 +405,29 @@ internal partial class Module
 
     /// <summary>
     /// Sizes the table for aMaxCount entries: the 795-byte entry array at 0 and the int array at 4
-    /// are released through ecb, and for a count above zero new zeroed arrays come from ecc. The
+    /// are released through free, and for a count above zero new zeroed arrays come from malloc. The
     /// count goes to offset 8 when both arrays were had; the count of entries in use at 12 is left
     /// alone.
     /// </summary>
-    public unsafe static void dez(dtsRetrievedFileTable* a, int aMaxCount)
+    public unsafe static void AllocateRetrievedFileTable(dtsRetrievedFileTable* a, int aMaxCount)
     {
-        ecb(*(uint*)a);
-        ecb(*(uint*)((nint)a + 4));
+        free((void*)*(uint*)a);
+        free((void*)*(uint*)((nint)a + 4));
         *(int*)a = 0;
         *(int*)((nint)a + 4) = 0;
         *(int*)((nint)a + 8) = 0;
         if (aMaxCount <= 0)
             return;
-        *(int*)a = (int)ecc((uint)(aMaxCount * 795));
-        *(int*)((nint)a + 4) = (int)ecc((uint)(aMaxCount * 4));
+        *(int*)a = (int)malloc((uint)(aMaxCount * 795));
+        *(int*)((nint)a + 4) = (int)malloc((uint)(aMaxCount * 4));
         if (*(int*)a != 0 && *(int*)((nint)a + 4) != 0)
             *(int*)((nint)a + 8) = aMaxCount;
     }
 
     public unsafe static void ReleaseRetrievedFileTable(dtsRetrievedFileTable* a)
     {
-        // Resizing to zero entries through dez is how the table's storage is released.
-        dez(a, 0);
+        // Resizing to zero entries through AllocateRetrievedFileTable is how the table's storage is released.
+        AllocateRetrievedFileTable(a, 0);
     }
 
     public unsafe static void ResetRetrievedFileTable(dtsRetrievedFileTable* a)
@@ -439,7 +439,7 @@ internal partial class Module
     {
         // Frees the buffer at 40 and then zeroes it and the int at 44, so later code does not see
         // the old pointer.
-        ecb(*(uint*)((nint)a + 40));
+        free((void*)*(uint*)((nint)a + 40));
         *(int*)((nint)a + 40) = 0;
         *(int*)((nint)a + 44) = 0;
     }
@@ -453,12 +453,12 @@ internal partial class Module
 
     public unsafe static void FreeErrorInfoBuffers(dtsErrorInfo* a)
     {
-        // Passes each of the five pointer fields at offsets 8 to 24 to ecb.
-        ecb(*(uint*)((nint)a + 8));
-        ecb(*(uint*)((nint)a + 12));
-        ecb(*(uint*)((nint)a + 16));
-        ecb(*(uint*)((nint)a + 20));
-        ecb(*(uint*)((nint)a + 24));
+        // Passes each of the five pointer fields at offsets 8 to 24 to free.
+        free((void*)*(uint*)((nint)a + 8));
+        free((void*)*(uint*)((nint)a + 12));
+        free((void*)*(uint*)((nint)a + 16));
+        free((void*)*(uint*)((nint)a + 20));
+        free((void*)*(uint*)((nint)a + 24));
     }
 
     public unsafe static int ErrorInfoFailed(dtsErrorInfo* a)
@@ -571,17 +571,17 @@ internal partial class Module
     {
         int typeId = *(int*)((nint)a + 67);
         // Type 212 is reported as 232 when the file name contains '|'. The resulting id is passed
-        // to dgk.
+        // to GetTypeNameById.
         if (typeId == 212 && strchr((sbyte*)*(int*)((nint)a + 8), 124) != null)
             typeId = 232;
-        return dgk(typeId);
+        return GetTypeNameById(typeId);
     }
 
     /// <summary>
     /// The names of the type ids are a table of the indexing engine that this module does not
     /// carry, so no id has a name here and null is returned.
     /// </summary>
-    public unsafe static sbyte* dgk(int typeId)
+    public unsafe static sbyte* GetTypeNameById(int typeId)
     {
         return null;
     }

@@ -108,12 +108,12 @@ unsafe partial class Module
     }
     public static unsafe int ReadInt32LittleEndian(CReader* reader)
     {
-      var first = (byte)cit(reader);
-      var second = (byte)cit(reader);
-      var third = (byte)cit(reader);
+      var first = (byte)ReaderGetChar(reader);
+      var second = (byte)ReaderGetChar(reader);
+      var third = (byte)ReaderGetChar(reader);
       // Bytes arrive low first, and casting each one to byte stops sign extension of the sbyte
-      // from cit. The bytes 01 02 03 04 give 0x04030201.
-      return ((byte)cit(reader) << 8 | third) << 16 | (ushort)(second << 8) | first;
+      // from ReaderGetChar. The bytes 01 02 03 04 give 0x04030201.
+      return ((byte)ReaderGetChar(reader) << 8 | third) << 16 | (ushort)(second << 8) | first;
     }
     public static sbyte AsciiToUpper(sbyte ch)
     {
@@ -130,29 +130,29 @@ unsafe partial class Module
     public static unsafe DWString* AppendWChar(DWString* text, ushort wc)
     {
       // Returns the same string so that appends can be chained.
-      cjq(text, wc);
+      DWString_AppendWChar(text, wc);
       return text;
     }
     public static unsafe ushort ReadUInt16LittleEndian(CReader* reader)
     {
-      var low = (byte)cit(reader);
+      var low = (byte)ReaderGetChar(reader);
       // Same little-endian rule as the 32-bit reader. The bytes 34 12 give 0x1234.
-      return (ushort)((uint)(byte)cit(reader) << 8 | low);
+      return (ushort)((uint)(byte)ReaderGetChar(reader) << 8 | low);
     }
     public static unsafe ushort ReadUInt16(CReader* reader)
     {
-      var low = (byte)cit(reader);
-      return (ushort)((uint)(byte)cit(reader) << 8 | low);
+      var low = (byte)ReaderGetChar(reader);
+      return (ushort)((uint)(byte)ReaderGetChar(reader) << 8 | low);
     }
     public static unsafe short ReadInt16LittleEndian(CReader* reader)
     {
-      var low = (byte)cit(reader);
+      var low = (byte)ReaderGetChar(reader);
       // The signed result uses the high byte's top bit as its sign, so the bytes FE FF give -2.
-      return (short)((byte)cit(reader) << 8 | low);
+      return (short)((byte)ReaderGetChar(reader) << 8 | low);
     }
     public static unsafe sbyte ReadSByte(CReader* reader)
     {
-      return cit(reader);
+      return ReaderGetChar(reader);
     }
     public static unsafe sbyte* GetCharBufferData(CCharBufferBase* buffer)
     {
@@ -161,7 +161,7 @@ unsafe partial class Module
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool SetCharBufferSize(CCharBufferBase* buffer, int aSize)
     {
-        return cdn(buffer, aSize);
+        return GrowCharBuffer(buffer, aSize);
     }
     public static unsafe void TrySetReaderEnd(CReader* reader, uint v)
     {
@@ -436,18 +436,18 @@ unsafe partial class Module
     }
     /// <summary>
     /// Stores a handle the caller already has, in place of opening a file. fShouldClose is stored
-    /// at offset 12, and access is turned into flags by SetAccess. cko runs first, and cli runs
+    /// at offset 12, and access is turned into flags by SetAccess. CloseAndResetFile runs first, and InitFilePositionAndSize runs
     /// only when the new handle is not -1.
     /// </summary>
     public static unsafe void AttachHandle(DFile* file, void* handle, int access, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool fShouldClose)
     {
-      cko(file);
+      CloseAndResetFile(file);
       *(int*)((byte*)file + 8) = (int)handle;
       *(bool*)((byte*)file + 12) = fShouldClose;
       SetAccess(file, access);
       if (*(int*)((byte*)file + 8) == -1)
         return;
-      cli(file);
+      InitFilePositionAndSize(file);
     }
     public static unsafe void SetAccess(DFile* file, int access)
     {
@@ -477,16 +477,16 @@ unsafe partial class Module
       *(int*)((byte*)file + 16) = access;
     }
     /// <summary>
-    /// Runs clr, then passes the name at offset 100 to cmk, but only when the byte at 13 is set,
-    /// the file is writable and the name string at 88 contains aay. After that, flag 2 and the
+    /// Runs CloseFileHandle, then passes the name at offset 100 to DeleteFileUtf8, but only when the byte at 13 is set,
+    /// the file is writable and the name string at 88 contains tempFileNamePrefix. After that, flag 2 and the
     /// stored access are cleared.
     /// </summary>
     public static unsafe void CloseAndCleanup(DFile* file)
     {
-      clr(file);
-      if (*((byte*)file + 13) != 0 && (*(int*)((byte*)file + 28) & 16) != 0 && css((DString*)((byte*)file + 88), aay, 0) >= 0)
+      CloseFileHandle(file);
+      if (*((byte*)file + 13) != 0 && (*(int*)((byte*)file + 28) & 16) != 0 && DString_Find((DString*)((byte*)file + 88), tempFileNamePrefix, 0) >= 0)
       {
-        cmk((sbyte*)*(int*)((byte*)file + 100));
+        DeleteFileUtf8((sbyte*)*(int*)((byte*)file + 100));
       }
       *(int*)((byte*)file + 28) = *(int*)((byte*)file + 28) & -3;
       *(int*)((byte*)file + 16) = 0;
@@ -504,7 +504,7 @@ unsafe partial class Module
     {
       if ((*(int*)((byte*)file + 28) & 16) == 0)
         return -1L;
-      var written = clk(file, buf, len);
+      var written = WriteFileRaw(file, buf, len);
       if (written >= 0L)
         *(long*)((byte*)file + 40) = *(long*)((byte*)file + 40) + written;
       var position = *(long*)((byte*)file + 40);
@@ -531,7 +531,7 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void OpenFile(DFile* file)
     {
-      clr(file);
+      CloseFileHandle(file);
       var flags = (uint)*(int*)((byte*)file + 28);
       *(int*)((byte*)file + 20) = 0;
       if ((flags & 8U) != 0U)
@@ -556,24 +556,24 @@ unsafe partial class Module
         var other = ((flags >> 6) & 1U) != 0U ? 5 : ((flags & 32U) == 0U ? 3 : 4);
         disposition = other;
       }
-      var handle = cme((sbyte*)*(int*)((byte*)file + 100), (uint)*(int*)((byte*)file + 20), (uint)*(int*)((byte*)file + 24), null, (uint)disposition, 268435584u, null);
+      var handle = CreateFileUtf8((sbyte*)*(int*)((byte*)file + 100), (uint)*(int*)((byte*)file + 20), (uint)*(int*)((byte*)file + 24), null, (uint)disposition, 268435584u, null);
       *(int*)((byte*)file + 8) = (int)handle;
-      // A successful open adds to the counter abb and marks the handle to be closed by this
+      // A successful open adds to the counter openedFileCount and marks the handle to be closed by this
       // object. A failed open records the Win32 error code at offset 32 and leaves the handle at
       // -1.
       if ((nint)handle != -1)
       {
-        ++abb;
+        ++openedFileCount;
         *((sbyte*)file + 12) = (sbyte)1;
-        cli(file);
+        InitFilePositionAndSize(file);
       }
       else
         *(int*)((byte*)file + 32) = (int)GetLastError();
     }
     public static int GetOpenFileCount()
     {
-        // The count of opens in abb minus the count in abc.
-        return abb - abc;
+        // The count of opens in openedFileCount minus the count in closedFileCount.
+        return openedFileCount - closedFileCount;
     }
     /// <summary>
     /// Opens with bit 64 cleared, so OpenFile cannot choose a truncating disposition. Returns 0 on
@@ -581,7 +581,7 @@ unsafe partial class Module
     /// </summary>
     public static unsafe int OpenWithoutTruncate(DFile* file)
     {
-      clr(file);
+      CloseFileHandle(file);
       var flags = (uint)*(int*)((byte*)file + 28);
       var truncate = (int)((flags >> 6) & 1U);
       *(int*)((byte*)file + 28) = (int)flags & -65;
@@ -592,20 +592,20 @@ unsafe partial class Module
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe CUnicodeWinApi* InitUnicodeWinApi(CUnicodeWinApi* api)
     {
-      clw(api);
+      ResetUnicodeWinApi(api);
       return api;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool FileExists(sbyte* fn)
     {
-      // A result of uint.MaxValue from cmg means no attributes could be read. Any other result,
+      // A result of uint.MaxValue from GetFileAttributesUtf8 means no attributes could be read. Any other result,
       // for a file or a directory, counts as existing.
-      return cmg(fn) != uint.MaxValue;
+      return GetFileAttributesUtf8(fn) != uint.MaxValue;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool IsFile(sbyte* fn)
     {
-      var attributes = cmg(fn);
+      var attributes = GetFileAttributesUtf8(fn);
       if (attributes == uint.MaxValue)
         return false;
       // Bit 16 is the directory attribute, so a path counts as a file only when that bit is clear.
@@ -614,14 +614,14 @@ unsafe partial class Module
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool IsDirectory(sbyte* fn)
     {
-      var attributes = cmg(fn);
+      var attributes = GetFileAttributesUtf8(fn);
       if (attributes == uint.MaxValue)
         return false;
       return ((attributes >> 4) & 1U) != 0U;
     }
     public static unsafe void ResetFile(DFile* file)
     {
-      cko(file);
+      CloseAndResetFile(file);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool SupportsFileOperations(DFile* file)
@@ -643,7 +643,7 @@ unsafe partial class Module
     {
       // A null pointer is assigned as an empty string with length 0.
       var length = text == null ? 0 : (int)wcslen(text);
-      csh(str, text, length);
+      DString_SetUnicodeChars(str, text, length);
     }
     public static unsafe void SetFileExceptionCode(DFileException* exception, long v)
     {
@@ -652,7 +652,7 @@ unsafe partial class Module
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool Contains(DString* str, sbyte* substr)
     {
-      return css(str, substr, 0) >= 0;
+      return DString_Find(str, substr, 0) >= 0;
     }
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe HexNum* InitHexNum(HexNum* number, long v)
@@ -677,21 +677,21 @@ unsafe partial class Module
     public static unsafe void SetInputStreamError(DInputStreamBase* stream, int code, sbyte* msg)
     {
       *(int*)((byte*)stream + 1836) = code;
-      csm((DString*)((byte*)stream + 1840), msg);
+      DString_Assign((DString*)((byte*)stream + 1840), msg);
     }
     /// <summary>
     /// Prepares an engine input-stream record that points back into this stream. It stores the
-    /// stream itself, the callbacks acr, aci, acj, ach and acg, the file info at offset 52 and the
+    /// stream itself, the callbacks inputStreamCallbackAt30, inputStreamCallbackAt94, inputStreamCallbackAt38, inputStreamCallbackAt78 and inputStreamCallbackAt34, the file info at offset 52 and the
     /// data at offset 564.
     /// </summary>
     public static unsafe void FillInputStream(DInputStreamBase* stream, dtsInputStream* dest)
     {
       *(int*)((byte*)dest + 26) = (int)stream;
-      *(int*)((byte*)dest + 30) = (int)acr;
-      *(int*)((byte*)dest + 94) = (int)aci;
-      *(int*)((byte*)dest + 38) = (int)acj;
-      *(int*)((byte*)dest + 78) = (int)ach;
-      *(int*)((byte*)dest + 34) = (int)acg;
+      *(int*)((byte*)dest + 30) = (int)inputStreamCallbackAt30;
+      *(int*)((byte*)dest + 94) = (int)inputStreamCallbackAt94;
+      *(int*)((byte*)dest + 38) = (int)inputStreamCallbackAt38;
+      *(int*)((byte*)dest + 78) = (int)inputStreamCallbackAt78;
+      *(int*)((byte*)dest + 34) = (int)inputStreamCallbackAt34;
       var fileInfo = (byte*)stream + 52;
       *(int*)dest = (int)fileInfo;
       *(int*)((byte*)dest + 42) = (int)stream + 564;
@@ -718,7 +718,7 @@ unsafe partial class Module
       *((sbyte*)dest + 19 + 4) = *((sbyte*)stream + 1087 + 4);
       *((sbyte*)dest + 19 + 5) = *((sbyte*)stream + 1087 + 5);
       *((sbyte*)dest + 19 + 6) = *((sbyte*)stream + 1087 + 6);
-      *(int*)((byte*)dest + 46) = (int)cyi((DStringSet*)((byte*)stream + 4));
+      *(int*)((byte*)dest + 46) = (int)DStringSet_GetBuffer((DStringSet*)((byte*)stream + 4));
       *(int*)((byte*)dest + 62) = *(int*)((byte*)stream + 1836);
       *(int*)((byte*)dest + 58) = *(int*)((byte*)stream + 1852);
       *(int*)((byte*)dest + 50) = *(int*)((byte*)stream + 1860);
@@ -757,10 +757,10 @@ unsafe partial class Module
       try
       {
         if (memory != null)
-          copy = cns(memory);
+          copy = MemoryInputStreamConstruct(memory);
         else
           copy = null;
-        // If cns throws, the flag stays false and the finally block frees the raw memory, so a
+        // If MemoryInputStreamConstruct throws, the flag stays false and the finally block frees the raw memory, so a
         // failed construction does not leak it.
         constructed = true;
       }
@@ -771,11 +771,11 @@ unsafe partial class Module
       }
       CopyFileInfo((dtsFileInfo*)((byte*)copy + 52), (dtsFileInfo*)((byte*)source + 52));
       *(int*)((byte*)copy + 1836) = *(int*)((byte*)source + 1836);
-      csm((DString*)((byte*)copy + 1840), (DString*)((byte*)source + 1840));
-      csm((DString*)((byte*)copy + 1816), (DString*)((byte*)source + 1816));
-      // Gives the copy a buffer sized to the source's length before cnw copies the data in.
+      DString_Assign((DString*)((byte*)copy + 1840), (DString*)((byte*)source + 1840));
+      DString_Assign((DString*)((byte*)copy + 1816), (DString*)((byte*)source + 1816));
+      // Gives the copy a buffer sized to the source's length before SetMemoryStreamData copies the data in.
       AllocateByteBuffer((em*)((byte*)copy + 1864), *(int*)((byte*)source + 1880));
-      cnw(copy, (sbyte*)*(int*)((byte*)source + 1868), *(int*)((byte*)source + 1880));
+      SetMemoryStreamData(copy, (sbyte*)*(int*)((byte*)source + 1868), *(int*)((byte*)source + 1880));
       return copy;
     }
     /// <summary>
@@ -826,8 +826,8 @@ unsafe partial class Module
     public static unsafe void CopyDataSourceFileInfo(DDataSourceFileInfo* info, dtsDataSourceFileInfo* other)
     {
       DataSourceFileInfo_Assign((dtsDataSourceFileInfo*)info, other);
-      blg((DStringProperty*)((byte*)info + 76), (sbyte*)*(int*)((byte*)other + 4));
-      blg((DStringProperty*)((byte*)info + 108), (sbyte*)*(int*)((byte*)other + 20));
+      SetStringPropertyText((DStringProperty*)((byte*)info + 76), (sbyte*)*(int*)((byte*)other + 4));
+      SetStringPropertyText((DStringProperty*)((byte*)info + 108), (sbyte*)*(int*)((byte*)other + 20));
     }
     /// <summary>
     /// Takes the name pointer from offset 0 of the stream and the two 7-byte dates from offsets 12
@@ -835,7 +835,7 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void SetFromInputStream(DDataSourceFileInfo* info, dtsInputStream* stream)
     {
-      blg((DStringProperty*)((byte*)info + 76), (sbyte*)*(int*)stream);
+      SetStringPropertyText((DStringProperty*)((byte*)info + 76), (sbyte*)*(int*)stream);
       *(ushort*)((byte*)info + 24) = *(ushort*)((byte*)stream + 12);
       *((sbyte*)info + 24 + 2) = *((sbyte*)stream + 12 + 2);
       *((sbyte*)info + 24 + 3) = *((sbyte*)stream + 12 + 3);
@@ -872,20 +872,20 @@ unsafe partial class Module
     {
       var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
-        ecb(data);
+        free(data);
       *(int*)((byte*)buffer + 4) = 0;
       *((sbyte*)buffer + 8) = (sbyte)0;
       *(int*)buffer = 0;
     }
     /// <summary>
     /// Releases previously owned data before taking over pData. shouldDelete decides whether a
-    /// later free, reallocation or attach passes pData to ecb.
+    /// later free, reallocation or attach passes pData to free.
     /// </summary>
     public static unsafe void AttachByteBuffer(em* buffer, sbyte* pData, int aCount, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
     {
       var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
-        ecb(data);
+        free(data);
       *(int*)((byte*)buffer + 4) = (int)pData;
       *(int*)buffer = aCount;
       *(bool*)((byte*)buffer + 8) = shouldDelete;
@@ -908,7 +908,7 @@ unsafe partial class Module
     {
       var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
-        ecb(data);
+        free(data);
       *(int*)((byte*)buffer + 4) = 0;
       *((sbyte*)buffer + 8) = (sbyte)0;
       *(int*)buffer = 0;
@@ -972,11 +972,11 @@ unsafe partial class Module
     {
       var oldData = (void*)*(int*)((byte*)buffer + 4);
       if (oldData != null && *((byte*)buffer + 8) != 0)
-        ecb(oldData);
+        free(oldData);
       *(int*)((byte*)buffer + 4) = 0;
       *((sbyte*)buffer + 8) = (sbyte)0;
       *(int*)buffer = 0;
-      var newData = ecc((uint)aCount);
+      var newData = malloc((uint)aCount);
       *(int*)((byte*)buffer + 4) = (int)newData;
       if (newData != null)
       {
@@ -994,7 +994,7 @@ unsafe partial class Module
     {
       // The string set starts at offset 0 of the property, so the pointer is cast directly.
       var stringSet = (DStringSet*)property;
-      return cyi(stringSet);
+      return DStringSet_GetBuffer(stringSet);
     }
     public static unsafe long GetFileInfoSize(dtsFileInfo* info)
     {
@@ -1013,46 +1013,46 @@ unsafe partial class Module
     /// Hidden string that the file name at 88 must contain for CloseAndCleanup to delete the file;
     /// its text is not in this module, so it stays null.
     /// </summary>
-    public static sbyte* aay;
+    public static sbyte* tempFileNamePrefix;
     /// <summary>
     /// Number of files OpenFile has opened.
     /// </summary>
-    public static int abb;
+    public static int openedFileCount;
     /// <summary>
-    /// Number of handles clr has closed.
+    /// Number of handles CloseFileHandle has closed.
     /// </summary>
-    public static int abc;
+    public static int closedFileCount;
     /// <summary>Engine callback that FillInputStream stores at offset 30; nothing in this process calls it, so it stays null.</summary>
-    public static delegate* unmanaged<void> acr;
+    public static delegate* unmanaged<void> inputStreamCallbackAt30;
     /// <summary>Engine callback that FillInputStream stores at offset 94; nothing in this process calls it, so it stays null.</summary>
-    public static delegate* unmanaged<void> aci;
+    public static delegate* unmanaged<void> inputStreamCallbackAt94;
     /// <summary>Engine callback that FillInputStream stores at offset 38; nothing in this process calls it, so it stays null.</summary>
-    public static delegate* unmanaged<void> acj;
+    public static delegate* unmanaged<void> inputStreamCallbackAt38;
     /// <summary>Engine callback that FillInputStream stores at offset 78; nothing in this process calls it, so it stays null.</summary>
-    public static delegate* unmanaged<void> ach;
+    public static delegate* unmanaged<void> inputStreamCallbackAt78;
     /// <summary>Engine callback that FillInputStream stores at offset 34; nothing in this process calls it, so it stays null.</summary>
-    public static delegate* unmanaged<void> acg;
+    public static delegate* unmanaged<void> inputStreamCallbackAt34;
     /// <summary>
-    /// The property's value is the DString at its offset 0 (bln reads its text at 12), so the text
-    /// is assigned there through csm; null gives an empty string.
+    /// The property's value is the DString at its offset 0 (DStringProperty_GetText reads its text at 12), so the text
+    /// is assigned there through DString_Assign; null gives an empty string.
     /// </summary>
-    public static unsafe void blg(DStringProperty* property, sbyte* value)
+    public static unsafe void SetStringPropertyText(DStringProperty* property, sbyte* value)
     {
-      csm((DString*)property, value);
+      DString_Assign((DString*)property, value);
     }
     /// <summary>
     /// Makes room for aSize bytes. A buffer whose capacity at 12 is already large enough is kept.
-    /// Otherwise a new block from ecc takes over the old contents, the old block at 8 is released
-    /// through ecb when the flag at 4 says it is owned, and the new block is owned. A failed
+    /// Otherwise a new block from malloc takes over the old contents, the old block at 8 is released
+    /// through free when the flag at 4 says it is owned, and the new block is owned. A failed
     /// allocation returns false and leaves the buffer as it was.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool cdn(CCharBufferBase* buffer, int aSize)
+    public static unsafe bool GrowCharBuffer(CCharBufferBase* buffer, int aSize)
     {
       var capacity = *(int*)((byte*)buffer + 12);
       if (aSize <= capacity)
         return true;
-      var data = ecc((uint)aSize);
+      var data = malloc((uint)aSize);
       if (data == null)
         return false;
       var oldData = (void*)*(int*)((byte*)buffer + 8);
@@ -1060,7 +1060,7 @@ unsafe partial class Module
       {
         memmove(data, oldData, (uint)capacity);
         if (*(int*)((byte*)buffer + 4) != 0)
-          ecb(oldData);
+          free(oldData);
       }
       *(int*)((byte*)buffer + 8) = (int)data;
       *(int*)((byte*)buffer + 12) = aSize;
@@ -1071,7 +1071,7 @@ unsafe partial class Module
     /// Returns the byte at the read position (offset 16) of the text at 8 and moves the position
     /// on. Once the position has reached the length at 20, 0 is returned and nothing moves.
     /// </summary>
-    public static unsafe sbyte cit(CReader* reader)
+    public static unsafe sbyte ReaderGetChar(CReader* reader)
     {
       var position = (uint)*(int*)((byte*)reader + 16);
       if (position >= (uint)*(int*)((byte*)reader + 20))
@@ -1083,9 +1083,9 @@ unsafe partial class Module
     /// Closes the file and puts it back in the unopened state: CloseAndCleanup closes the handle
     /// (and deletes a temp file of this module), then the delete byte at 13, the access, open and
     /// share values at 16 to 24, the flags at 28, the error at 32, the position at 40 and the size
-    /// at 80 are cleared, and the name at 88 is emptied. The handle at 8 is -1 after clr.
+    /// at 80 are cleared, and the name at 88 is emptied. The handle at 8 is -1 after CloseFileHandle.
     /// </summary>
-    public static unsafe void cko(DFile* file)
+    public static unsafe void CloseAndResetFile(DFile* file)
     {
       CloseAndCleanup(file);
       *((sbyte*)file + 13) = (sbyte)0;
@@ -1096,14 +1096,14 @@ unsafe partial class Module
       *(int*)((byte*)file + 32) = 0;
       *(long*)((byte*)file + 40) = 0L;
       *(long*)((byte*)file + 80) = 0L;
-      csx((DString*)((byte*)file + 88), 0);
+      DString_Truncate((DString*)((byte*)file + 88), 0);
     }
     /// <summary>
     /// Runs after a handle is opened or attached: the position at 40 starts at 0 and the size at
     /// 80 is the file's length. If the length cannot be read, the size is 0 and the Win32 error
     /// goes to offset 32.
     /// </summary>
-    public static unsafe void cli(DFile* file)
+    public static unsafe void InitFilePositionAndSize(DFile* file)
     {
       long size;
       if (GetFileSizeEx((void*)*(int*)((byte*)file + 8), &size) == 0)
@@ -1118,7 +1118,7 @@ unsafe partial class Module
     /// Writes len bytes from buf through the handle at 8 and returns the count written. A failed
     /// WriteFile returns -1 and records the Win32 error at offset 32.
     /// </summary>
-    public static unsafe long clk(DFile* file, void* buf, long len)
+    public static unsafe long WriteFileRaw(DFile* file, void* buf, long len)
     {
       uint written;
       if (WriteFile((void*)*(int*)((byte*)file + 8), buf, (uint)len, &written, null) == 0)
@@ -1130,25 +1130,25 @@ unsafe partial class Module
     }
     /// <summary>
     /// Closes the handle at 8 only when the byte at 12 says this object should close it, and counts
-    /// the close in abc. Either way the handle becomes -1 and the byte is cleared, so a handle the
+    /// the close in closedFileCount. Either way the handle becomes -1 and the byte is cleared, so a handle the
     /// caller attached without fShouldClose is only forgotten.
     /// </summary>
-    public static unsafe void clr(DFile* file)
+    public static unsafe void CloseFileHandle(DFile* file)
     {
       var handle = *(int*)((byte*)file + 8);
       if (handle != -1 && *((byte*)file + 12) != 0)
       {
         CloseHandle((void*)handle);
-        ++abc;
+        ++closedFileCount;
       }
       *(int*)((byte*)file + 8) = -1;
       *((sbyte*)file + 12) = (sbyte)0;
     }
     /// <summary>
-    /// The wrapper keeps no state: each of its calls (cme, cmg, cmk) converts the UTF-8 name and
+    /// The wrapper keeps no state: each of its calls (CreateFileUtf8, GetFileAttributesUtf8, DeleteFileUtf8) converts the UTF-8 name and
     /// goes straight to the UTF-16 Windows call, so construction only clears its one int.
     /// </summary>
-    public static unsafe void clw(CUnicodeWinApi* api)
+    public static unsafe void ResetUnicodeWinApi(CUnicodeWinApi* api)
     {
       *(int*)api = 0;
     }
@@ -1156,7 +1156,7 @@ unsafe partial class Module
     /// CreateFile for a UTF-8 name: the name is converted to UTF-16 for CreateFileW and the other
     /// arguments are passed on unchanged. A null name counts as empty. Returns -1 on failure.
     /// </summary>
-    public static unsafe void* cme(sbyte* name, uint access, uint share, void* security, uint disposition, uint flags, void* template)
+    public static unsafe void* CreateFileUtf8(sbyte* name, uint access, uint share, void* security, uint disposition, uint flags, void* template)
     {
       var length = name == null ? 0 : (int)strlen(name);
       ushort* wide = stackalloc ushort[length + 1];
@@ -1167,7 +1167,7 @@ unsafe partial class Module
     /// GetFileAttributes for a UTF-8 name: uint.MaxValue when the path cannot be read, otherwise the
     /// attribute bits, with 16 set for a directory.
     /// </summary>
-    public static unsafe uint cmg(sbyte* fn)
+    public static unsafe uint GetFileAttributesUtf8(sbyte* fn)
     {
       var length = fn == null ? 0 : (int)strlen(fn);
       ushort* wide = stackalloc ushort[length + 1];
@@ -1177,7 +1177,7 @@ unsafe partial class Module
     /// <summary>
     /// DeleteFile for a UTF-8 name. Returns 0, with the Win32 error set, when nothing was deleted.
     /// </summary>
-    public static unsafe int cmk(sbyte* fn)
+    public static unsafe int DeleteFileUtf8(sbyte* fn)
     {
       var length = fn == null ? 0 : (int)strlen(fn);
       ushort* wide = stackalloc ushort[length + 1];
@@ -1190,7 +1190,7 @@ unsafe partial class Module
     /// and 1840, the buffer at 1864, the position at 1876 and the length at 1880), so only the
     /// marker at 48 that AsInputStreamBase checks is written.
     /// </summary>
-    public static unsafe DMemoryInputStream* cns(DMemoryInputStream* stream)
+    public static unsafe DMemoryInputStream* MemoryInputStreamConstruct(DMemoryInputStream* stream)
     {
       *(int*)((byte*)stream + 48) = 2004313702;
       return stream;
@@ -1201,7 +1201,7 @@ unsafe partial class Module
     /// bytes as it holds are copied. The length at 1880 becomes the count copied and the read
     /// position at 1876 goes back to 0.
     /// </summary>
-    public static unsafe void cnw(DMemoryInputStream* stream, sbyte* data, int len)
+    public static unsafe void SetMemoryStreamData(DMemoryInputStream* stream, sbyte* data, int len)
     {
       if (*(int*)((byte*)stream + 1864) < len)
         AllocateMemoryStream(stream, len);
@@ -1214,14 +1214,14 @@ unsafe partial class Module
     }
     /// <summary>
     /// Opens a new file in the temp folder for reading and writing (access 39, create always). The
-    /// name at 88 is the temp folder, aay, the hex value of a tick count that no existing file
+    /// name at 88 is the temp folder, tempFileNamePrefix, the hex value of a tick count that no existing file
     /// uses yet, and nameSuffix. bDeleteOnClose goes to the byte at 13, which CloseAndCleanup reads
-    /// together with aay before it deletes the file. Returns 0, or -1 with the Win32 error at offset
+    /// together with tempFileNamePrefix before it deletes the file. Returns 0, or -1 with the Win32 error at offset
     /// 32 or when the temp folder's name is 1024 characters or more.
     /// </summary>
-    public static unsafe int ckt(DFile* file, sbyte* nameSuffix, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bDeleteOnClose)
+    public static unsafe int OpenTempFile(DFile* file, sbyte* nameSuffix, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bDeleteOnClose)
     {
-      cko(file);
+      CloseAndResetFile(file);
       var name = (DString*)((byte*)file + 88);
       ushort* folder = stackalloc ushort[1024];
       var length = (int)GetTempPathW(1024u, folder);
@@ -1231,13 +1231,13 @@ unsafe partial class Module
       var tick = GetTickCount();
       do
       {
-        csh(name, folder, length);
-        bmd(name, aay);
+        DString_SetUnicodeChars(name, folder, length);
+        DString_AppendText(name, tempFileNamePrefix);
         I64_to_A(tick++, number, 24, 16U);
-        bmd(name, number);
-        bmd(name, nameSuffix);
+        DString_AppendText(name, number);
+        DString_AppendText(name, nameSuffix);
       }
-      while (cmg((sbyte*)*(int*)((byte*)file + 100)) != uint.MaxValue);
+      while (GetFileAttributesUtf8((sbyte*)*(int*)((byte*)file + 100)) != uint.MaxValue);
       SetAccess(file, 39);
       *(bool*)((byte*)file + 13) = bDeleteOnClose;
       OpenFile(file);
@@ -1248,9 +1248,9 @@ unsafe partial class Module
     /// reads them (File_Open passes 1 read, 3 read and write, and 39 to create). Returns 0, or -1
     /// with the Win32 error at offset 32.
     /// </summary>
-    public static unsafe int ckv(DFile* file, ushort* filename, int mode)
+    public static unsafe int OpenFileByName(DFile* file, ushort* filename, int mode)
     {
-      cko(file);
+      CloseAndResetFile(file);
       AssignWide((DString*)((byte*)file + 88), filename);
       SetAccess(file, mode);
       OpenFile(file);
@@ -1261,7 +1261,7 @@ unsafe partial class Module
     /// closed later only when bShouldClose is set. The stream record at offset 4 then gets the
     /// file's size, and the read position at 146 goes back to 0.
     /// </summary>
-    public static unsafe void chw(CFileInputStream* stream, void* handle, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bShouldClose)
+    public static unsafe void FileInputStreamAttach(CFileInputStream* stream, void* handle, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bShouldClose)
     {
       var file = (DFile*)((byte*)stream + 160);
       AttachHandle(file, handle, 1, bShouldClose);
@@ -1269,12 +1269,12 @@ unsafe partial class Module
       *(long*)((byte*)stream + 146) = 0L;
     }
     /// <summary>
-    /// The exception object is a DString (bxp reserves it), so the Win32 error code is stored in
+    /// The exception object is a DString (FileException_Construct reserves it), so the Win32 error code is stored in
     /// it as decimal text.
     /// </summary>
-    public static unsafe void doa(CFileException* exception, int error)
+    public static unsafe void FileExceptionSetErrorNumber(CFileException* exception, int error)
     {
       sbyte* digits = stackalloc sbyte[34];
-      csm((DString*)exception, ltoa(error, digits, 10));
+      DString_Assign((DString*)exception, ltoa(error, digits, 10));
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Gates debug output on the shared logger Module.anh and forwards messages to it. It keeps
+ * Gates debug output on the shared logger Module.debugLogger and forwards messages to it. It keeps
  * interlocked counters per logger and per thread, and supplies C-style string routines over byte
  * and 16-bit character buffers. DString is read through raw offsets: length at 4, capacity at 8
  * and the text pointer at 12, with pointers held as 32-bit ints. DWString keeps its pointer at 0
@@ -12,210 +12,210 @@ using System.Runtime.InteropServices;
 internal partial class Module
 {
   /// <summary>
-  /// Runs in a fixed order. It does nothing when byte 580 is zero, always calls cqh next, and stops
+  /// Runs in a fixed order. It does nothing when byte 580 is zero, always calls DLogger_UpdateIsOn next, and stops
   /// if byte 578 is set afterwards. Only then does it read the pointer at offset 544 and pass it to
-  /// cqo with byte 577 as the flag, provided strIsBlank does not report it blank.
+  /// DLogger_OpenFile with byte 577 as the flag, provided strIsBlank does not report it blank.
   /// </summary>
-  public static unsafe void cql(DLogger* a)
+  public static unsafe void DLogger_OpenIfEnabled(DLogger* a)
   {
     if (*((byte*) a + 580) == 0)
       return;
-    Module.cqh(a);
+    Module.DLogger_UpdateIsOn(a);
     if (*((byte*) a + 578) != 0)
       return;
     int name = *(int*) ((byte*) a + 544);
     if (!Module.strIsBlank((sbyte*) name))
-      Module.cqo(a, (sbyte*) name, *((byte*) a + 577) != 0);
+      Module.DLogger_OpenFile(a, (sbyte*) name, *((byte*) a + 577) != 0);
   }
 
   /// <summary>
-  /// Clears byte 578, the same byte every crc wrapper tests before forwarding a message, so those
+  /// Clears byte 578, the same byte every DebugLog wrapper tests before forwarding a message, so those
   /// wrappers stay silent until it is set again.
   /// </summary>
-  public static unsafe void cqm(DLogger* a) => *((sbyte*) a + 578) = (sbyte) 0;
+  public static unsafe void DLogger_Suspend(DLogger* a) => *((sbyte*) a + 578) = (sbyte) 0;
 
-  public static unsafe void cqp(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 579) = v;
+  public static unsafe void DLogger_SetByteAt579(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 579) = v;
 
-  public static unsafe void cqq(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 576) = v;
+  public static unsafe void DLogger_SetByteAt576(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 576) = v;
 
   /// <summary>
   /// Returns 1 for every logger, whatever its state.
   /// </summary>
-  public static unsafe int cqt(DLogger* a) => 1;
+  public static unsafe int DLogger_IsReady(DLogger* a) => 1;
 
   /// <summary>
   /// Uses an interlocked increment on the int at offset 4 so concurrent threads never lose an
-  /// update; cqv is its matching decrement.
+  /// update; DLogger_DecrementIndent is its matching decrement.
   /// </summary>
-  public static unsafe void cqu(DLogger* a)
+  public static unsafe void DLogger_IncrementIndent(DLogger* a)
   {
     Module.InterlockedIncrement((int*) ((byte*) a + 4));
   }
 
-  public static unsafe void cqv(DLogger* a)
+  public static unsafe void DLogger_DecrementIndent(DLogger* a)
   {
     Module.InterlockedDecrement((int*) ((byte*) a + 4));
   }
 
-  public static unsafe void crb(DLogger* a, sbyte* folder, sbyte* filter)
+  public static unsafe void DLogger_LogFolder(DLogger* a, sbyte* folder, sbyte* filter)
   {
   }
 
   /// <summary>
-  /// Each crc overload forwards only when Module.anh is non-null and its byte 578 is nonzero, so
+  /// Each DebugLog overload forwards only when Module.debugLogger is non-null and its byte 578 is nonzero, so
   /// calls cost one check when logging is off.
   /// </summary>
-  public static unsafe void crc(sbyte* s, sbyte* a, sbyte* b)
+  public static unsafe void DebugLog(sbyte* s, sbyte* a, sbyte* b)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, a, b);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, a, b);
   }
 
-  public static unsafe void crc(sbyte* s, ushort* a, ushort* b)
+  public static unsafe void DebugLog(sbyte* s, ushort* a, ushort* b)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, a, b);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, a, b);
   }
 
-  public static unsafe void crc(sbyte* s, sbyte* t)
+  public static unsafe void DebugLog(sbyte* s, sbyte* t)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, t);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, t);
   }
 
-  public static unsafe void crc(sbyte* s, int v)
+  public static unsafe void DebugLog(sbyte* s, int v)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, v);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, v);
   }
 
-  public static unsafe void crc(sbyte* s, long v)
+  public static unsafe void DebugLog(sbyte* s, long v)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, v);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, v);
   }
 
   /// <summary>
   /// Widens to long before forwarding so the full unsigned range prints unchanged, e.g. 4000000000
   /// stays positive instead of wrapping negative as an int.
   /// </summary>
-  public static unsafe void crc(sbyte* s, uint v)
+  public static unsafe void DebugLog(sbyte* s, uint v)
   {
     long x = (long) v;
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, x);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, x);
   }
 
   /// <summary>
-  /// Behaves exactly like crc(sbyte*, uint).
+  /// Behaves exactly like DebugLog(sbyte*, uint).
   /// </summary>
-  public static unsafe void edh(sbyte* s, uint v)
+  public static unsafe void DebugLogUInt(sbyte* s, uint v)
   {
     long x = (long) v;
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, x);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, x);
   }
 
   /// <summary>
-  /// Behaves exactly like crc(sbyte*, int).
+  /// Behaves exactly like DebugLog(sbyte*, int).
   /// </summary>
-  public static unsafe void edg(sbyte* s, int v)
+  public static unsafe void DebugLogInt(sbyte* s, int v)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, v);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, v);
   }
 
-  public static unsafe void crc(sbyte* s, void* ptr)
+  public static unsafe void DebugLog(sbyte* s, void* ptr)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, ptr);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, ptr);
   }
 
-  public static unsafe void crc(sbyte* s)
+  public static unsafe void DebugLog(sbyte* s)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s);
   }
 
-  public static unsafe void crc(sbyte* s, int a, int b)
+  public static unsafe void DebugLog(sbyte* s, int a, int b)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, a, b);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, a, b);
   }
 
   /// <summary>
-  /// Forwards to cra rather than cqr, under the same null and byte 578 check.
+  /// Forwards to DLogger_LogFile rather than DLogger_Log, under the same null and byte 578 check.
   /// </summary>
-  public static unsafe void crd(sbyte* fn, sbyte* what)
+  public static unsafe void DebugLogFile(sbyte* fn, sbyte* what)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cra(Module.anh, fn, what);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_LogFile(Module.debugLogger, fn, what);
   }
 
-  public static unsafe void cre(sbyte* fn, sbyte* filter)
+  public static unsafe void DebugLogFolder(sbyte* fn, sbyte* filter)
   {
   }
 
   /// <summary>
-  /// Forwards to cqz under the same null and byte 578 check.
+  /// Forwards to DLogger_LogParts under the same null and byte 578 check.
   /// </summary>
-  public static unsafe void crf(sbyte* a, sbyte* b, sbyte* c)
+  public static unsafe void DebugLogParts(sbyte* a, sbyte* b, sbyte* c)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqz(Module.anh, a, b, c);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_LogParts(Module.debugLogger, a, b, c);
   }
 
   /// <summary>
   /// Wide-character overloads mirror the narrow ones above and use the same gate.
   /// </summary>
-  public static unsafe void crc(ushort* s, ushort* a, ushort* b)
+  public static unsafe void DebugLog(ushort* s, ushort* a, ushort* b)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, a, b);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, a, b);
   }
 
-  public static unsafe void crc(ushort* s, ushort* t)
+  public static unsafe void DebugLog(ushort* s, ushort* t)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, t);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, t);
   }
 
-  public static unsafe void crc(ushort* s, int v)
+  public static unsafe void DebugLog(ushort* s, int v)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, v);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, v);
   }
 
-  public static unsafe void crc(ushort* s, void* ptr)
+  public static unsafe void DebugLog(ushort* s, void* ptr)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, ptr);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, ptr);
   }
 
-  public static unsafe void crc(ushort* s)
+  public static unsafe void DebugLog(ushort* s)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s);
   }
 
-  public static unsafe void crc(ushort* s, int a, int b)
+  public static unsafe void DebugLog(ushort* s, int a, int b)
   {
-    if (Module.anh != null && *((byte*) Module.anh + 578) != 0)
-      Module.cqr(Module.anh, s, a, b);
+    if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
+      Module.DLogger_Log(Module.debugLogger, s, a, b);
   }
 
   /// <summary>
   /// Treats the table as 100 int counters indexed by thread. An index outside 0..99 is silently
   /// ignored; for example, thread 3 touches the int at byte offset 12.
   /// </summary>
-  public static unsafe void crp(CIndentTable* a, int iThread)
+  public static unsafe void IndentTable_DecrementIndent(CIndentTable* a, int iThread)
   {
     if (iThread < 0 || iThread >= 100)
       return;
     Module.InterlockedDecrement((int*) (iThread * 4 + (IntPtr) a));
   }
 
-  public static unsafe void crq(CIndentTable* a, int iThread)
+  public static unsafe void IndentTable_IncrementIndent(CIndentTable* a, int iThread)
   {
     if (iThread < 0 || iThread >= 100)
       return;
@@ -223,28 +223,28 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Passes c to byb and returns the same DString so calls can be chained.
+  /// Passes c to DString_AppendChar and returns the same DString so calls can be chained.
   /// </summary>
-  public static unsafe DString* bmb(DString* a, byte c)
+  public static unsafe DString* DString_Append(DString* a, byte c)
   {
-    Module.byb(a, (sbyte) c);
+    Module.DString_AppendChar(a, (sbyte) c);
     return a;
   }
 
   /// <summary>
   /// The PadHexNum storage itself is the text, so its address is returned as the string.
   /// </summary>
-  public static unsafe sbyte* crs(PadHexNum* a) => (sbyte*) a;
+  public static unsafe sbyte* PadHexNum_GetText(PadHexNum* a) => (sbyte*) a;
 
   /// <summary>
-  /// Clamps the width to 63 digits, so a request for 100 becomes 63. It then has edi write v in
+  /// Clamps the width to 63 digits, so a request for 100 becomes 63. It then has FormatNumberPadded write v in
   /// base 16 into the object's own storage, padded with '0' (character 48).
   /// </summary>
-  public static unsafe PadHexNum* crt(PadHexNum* a, int v, uint nChars)
+  public static unsafe PadHexNum* PadHexNum_Construct(PadHexNum* a, int v, uint nChars)
   {
     if (nChars > 63U)
       nChars = 63U;
-    Module.edi(v, (sbyte*) a, nChars, (sbyte) 48, 16);
+    Module.FormatNumberPadded(v, (sbyte*) a, nChars, (sbyte) 48, 16);
     return a;
   }
 
@@ -253,17 +253,17 @@ internal partial class Module
   [return: MarshalAs(UnmanagedType.U1)]
   public static unsafe bool strFormatNum(int v, sbyte* dest, uint maxDigits, sbyte padChar, int radix)
   {
-    return Module.edi(v, dest, maxDigits, padChar, radix);
+    return Module.FormatNumberPadded(v, dest, maxDigits, padChar, radix);
   }
 
   /// <summary>
   /// Widens v to long and reuses the long overload, so both share one formatting path.
   /// </summary>
-  public static unsafe void crw(DString* a, int v, sbyte* comma) => Module.crw(a, (long) v, comma);
+  public static unsafe void DString_SetNumberWithCommas(DString* a, int v, sbyte* comma) => Module.DString_SetNumberWithCommas(a, (long) v, comma);
 
   /// <summary>
   /// Widens each byte into a 16-bit character and copies at most buffSize-1 of them. It writes a
-  /// terminator whenever buffSize is above zero. For example, "abc" with buffSize 3 copies "ab",
+  /// terminator whenever buffSize is above zero. For example, "closedFileCount" with buffSize 3 copies "ab",
   /// terminates at index 2 and returns 2. The count excludes the terminator.
   /// </summary>
   public static unsafe int AnsiToUnicode(ushort* dest, sbyte* aSource, int buffSize)
@@ -319,9 +319,9 @@ internal partial class Module
   /// Folds only the ASCII letters 'A' to 'Z' (65 to 90). Every other byte, including values at or
   /// above 128, comes back unchanged.
   /// </summary>
-  public static int crx(sbyte c) => (int) c >= 65 && (int) c <= 90 ? (int) c + 32 : (int) c;
+  public static int AsciiCharToLower(sbyte c) => (int) c >= 65 && (int) c <= 90 ? (int) c + 32 : (int) c;
 
-  public static int cry(sbyte c) => (int) c >= 97 && (int) c <= 122 ? (int) c - 32 : (int) c;
+  public static int AsciiCharToUpper(sbyte c) => (int) c >= 97 && (int) c <= 122 ? (int) c - 32 : (int) c;
 
   /// <summary>
   /// Lowercases in place and returns the same pointer. A null pointer is returned untouched.
@@ -331,7 +331,7 @@ internal partial class Module
     if (s != null)
     {
       for (sbyte* p = s; *p != 0; p++)
-        *p = (sbyte) Module.crx(*p);
+        *p = (sbyte) Module.AsciiCharToLower(*p);
     }
     return s;
   }
@@ -341,7 +341,7 @@ internal partial class Module
     if (s != null)
     {
       for (sbyte* p = s; *p != 0; p++)
-        *p = (sbyte) Module.cry(*p);
+        *p = (sbyte) Module.AsciiCharToUpper(*p);
     }
     return s;
   }
@@ -365,7 +365,7 @@ internal partial class Module
     {
       while (b != null && *a != 0 && *b != 0)
       {
-        int diff = Module.cry(*a) - Module.cry(*b);
+        int diff = Module.AsciiCharToUpper(*a) - Module.AsciiCharToUpper(*b);
         if (diff != 0)
           return diff;
         a++;
@@ -397,7 +397,7 @@ internal partial class Module
           return 1;
         return *b == 0 ? 0 : -1;
       }
-      int diff = Module.cry(*a) - Module.cry(*b);
+      int diff = Module.AsciiCharToUpper(*a) - Module.AsciiCharToUpper(*b);
       if (diff != 0)
         return diff;
       a++;
@@ -459,7 +459,7 @@ internal partial class Module
 
   /// <summary>
   /// Uses memchr to find the terminator within maxlen bytes and returns maxlen when none is found.
-  /// For example, "abc" gives 3 with maxlen 10 and 2 with maxlen 2.
+  /// For example, "closedFileCount" gives 3 with maxlen 10 and 2 with maxlen 2.
   /// </summary>
   public static unsafe uint strnlen(sbyte* s, uint maxlen)
   {
@@ -545,30 +545,30 @@ internal partial class Module
   /// Writes strlen bytes of the text and no terminator; a null text pointer writes zero bytes.
   /// Returns the writer for chaining.
   /// </summary>
-  public static unsafe CWriter* csa(CWriter* @out, DString* s)
+  public static unsafe CWriter* Writer_InsertString(CWriter* @out, DString* s)
   {
     int x = *(int*) ((byte*) s + 12);
     int cch = x != 0 ? (int) Module.strlen((sbyte*) x) : 0;
-    Module.bxj(@out, (void*) x, cch);
+    Module.Writer_Write(@out, (void*) x, cch);
     return @out;
   }
 
-  public static unsafe CWriter* csa(CWriter* @out, DWString* ws)
+  public static unsafe CWriter* Writer_InsertString(CWriter* @out, DWString* ws)
   {
     // Writes the length in characters times two, so the raw 16-bit units go out without any
     // conversion.
-    Module.bxj(@out, (void*) *(int*) ws, *(int*) ((byte*) ws + 4) << 1);
+    Module.Writer_Write(@out, (void*) *(int*) ws, *(int*) ((byte*) ws + 4) << 1);
     return @out;
   }
 
   /// <summary>
-  /// Gives the byte budget that csh and csi reserve before encoding; for example, 10 wide
+  /// Gives the byte budget that DString_SetUnicodeChars and DString_AppendUnicodeChars reserve before encoding; for example, 10 wide
   /// characters reserve 62 bytes.
   /// </summary>
-  public static int csd(int wchars) => wchars * 5 + 12;
+  public static int Utf8ReserveSizeForWideChars(int wchars) => wchars * 5 + 12;
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool cse(sbyte* s, int len)
+  public static unsafe bool IsPlainAsciiText(sbyte* s, int len)
   {
     if (len < 0)
       len = (int) Module.strlen(s);
@@ -584,7 +584,7 @@ internal partial class Module
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool csf(DString* a, sbyte* s, [MarshalAs(UnmanagedType.U1)] bool bSkipSpaces)
+  public static unsafe bool DString_StartsWithNoCase(DString* a, sbyte* s, [MarshalAs(UnmanagedType.U1)] bool bSkipSpaces)
   {
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     if (bSkipSpaces)
@@ -601,7 +601,7 @@ internal partial class Module
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool csg(DString* a, sbyte* s)
+  public static unsafe bool DString_EndsWith(DString* a, sbyte* s)
   {
     int length = (int) Module.strlen(s);
     int size = *(int*) ((byte*) a + 4);
@@ -611,11 +611,11 @@ internal partial class Module
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool csh(DString* a, ushort* s, int nChars)
+  public static unsafe bool DString_SetUnicodeChars(DString* a, ushort* s, int nChars)
   {
     // Replaces the contents. It reserves the worst-case size first, encodes into capacity+1 bytes,
     // and then measures the result with strlen.
-    if (!Module.ctl(a, nChars * 5 + 12))
+    if (!Module.DString_Reserve(a, nChars * 5 + 12))
       return false;
     Module.dtssUtf8Encode((sbyte*) *(int*) ((byte*) a + 12), *(int*) ((byte*) a + 8) + 1, s, nChars, 0);
     uint cch = Module.strlen((sbyte*) *(int*) ((byte*) a + 12));
@@ -624,11 +624,11 @@ internal partial class Module
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool csi(DString* a, ushort* s, int nChars)
+  public static unsafe bool DString_AppendUnicodeChars(DString* a, ushort* s, int nChars)
   {
     // Appends after the current length. Room is the existing length plus the worst case, and the
     // length grows by the count returned from dtssUtf8Encode rather than by a rescan.
-    if (!Module.ctl(a, *(int*) ((byte*) a + 4) + nChars * 5 + 12))
+    if (!Module.DString_Reserve(a, *(int*) ((byte*) a + 4) + nChars * 5 + 12))
       return false;
     int used = *(int*) ((byte*) a + 4);
     int cch = (int) Module.dtssUtf8Encode((sbyte*) *(int*) ((byte*) a + 12) + used, *(int*) ((byte*) a + 8) - used + 1, s, nChars, 0);
@@ -637,37 +637,37 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Allocates length+1 16-bit characters through ecc so the terminator fits, and returns that
-  /// buffer after the csk overload fills it.
+  /// Allocates length+1 16-bit characters through malloc so the terminator fits, and returns that
+  /// buffer after the DString_ToUnicode overload fills it.
   /// </summary>
-  public static unsafe ushort* csk(DString* a)
+  public static unsafe ushort* DString_ToUnicode(DString* a)
   {
-    ushort* buffer = (ushort*) Module.ecc((uint) (*(int*) ((byte*) a + 4) * 2 + 2));
-    Module.csk(a, buffer, *(int*) ((byte*) a + 4) + 1);
+    ushort* buffer = (ushort*) Module.malloc((uint) (*(int*) ((byte*) a + 4) * 2 + 2));
+    Module.DString_ToUnicode(a, buffer, *(int*) ((byte*) a + 4) + 1);
     return buffer;
   }
 
-  public static unsafe DString* csm(DString* a, DString* other)
+  public static unsafe DString* DString_Assign(DString* a, DString* other)
   {
-    // Skips csn when both strings share one text pointer, as in self-assignment.
+    // Skips DString_CopyFrom when both strings share one text pointer, as in self-assignment.
     if (*(int*) ((byte*) a + 12) != *(int*) ((byte*) other + 12))
-      Module.csn(a, other);
+      Module.DString_CopyFrom(a, other);
     return a;
   }
 
   /// <summary>
   /// Converts in place; each byte maps to one byte, so the length field stays valid.
   /// </summary>
-  public static unsafe void cso(DString* a) => Module.strupr((sbyte*) *(int*) ((byte*) a + 12));
+  public static unsafe void DString_MakeUpper(DString* a) => Module.strupr((sbyte*) *(int*) ((byte*) a + 12));
 
-  public static unsafe void csp(DString* a) => Module.strlwr((sbyte*) *(int*) ((byte*) a + 12));
+  public static unsafe void DString_MakeLower(DString* a) => Module.strlwr((sbyte*) *(int*) ((byte*) a + 12));
 
   /// <summary>
   /// Checks start offsets from offset up to length minus pattern length, case-insensitively. For
   /// example, length 10 and pattern length 3 check up to offset 7. A null or empty pattern returns
   /// -1.
   /// </summary>
-  public static unsafe int csr(DString* a, sbyte* s, int offset)
+  public static unsafe int DString_FindNoCase(DString* a, sbyte* s, int offset)
   {
     if (s == null)
       return -1;
@@ -682,7 +682,7 @@ internal partial class Module
     return -1;
   }
 
-  public static unsafe int css(DString* a, sbyte c)
+  public static unsafe int DString_Find(DString* a, sbyte c)
   {
     // strchr would find the terminator when searching for 0, so that case is reported as not
     // found.
@@ -694,9 +694,9 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Case-sensitive counterpart of csr, with the same offset range and -1 rules.
+  /// Case-sensitive counterpart of DString_FindNoCase, with the same offset range and -1 rules.
   /// </summary>
-  public static unsafe int css(DString* a, sbyte* s, int offset)
+  public static unsafe int DString_Find(DString* a, sbyte* s, int offset)
   {
     if (s == null)
       return -1;
@@ -714,7 +714,7 @@ internal partial class Module
   /// <summary>
   /// Returns the index of the last case-sensitive match, or -1.
   /// </summary>
-  public static unsafe int cst(DString* a, sbyte* s)
+  public static unsafe int DString_FindLast(DString* a, sbyte* s)
   {
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     sbyte* x = Module.strrstr(text, s);
@@ -722,17 +722,17 @@ internal partial class Module
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool ctq(sbyte* s)
+  public static unsafe bool IsUtf8NoBreakSpace(sbyte* s)
   {
     // s[1] is read only when s[0] is 194, which is nonzero, so the terminator is never passed.
     return (byte) *s == 194 && (byte) s[1] == 160;
   }
 
   /// <summary>
-  /// Counts leading space and characters 9 to 13 and passes that count to cto at position 0. The
+  /// Counts leading space and characters 9 to 13 and passes that count to DString_Delete at position 0. The
   /// terminator ends the loop because 0 is not in that set.
   /// </summary>
-  public static unsafe void cts(DString* a)
+  public static unsafe void DString_TrimLeft(DString* a)
   {
     int count = 0;
     sbyte* p = (sbyte*) *(int*) ((byte*) a + 12);
@@ -745,14 +745,14 @@ internal partial class Module
     }
     if (count <= 0)
       return;
-    Module.cto(a, 0, count);
+    Module.DString_Delete(a, 0, count);
   }
 
   /// <summary>
-  /// Works like cts but also counts each byte pair 194,160 as two leading bytes. For example, 194,
+  /// Works like DString_TrimLeft but also counts each byte pair 194,160 as two leading bytes. For example, 194,
   /// 160, ' ', 'x' gives a count of 3.
   /// </summary>
-  public static unsafe void ctt(DString* a)
+  public static unsafe void DString_TrimLeftIncludingNbsp(DString* a)
   {
     int count = 0;
     sbyte* p = (sbyte*) *(int*) ((byte*) a + 12);
@@ -775,21 +775,21 @@ internal partial class Module
     }
     if (count <= 0)
       return;
-    Module.cto(a, 0, count);
+    Module.DString_Delete(a, 0, count);
   }
 
-  public static unsafe void ctu(DString* a)
+  public static unsafe void DString_Trim(DString* a)
   {
-    // Runs ctp before cts on the same string.
-    Module.ctp(a);
-    Module.cts(a);
+    // Runs DString_TrimRight before DString_TrimLeft on the same string.
+    Module.DString_TrimRight(a);
+    Module.DString_TrimLeft(a);
   }
 
   /// <summary>
   /// Resyncs the length field after the buffer was written directly. It scans only up to the
   /// capacity, and the length becomes the capacity if no terminator is found.
   /// </summary>
-  public static unsafe void ctw(DString* a)
+  public static unsafe void DString_UpdateLength(DString* a)
   {
     uint maxlen = (uint) *(int*) ((byte*) a + 8);
     int text = *(int*) ((byte*) a + 12);
@@ -802,7 +802,7 @@ internal partial class Module
   /// never passes the read pointer. Starting lastWasSpace from bRemoveLeading drops leading runs,
   /// but a trailing run still leaves one space, so "  a \t b  " becomes "a b ".
   /// </summary>
-  public static unsafe void ctx(DString* a, [MarshalAs(UnmanagedType.U1)] bool bRemoveLeading)
+  public static unsafe void DString_CollapseWhitespace(DString* a, [MarshalAs(UnmanagedType.U1)] bool bRemoveLeading)
   {
     bool lastWasSpace = bRemoveLeading;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
@@ -835,10 +835,10 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Wide form of ctx that always drops leading whitespace. It takes the new length in characters
+  /// Wide form of DString_CollapseWhitespace that always drops leading whitespace. It takes the new length in characters
   /// from how far the write pointer moved.
   /// </summary>
-  public static unsafe void cty(DWString* a)
+  public static unsafe void DWString_CollapseWhitespace(DWString* a)
   {
     ushort* start = (ushort*) *(int*) a;
     ushort* read = start;
@@ -873,7 +873,7 @@ internal partial class Module
   /// Replaces every case-sensitive occurrence of from with to. If to contains from, nothing is
   /// done, because a rescan from a replaced match could find the replacement again and never end.
   /// </summary>
-  public static unsafe void bvn(DString* a, sbyte* from, sbyte* to)
+  public static unsafe void DString_Replace(DString* a, sbyte* from, sbyte* to)
   {
     if (Module.strstr(to, from) != null)
       return;
@@ -892,12 +892,12 @@ internal partial class Module
       }
       else
       {
-        // With unequal lengths it calls cto at the match position with the match length, then ctn
+        // With unequal lengths it calls DString_Delete at the match position with the match length, then DString_Insert
         // with to at that position. The search resumes one byte past the position, re-reading the
         // text pointer in case it moved.
         int position = (int) (numPtr - (sbyte*) *(int*) ((byte*) a + 12));
-        Module.cto(a, position, cch);
-        Module.ctn(a, to, position);
+        Module.DString_Delete(a, position, cch);
+        Module.DString_Insert(a, to, position);
         numPtr = (sbyte*) (position + *(int*) ((byte*) a + 12) + 1);
       }
     }
@@ -907,7 +907,7 @@ internal partial class Module
   /// An empty from does nothing. With no to, every byte that appears anywhere in from is deleted.
   /// Otherwise from and to are paired character by character, stopping at the shorter one.
   /// </summary>
-  public static unsafe void cue(DString* a, sbyte* from, sbyte* to)
+  public static unsafe void DString_ReplaceChars(DString* a, sbyte* from, sbyte* to)
   {
     if ((int) *from == 0)
       return;
@@ -949,18 +949,18 @@ internal partial class Module
     }
   }
 
-  public static unsafe int cuf(DString* a) => Module.atol((sbyte*) *(int*) ((byte*) a + 12));
+  public static unsafe int DString_ToLong(DString* a) => Module.atol((sbyte*) *(int*) ((byte*) a + 12));
 
   /// <summary>
-  /// Treats the block at offset 12 as the string to reset. It calls ecb only when the field at 4 is
+  /// Treats the block at offset 12 as the string to reset. It calls free only when the field at 4 is
   /// nonzero and byte 8 is set, then zeroes the pointer, the field at 4 and byte 8.
   /// </summary>
-  public static unsafe void cut(DWString* a)
+  public static unsafe void DWString_Destroy(DWString* a)
   {
     DWString* pvString = (DWString*) ((byte*) a + 12);
     uint uiBytes = (uint) *(int*) ((byte*) pvString + 4);
     if (uiBytes != 0U && *((byte*) pvString + 8) != 0)
-      Module.ecb(uiBytes);
+      Module.free((void*)uiBytes);
     *(int*) ((byte*) pvString + 4) = 0;
     *((sbyte*) pvString + 8) = (sbyte) 0;
     *(int*) pvString = 0;
@@ -970,12 +970,12 @@ internal partial class Module
   /// SysAllocStringLen copies exactly length characters, so the result does not depend on a
   /// terminator.
   /// </summary>
-  public static unsafe ushort* cuu(DWString* a) => Module.SysAllocStringLen((ushort*) *(int*) a, (uint) *(int*) ((byte*) a + 4));
+  public static unsafe ushort* DWString_AllocSysString(DWString* a) => Module.SysAllocStringLen((ushort*) *(int*) a, (uint) *(int*) ((byte*) a + 4));
 
   /// <summary>
-  /// Wide case-insensitive counterpart of csr; offsets and lengths count 16-bit characters.
+  /// Wide case-insensitive counterpart of DString_FindNoCase; offsets and lengths count 16-bit characters.
   /// </summary>
-  public static unsafe int cux(DWString* a, ushort* s, int offset)
+  public static unsafe int DWString_FindNoCase(DWString* a, ushort* s, int offset)
   {
     if (s == null)
       return -1;
@@ -991,18 +991,9 @@ internal partial class Module
   }
 
   /// <summary>
-  /// The shared logger that the crc wrappers forward to; nothing is logged while it is null.
+  /// The shared logger that the DebugLog wrappers forward to; nothing is logged while it is null.
   /// </summary>
-  public static unsafe DLogger* anh;
-
-  /// <summary>
-  /// The module's heap entry points: every native buffer is taken with ecc and given back with ecb.
-  /// </summary>
-  public static unsafe void* ecc(uint size) => Module.malloc(size);
-
-  public static unsafe void ecb(uint p) => Module.free((void*) p);
-
-  public static unsafe void ecb(void* p) => Module.free(p);
+  public static unsafe DLogger* debugLogger;
 
   /// <summary>
   /// Makes room for size bytes plus the terminator and keeps the text. A new buffer is at least
@@ -1010,7 +1001,7 @@ internal partial class Module
   /// when no memory is left, with the string unchanged.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool ctl(DString* a, int size)
+  public static unsafe bool DString_Reserve(DString* a, int size)
   {
     int old = *(int*) ((byte*) a + 12);
     int capacity = *(int*) ((byte*) a + 8);
@@ -1018,7 +1009,7 @@ internal partial class Module
       return true;
     if (size < capacity * 2)
       size = capacity * 2;
-    sbyte* text = (sbyte*) Module.ecc((uint) (size + 1));
+    sbyte* text = (sbyte*) Module.malloc((uint) (size + 1));
     if (text == null)
       return false;
     int length = old != 0 ? *(int*) ((byte*) a + 4) : 0;
@@ -1026,7 +1017,7 @@ internal partial class Module
     {
       Module.memmove((void*) text, (void*) old, (uint) length);
       if (*((byte*) a + 16) != 0)
-        Module.ecb((uint) old);
+        Module.free((void*)old);
     }
     text[length] = (sbyte) 0;
     *(int*) ((byte*) a + 4) = length;
@@ -1039,10 +1030,10 @@ internal partial class Module
   /// <summary>
   /// Copies the other string's length in bytes, embedded zeros included.
   /// </summary>
-  public static unsafe void csn(DString* a, DString* other)
+  public static unsafe void DString_CopyFrom(DString* a, DString* other)
   {
     int length = *(int*) ((byte*) other + 4);
-    if (!Module.ctl(a, length))
+    if (!Module.DString_Reserve(a, length))
       return;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     if (length > 0)
@@ -1054,10 +1045,10 @@ internal partial class Module
   /// <summary>
   /// Sets the text from a C string; a null s leaves an empty string.
   /// </summary>
-  public static unsafe DString* csm(DString* a, sbyte* s)
+  public static unsafe DString* DString_Assign(DString* a, sbyte* s)
   {
     int length = s != null ? (int) Module.strlen(s) : 0;
-    if (!Module.ctl(a, length))
+    if (!Module.DString_Reserve(a, length))
       return a;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     if (length > 0 && text != s)
@@ -1070,10 +1061,10 @@ internal partial class Module
   /// <summary>
   /// Appends bytes from source, which may hold zeros; bytes of 0 or less append nothing.
   /// </summary>
-  public static unsafe void bmc(DString* a, sbyte* source, int bytes)
+  public static unsafe void DString_AppendBytes(DString* a, sbyte* source, int bytes)
   {
     int length = *(int*) ((byte*) a + 12) != 0 ? *(int*) ((byte*) a + 4) : 0;
-    if (bytes <= 0 || !Module.ctl(a, length + bytes))
+    if (bytes <= 0 || !Module.DString_Reserve(a, length + bytes))
       return;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     Module.memmove((void*) (text + length), (void*) source, (uint) bytes);
@@ -1081,12 +1072,12 @@ internal partial class Module
     *(int*) ((byte*) a + 4) = length + bytes;
   }
 
-  public static unsafe void byb(DString* a, sbyte c) => Module.bmc(a, &c, 1);
+  public static unsafe void DString_AppendChar(DString* a, sbyte c) => Module.DString_AppendBytes(a, &c, 1);
 
   /// <summary>
   /// Removes count bytes at pos; a range that runs past the end is cut at the end.
   /// </summary>
-  public static unsafe void cto(DString* a, int pos, int count)
+  public static unsafe void DString_Delete(DString* a, int pos, int count)
   {
     int length = *(int*) ((byte*) a + 4);
     if (pos < 0 || pos >= length || count <= 0)
@@ -1101,11 +1092,11 @@ internal partial class Module
   /// <summary>
   /// Inserts s before the byte at pos; a pos past the end appends.
   /// </summary>
-  public static unsafe void ctn(DString* a, sbyte* s, int pos)
+  public static unsafe void DString_Insert(DString* a, sbyte* s, int pos)
   {
     int length = *(int*) ((byte*) a + 12) != 0 ? *(int*) ((byte*) a + 4) : 0;
     int cch = s != null ? (int) Module.strlen(s) : 0;
-    if (cch == 0 || !Module.ctl(a, length + cch))
+    if (cch == 0 || !Module.DString_Reserve(a, length + cch))
       return;
     if (pos < 0 || pos > length)
       pos = length;
@@ -1116,21 +1107,21 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Drops trailing space and characters 9 to 13; cts is the leading counterpart.
+  /// Drops trailing space and characters 9 to 13; DString_TrimLeft is the leading counterpart.
   /// </summary>
-  public static unsafe void ctp(DString* a)
+  public static unsafe void DString_TrimRight(DString* a)
   {
     int length = *(int*) ((byte*) a + 4);
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     while (length > 0 && text[length - 1] <= 32 && (text[length - 1] == 32 || (text[length - 1] >= 9 && text[length - 1] <= 13)))
       length--;
-    Module.csx(a, length);
+    Module.DString_Truncate(a, length);
   }
 
   /// <summary>
   /// Cuts the text at pos; a pos outside the text leaves it as it is.
   /// </summary>
-  public static unsafe void csx(DString* a, int pos)
+  public static unsafe void DString_Truncate(DString* a, int pos)
   {
     if (pos < 0 || pos >= *(int*) ((byte*) a + 4))
       return;
@@ -1173,7 +1164,7 @@ internal partial class Module
   /// Decodes the UTF-8 text into buffer, at most buffChars units with the terminator, and returns
   /// the units written without it.
   /// </summary>
-  public static unsafe int csk(DString* a, ushort* buffer, int buffChars)
+  public static unsafe int DString_ToUnicode(DString* a, ushort* buffer, int buffChars)
   {
     int length = *(int*) ((byte*) a + 4);
     int n = *(int*) ((byte*) a + 12) == 0 || length == 0 ? 0 : System.Text.Encoding.UTF8.GetChars((byte*) *(int*) ((byte*) a + 12), length, (char*) buffer, buffChars - 1);
@@ -1186,7 +1177,7 @@ internal partial class Module
   /// padded on the left to maxDigits. Returns false, with dest empty, when the digits do not fit.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  public static unsafe bool edi(int v, sbyte* dest, uint maxDigits, sbyte padChar, int radix)
+  public static unsafe bool FormatNumberPadded(int v, sbyte* dest, uint maxDigits, sbyte padChar, int radix)
   {
     sbyte* digits = stackalloc sbyte[36];
     Module.I64_to_A(radix == 10 ? (long) v : (long) (uint) v, digits, 36, (uint) radix);
@@ -1204,30 +1195,30 @@ internal partial class Module
   /// <summary>
   /// Sets a to v in decimal with comma between each group of three digits, as in 1,234,567.
   /// </summary>
-  public static unsafe void crw(DString* a, long v, sbyte* comma)
+  public static unsafe void DString_SetNumberWithCommas(DString* a, long v, sbyte* comma)
   {
     sbyte* digits = stackalloc sbyte[24];
     Module.I64_to_A(v, digits, 24, 10U);
     int first = *digits == 45 ? 1 : 0;
     int length = (int) Module.strlen(digits);
-    Module.csm(a, (sbyte*) null);
+    Module.DString_Assign(a, (sbyte*) null);
     for (int i = 0; i < length; i++)
     {
       if (i > first && (length - i) % 3 == 0)
-        Module.bmd(a, comma);
-      Module.byb(a, digits[i]);
+        Module.DString_AppendText(a, comma);
+      Module.DString_AppendChar(a, digits[i]);
     }
   }
 
   /// <summary>
   /// Refreshes byte 578, the logger's "on" flag, from whether its log file (handle at 548) is open.
   /// </summary>
-  public static unsafe void cqh(DLogger* a) => *((byte*) a + 578) = *(int*) ((byte*) a + 548) != 0 ? (byte) 1 : (byte) 0;
+  public static unsafe void DLogger_UpdateIsOn(DLogger* a) => *((byte*) a + 578) = *(int*) ((byte*) a + 548) != 0 ? (byte) 1 : (byte) 0;
 
   /// <summary>
   /// Opens the log file named fn, appending when bAppend is set, and turns the logger on.
   /// </summary>
-  public static unsafe void cqo(DLogger* a, sbyte* fn, [MarshalAs(UnmanagedType.U1)] bool bAppend)
+  public static unsafe void DLogger_OpenFile(DLogger* a, sbyte* fn, [MarshalAs(UnmanagedType.U1)] bool bAppend)
   {
     ushort* wide = stackalloc ushort[(int) Module.strlen(fn) + 1];
     Module.AnsiToUnicode(wide, fn, (int) Module.strlen(fn) + 1);
@@ -1237,13 +1228,13 @@ internal partial class Module
     if (bAppend && Module.GetHandleObject((int) handle) is System.IO.Stream stream)
       stream.Seek(0L, System.IO.SeekOrigin.End);
     *(int*) ((byte*) a + 548) = (int) handle;
-    Module.cqh(a);
+    Module.DLogger_UpdateIsOn(a);
   }
 
   /// <summary>
   /// Writes s and a line end to the log file.
   /// </summary>
-  public static unsafe void cqr(DLogger* a, sbyte* s)
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s)
   {
     uint written;
     void* handle = (void*) *(int*) ((byte*) a + 548);
@@ -1252,106 +1243,106 @@ internal partial class Module
     Module.WriteFile(handle, (void*) eol, 2U, &written, null);
   }
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, sbyte* t) => Module.cqz(a, s, t, (sbyte*) null);
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, sbyte* t) => Module.DLogger_LogParts(a, s, t, (sbyte*) null);
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, sbyte* t, sbyte* u) => Module.cqz(a, s, t, u);
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, sbyte* t, sbyte* u) => Module.DLogger_LogParts(a, s, t, u);
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, int v) => Module.cqr(a, s, (long) v);
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, int v) => Module.DLogger_Log(a, s, (long) v);
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, long v)
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, long v)
   {
     sbyte* text = stackalloc sbyte[24];
     Module.I64_to_A(v, text, 24, 10U);
-    Module.cqz(a, s, text, (sbyte*) null);
+    Module.DLogger_LogParts(a, s, text, (sbyte*) null);
   }
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, void* ptr)
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, void* ptr)
   {
     sbyte* text = stackalloc sbyte[12];
-    Module.edi((int) ptr, text, 8U, (sbyte) 48, 16);
-    Module.cqz(a, s, text, (sbyte*) null);
+    Module.FormatNumberPadded((int) ptr, text, 8U, (sbyte) 48, 16);
+    Module.DLogger_LogParts(a, s, text, (sbyte*) null);
   }
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, int v1, int v2)
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, int v1, int v2)
   {
     sbyte* text = stackalloc sbyte[24];
     sbyte* text2 = stackalloc sbyte[24];
     Module.I64_to_A((long) v1, text, 24, 10U);
     Module.I64_to_A((long) v2, text2, 24, 10U);
-    Module.cqz(a, s, text, text2);
+    Module.DLogger_LogParts(a, s, text, text2);
   }
 
   /// <summary>
   /// The wide forms encode each part as UTF-8 and write it through the narrow ones.
   /// </summary>
-  public static unsafe void cqr(DLogger* a, ushort* s) => Module.cqr(a, s, (ushort*) null, (ushort*) null);
+  public static unsafe void DLogger_Log(DLogger* a, ushort* s) => Module.DLogger_Log(a, s, (ushort*) null, (ushort*) null);
 
-  public static unsafe void cqr(DLogger* a, ushort* s, ushort* t, ushort* u)
+  public static unsafe void DLogger_Log(DLogger* a, ushort* s, ushort* t, ushort* u)
   {
-    DString* text = (DString*) Module.ecc(20U);
-    Module.csh(text, s, (int) Module.wcslen(s));
-    Module.cqr(a, Module.blf(text), t, u);
-    Module.bii(text);
-    Module.ecb((void*) text);
+    DString* text = (DString*) Module.malloc(20U);
+    Module.DString_SetUnicodeChars(text, s, (int) Module.wcslen(s));
+    Module.DLogger_Log(a, Module.DString_GetText(text), t, u);
+    Module.DString_Destroy(text);
+    Module.free((void*) text);
   }
 
-  public static unsafe void cqr(DLogger* a, ushort* s, ushort* t) => Module.cqr(a, s, t, (ushort*) null);
+  public static unsafe void DLogger_Log(DLogger* a, ushort* s, ushort* t) => Module.DLogger_Log(a, s, t, (ushort*) null);
 
-  public static unsafe void cqr(DLogger* a, sbyte* s, ushort* t, ushort* u)
+  public static unsafe void DLogger_Log(DLogger* a, sbyte* s, ushort* t, ushort* u)
   {
-    DString* parts = (DString*) Module.ecc(60U);
-    Module.csm(parts, s);
+    DString* parts = (DString*) Module.malloc(60U);
+    Module.DString_Assign(parts, s);
     if (t != null)
-      Module.csh((DString*) ((byte*) parts + 20), t, (int) Module.wcslen(t));
+      Module.DString_SetUnicodeChars((DString*) ((byte*) parts + 20), t, (int) Module.wcslen(t));
     if (u != null)
-      Module.csh((DString*) ((byte*) parts + 40), u, (int) Module.wcslen(u));
-    Module.cqz(a, Module.blf(parts), Module.blf((DString*) ((byte*) parts + 20)), Module.blf((DString*) ((byte*) parts + 40)));
+      Module.DString_SetUnicodeChars((DString*) ((byte*) parts + 40), u, (int) Module.wcslen(u));
+    Module.DLogger_LogParts(a, Module.DString_GetText(parts), Module.DString_GetText((DString*) ((byte*) parts + 20)), Module.DString_GetText((DString*) ((byte*) parts + 40)));
     for (int i = 0; i < 3; i++)
-      Module.bii((DString*) ((byte*) parts + i * 20));
-    Module.ecb((void*) parts);
+      Module.DString_Destroy((DString*) ((byte*) parts + i * 20));
+    Module.free((void*) parts);
   }
 
-  public static unsafe void cqr(DLogger* a, ushort* s, int v)
+  public static unsafe void DLogger_Log(DLogger* a, ushort* s, int v)
   {
     ushort* text = stackalloc ushort[24];
     Module.AnsiToUnicode(text, Module.ltoa(v, (sbyte*) (text + 12), 10), 12);
-    Module.cqr(a, s, text, (ushort*) null);
+    Module.DLogger_Log(a, s, text, (ushort*) null);
   }
 
-  public static unsafe void cqr(DLogger* a, ushort* s, void* ptr) => Module.cqr(a, s, (int) ptr);
+  public static unsafe void DLogger_Log(DLogger* a, ushort* s, void* ptr) => Module.DLogger_Log(a, s, (int) ptr);
 
-  public static unsafe void cqr(DLogger* a, ushort* s, int v1, int v2)
+  public static unsafe void DLogger_Log(DLogger* a, ushort* s, int v1, int v2)
   {
     ushort* text = stackalloc ushort[48];
     Module.AnsiToUnicode(text, Module.ltoa(v1, (sbyte*) (text + 12), 10), 12);
     Module.AnsiToUnicode(text + 24, Module.ltoa(v2, (sbyte*) (text + 36), 10), 12);
-    Module.cqr(a, s, text, text + 24);
+    Module.DLogger_Log(a, s, text, text + 24);
   }
 
   /// <summary>
   /// Writes up to three parts on one log line, separated by spaces; null parts are left out.
   /// </summary>
-  public static unsafe void cqz(DLogger* a, sbyte* s, sbyte* t, sbyte* u)
+  public static unsafe void DLogger_LogParts(DLogger* a, sbyte* s, sbyte* t, sbyte* u)
   {
-    DString* line = (DString*) Module.ecc(20U);
-    Module.csm(line, s);
+    DString* line = (DString*) Module.malloc(20U);
+    Module.DString_Assign(line, s);
     if (t != null)
     {
-      Module.byb(line, (sbyte) 32);
-      Module.bmd(line, t);
+      Module.DString_AppendChar(line, (sbyte) 32);
+      Module.DString_AppendText(line, t);
     }
     if (u != null)
     {
-      Module.byb(line, (sbyte) 32);
-      Module.bmd(line, u);
+      Module.DString_AppendChar(line, (sbyte) 32);
+      Module.DString_AppendText(line, u);
     }
-    Module.cqr(a, Module.blf(line));
-    Module.bii(line);
-    Module.ecb((void*) line);
+    Module.DLogger_Log(a, Module.DString_GetText(line));
+    Module.DString_Destroy(line);
+    Module.free((void*) line);
   }
 
   /// <summary>
   /// Logs what happened to the file fn.
   /// </summary>
-  public static unsafe void cra(DLogger* a, sbyte* fn, sbyte* what) => Module.cqz(a, what, fn, (sbyte*) null);
+  public static unsafe void DLogger_LogFile(DLogger* a, sbyte* fn, sbyte* what) => Module.DLogger_LogParts(a, what, fn, (sbyte*) null);
 }

@@ -3,7 +3,7 @@
  * offsets, reading 32-bit pointers as ints. Wide strings keep their character pointer at offset 0,
  * their length at 4 and their capacity at 8, plus an embedded buffer object at 12. After each
  * growth, that object's count and pointer (offsets 12 and 16) are copied back into the string.
- * Maps keep names and values as alternating entries of a set embedded at offset 48 and call cyv
+ * Maps keep names and values as alternating entries of a set embedded at offset 48 and call DStringMap_BuildTables
  * after each change. Pointer arrays grow on indexed writes and can adopt a buffer staged at offset
  * 20.
  */
@@ -15,7 +15,7 @@ internal partial class Module {
     /// -1 for a null or empty s or when nothing matches. For example, "abcabc" (length 6) searched
     /// for "ca" from 0 tries starts 0 through 4 and returns 2.
     /// </summary>
-    public static unsafe int cuy(DWString* a, ushort* s, int offset) {
+    public static unsafe int DWString_FindString(DWString* a, ushort* s, int offset) {
         if (s == null)
         {
             return -1;
@@ -47,7 +47,7 @@ internal partial class Module {
     /// Grows the buffer so it can hold newLen characters. It also reallocates when the capacity is
     /// exactly newLen, and it reports nothing.
     /// </summary>
-    public static unsafe void cvb(DWString* a,
+    public static unsafe void DWString_Grow(DWString* a,
       int newLen)
     {
         if (*(int*)(((byte*)a) + 8) <= newLen)
@@ -55,7 +55,7 @@ internal partial class Module {
             fj* dynArrRef = (fj*)(((byte*)a) + 12);
             // One slot is asked for beyond newLen for the terminator. If the embedded object ends
             // with 11 slots, the capacity at offset 8 becomes 10.
-            if (das(dynArrRef, newLen + 1) == 0)
+            if (WideCharBuffer_Grow(dynArrRef, newLen + 1) == 0)
             {
                 *(int*)(((byte*)a) + 0) = *(int*)(((byte*)a) + 16);
                 *(int*)(((byte*)a) + 8) = *(int*)(((byte*)dynArrRef) + 0) - 1;
@@ -64,11 +64,11 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Does the same job as cvb but returns whether the room now exists. It does nothing when the
-    /// capacity already equals or exceeds newLen, and it returns false if das fails, leaving the
+    /// Does the same job as DWString_Grow but returns whether the room now exists. It does nothing when the
+    /// capacity already equals or exceeds newLen, and it returns false if WideCharBuffer_Grow fails, leaving the
     /// fields unchanged.
     /// </summary>
-    public static unsafe bool cvc(DWString* a,
+    public static unsafe bool DWString_EnsureCapacity(DWString* a,
       int newLen)
     {
         if (*(int*)(((byte*)a) + 8) >= newLen)
@@ -76,7 +76,7 @@ internal partial class Module {
             return true;
         }
         fj* dynArrRef = (fj*)(((byte*)a) + 12);
-        if (das(dynArrRef, newLen + 1) != 0)
+        if (WideCharBuffer_Grow(dynArrRef, newLen + 1) != 0)
         {
             return false;
         }
@@ -86,10 +86,10 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Replaces every occurrence of from with to by calling cvf with the match's position and
-    /// length and then cve with to at that position.
+    /// Replaces every occurrence of from with to by calling DWString_Delete with the match's position and
+    /// length and then DWString_Insert with to at that position.
     /// </summary>
-    public static unsafe void cvd(DWString* a, ushort* from, ushort* to)
+    public static unsafe void DWString_Replace(DWString* a, ushort* from, ushort* to)
     {
         // Each pass searches again from the start of the buffer, so the whole operation is skipped
         // when to itself contains from.
@@ -103,9 +103,9 @@ internal partial class Module {
                 do
                 {
                     pos = (int)(temp - (ushort*)*(int*)(((byte*)a) + 0));
-                    cvf(a, pos, fromLen);
-                    cve(a, to, pos);
-                    // The pointer at offset 0 is read again after each pass because cvf and cve
+                    DWString_Delete(a, pos, fromLen);
+                    DWString_Insert(a, to, pos);
+                    // The pointer at offset 0 is read again after each pass because DWString_Delete and DWString_Insert
                     // may move the buffer.
                     temp = wcsstr((ushort*)*(int*)(((byte*)a) + 0), from);
                 }
@@ -119,7 +119,7 @@ internal partial class Module {
     /// then counts leading space, tab, line feed, vertical tab, form feed and carriage return
     /// characters.
     /// </summary>
-    public static unsafe void cvh(DWString* a)
+    public static unsafe void DWString_TrimLeft(DWString* a)
     {
         *(int*)(((byte*)a) + 4) = (int)(wcslen((ushort*)*(int*)(((byte*)a) + 0)));
         int count = 0;
@@ -139,23 +139,23 @@ internal partial class Module {
             count += 1;
         }
 
-        if (count > 0) cvf(a, 0, count);
+        if (count > 0) DWString_Delete(a, 0, count);
     }
 
     /// <summary>
-    /// Calls cvh first and then cvg on the same string.
+    /// Calls DWString_TrimLeft first and then DWString_TrimRight on the same string.
     /// </summary>
-    public static unsafe void cvi(DWString* a)
+    public static unsafe void DWString_Trim(DWString* a)
     {
-        cvh(a);
-        cvg(a);
+        DWString_TrimLeft(a);
+        DWString_TrimRight(a);
     }
 
     /// <summary>
     /// Treats from as a set of characters. If to is null or empty, every character found in from is
     /// removed; otherwise from[i] is mapped to to[i] pairwise.
     /// </summary>
-    public static unsafe void cvk(DWString* a, ushort* from, ushort* to) {
+    public static unsafe void DWString_ReplaceChars(DWString* a, ushort* from, ushort* to) {
         if (*from != 0) {
             if (to == null || *to == 0) {
                 // The removal compacts in place: dst trails src and only characters that are kept
@@ -198,10 +198,10 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Single-character version of cvk. A nonzero from with to equal to 0 removes every from, and
+    /// Single-character version of DWString_ReplaceChars. A nonzero from with to equal to 0 removes every from, and
     /// any other pair replaces from with to.
     /// </summary>
-    public static unsafe void cvl(DWString* a, ushort from, ushort to)
+    public static unsafe void DWString_ReplaceChar(DWString* a, ushort from, ushort to)
     {
         if (from != 0 && to == 0)
         {
@@ -247,11 +247,11 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Calls cjp and returns the same string so calls can be chained.
+    /// Calls DWString_AppendInt and returns the same string so calls can be chained.
     /// </summary>
-    public static unsafe DWString* edl(DWString* a, int i)
+    public static unsafe DWString* DWString_AppendIntChained(DWString* a, int i)
     {
-        cjp(a, i);
+        DWString_AppendInt(a, i);
         return a;
     }
 
@@ -259,7 +259,7 @@ internal partial class Module {
     /// Returns true for a null object, a null character pointer, an empty string, or a string made
     /// only of ASCII whitespace.
     /// </summary>
-    public static unsafe bool cvo(DWString* a) {
+    public static unsafe bool DWString_IsBlank(DWString* a) {
         if (a == null) {
             return true;
         }
@@ -286,7 +286,7 @@ internal partial class Module {
     /// Matches the Unicode no-break space, the spaces U+2000 through U+200A and U+205F. Plain ASCII
     /// whitespace is not matched here.
     /// </summary>
-    public static bool cvp(ushort ch) {
+    public static bool IsUnicodeSpace(ushort ch) {
         if (ch == 160) {
             return true;
         }
@@ -297,9 +297,9 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Like cvo, but also accepts the Unicode spaces that cvp recognizes.
+    /// Like DWString_IsBlank, but also accepts the Unicode spaces that IsUnicodeSpace recognizes.
     /// </summary>
-    public static unsafe bool cvq(DWString* a) {
+    public static unsafe bool DWString_IsBlankUnicode(DWString* a) {
         if (a == null)
         {
             return true;
@@ -329,7 +329,7 @@ internal partial class Module {
     /// Returns a pointer just past the last backslash or slash, or fn itself if there is none. It
     /// returns null for a null or empty name.
     /// </summary>
-    public static unsafe sbyte* cvx(sbyte* fn, int fZeroLenOK) {
+    public static unsafe sbyte* FindFilenameTail(sbyte* fn, int fZeroLenOK) {
         if ((fn != null) && (*fn != 0)) {
             int pos = ((int)(strlen(fn)) - 1);
             // With fZeroLenOK equal to 0 the last character is skipped, so a trailing separator is
@@ -362,11 +362,11 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Calls cvw with tail before cwc with path.
+    /// Calls DFilename_GetTail with tail before DFilename_GetPath with path.
     /// </summary>
-    public static unsafe void cwd(DFilename* a, DString* path, DString* tail) {
-        cvw(a, tail);
-        cwc(a, path);
+    public static unsafe void DFilename_Split(DFilename* a, DString* path, DString* tail) {
+        DFilename_GetTail(a, tail);
+        DFilename_GetPath(a, path);
     }
 
     /// <summary>
@@ -375,7 +375,7 @@ internal partial class Module {
     /// on. "\\host\share" gives 1, while "\\host" and "\\\x" give 0, and forward slashes are not
     /// accepted.
     /// </summary>
-    public static unsafe int cwf(sbyte* s) {
+    public static unsafe int IsUncPath(sbyte* s) {
         if (s != null)
         {
             sbyte ch0 = *s;
@@ -400,7 +400,7 @@ internal partial class Module {
     /// <summary>
     /// Wide-character version of the share test, with the same rules.
     /// </summary>
-    public static unsafe int cwf(ushort* s) {
+    public static unsafe int IsUncPath(ushort* s) {
         if (s != null && *s != 0 && wcslen(s) >= 4u) {
             if (*s == 92 && *(s + 1) == 92) {
                 ushort* p = (s + 2);
@@ -419,7 +419,7 @@ internal partial class Module {
     /// Returns 1 when the name starts with an ASCII letter, a colon and a backslash or slash, such
     /// as "c:\x". "c:" is too short and "c:x" lacks the separator, so both give 0.
     /// </summary>
-    public static unsafe int cwk(sbyte* s) {
+    public static unsafe int HasDrivePrefix(sbyte* s) {
         if (s != null) {
             sbyte ch1;
             sbyte ch0 = *s;
@@ -438,14 +438,14 @@ internal partial class Module {
 
     /// <summary>
     /// Returns 1 only when the path is relative. It must not start with a separator, must not be a
-    /// drive or share form, and must give 0 from bvm.
+    /// drive or share form, and must give 0 from DFilename_IsUrl.
     /// </summary>
-    public static unsafe int cwl(sbyte* s) {
+    public static unsafe int IsRelativePath(sbyte* s) {
         sbyte ch0 = *s;
         if (ch0 == 92 || ch0 == 47) {
             return 0;
         }
-        if ((cwk(s) == 0) && (cwf(s) == 0) && (bvm(s) == 0)) {
+        if ((HasDrivePrefix(s) == 0) && (IsUncPath(s) == 0) && (DFilename_IsUrl(s) == 0)) {
             return 1;
         }
         return 0;
@@ -454,7 +454,7 @@ internal partial class Module {
     /// <summary>
     /// Wide-character version of the drive test, with the same three-character minimum.
     /// </summary>
-    public static unsafe int cwk(ushort* s) {
+    public static unsafe int HasDrivePrefix(ushort* s) {
         if (s != null && *s != 0 && wcslen(s) >= 3u) {
             ushort ch1;
             if (Ascii_IsAlpha(*s) && *(s + 1) == 58)
@@ -470,15 +470,15 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Wide-character version of the relative-path test. It uses the wide overloads of cwk, cwf and
-    /// bvm.
+    /// Wide-character version of the relative-path test. It uses the wide overloads of HasDrivePrefix, IsUncPath and
+    /// DFilename_IsUrl.
     /// </summary>
-    public static unsafe int cwl(ushort* s) {
+    public static unsafe int IsRelativePath(ushort* s) {
         ushort ch0 = *s;
         if (ch0 == 92 || ch0 == 47) {
             return 0;
         }
-        if ((cwk(s) == 0) && (cwf(s) == 0) && (bvm(s) == 0)) {
+        if ((HasDrivePrefix(s) == 0) && (IsUncPath(s) == 0) && (DFilename_IsUrl(s) == 0)) {
             return 1;
         }
         return 0;
@@ -487,7 +487,7 @@ internal partial class Module {
     /// <summary>
     /// Returns 1 only for the exact text "..".
     /// </summary>
-    public static unsafe int cwm(sbyte* s) {
+    public static unsafe int IsDotDotName(sbyte* s) {
         if (s != null && strlen(s) == 2u && *s == 46 && *(s + 1) == 46) {
             return 1;
         }
@@ -497,7 +497,7 @@ internal partial class Module {
     /// <summary>
     /// Returns 1 only for the exact text ".".
     /// </summary>
-    public static unsafe int cwn(sbyte* s) {
+    public static unsafe int IsDotName(sbyte* s) {
         if (s != null && strlen(s) == 1u && *s == 46) {
             return 1;
         }
@@ -507,7 +507,7 @@ internal partial class Module {
     /// <summary>
     /// Returns the entry count kept in the first field.
     /// </summary>
-    public static unsafe int cwq(TokenizedFilename* a) {
+    public static unsafe int TokenizedFilename_GetTokenCount(TokenizedFilename* a) {
         return *(int*)((byte*)a + 0);
     }
 
@@ -515,9 +515,9 @@ internal partial class Module {
     /// Bounds-checked entry lookup that reads the object as a DStringSet. It returns null for a
     /// negative index or an index at or past the count.
     /// </summary>
-    public static unsafe sbyte* cwr(TokenizedFilename* a, int iPos) {
+    public static unsafe sbyte* TokenizedFilename_GetToken(TokenizedFilename* a, int iPos) {
         if (iPos >= 0 && iPos < *(int*)((byte*)a + 0)) {
-            return cyh((DStringSet*)a, iPos);
+            return DStringSet_GetAt((DStringSet*)a, iPos);
         }
         return null;
     }
@@ -525,22 +525,22 @@ internal partial class Module {
     /// <summary>
     /// Returns the int field at offset 40.
     /// </summary>
-    public static unsafe int cws(TokenizedFilename* a) {
+    public static unsafe int TokenizedFilename_GetExtraInt(TokenizedFilename* a) {
         return *(int*)((byte*)a + 40);
     }
 
     /// <summary>
-    /// Passes the object to cxv as a DStringSet.
+    /// Passes the object to DStringSet_ClearAndFree as a DStringSet.
     /// </summary>
-    public static unsafe void cwv(TokenizedFilename* a) {
-        cxv((DStringSet*)a);
+    public static unsafe void TokenizedFilename_ClearAndFree(TokenizedFilename* a) {
+        DStringSet_ClearAndFree((DStringSet*)a);
     }
 
     /// <summary>
     /// Returns 1 when p begins with ".." followed by a backslash or slash, such as "..\x". Nothing
     /// after that is checked.
     /// </summary>
-    public static unsafe int cwx(sbyte* p) {
+    public static unsafe int StartsWithDotDotSlash(sbyte* p) {
         if ((*p == 46) && (*(p + 1) == 46)) {
             sbyte sp = *(p + 2);
             if ((sp == 92) || (sp == 47)) {
@@ -554,7 +554,7 @@ internal partial class Module {
     /// Measures a list of strings that ends with an empty string, counting the final terminator.
     /// "a\0bc\0\0" gives 6, and an empty list "\0" gives 1.
     /// </summary>
-    public static unsafe int cxo(sbyte* ptr) {
+    public static unsafe int MultiStringLength(sbyte* ptr) {
         sbyte* current = ptr;
         if (*ptr != 0) {
             do {
@@ -568,46 +568,46 @@ internal partial class Module {
     /// Appends the name and then the value as two entries, but only when neither is blank. This
     /// keeps entries paired.
     /// </summary>
-    public static unsafe void cxr(DStringSet* a, sbyte* f, sbyte* v) {
+    public static unsafe void DStringSet_AppendPair(DStringSet* a, sbyte* f, sbyte* v) {
         if (!strIsBlank(f) & !strIsBlank(v)) {
-            cxq(a, f, -1);
-            cxq(a, v, -1);
+            DStringSet_Append(a, f, -1);
+            DStringSet_Append(a, v, -1);
         }
     }
 
     /// <summary>
-    /// Same pairing rule for a wide set fed narrow strings through ddl.
+    /// Same pairing rule for a wide set fed narrow strings through DWStringSet_AppendUtf8.
     /// </summary>
-    public static unsafe void cxs(DWStringSet* a, sbyte* f, sbyte* v) {
+    public static unsafe void DWStringSet_AppendPairUtf8(DWStringSet* a, sbyte* f, sbyte* v) {
         if (!strIsBlank(f) & !strIsBlank(v)) {
-            ddl(a, f);
-            ddl(a, v);
+            DWStringSet_AppendUtf8(a, f);
+            DWStringSet_AppendUtf8(a, v);
         }
     }
 
     /// <summary>
-    /// Finds the name with cyb and copies the entry after it into v. It returns false if the name
+    /// Finds the name with DStringSet_Find and copies the entry after it into v. It returns false if the name
     /// is missing or is the last entry.
     /// </summary>
-    public static unsafe bool cxt(DStringSet* a, sbyte* f, DString* v) {
-        int iPos = cyb(a, f);
+    public static unsafe bool DStringSet_GetValue(DStringSet* a, sbyte* f, DString* v) {
+        int iPos = DStringSet_Find(a, f);
         if (iPos < 0) return false;
         iPos += 1;
         if (iPos >= *(int*)((byte*)a + 0)) return false;
-        sbyte* currentValue = cyh(a, iPos);
-        csm(v, currentValue);
+        sbyte* currentValue = DStringSet_GetAt(a, iPos);
+        DString_Assign(v, currentValue);
         return true;
     }
 
     /// <summary>
-    /// Hands the buffer at offset 12 to ecb and clears the field so the buffer is not passed twice.
+    /// Hands the buffer at offset 12 to free and clears the field so the buffer is not passed twice.
     /// </summary>
-    public static unsafe void cxw(DStringSet* a)
+    public static unsafe void DStringSet_Destroy(DStringSet* a)
     {
         uint buffer = (uint)*(int*)(((byte*)a) + 12);
         if (buffer != 0)
         {
-            ecb(buffer);
+            free((void*)buffer);
             *(int*)(((byte*)a) + 12) = 0;
         }
     }
@@ -615,14 +615,14 @@ internal partial class Module {
     /// <summary>
     /// Returns the entry count at offset 0.
     /// </summary>
-    public static unsafe int cxy(DStringSet* a) {
+    public static unsafe int DStringSet_GetCount(DStringSet* a) {
         return *(int*)((byte*)a + 0);
     }
 
     /// <summary>
     /// Orders two elements whose first field points to a string, using strcmp on those strings.
     /// </summary>
-    public static unsafe int cyf(void* a, void* b) {
+    public static unsafe int CompareByStringPtr(void* a, void* b) {
         int result = strcmp((sbyte*)*(int*)((byte*)a + 0), (sbyte*)*(int*)((byte*)b + 0));
         return result;
     }
@@ -630,54 +630,54 @@ internal partial class Module {
     /// <summary>
     /// Returns the buffer pointer at offset 12.
     /// </summary>
-    public static unsafe sbyte* cyi(DStringSet* a) {
+    public static unsafe sbyte* DStringSet_GetBuffer(DStringSet* a) {
         return (sbyte*)*(int*)((byte*)a + 12);
     }
 
     /// <summary>
     /// Returns the int at offset 4.
     /// </summary>
-    public static unsafe int cyj(DStringSet* a) {
+    public static unsafe int DStringSet_GetBufferLength(DStringSet* a) {
         return *(int*)((byte*)a + 4);
     }
 
     /// <summary>
     /// Loads this map's embedded set from the buffer of the other map's set (offset 60) with length
-    /// -1. It then rebuilds with cyv and returns the map for chaining.
+    /// -1. It then rebuilds with DStringMap_BuildTables and returns the map for chaining.
     /// </summary>
-    public static unsafe DStringMap* cyo(DStringMap* a, DStringMap* other) {
-        cxn((DStringSet*) ((byte*)a + 48), (sbyte*)*(int*)((byte*)other + 60), -1);
-        cyv(a);
+    public static unsafe DStringMap* DStringMap_Assign(DStringMap* a, DStringMap* other) {
+        DStringSet_AppendBuffer((DStringSet*) ((byte*)a + 48), (sbyte*)*(int*)((byte*)other + 60), -1);
+        DStringMap_BuildTables(a);
         return a;
     }
 
     /// <summary>
-    /// Same as cyo without the return value.
+    /// Same as DStringMap_Assign without the return value.
     /// </summary>
-    public static unsafe void cyq(DStringMap* a, DStringMap* other) {
-        cxn((DStringSet*) ((byte*)a + 48), (sbyte*)*(int*)((byte*)other + 60), -1);
-        cyv(a);
+    public static unsafe void DStringMap_CopyFrom(DStringMap* a, DStringMap* other) {
+        DStringSet_AppendBuffer((DStringSet*) ((byte*)a + 48), (sbyte*)*(int*)((byte*)other + 60), -1);
+        DStringMap_BuildTables(a);
     }
 
     /// <summary>
     /// Replaces a pair. If the name exists at pair index 3, entries 6 and 7 are removed; after that
     /// the new name and value are appended.
     /// </summary>
-    public static unsafe void cyr(DStringMap* a, sbyte* aName, sbyte* aValue, int valueLen) {
-        int index = cyy(a, aName, 0);
+    public static unsafe void DStringMap_SetValue(DStringMap* a, sbyte* aName, sbyte* aValue, int valueLen) {
+        int index = DStringMap_Find(a, aName, 0);
         if (index >= 0) {
             int i = index * 2;
             // The entry is removed twice at the same index because the first removal shifts the
             // value down into position i.
-            cye((DStringSet*) ((byte*)a + 48), i);
-            cye((DStringSet*) ((byte*)a + 48), i);
-            cyv(a);
+            DStringSet_RemoveAt((DStringSet*) ((byte*)a + 48), i);
+            DStringSet_RemoveAt((DStringSet*) ((byte*)a + 48), i);
+            DStringMap_BuildTables(a);
         }
         {
             DStringSet* p = (DStringSet*) ((byte*)a + 48);
-            cxq(p, aName, -1);
-            cxq(p, aValue, valueLen);
-            cyv(a);
+            DStringSet_Append(p, aName, -1);
+            DStringSet_Append(p, aValue, valueLen);
+            DStringMap_BuildTables(a);
         }
     }
 
@@ -685,17 +685,17 @@ internal partial class Module {
     /// Removes the name and its value when the name is present, using the same double removal at
     /// index*2.
     /// </summary>
-    public static unsafe void cys(DStringMap* a, sbyte* aName)
+    public static unsafe void DStringMap_Remove(DStringMap* a, sbyte* aName)
     {
-        int index = cyy(a, aName, 0);
+        int index = DStringMap_Find(a, aName, 0);
         if (index >= 0)
         {
             int i = index * 2;
             {
                 DStringSet* p = (DStringSet*)((byte*)a + 48);
-                cye(p, i);
-                cye(p, i);
-                cyv(a);
+                DStringSet_RemoveAt(p, i);
+                DStringSet_RemoveAt(p, i);
+                DStringMap_BuildTables(a);
             }
         }
     }
@@ -704,50 +704,50 @@ internal partial class Module {
     /// Appends a pair without checking for an existing name. Tables are rebuilt only when
     /// fBuildTables is nonzero, so a series of appends can rebuild once at the end.
     /// </summary>
-    public static unsafe void cyt(DStringMap* a, sbyte* aName, sbyte* aValue, int valueLen, int fBuildTables) {
-        cxq(  (DStringSet*)((byte*)a + 48), aName, -1);
-        cxq(  (DStringSet*)((byte*)a + 48), aValue, valueLen);
+    public static unsafe void DStringMap_AppendPair(DStringMap* a, sbyte* aName, sbyte* aValue, int valueLen, int fBuildTables) {
+        DStringSet_Append(  (DStringSet*)((byte*)a + 48), aName, -1);
+        DStringSet_Append(  (DStringSet*)((byte*)a + 48), aValue, valueLen);
         if (fBuildTables != 0) {
-            cyv(a);
+            DStringMap_BuildTables(a);
         }
     }
 
     /// <summary>
     /// Loads the set from buf with length aLen and then rebuilds the tables.
     /// </summary>
-    public static unsafe void cyu(DStringMap* a, sbyte* buf, int aLen) {
-        cxn((DStringSet*)((byte*)a + 48), buf, aLen);
-        cyv(a);
+    public static unsafe void DStringMap_AppendBuffer(DStringMap* a, sbyte* buf, int aLen) {
+        DStringSet_AppendBuffer((DStringSet*)((byte*)a + 48), buf, aLen);
+        DStringMap_BuildTables(a);
     }
 
     /// <summary>
-    /// Offset 60 is the embedded set's offset 12, the same buffer that cyi returns.
+    /// Offset 60 is the embedded set's offset 12, the same buffer that DStringSet_GetBuffer returns.
     /// </summary>
-    public static unsafe sbyte* cyw(DStringMap* a) {
+    public static unsafe sbyte* DStringMap_GetBuffer(DStringMap* a) {
         return (sbyte*)*(int*)((byte*)a + 60);
     }
 
     /// <summary>
-    /// Offset 52 is the embedded set's offset 4, the same field that cyj returns.
+    /// Offset 52 is the embedded set's offset 4, the same field that DStringSet_GetBufferLength returns.
     /// </summary>
-    public static unsafe int cyx(DStringMap* a) {
+    public static unsafe int DStringMap_GetBufferLength(DStringMap* a) {
         return *(int*)((byte*)a + 52);
     }
 
     /// <summary>
     /// Wide version of the pair append: both strings must be non-blank.
     /// </summary>
-    public static unsafe void czh(DWStringSet* a, ushort* f, ushort* v) {
+    public static unsafe void DWStringSet_AppendPair(DWStringSet* a, ushort* f, ushort* v) {
         if (!strIsBlank(f) && !strIsBlank(v)) {
-            czo(a, f, -1);
-            czo(a, v, -1);
+            DWStringSet_Append(a, f, -1);
+            DWStringSet_Append(a, v, -1);
         }
     }
 
     /// <summary>
     /// Returns the entry count at offset 0.
     /// </summary>
-    public static unsafe int czs(DWStringSet* a) {
+    public static unsafe int DWStringSet_GetCount(DWStringSet* a) {
         int count = *(int*)((byte*)a + 0);
         return count;
     }
@@ -755,23 +755,23 @@ internal partial class Module {
     /// <summary>
     /// Returns the buffer pointer at offset 16.
     /// </summary>
-    public static unsafe ushort* czx(DWStringSet* a) {
+    public static unsafe ushort* DWStringSet_GetBuffer(DWStringSet* a) {
         return (ushort*)*(int*)((byte*)a + 16);
     }
 
     /// <summary>
     /// Returns the int at offset 12.
     /// </summary>
-    public static unsafe int czy(DWStringSet* a) {
+    public static unsafe int DWStringSet_GetBufferLength(DWStringSet* a) {
         return *(int*)((byte*)a + 12);
     }
 
     /// <summary>
-    /// Applies bvm to the string pointer at offset 12 and reduces any nonzero result to 1.
+    /// Applies DFilename_IsUrl to the string pointer at offset 12 and reduces any nonzero result to 1.
     /// </summary>
-    public static unsafe int czz(DUrl* a) {
+    public static unsafe int DUrl_HasScheme(DUrl* a) {
         int result;
-        if (bvm((sbyte*)(*(int*)((byte*)a + 12))) != 0)
+        if (DFilename_IsUrl((sbyte*)(*(int*)((byte*)a + 12))) != 0)
         result = 1;
         else
         result = 0;
@@ -782,7 +782,7 @@ internal partial class Module {
     /// Like strchr, but returns the terminator instead of null when ch is absent. It still returns
     /// null for a null str.
     /// </summary>
-    public static unsafe sbyte* dab(sbyte* str, sbyte ch) {
+    public static unsafe sbyte* FindCharOrEnd(sbyte* str, sbyte ch) {
         if (str == null) {
             return null;
         }
@@ -879,12 +879,12 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Stores the one-argument daj result in _Ch unless it is -1, leaving _Ch unchanged in that
+    /// Stores the one-argument basic_istream_get result in _Ch unless it is -1, leaving _Ch unchanged in that
     /// case. It returns a for chaining.
     /// </summary>
-    public static unsafe std.fb* daj(std.fb* a, sbyte* _Ch)
+    public static unsafe std.fb* basic_istream_get(std.fb* a, sbyte* _Ch)
     {
-        int meta = daj(a);
+        int meta = basic_istream_get(a);
         if (-1 != meta)
         {
             *_Ch = (sbyte)(meta);
@@ -895,7 +895,7 @@ internal partial class Module {
     /// <summary>
     /// Returns the data pointer at offset 8.
     /// </summary>
-    public static unsafe sbyte** dal(fh* a) {
+    public static unsafe sbyte** CharPtrArray_GetData(fh* a) {
         sbyte** data = (sbyte**)*(int*)((byte*)a + 8);
         return data;
     }
@@ -904,29 +904,29 @@ internal partial class Module {
     /// Sets count, data and owner flag to zero before any release, then allocates only when aSize
     /// is positive.
     /// </summary>
-    public static unsafe fj* dam(fj* a, int aSize) {
+    public static unsafe fj* WideCharBuffer_Construct(fj* a, int aSize) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(sbyte*)((byte*)a + 8) = 0;
         if (aSize > 0) {
-            dan(a, aSize);
+            WideCharBuffer_Allocate(a, aSize);
         }
         return a;
     }
 
     /// <summary>
-    /// Discards the current buffer and allocates aCount elements of 2 bytes each through ecc. The
-    /// old buffer goes to ecb only when the owner flag at offset 8 is set.
+    /// Discards the current buffer and allocates aCount elements of 2 bytes each through malloc. The
+    /// old buffer goes to free only when the owner flag at offset 8 is set.
     /// </summary>
-    public static unsafe bool dan(fj* a, int aCount) {
+    public static unsafe bool WideCharBuffer_Allocate(fj* a, int aCount) {
         uint data = (uint)*(int*)(((byte*)a) + 4);
         if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
-            ecb(data);
+            free((void*)data);
         }
         *(int*)(((byte*)a) + 4) = 0;
         *(sbyte*)(((byte*)a) + 8) = 0;
         *(int*)(((byte*)a) + 0) = 0;
-        int allocated = (int)ecc((uint)(aCount << 1));
+        int allocated = (int)malloc((uint)(aCount << 1));
         *(int*)(((byte*)a) + 4) = allocated;
         if (allocated != 0) {
             *(sbyte*)(((byte*)a) + 8) = 1;
@@ -936,23 +936,23 @@ internal partial class Module {
         // If allocation fails for more than 3 elements, it retries with 3. The method still
         // returns false, even if the retry leaves a 3-element buffer in place.
         if (aCount > 3) {
-            dan(a, 3);
+            WideCharBuffer_Allocate(a, 3);
         }
         return false;
     }
 
     /// <summary>
-    /// Returns true when das reports 0.
+    /// Returns true when WideCharBuffer_Grow reports 0.
     /// </summary>
-    public static unsafe bool dao(fj* a, int newSize) {
-        return das(a, newSize) == 0;
+    public static unsafe bool WideCharBuffer_TryGrow(fj* a, int newSize) {
+        return WideCharBuffer_Grow(a, newSize) == 0;
     }
 
     /// <summary>
     /// Returns the address of slot i, 4 bytes per slot, when i lies within the used count at offset
     /// 4. Any other index yields the first slot's address instead of failing.
     /// </summary>
-    public static unsafe ushort** dap(fk* a, int i) {
+    public static unsafe ushort** WideCharPtrArray_GetAtConst(fk* a, int i) {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (ushort**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
@@ -963,18 +963,18 @@ internal partial class Module {
     /// <summary>
     /// Returns the used count at offset 4.
     /// </summary>
-    public static unsafe int daq(fk* a) {
+    public static unsafe int WideCharPtrArray_GetCount(fk* a) {
         return *(int*)(((byte*)a) + 4);
     }
 
     /// <summary>
     /// Returns the address of slot i and grows as needed. If i reaches the capacity at offset 0,
-    /// dau is called with i+1. The used count rises to i+1, so with 2 used and i equal to 5 it
+    /// CharPtrArray_Grow is called with i+1. The used count rises to i+1, so with 2 used and i equal to 5 it
     /// becomes 6.
     /// </summary>
-    public static unsafe sbyte** dat(fh* a, int i) {
+    public static unsafe sbyte** CharPtrArray_GetAt(fh* a, int i) {
         if (i >= *(int*)((byte*)a + 0)) {
-            dau(a, i + 1);
+            CharPtrArray_Grow(a, i + 1);
         }
         if (i >= *(int*)((byte*)a + 4)) {
             *(int*)((byte*)a + 4) = i + 1;
@@ -983,21 +983,21 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Hands the data at offset 8 to ecb and clears it. The counts are left as they are.
+    /// Hands the data at offset 8 to free and clears it. The counts are left as they are.
     /// </summary>
-    public static unsafe void dav(fh* a) {
+    public static unsafe void CharPtrArray_Destroy(fh* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
-            ecb(data);
+            free((void*)data);
             *(int*)(((byte*)a) + 8) = 0;
         }
     }
 
     /// <summary>
     /// Zeroes the counts, data and staged pointer, then sizes the array for at least one slot
-    /// through dbb.
+    /// through WideCharPtrArray_Grow.
     /// </summary>
-    public static unsafe fk* daw(fk* a, int aSize) {
+    public static unsafe fk* WideCharPtrArray_Construct(fk* a, int aSize) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(int*)((byte*)a + 8) = 0;
@@ -1006,17 +1006,17 @@ internal partial class Module {
         if (aSize < 1) {
             aSize = 1;
         }
-        dbb(a, aSize);
+        WideCharPtrArray_Grow(a, aSize);
         return a;
     }
 
     /// <summary>
     /// Releases the data and resets both the capacity and the used count.
     /// </summary>
-    public static unsafe void dax(fk* a) {
+    public static unsafe void WideCharPtrArray_FreeAndReset(fk* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
-            ecb(data);
+            free((void*)data);
             *(int*)(((byte*)a) + 8) = 0;
         }
         *(int*)(((byte*)a) + 0) = 0;
@@ -1024,12 +1024,12 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Wide-pointer version of dat: it grows through dbb when i reaches the capacity and raises the
+    /// Wide-pointer version of CharPtrArray_GetAt: it grows through WideCharPtrArray_Grow when i reaches the capacity and raises the
     /// used count to i+1.
     /// </summary>
-    public static unsafe ushort** day(fk* a, int i) {
+    public static unsafe ushort** WideCharPtrArray_GetAt(fk* a, int i) {
         if (i >= *(int*)(((byte*)a) + 0)) {
-            dbb(a, i + 1);
+            WideCharPtrArray_Grow(a, i + 1);
         }
         if (i >= *(int*)(((byte*)a) + 4)) {
             *(int*)(((byte*)a) + 4) = i + 1;
@@ -1038,13 +1038,13 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Releases the current data and adopts the pointer staged at offset 20 by dba as the new data,
-    /// with capacity aSize. The staged field is cleared, so dba must be called before this step.
+    /// Releases the current data and adopts the pointer staged at offset 20 by CharPtrArray_StageBuffer as the new data,
+    /// with capacity aSize. The staged field is cleared, so CharPtrArray_StageBuffer must be called before this step.
     /// </summary>
-    public static unsafe void daz(fh* a, int aSize) {
+    public static unsafe void CharPtrArray_AdoptStaged(fh* a, int aSize) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
-            ecb(data);
+            free((void*)data);
             *(int*)(((byte*)a) + 8) = 0;
         }
         *(int*)(((byte*)a) + 8) = *(int*)(((byte*)a) + 20);
@@ -1053,31 +1053,31 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Stages t at offset 20 for a later daz.
+    /// Stages t at offset 20 for a later CharPtrArray_AdoptStaged.
     /// </summary>
-    public static unsafe void dba(fh* a, sbyte** t) {
+    public static unsafe void CharPtrArray_StageBuffer(fh* a, sbyte** t) {
         *(int*)(((byte*)a) + 20) = (int)t;
     }
 
     /// <summary>
-    /// Releases the data at offset 8 without resetting the counts, unlike dax.
+    /// Releases the data at offset 8 without resetting the counts, unlike WideCharPtrArray_FreeAndReset.
     /// </summary>
-    public static unsafe void dbc(fk* a) {
+    public static unsafe void WideCharPtrArray_Destroy(fk* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
-            ecb(data);
+            free((void*)data);
             *(int*)(((byte*)a) + 8) = 0;
         }
     }
 
     /// <summary>
-    /// Adopts the pointer staged by dbe the same way daz does, clearing the stage and setting the
+    /// Adopts the pointer staged by WideCharPtrArray_StageBuffer the same way CharPtrArray_AdoptStaged does, clearing the stage and setting the
     /// capacity to aSize.
     /// </summary>
-    public static unsafe void dbd(fk* a, int aSize) {
+    public static unsafe void WideCharPtrArray_AdoptStaged(fk* a, int aSize) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
-            ecb(data);
+            free((void*)data);
             *(int*)(((byte*)a) + 8) = 0;
         }
         *(int*)(((byte*)a) + 8) = *(int*)(((byte*)a) + 20);
@@ -1086,22 +1086,22 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Stages t at offset 20 for a later dbd.
+    /// Stages t at offset 20 for a later WideCharPtrArray_AdoptStaged.
     /// </summary>
-    public static unsafe void dbe(fk* a, ushort** t) {
+    public static unsafe void WideCharPtrArray_StageBuffer(fk* a, ushort** t) {
         *(int*)(((byte*)a) + 20) = (int)t;
     }
 
     /// <summary>
     /// Replaces the buffer with pData and aCount. shouldDelete becomes the owner flag, so when it
-    /// is false, dan, ddc and later dbf calls never pass pData to ecb.
+    /// is false, WideCharBuffer_Allocate, WideCharBuffer_Free and later WideCharBuffer_Attach calls never pass pData to free.
     /// </summary>
-    public static unsafe void dbf(fj* a, ushort* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
+    public static unsafe void WideCharBuffer_Attach(fj* a, ushort* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
     {
         uint data = (uint)*(int*)(((byte*)a) + 4);
         if (data != 0 && *(byte*)(((byte*)a) + 8) != 0)
         {
-            ecb(data);
+            free((void*)data);
         }
         *(int*)(((byte*)a) + 4) = (int)pData;
         *(int*)(((byte*)a) + 0) = aCount;
@@ -1109,14 +1109,14 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Returns -1 when dbp returns -1, and otherwise returns the result of dbh.
+    /// Returns -1 when basic_streambuf_sbumpc returns -1, and otherwise returns the result of basic_streambuf_sgetc.
     /// </summary>
-    public static unsafe int dbg(std.fo* a) {
+    public static unsafe int basic_streambuf_snextc(std.fo* a) {
         int result;
-        if (-1 == dbp(a)) {
+        if (-1 == basic_streambuf_sbumpc(a)) {
             result = -1;
         } else {
-            result = dbh(a);
+            result = basic_streambuf_sgetc(a);
         }
         return result;
     }
@@ -1125,15 +1125,15 @@ internal partial class Module {
     /// Widens through an unsigned byte, so a char stored as -1 comes back as 255. This keeps real
     /// characters apart from the -1 value.
     /// </summary>
-    public static unsafe int dbk(sbyte* _Ch) {
+    public static unsafe int char_traits_to_int_type(sbyte* _Ch) {
         return (byte)(*_Ch);
     }
 
     /// <summary>
     /// Adds _State to the current bits at offset 8 and does nothing for 0. It also adds bit 4 when
-    /// the pointer at offset 40 is null, then passes the result to eco.
+    /// the pointer at offset 40 is null, then passes the result to ios_base_clear.
     /// </summary>
-    public static unsafe void dbl(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
+    public static unsafe void basic_ios_setstate(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
     {
         if (_State != 0)
         {
@@ -1147,15 +1147,15 @@ internal partial class Module {
             {
                 newState = combined;
             }
-            eco((std.ios_base*)a, newState, _Except);
+            ios_base_clear((std.ios_base*)a, newState, _Except);
         }
     }
 
     /// <summary>
-    /// Unlike dbl, replaces the state bits rather than adding to them and runs even for 0. Bit 4 is
+    /// Unlike basic_ios_setstate, replaces the state bits rather than adding to them and runs even for 0. Bit 4 is
     /// still forced when the pointer at offset 40 is null.
     /// </summary>
-    public static unsafe void dbm(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
+    public static unsafe void basic_ios_clear(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
     {
         int newState;
         if (*(int*)(((byte*)a) + 40) == 0)
@@ -1166,49 +1166,49 @@ internal partial class Module {
         {
             newState = _State;
         }
-        eco((std.ios_base*)a, newState, _Except);
+        ios_base_clear((std.ios_base*)a, newState, _Except);
     }
 
     /// <summary>
     /// Returns the state bits at offset 8.
     /// </summary>
-    public static unsafe int dbn(std.ios_base* a) {
+    public static unsafe int ios_base_rdstate(std.ios_base* a) {
         return *(int*)(((byte*)a) + 8);
     }
 
     /// <summary>
-    /// Returns the pointer at offset 40, the same one that dbl and dbm test for null.
+    /// Returns the pointer at offset 40, the same one that basic_ios_setstate and basic_ios_clear test for null.
     /// </summary>
-    public static unsafe std.fo* dbo(std.fl* a) {
+    public static unsafe std.fo* basic_ios_rdbuf(std.fl* a) {
         return (std.fo*)*(int*)(((byte*)a) + 40);
     }
 
     /// <summary>
     /// Reports whether the byte at offset 4 is nonzero.
     /// </summary>
-    public static unsafe bool dbr(std.fb.sentry* a) {
+    public static unsafe bool basic_istream_sentry_operator_bool(std.fb.sentry* a) {
         return *(byte*)(((byte*)a) + 4) != 0;
     }
 
     /// <summary>
-    /// Calls ecp on the _Mutex at offset 4. dbx calls ecq on that same object.
+    /// Calls Mutex_Lock on the _Mutex at offset 4. basic_streambuf_Unlock calls Mutex_Unlock on that same object.
     /// </summary>
-    public static unsafe void dbu(std.fo* a) {
-        ecp((std._Mutex*)(((byte*)a) + 4));
+    public static unsafe void basic_streambuf_Lock(std.fo* a) {
+        Mutex_Lock((std._Mutex*)(((byte*)a) + 4));
     }
 
     /// <summary>
-    /// Calls ecq on the _Mutex at offset 4, the object that dbu hands to ecp.
+    /// Calls Mutex_Unlock on the _Mutex at offset 4, the object that basic_streambuf_Lock hands to Mutex_Lock.
     /// </summary>
-    public static unsafe void dbx(std.fo* a) {
-        ecq((std._Mutex*)(((byte*)a) + 4));
+    public static unsafe void basic_streambuf_Unlock(std.fo* a) {
+        Mutex_Unlock((std._Mutex*)(((byte*)a) + 4));
     }
 
     /// <summary>
     /// Returns true when either bit of mask 6 is set in the state at offset 8. Bit 1 alone does not
     /// count.
     /// </summary>
-    public static unsafe bool dca(std.ios_base* a) {
+    public static unsafe bool ios_base_fail(std.ios_base* a) {
         int failed;
         if ((*(int*)(((byte*)a) + 8) & 6) == 0) {
             failed = 0;
@@ -1221,14 +1221,14 @@ internal partial class Module {
     /// <summary>
     /// Returns the pointer at offset 44.
     /// </summary>
-    public static unsafe std.fp* dcc(std.fl* a) {
+    public static unsafe std.fp* basic_ios_tie(std.fl* a) {
         return (std.fp*)*(int*)(((byte*)a) + 44);
     }
 
     /// <summary>
     /// Returns the int at offset 16.
     /// </summary>
-    public static unsafe int dcd(std.ios_base* a) {
+    public static unsafe int ios_base_flags(std.ios_base* a) {
         int value = *(int*)(((byte*)a) + 16);
         return value;
     }
@@ -1237,16 +1237,16 @@ internal partial class Module {
     /// Creates the facet only when the slot is non-null and still empty. The constant 2 is returned
     /// in every case.
     /// </summary>
-    public static unsafe uint dcl(std.locale.facet** _Ppf) {
+    public static unsafe uint ctype_Getcat(std.locale.facet** _Ppf) {
         if (_Ppf != null && *(int*)_Ppf == 0) {
             std.fm* memory = (std.fm*)@new(24u);
             bool constructed = false;
             std.fm* facet;
-            // If dcm throws, constructed stays false and the finally block deletes the 24-byte
+            // If ctype_Construct throws, constructed stays false and the finally block deletes the 24-byte
             // block. A failed allocation stores null instead.
             try {
                 if (memory != null) {
-                    facet = dcm(memory, 0, false, 0u);
+                    facet = ctype_Construct(memory, 0, false, 0u);
                     constructed = true;
                 } else {
                     facet = null;
@@ -1266,7 +1266,7 @@ internal partial class Module {
     /// Converts the range in place with the table at offset 8 and returns _Last. An empty range is
     /// returned untouched.
     /// </summary>
-    public static unsafe sbyte* dcv(std.fm* a, sbyte* _First, sbyte* _Last) {
+    public static unsafe sbyte* ctype_do_tolower(std.fm* a, sbyte* _First, sbyte* _Last) {
         if (_First != _Last) {
             _Ctypevec* ctype = (_Ctypevec*)(((byte*)a) + 8);
             do {
@@ -1280,7 +1280,7 @@ internal partial class Module {
     /// <summary>
     /// Converts a single character with the same table.
     /// </summary>
-    public static unsafe sbyte dcv(std.fm* a, sbyte _Ch) {
+    public static unsafe sbyte ctype_do_tolower(std.fm* a, sbyte _Ch) {
         sbyte lower = (sbyte)(_Tolower((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
         return lower;
     }
@@ -1288,7 +1288,7 @@ internal partial class Module {
     /// <summary>
     /// Upper-case counterpart of the range conversion. It also returns _Last.
     /// </summary>
-    public static unsafe sbyte* dcw(std.fm* a, sbyte* _First, sbyte* _Last) {
+    public static unsafe sbyte* ctype_do_toupper(std.fm* a, sbyte* _First, sbyte* _Last) {
         if (_First != _Last) {
             _Ctypevec* ctype = (_Ctypevec*)(((byte*)a) + 8);
             do {
@@ -1302,7 +1302,7 @@ internal partial class Module {
     /// <summary>
     /// Converts a single character to upper case with the same table.
     /// </summary>
-    public static unsafe sbyte dcw(std.fm* a, sbyte _Ch) {
+    public static unsafe sbyte ctype_do_toupper(std.fm* a, sbyte _Ch) {
         sbyte upper = (sbyte)(_Toupper((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
         return upper;
     }
@@ -1310,37 +1310,37 @@ internal partial class Module {
     /// <summary>
     /// Returns the byte unchanged.
     /// </summary>
-    public static unsafe sbyte dcx(std.fm* a, sbyte _Byte) {
+    public static unsafe sbyte ctype_do_widen(std.fm* a, sbyte _Byte) {
         return _Byte;
     }
 
     /// <summary>
     /// Returns _Ch unchanged. The second argument is ignored.
     /// </summary>
-    public static unsafe sbyte dcy(std.fm* a, sbyte _Ch, sbyte __unnamed001) {
+    public static unsafe sbyte ctype_do_narrow(std.fm* a, sbyte _Ch, sbyte __unnamed001) {
         return _Ch;
     }
 
     /// <summary>
     /// The int at offset 20 decides how the pointer at offset 16 is released. A positive value uses
-    /// free, a negative value uses ecb, and 0 releases nothing.
+    /// free, a negative value uses free, and 0 releases nothing.
     /// </summary>
-    public static unsafe void ddb(std.fm* a) {
+    public static unsafe void ctype_Tidy(std.fm* a) {
         int ownership = *(int*)(((byte*)a) + 20);
         if (0 < ownership) {
             free((void*)*(int*)(((byte*)a) + 16));
         } else if (ownership < 0) {
-            ecb((uint)*(int*)(((byte*)a) + 16));
+            free((void*)*(int*)(((byte*)a) + 16));
         }
     }
 
     /// <summary>
     /// Releases an owned buffer and resets the count, data and owner flag.
     /// </summary>
-    public static unsafe void ddc(fj* a) {
+    public static unsafe void WideCharBuffer_Free(fj* a) {
         uint data = (uint)*(int*)(((byte*)a) + 4);
         if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
-            ecb(data);
+            free((void*)data);
         }
         *(int*)(((byte*)a) + 4) = 0;
         *(sbyte*)(((byte*)a) + 8) = 0;
@@ -1348,9 +1348,9 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Zeroes the fields and never passes any existing buffer to ecb, unlike ddc.
+    /// Zeroes the fields and never passes any existing buffer to free, unlike WideCharBuffer_Free.
     /// </summary>
-    public static unsafe void ddd(fj* a) {
+    public static unsafe void WideCharBuffer_DetachBuffer(fj* a) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(sbyte*)((byte*)a + 8) = 0;
@@ -1359,35 +1359,35 @@ internal partial class Module {
     /// <summary>
     /// Truncates the int to a char.
     /// </summary>
-    public static unsafe sbyte dde(int* _Meta) {
+    public static unsafe sbyte char_traits_to_char_type(int* _Meta) {
         return (sbyte)(*_Meta);
     }
 
     /// <summary>
-    /// Returns the same -1 value that daj and dbg test for.
+    /// Returns the same -1 value that basic_istream_get and basic_streambuf_snextc test for.
     /// </summary>
-    public static int ddf() {
+    public static int char_traits_eof() {
         return -1;
     }
 
     /// <summary>
     /// Compares the two ints pointed to.
     /// </summary>
-    public static unsafe bool ddg(int* _Left, int* _Right) {
+    public static unsafe bool char_traits_eq_int_type(int* _Left, int* _Right) {
         return *_Left == *_Right;
     }
 
     /// <summary>
     /// Returns true when the string at offset 12 sorts before other under strcmp.
     /// </summary>
-    public static unsafe bool ddh(DString* a, sbyte* other) {
+    public static unsafe bool DString_IsLessThan(DString* a, sbyte* other) {
         return strcmp((sbyte*)*(int*)((byte*)a + 12), other) < 0;
     }
 
     /// <summary>
     /// Returns the strcmp result for the string at offset 12 against other.
     /// </summary>
-    public static unsafe int ddi(DString* a, sbyte* other) {
+    public static unsafe int DString_Compare(DString* a, sbyte* other) {
         return strcmp((sbyte*)*(int*)((byte*)a + 12), other);
     }
 
@@ -1429,10 +1429,10 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Narrow-pointer version of dap: an index outside the used count returns the first slot's
+    /// Narrow-pointer version of WideCharPtrArray_GetAtConst: an index outside the used count returns the first slot's
     /// address.
     /// </summary>
-    public static unsafe sbyte** ddj(fh* a, int i) {
+    public static unsafe sbyte** CharPtrArray_GetAtConst(fh* a, int i) {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (sbyte**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
@@ -1443,17 +1443,17 @@ internal partial class Module {
     /// <summary>
     /// Returns the used count at offset 4.
     /// </summary>
-    public static unsafe int ddk(fh* a) {
+    public static unsafe int CharPtrArray_GetCount(fh* a) {
         return *(int*)(((byte*)a) + 4);
     }
 
     /// <summary>
     /// Releases the data and resets both the capacity and the used count.
     /// </summary>
-    public static unsafe void ddn(fh* a) {
+    public static unsafe void CharPtrArray_FreeAndReset(fh* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
-            ecb(data);
+            free((void*)data);
             *(int*)(((byte*)a) + 8) = 0;
         }
         *(int*)(((byte*)a) + 0) = 0;
@@ -1461,9 +1461,9 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Zeroes the fields, then sizes the array for at least one slot through dau.
+    /// Zeroes the fields, then sizes the array for at least one slot through CharPtrArray_Grow.
     /// </summary>
-    public static unsafe fh* ddo(fh* a, int aSize) {
+    public static unsafe fh* CharPtrArray_Construct(fh* a, int aSize) {
         *(int*)(((byte*)a) + 0) = 0;
         *(int*)(((byte*)a) + 4) = 0;
         *(int*)(((byte*)a) + 8) = 0;
@@ -1472,14 +1472,14 @@ internal partial class Module {
         if (aSize < 1) {
             aSize = 1;
         }
-        dau(a, aSize);
+        CharPtrArray_Grow(a, aSize);
         return a;
     }
 
     /// <summary>
     /// Returns 1 for a backslash or slash.
     /// </summary>
-    public static int ddp(ushort c) {
+    public static int IsWideSlash(ushort c) {
         switch (c) {
         case 92:
         case 47:
@@ -1510,7 +1510,7 @@ internal partial class Module {
     /// the other in the buffer at offset 12, each with its terminator, and one more zero byte ends
     /// the list. Offset 4 holds the bytes used before that last zero and offset 8 the room.
     /// </summary>
-    public static unsafe void cxq(DStringSet* a, sbyte* s, int len) {
+    public static unsafe void DStringSet_Append(DStringSet* a, sbyte* s, int len) {
         if (len < 0) {
             len = s != null ? (int)(strlen(s)) : 0;
         }
@@ -1520,14 +1520,14 @@ internal partial class Module {
             if (size < *(int*)((byte*)a + 8) * 2) {
                 size = *(int*)((byte*)a + 8) * 2;
             }
-            sbyte* buffer = (sbyte*)ecc((uint)(size + 1));
+            sbyte* buffer = (sbyte*)malloc((uint)(size + 1));
             if (buffer == null) {
                 return;
             }
             uint old = (uint)*(int*)((byte*)a + 12);
             if (old != 0) {
                 memmove(buffer, (void*)old, (uint)used);
-                ecb(old);
+                free((void*)old);
             }
             *(int*)((byte*)a + 12) = (int)buffer;
             *(int*)((byte*)a + 8) = size;
@@ -1545,7 +1545,7 @@ internal partial class Module {
     /// <summary>
     /// Returns entry i, or null when i is outside the count.
     /// </summary>
-    public static unsafe sbyte* cyh(DStringSet* a, int i) {
+    public static unsafe sbyte* DStringSet_GetAt(DStringSet* a, int i) {
         if (i < 0 || i >= *(int*)((byte*)a + 0)) {
             return null;
         }
@@ -1559,7 +1559,7 @@ internal partial class Module {
     /// <summary>
     /// Empties the set and keeps its buffer for reuse.
     /// </summary>
-    public static unsafe void cxx(DStringSet* a) {
+    public static unsafe void DStringSet_Clear(DStringSet* a) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         if (*(int*)((byte*)a + 12) != 0) {
@@ -1570,8 +1570,8 @@ internal partial class Module {
     /// <summary>
     /// Empties the set and gives its buffer back.
     /// </summary>
-    public static unsafe void cxv(DStringSet* a) {
-        cxw(a);
+    public static unsafe void DStringSet_ClearAndFree(DStringSet* a) {
+        DStringSet_Destroy(a);
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(int*)((byte*)a + 8) = 0;
@@ -1580,25 +1580,25 @@ internal partial class Module {
     /// <summary>
     /// Makes a hold the same entries as other.
     /// </summary>
-    public static unsafe void cxc(DStringSet* a, DStringSet* other) {
+    public static unsafe void DStringSet_Assign(DStringSet* a, DStringSet* other) {
         if (a != other) {
-            cxx(a);
-            cxn(a, (sbyte*)*(int*)((byte*)other + 12), *(int*)((byte*)other + 4));
+            DStringSet_Clear(a);
+            DStringSet_AppendBuffer(a, (sbyte*)*(int*)((byte*)other + 12), *(int*)((byte*)other + 4));
         }
     }
 
     /// <summary>
     /// Appends the entries of a list laid out as the set's own buffer: zero-terminated strings with
-    /// one more zero at the end. aLen -1 measures the list with cxo; a null list adds nothing.
+    /// one more zero at the end. aLen -1 measures the list with MultiStringLength; a null list adds nothing.
     /// </summary>
-    public static unsafe void cxn(DStringSet* a, sbyte* buf, int aLen) {
+    public static unsafe void DStringSet_AppendBuffer(DStringSet* a, sbyte* buf, int aLen) {
         if (buf == null) {
             return;
         }
-        sbyte* end = buf + (aLen < 0 ? cxo(buf) - 1 : aLen);
+        sbyte* end = buf + (aLen < 0 ? MultiStringLength(buf) - 1 : aLen);
         while (buf < end) {
             int len = (int)(strlen(buf));
-            cxq(a, buf, len);
+            DStringSet_Append(a, buf, len);
             buf += len + 1;
         }
     }
@@ -1606,7 +1606,7 @@ internal partial class Module {
     /// <summary>
     /// Returns the index of the first entry equal to s, or -1.
     /// </summary>
-    public static unsafe int cyb(DStringSet* a, sbyte* s) {
+    public static unsafe int DStringSet_Find(DStringSet* a, sbyte* s) {
         sbyte* p = (sbyte*)*(int*)((byte*)a + 12);
         for (int i = 0; i < *(int*)((byte*)a + 0); i++) {
             if (strcmp(p, s) == 0) {
@@ -1620,8 +1620,8 @@ internal partial class Module {
     /// <summary>
     /// Removes entry i; the entries after it move down one place.
     /// </summary>
-    public static unsafe void cye(DStringSet* a, int i) {
-        sbyte* p = cyh(a, i);
+    public static unsafe void DStringSet_RemoveAt(DStringSet* a, int i) {
+        sbyte* p = DStringSet_GetAt(a, i);
         if (p == null) {
             return;
         }
@@ -1633,11 +1633,11 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Appends nLen characters of s, growing the buffer through cvc first.
+    /// Appends nLen characters of s, growing the buffer through DWString_EnsureCapacity first.
     /// </summary>
-    public static unsafe void cva(DWString* a, ushort* s, int nLen) {
+    public static unsafe void DWString_AppendChars(DWString* a, ushort* s, int nLen) {
         int length = *(int*)((byte*)a + 4);
-        if (nLen <= 0 || !cvc(a, length + nLen)) {
+        if (nLen <= 0 || !DWString_EnsureCapacity(a, length + nLen)) {
             return;
         }
         ushort* text = (ushort*)*(int*)((byte*)a + 0);
@@ -1646,15 +1646,15 @@ internal partial class Module {
         *(int*)((byte*)a + 4) = length + nLen;
     }
 
-    public static unsafe void cjq(DWString* a, ushort c) {
-        cva(a, &c, 1);
+    public static unsafe void DWString_AppendWChar(DWString* a, ushort c) {
+        DWString_AppendChars(a, &c, 1);
     }
 
     /// <summary>
     /// Grows the buffer to newSize elements of 2 bytes, keeping the old ones. Returns 0 on success
     /// and -1 when no memory is left, with the buffer unchanged.
     /// </summary>
-    public static unsafe int das(fj* a, int newSize) {
+    public static unsafe int WideCharBuffer_Grow(fj* a, int newSize) {
         int count = *(int*)((byte*)a + 0);
         if (newSize <= count && *(int*)((byte*)a + 4) != 0) {
             return 0;
@@ -1662,7 +1662,7 @@ internal partial class Module {
         if (newSize < count * 2) {
             newSize = count * 2;
         }
-        ushort* data = (ushort*)ecc((uint)(newSize << 1));
+        ushort* data = (ushort*)malloc((uint)(newSize << 1));
         if (data == null) {
             return -1;
         }
@@ -1670,7 +1670,7 @@ internal partial class Module {
         if (old != 0) {
             memmove(data, (void*)old, (uint)(count << 1));
             if (*(byte*)((byte*)a + 8) != 0) {
-                ecb(old);
+                free((void*)old);
             }
         }
         *(int*)((byte*)a + 4) = (int)data;
@@ -1683,7 +1683,7 @@ internal partial class Module {
     /// Removes count characters at pos; a range that runs past the end is cut at the end, and a pos
     /// outside the text removes nothing.
     /// </summary>
-    public static unsafe void cvf(DWString* a, int pos, int count) {
+    public static unsafe void DWString_Delete(DWString* a, int pos, int count) {
         int length = *(int*)((byte*)a + 4);
         if (pos < 0 || pos >= length || count <= 0) {
             return;
@@ -1697,13 +1697,13 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Inserts s before the character at pos, growing the buffer through cvc; a pos past the end
+    /// Inserts s before the character at pos, growing the buffer through DWString_EnsureCapacity; a pos past the end
     /// appends. A null or empty s changes nothing.
     /// </summary>
-    public static unsafe void cve(DWString* a, ushort* s, int pos) {
+    public static unsafe void DWString_Insert(DWString* a, ushort* s, int pos) {
         int length = *(int*)((byte*)a + 4);
         int cch = s != null ? (int)(wcslen(s)) : 0;
-        if (cch == 0 || !cvc(a, length + cch)) {
+        if (cch == 0 || !DWString_EnsureCapacity(a, length + cch)) {
             return;
         }
         if (pos < 0 || pos > length) {
@@ -1716,10 +1716,10 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Strips trailing whitespace, the same characters cvh strips at the front, working back from
+    /// Strips trailing whitespace, the same characters DWString_TrimLeft strips at the front, working back from
     /// the length at offset 4.
     /// </summary>
-    public static unsafe void cvg(DWString* a) {
+    public static unsafe void DWString_TrimRight(DWString* a) {
         int length = *(int*)((byte*)a + 4);
         ushort* text = (ushort*)*(int*)((byte*)a + 0);
         int end = length;
@@ -1735,32 +1735,32 @@ internal partial class Module {
     /// <summary>
     /// Appends i in decimal, with a minus sign when it is negative.
     /// </summary>
-    public static unsafe void cjp(DWString* a, int i) {
+    public static unsafe void DWString_AppendInt(DWString* a, int i) {
         sbyte* digits = stackalloc sbyte[12];
         ushort* wide = stackalloc ushort[12];
         I64_to_A(i, digits, 12, 10U);
-        cva(a, wide, AnsiToUnicode(wide, digits, 12));
+        DWString_AppendChars(a, wide, AnsiToUnicode(wide, digits, 12));
     }
 
     /// <summary>
     /// Sets tail to the name's last part, the text after the last backslash or slash of the string
-    /// at offset 12 (cvx with fZeroLenOK set), so a name ending in a separator has an empty tail.
+    /// at offset 12 (FindFilenameTail with fZeroLenOK set), so a name ending in a separator has an empty tail.
     /// </summary>
-    public static unsafe void cvw(DFilename* a, DString* tail) {
-        csm(tail, cvx((sbyte*)*(int*)((byte*)a + 12), 1));
+    public static unsafe void DFilename_GetTail(DFilename* a, DString* tail) {
+        DString_Assign(tail, FindFilenameTail((sbyte*)*(int*)((byte*)a + 12), 1));
     }
 
     /// <summary>
-    /// Sets path to the part of the name before the tail that cvw takes, so the last separator
+    /// Sets path to the part of the name before the tail that DFilename_GetTail takes, so the last separator
     /// stays on the path and path followed by tail gives the name back. A name without a separator
     /// has an empty path.
     /// </summary>
-    public static unsafe void cwc(DFilename* a, DString* path) {
+    public static unsafe void DFilename_GetPath(DFilename* a, DString* path) {
         sbyte* name = (sbyte*)*(int*)((byte*)a + 12);
-        sbyte* tail = cvx(name, 1);
-        csm(path, name);
+        sbyte* tail = FindFilenameTail(name, 1);
+        DString_Assign(path, name);
         if (tail != null) {
-            csx(path, (int)(tail - name));
+            DString_Truncate(path, (int)(tail - name));
         }
     }
 
@@ -1768,7 +1768,7 @@ internal partial class Module {
     /// Returns 1 when the name starts with a URL scheme: two or more ASCII letters followed by
     /// "://", as in "http://host/". A drive form such as "c:\x" has one letter and gives 0.
     /// </summary>
-    public static unsafe int bvm(sbyte* s) {
+    public static unsafe int DFilename_IsUrl(sbyte* s) {
         if (s == null) {
             return 0;
         }
@@ -1785,7 +1785,7 @@ internal partial class Module {
     /// <summary>
     /// Wide-character version of the scheme test, with the same rules.
     /// </summary>
-    public static unsafe int bvm(ushort* s) {
+    public static unsafe int DFilename_IsUrl(ushort* s) {
         if (s == null) {
             return 0;
         }
@@ -1801,16 +1801,16 @@ internal partial class Module {
 
     /// <summary>
     /// Rebuilds the map's name table from its set at offset 48. The table is a pointer array at
-    /// offset 0 (capacity 0, count 4, data 8, as dat grows it): slot i points at the name of pair
+    /// offset 0 (capacity 0, count 4, data 8, as CharPtrArray_GetAt grows it): slot i points at the name of pair
     /// i, that is entry 2i of the set, and the value follows that name's terminator. An unpaired
     /// last entry is left out.
     /// </summary>
-    public static unsafe void cyv(DStringMap* a) {
+    public static unsafe void DStringMap_BuildTables(DStringMap* a) {
         int pairs = *(int*)((byte*)a + 48) / 2;
         sbyte* p = (sbyte*)*(int*)((byte*)a + 60);
         *(int*)((byte*)a + 4) = 0;
         for (int i = 0; i < pairs; i++) {
-            *(int*)dat((fh*)a, i) = (int)p;
+            *(int*)CharPtrArray_GetAt((fh*)a, i) = (int)p;
             p += (int)(strlen(p)) + 1;
             p += (int)(strlen(p)) + 1;
         }
@@ -1818,9 +1818,9 @@ internal partial class Module {
 
     /// <summary>
     /// Returns the index of the first pair at or after iStart whose name equals aName under strcmp,
-    /// or -1. It searches the name table that cyv built.
+    /// or -1. It searches the name table that DStringMap_BuildTables built.
     /// </summary>
-    public static unsafe int cyy(DStringMap* a, sbyte* aName, int iStart) {
+    public static unsafe int DStringMap_Find(DStringMap* a, sbyte* aName, int iStart) {
         for (int i = iStart < 0 ? 0 : iStart; i < *(int*)((byte*)a + 4); i++) {
             if (strcmp((sbyte*)*(int*)(i * 4 + *(int*)((byte*)a + 8)), aName) == 0) {
                 return i;
@@ -1834,7 +1834,7 @@ internal partial class Module {
     /// follows the narrow set's: entry count at 0, room in characters at 8, characters used at 12
     /// (each entry with its terminator) and the buffer at 16, where one more zero ends the list.
     /// </summary>
-    public static unsafe void czo(DWStringSet* a, ushort* s, int len) {
+    public static unsafe void DWStringSet_Append(DWStringSet* a, ushort* s, int len) {
         if (len < 0) {
             len = s != null ? (int)(wcslen(s)) : 0;
         }
@@ -1844,14 +1844,14 @@ internal partial class Module {
             if (size < *(int*)((byte*)a + 8) * 2) {
                 size = *(int*)((byte*)a + 8) * 2;
             }
-            ushort* buffer = (ushort*)ecc((uint)((size + 1) * 2));
+            ushort* buffer = (ushort*)malloc((uint)((size + 1) * 2));
             if (buffer == null) {
                 return;
             }
             uint old = (uint)*(int*)((byte*)a + 16);
             if (old != 0) {
                 memmove(buffer, (void*)old, (uint)(used * 2));
-                ecb(old);
+                free((void*)old);
             }
             *(int*)((byte*)a + 16) = (int)buffer;
             *(int*)((byte*)a + 8) = size;
@@ -1867,26 +1867,26 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Appends the UTF-8 string s to the wide set as one entry, decoded to UTF-16 through czo. A
+    /// Appends the UTF-8 string s to the wide set as one entry, decoded to UTF-16 through DWStringSet_Append. A
     /// null s appends an empty entry.
     /// </summary>
-    public static unsafe void ddl(DWStringSet* a, sbyte* s) {
+    public static unsafe void DWStringSet_AppendUtf8(DWStringSet* a, sbyte* s) {
         int len = s != null ? (int)(strlen(s)) : 0;
-        ushort* wide = (ushort*)ecc((uint)(len * 2 + 2));
+        ushort* wide = (ushort*)malloc((uint)(len * 2 + 2));
         if (wide == null) {
             return;
         }
         int n = len > 0 ? System.Text.Encoding.UTF8.GetChars((byte*)s, len, (char*)wide, len) : 0;
-        czo(a, wide, n);
-        ecb(wide);
+        DWStringSet_Append(a, wide, n);
+        free(wide);
     }
 
     /// <summary>
     /// Grows the pointer array to at least newSize slots, and to no less than twice the capacity:
-    /// the old slots are copied into a new buffer that dba stages and daz adopts. Nothing changes
+    /// the old slots are copied into a new buffer that CharPtrArray_StageBuffer stages and CharPtrArray_AdoptStaged adopts. Nothing changes
     /// when the capacity already suffices or no memory is left.
     /// </summary>
-    public static unsafe void dau(fh* a, int newSize) {
+    public static unsafe void CharPtrArray_Grow(fh* a, int newSize) {
         int capacity = *(int*)((byte*)a + 0);
         if (newSize <= capacity) {
             return;
@@ -1894,21 +1894,21 @@ internal partial class Module {
         if (newSize < capacity * 2) {
             newSize = capacity * 2;
         }
-        sbyte** t = (sbyte**)ecc((uint)(newSize * 4));
+        sbyte** t = (sbyte**)malloc((uint)(newSize * 4));
         if (t == null) {
             return;
         }
         if (*(int*)((byte*)a + 8) != 0) {
             memmove(t, (void*)*(int*)((byte*)a + 8), (uint)(capacity * 4));
         }
-        dba(a, t);
-        daz(a, newSize);
+        CharPtrArray_StageBuffer(a, t);
+        CharPtrArray_AdoptStaged(a, newSize);
     }
 
     /// <summary>
-    /// The same growth for the wide-pointer array, which has dau's layout.
+    /// The same growth for the wide-pointer array, which has CharPtrArray_Grow's layout.
     /// </summary>
-    public static unsafe void dbb(fk* a, int newSize) {
-        dau((fh*)a, newSize);
+    public static unsafe void WideCharPtrArray_Grow(fk* a, int newSize) {
+        CharPtrArray_Grow((fh*)a, newSize);
     }
 }

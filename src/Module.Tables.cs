@@ -56,22 +56,22 @@ internal partial class Module
 	{
 		// Base initialisation runs before any of this object's own fields at 40, 44 and 48 are
 		// written.
-		Module.eda((std.ios_base*)stream);
+		Module.ios_base_Init((std.ios_base*)stream);
 		*(int*)((uint)stream + 40u) = (int)_Strbuf;
 		*(int*)((uint)stream + 44u) = 0;
-		*(sbyte*)((uint)stream + 48u) = Module.dar(stream, 32);
+		*(sbyte*)((uint)stream + 48u) = Module.basic_ios_widen(stream, 32);
 		// A null stream buffer is not rejected here. Bit 4 is ORed into the state word at offset 8
-		// and passed to eco with false, so the stream starts with that bit set.
+		// and passed to ios_base_clear with false, so the stream starts with that bit set.
 		if (*(int*)((uint)stream + 40u) == 0)
 		{
 			int state = *(int*)((uint)stream + 8u) | 4 | 4;
-			Module.eco((std.ios_base*)stream, state, false);
+			Module.ios_base_clear((std.ios_base*)stream, state, false);
 		}
-		// Only standard streams go through ecz; for any other stream the word at offset 4 is
+		// Only standard streams go through ios_base_Addstd; for any other stream the word at offset 4 is
 		// cleared instead.
 		if (_Isstd)
 		{
-			Module.ecz((std.ios_base*)stream);
+			Module.ios_base_Addstd((std.ios_base*)stream);
 		}
 		else
 		{
@@ -95,17 +95,17 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Stores whether _Which equals 1 at offset 84, clears the byte at 76 and runs dux, then fills
+	/// Stores whether _Which equals 1 at offset 84, clears the byte at 76 and runs basic_streambuf_Init, then fills
 	/// the slots StreambufInit also uses. With a FILE, first-pointer slots 16 and 20 get the FILE
 	/// address plus 8, next-pointer slots 32 and 36 get the FILE address itself, and count slots 48
 	/// and 52 get the address plus 4, so get and put both work through the FILE's own buffer
-	/// fields. Without a FILE those six slots are left as dux left them.
+	/// fields. Without a FILE those six slots are left as basic_streambuf_Init left them.
 	/// </summary>
 	public static unsafe void FilebufInit(std.gs* filebuf, _iobuf* _File, int _Which)
 	{
 		*(bool*)((uint)filebuf + 84u) = (_Which == 1);
 		*(sbyte*)((uint)filebuf + 76u) = 0;
-		Module.dux((std.fo*)filebuf);
+		Module.basic_streambuf_Init((std.fo*)filebuf);
 		if (_File != null)
 		{
 			_iobuf* countField = (_iobuf*)((uint)_File + 4u);
@@ -118,8 +118,8 @@ internal partial class Module
 			*(int*)((uint)filebuf + 52u) = (int)countField;
 		}
 		*(int*)((uint)filebuf + 88u) = (int)_File;
-		*(int*)((uint)filebuf + 80u) = (int)Module.bdv;
-		*(int*)((uint)filebuf + 64u) = (int)Module.bdv;
+		*(int*)((uint)filebuf + 80u) = (int)Module.basic_filebuf_Stinit;
+		*(int*)((uint)filebuf + 64u) = (int)Module.basic_filebuf_Stinit;
 		*(int*)((uint)filebuf + 60u) = 0;
 	}
 
@@ -147,16 +147,16 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// dvf grows the table to hold count+1 items. The two strings of v, at 0 and 20, are then
-	/// copied with csm into the 40-byte slot at buffer + count*40, and the old count is returned.
+	/// MacroTableGrow grows the table to hold count+1 items. The two strings of v, at 0 and 20, are then
+	/// copied with DString_Assign into the 40-byte slot at buffer + count*40, and the old count is returned.
 	/// Example: with 3 items the new one lands at buffer + 120 and 3 is returned.
 	/// </summary>
 	public static unsafe int MacroTableAppend(gv* table, CMacroTableItem* v)
 	{
-		Module.dvf(table, *(int*)((uint)table + 4u) + 1);
+		Module.MacroTableGrow(table, *(int*)((uint)table + 4u) + 1);
 		int item = *(int*)((uint)table + 4u) * 40 + *(int*)((uint)table + 8u);
-		Module.csm((DString*)item, (DString*)v);
-		Module.csm((DString*)(item + 20), (DString*)((uint)v + 20u));
+		Module.DString_Assign((DString*)item, (DString*)v);
+		Module.DString_Assign((DString*)(item + 20), (DString*)((uint)v + 20u));
 		int count = *(int*)((uint)table + 4u);
 		*(int*)((uint)table + 4u) = count + 1;
 		return count;
@@ -164,14 +164,14 @@ internal partial class Module
 
 	/// <summary>
 	/// Auto-growing indexer, which requires i to be non-negative. An index at or past the capacity
-	/// at offset 0 grows the list via cfh, and an index at or past count raises count to i+1. So
+	/// at offset 0 grows the list via ToIndexListGrow, and an index at or past count raises count to i+1. So
 	/// asking for index 5 of an empty list leaves count at 6.
 	/// </summary>
 	public static unsafe ToIndexItem* ToIndexListAt(dt* list, int i)
 	{
 		if (i >= *(int*)list)
 		{
-			Module.cfh(list, i + 1);
+			Module.ToIndexListGrow(list, i + 1);
 		}
 		if (i >= *(int*)((uint)list + 4u))
 		{
@@ -182,13 +182,13 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same append pattern as MacroTableAppend, with 276-byte items copied by ccx; returns the
+	/// Same append pattern as MacroTableAppend, with 276-byte items copied by ToIndexItemCopy; returns the
 	/// index written.
 	/// </summary>
 	public static unsafe int ToIndexListAppend(dt* list, ToIndexItem* v)
 	{
-		Module.cfh(list, *(int*)((uint)list + 4u) + 1);
-		Module.ccx((ToIndexItem*)(*(int*)((uint)list + 4u) * 276 + *(int*)((uint)list + 8u)), v);
+		Module.ToIndexListGrow(list, *(int*)((uint)list + 4u) + 1);
+		Module.ToIndexItemCopy((ToIndexItem*)(*(int*)((uint)list + 4u) * 276 + *(int*)((uint)list + 8u)), v);
 		int count = *(int*)((uint)list + 4u);
 		*(int*)((uint)list + 4u) = count + 1;
 		return count;
@@ -224,11 +224,11 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// dvy grows the table before the write, so the slot at index count exists; returns that index.
+	/// TextFieldTableGrow grows the table before the write, so the slot at index count exists; returns that index.
 	/// </summary>
 	public static unsafe int TextFieldTableAppend(gx* table, CTextFieldTableItem* v)
 	{
-		Module.dvy(table, *(int*)((uint)table + 4u) + 1);
+		Module.TextFieldTableGrow(table, *(int*)((uint)table + 4u) + 1);
 		TextFieldItemAssign((CTextFieldTableItem*)(*(int*)((uint)table + 4u) * 352 + *(int*)((uint)table + 8u)), v);
 		int count = *(int*)((uint)table + 4u);
 		*(int*)((uint)table + 4u) = count + 1;
@@ -254,8 +254,8 @@ internal partial class Module
 				do
 				{
 					int item = *(int*)items + offset;
-					Module.csm((DString*)item, (DString*)defaultItem);
-					Module.cxc((DStringSet*)(item + 20), (DStringSet*)defaultSynonyms);
+					Module.DString_Assign((DString*)item, (DString*)defaultItem);
+					Module.DStringSet_Assign((DStringSet*)(item + 20), (DStringSet*)defaultSynonyms);
 					index++;
 					offset += 60;
 				}
@@ -265,15 +265,15 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// After dvz grows the table, v's string and string set are copied into the 60-byte slot at
+	/// After UserThesaurusTableGrow grows the table, v's string and string set are copied into the 60-byte slot at
 	/// index count; that index is returned.
 	/// </summary>
 	public static unsafe int UserThesaurusTableAppend(gq* table, CUserThesaurusItem* v)
 	{
-		Module.dvz(table, *(int*)((uint)table + 4u) + 1);
+		Module.UserThesaurusTableGrow(table, *(int*)((uint)table + 4u) + 1);
 		int item = *(int*)((uint)table + 4u) * 60 + *(int*)((uint)table + 8u);
-		Module.csm((DString*)item, (DString*)v);
-		Module.cxc((DStringSet*)(item + 20), (DStringSet*)((uint)v + 20u));
+		Module.DString_Assign((DString*)item, (DString*)v);
+		Module.DStringSet_Assign((DStringSet*)(item + 20), (DStringSet*)((uint)v + 20u));
 		int count = *(int*)((uint)table + 4u);
 		*(int*)((uint)table + 4u) = count + 1;
 		return count;
@@ -290,7 +290,7 @@ internal partial class Module
 
 	/// <summary>
 	/// Creates the facet lazily, only when the caller passes a slot that is still null. Eight bytes
-	/// are allocated and dvv constructs the facet there. If the allocation returns null, the slot
+	/// are allocated and codecvt_Construct constructs the facet there. If the allocation returns null, the slot
 	/// receives null and nothing throws. The method always returns 2.
 	/// </summary>
 	public static unsafe uint CodecvtGetCategory(std.locale.facet** _Ppf)
@@ -304,7 +304,7 @@ internal partial class Module
 			{
 				if (memory != null)
 				{
-					facet = Module.dvv(memory, 0u);
+					facet = Module.codecvt_Construct(memory, 0u);
 				}
 				else
 				{
@@ -314,7 +314,7 @@ internal partial class Module
 			}
 			finally
 			{
-				// constructed stays false only when dvv throws, so the raw memory is freed in
+				// constructed stays false only when codecvt_Construct throws, so the raw memory is freed in
 				// exactly that case before the exception leaves.
 				if (!constructed)
 				{
@@ -408,23 +408,23 @@ internal partial class Module
 	public static unsafe CStemmingRule* StemmingRuleAssign(CStemmingRule* rule, CStemmingRule* other)
 	{
 		*(int*)((uint)rule + 40u) = *(int*)((uint)other + 40u);
-		Module.csm((DString*)((uint)rule + 20u), (DString*)((uint)other + 20u));
-		Module.csm((DString*)rule, (DString*)other);
+		Module.DString_Assign((DString*)((uint)rule + 20u), (DString*)((uint)other + 20u));
+		Module.DString_Assign((DString*)rule, (DString*)other);
 		return rule;
 	}
 
 	/// <summary>
-	/// Member-wise copy of the 352-byte item: strings at 0, 100 and 200 via csn, the string set at
-	/// 300 via cxc, then the int at 340, the four flag bytes at 348 to 351 and the packed word at
+	/// Member-wise copy of the 352-byte item: strings at 0, 100 and 200 via DString_CopyFrom, the string set at
+	/// 300 via DStringSet_Assign, then the int at 340, the four flag bytes at 348 to 351 and the packed word at
 	/// 344. The flag bytes are copied as they are, not re-derived from 344 through
 	/// TextFieldItemUnpackFlags.
 	/// </summary>
 	public static unsafe CTextFieldTableItem* TextFieldItemAssign(CTextFieldTableItem* item, CTextFieldTableItem* other)
 	{
-		Module.csn((DString*)item, (DString*)other);
-		Module.csn((DString*)((uint)item + 100u), (DString*)((uint)other + 100u));
-		Module.csn((DString*)((uint)item + 200u), (DString*)((uint)other + 200u));
-		Module.cxc((DStringSet*)((uint)item + 300u), (DStringSet*)((uint)other + 300u));
+		Module.DString_CopyFrom((DString*)item, (DString*)other);
+		Module.DString_CopyFrom((DString*)((uint)item + 100u), (DString*)((uint)other + 100u));
+		Module.DString_CopyFrom((DString*)((uint)item + 200u), (DString*)((uint)other + 200u));
+		Module.DStringSet_Assign((DStringSet*)((uint)item + 300u), (DStringSet*)((uint)other + 300u));
 		*(int*)((uint)item + 340u) = *(int*)((uint)other + 340u);
 		*(byte*)((uint)item + 348u) = *((byte*)((uint)other + 348u));
 		*(byte*)((uint)item + 349u) = *((byte*)((uint)other + 349u));
@@ -435,12 +435,12 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Uses csn, the routine TextFieldItemAssign uses for its strings, where the other assigns use
-	/// csm.
+	/// Uses DString_CopyFrom, the routine TextFieldItemAssign uses for its strings, where the other assigns use
+	/// DString_Assign.
 	/// </summary>
 	public static unsafe DString80* DString80Assign(DString80* str, DString80* other)
 	{
-		Module.csn((DString*)str, (DString*)other);
+		Module.DString_CopyFrom((DString*)str, (DString*)other);
 		return str;
 	}
 
@@ -449,8 +449,8 @@ internal partial class Module
 	/// </summary>
 	public static unsafe CMacroTableItem* MacroItemAssign(CMacroTableItem* item, CMacroTableItem* other)
 	{
-		Module.csm((DString*)item, (DString*)other);
-		Module.csm((DString*)((uint)item + 20u), (DString*)((uint)other + 20u));
+		Module.DString_Assign((DString*)item, (DString*)other);
+		Module.DString_Assign((DString*)((uint)item + 20u), (DString*)((uint)other + 20u));
 		return item;
 	}
 
@@ -474,14 +474,14 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// The result is filled with the _BADOFF offset, the _Fpz position and the bec state, whatever
+	/// The result is filled with the _BADOFF offset, the _Fpz position and the fpos_Stz state, whatever
 	/// the arguments.
 	/// </summary>
 	public static unsafe std.gt* StreambufSeekOff(std.fo* streambuf, std.gt* result, int offset, int way, int mode)
 	{
 		*(int*)result = Module._BADOFF;
 		*(long*)((uint)result + 8u) = Module._Fpz;
-		*(int*)((uint)result + 16u) = Module.bec;
+		*(int*)((uint)result + 16u) = Module.fpos_Stz;
 		return result;
 	}
 
@@ -492,7 +492,7 @@ internal partial class Module
 	{
 		*(int*)result = Module._BADOFF;
 		*(long*)((uint)result + 8u) = Module._Fpz;
-		*(int*)((uint)result + 16u) = Module.bec;
+		*(int*)((uint)result + 16u) = Module.fpos_Stz;
 		return result;
 	}
 
@@ -533,7 +533,7 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// A null wide pointer goes to csh with length 0 instead of being measured with wcslen.
+	/// A null wide pointer goes to DString_SetUnicodeChars with length 0 instead of being measured with wcslen.
 	/// </summary>
 	public static unsafe void WStringToString(DWString* source, DString* dest)
 	{
@@ -547,12 +547,12 @@ internal partial class Module
 		{
 			len = 0;
 		}
-		Module.csh(dest, text, len);
+		Module.DString_SetUnicodeChars(dest, text, len);
 	}
 
 	/// <summary>
-	/// With fCheckIfUnique set, the entry is refused with -1 when dtc finds its first key, or dtb
-	/// finds its second key (the int at offset 24), already present. Otherwise cdb copies the
+	/// With fCheckIfUnique set, the entry is refused with -1 when IndexLibraryFindPath finds its first key, or IndexLibraryFindName
+	/// finds its second key (the int at offset 24), already present. Otherwise IndexLibraryEntryAssign copies the
 	/// 120-byte entry into the slot at index count and 0 is returned, not the index.
 	/// </summary>
 	public static unsafe int IndexLibraryAdd(CIndexLibrary* library, IndexLibraryEntry* e, int fCheckIfUnique)
@@ -560,20 +560,20 @@ internal partial class Module
 		if (fCheckIfUnique != 0)
 		{
 			int firstKey = *(int*)e;
-			if (Module.dtc(library, firstKey) != -1)
+			if (Module.IndexLibraryFindPath(library, firstKey) != -1)
 			{
 				return -1;
 			}
 			int secondKey = *(int*)((uint)e + 24u);
-			if (Module.dtb(library, secondKey) != -1)
+			if (Module.IndexLibraryFindName(library, secondKey) != -1)
 			{
 				return -1;
 			}
 		}
-		// The library is grown through cfk as a list, so library and entry list share the
+		// The library is grown through IndexLibraryEntryListGrow as a list, so library and entry list share the
 		// capacity, count and buffer header.
-		Module.cfk((dq*)library, *(int*)((uint)library + 4u) + 1);
-		Module.cdb((IndexLibraryEntry*)(*(int*)((uint)library + 4u) * 120 + *(int*)((uint)library + 8u)), e);
+		Module.IndexLibraryEntryListGrow((dq*)library, *(int*)((uint)library + 4u) + 1);
+		Module.IndexLibraryEntryAssign((IndexLibraryEntry*)(*(int*)((uint)library + 4u) * 120 + *(int*)((uint)library + 8u)), e);
 		*(int*)((uint)library + 4u) = *(int*)((uint)library + 4u) + 1;
 		return 0;
 	}
@@ -583,8 +583,8 @@ internal partial class Module
 	/// </summary>
 	public static unsafe int IndexLibraryEntryListAppend(dq* list, IndexLibraryEntry* v)
 	{
-		Module.cfk(list, *(int*)((uint)list + 4u) + 1);
-		Module.cdb((IndexLibraryEntry*)(*(int*)((uint)list + 4u) * 120 + *(int*)((uint)list + 8u)), v);
+		Module.IndexLibraryEntryListGrow(list, *(int*)((uint)list + 4u) + 1);
+		Module.IndexLibraryEntryAssign((IndexLibraryEntry*)(*(int*)((uint)list + 4u) * 120 + *(int*)((uint)list + 8u)), v);
 		int count = *(int*)((uint)list + 4u);
 		*(int*)((uint)list + 4u) = count + 1;
 		return count;
@@ -592,7 +592,7 @@ internal partial class Module
 
 	/// <summary>
 	/// The value is read at the index where XmlReaderFindField matched the name, from the value set
-	/// at offset 128. Returns 0 after bld copies it, or -1 when the field is absent or its value is
+	/// at offset 128. Returns 0 after DWStringSetFromUtf8 copies it, or -1 when the field is absent or its value is
 	/// null; in those cases value is left untouched.
 	/// </summary>
 	public static unsafe int XmlReaderGetValue(CXmlReader* reader, CXmlReader.Selection* subset, sbyte* fieldName, DWString* value)
@@ -600,10 +600,10 @@ internal partial class Module
 		int index = XmlReaderFindField(reader, fieldName, subset);
 		if (index >= 0)
 		{
-			sbyte* text = Module.cyh((DStringSet*)((uint)reader + 128u), index);
+			sbyte* text = Module.DStringSet_GetAt((DStringSet*)((uint)reader + 128u), index);
 			if (text != null)
 			{
-				Module.bld(value, text, -1);
+				Module.DWStringSetFromUtf8(value, text, -1);
 				return 0;
 			}
 		}
@@ -617,7 +617,7 @@ internal partial class Module
 	{
 		if (i >= *(int*)library)
 		{
-			Module.cfk((dq*)library, i + 1);
+			Module.IndexLibraryEntryListGrow((dq*)library, i + 1);
 		}
 		if (i >= *(int*)((uint)library + 4u))
 		{
@@ -633,7 +633,7 @@ internal partial class Module
 	{
 		if (i >= *(int*)list)
 		{
-			Module.cfk(list, i + 1);
+			Module.IndexLibraryEntryListGrow(list, i + 1);
 		}
 		if (i >= *(int*)((uint)list + 4u))
 		{
@@ -679,22 +679,22 @@ internal partial class Module
 
 	public static unsafe int XmlMakerWithFileName(CXmlMaker* maker, ushort* fn)
 	{
-		return Module.dyo(maker, fn);
+		return Module.XmlMakerSaveToFile(maker, fn);
 	}
 
 	/// <summary>
 	/// Stores s, clears the fields at 20 and 24, then looks for '&lt;' (ASCII 60) in the stored
-	/// text through css. If the '&lt;' is past position 0, the character after it decides the rest:
-	/// '+' (ASCII 43) sets 1 at offset 24, anything else goes through atoi into offset 20, and csx
+	/// text through DString_Find. If the '&lt;' is past position 0, the character after it decides the rest:
+	/// '+' (ASCII 43) sets 1 at offset 24, anything else goes through atoi into offset 20, and DString_Truncate
 	/// is then given that position. Example: a text ending "&lt;3" puts 3 at 20, while "&lt;+" sets
 	/// 24. A non-numeric suffix gives 0.
 	/// </summary>
 	public static unsafe void ToIndexItemSet(ToIndexItem* item, sbyte* s)
 	{
-		Module.csm((DString*)item, s);
+		Module.DString_Assign((DString*)item, s);
 		*(int*)((uint)item + 24u) = 0;
 		*(int*)((uint)item + 20u) = 0;
-		int pos = Module.css((DString*)item, (sbyte)60);
+		int pos = Module.DString_Find((DString*)item, (sbyte)60);
 		if (pos > 0)
 		{
 			// The suffix address is built from the text buffer pointer at offset 12.
@@ -707,7 +707,7 @@ internal partial class Module
 			{
 				*(int*)((uint)item + 20u) = Module.atoi(suffix);
 			}
-			Module.csx((DString*)item, pos);
+			Module.DString_Truncate((DString*)item, pos);
 		}
 	}
 
@@ -723,13 +723,13 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// A value of zero writes no element; otherwise ede stores the number.
+	/// A value of zero writes no element; otherwise XmlMaker_StoreInt stores the number.
 	/// </summary>
 	public static unsafe void XmlMakerStoreIfNonZero(CXmlMaker* maker, sbyte* fieldName, int value)
 	{
 		if (value != 0)
 		{
-			Module.ede(maker, fieldName, value);
+			Module.XmlMaker_StoreInt(maker, fieldName, value);
 		}
 	}
 
@@ -754,7 +754,7 @@ internal partial class Module
 
 	public static unsafe DString80* DString80Assign(DString80* str, sbyte* s)
 	{
-		Module.csm((DString*)str, s);
+		Module.DString_Assign((DString*)str, s);
 		return str;
 	}
 
@@ -784,7 +784,7 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Tries the patterns in order and stops at the first nonzero dzn result, which is returned; an
+	/// Tries the patterns in order and stops at the first nonzero WildcardMatchIgnoreCase result, which is returned; an
 	/// empty set returns 0. A pattern containing a backslash (92) or slash (47) is tested against
 	/// fullName, any other pattern against tail alone.
 	/// </summary>
@@ -792,21 +792,21 @@ internal partial class Module
 	{
 		int matched = 0;
 		int index = 0;
-		if (0 < Module.cxy(set))
+		if (0 < Module.DStringSet_GetCount(set))
 		{
 			while (matched == 0)
 			{
-				sbyte* pattern = Module.cyh(set, index);
+				sbyte* pattern = Module.DStringSet_GetAt(set, index);
 				if (Module.strchr(pattern, 92) == null && Module.strchr(pattern, 47) == null)
 				{
-					matched = Module.dzn(tail, pattern);
+					matched = Module.WildcardMatchIgnoreCase(tail, pattern);
 				}
 				else
 				{
-					matched = Module.dzn(fullName, pattern);
+					matched = Module.WildcardMatchIgnoreCase(fullName, pattern);
 				}
 				index++;
-				if (index >= Module.cxy(set))
+				if (index >= Module.DStringSet_GetCount(set))
 				{
 					break;
 				}
@@ -816,22 +816,22 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Every adder passes the text through dzj before appending. This set lives at offset 80,
+	/// Every adder passes the text through FilenameFilterTidyPattern before appending. This set lives at offset 80,
 	/// excludes at 40 and includes at 0.
 	/// </summary>
 	public static unsafe void FilenameFilterAddEx(CFilenameFilter* filterSet, sbyte* ex)
 	{
-		Module.cxq((DStringSet*)((uint)filterSet + 80u), Module.dzj(filterSet, ex), -1);
+		Module.DStringSet_Append((DStringSet*)((uint)filterSet + 80u), Module.FilenameFilterTidyPattern(filterSet, ex), -1);
 	}
 
 	public static unsafe void FilenameFilterAddExclude(CFilenameFilter* filterSet, sbyte* filter)
 	{
-		Module.cxq((DStringSet*)((uint)filterSet + 40u), Module.dzj(filterSet, filter), -1);
+		Module.DStringSet_Append((DStringSet*)((uint)filterSet + 40u), Module.FilenameFilterTidyPattern(filterSet, filter), -1);
 	}
 
 	public static unsafe void FilenameFilterAddInclude(CFilenameFilter* filterSet, sbyte* filter)
 	{
-		Module.cxq((DStringSet*)filterSet, Module.dzj(filterSet, filter), -1);
+		Module.DStringSet_Append((DStringSet*)filterSet, Module.FilenameFilterTidyPattern(filterSet, filter), -1);
 	}
 
 	/// <summary>
@@ -894,7 +894,7 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Uses the first occurrence of name anywhere in tag found by stristr and hands dzt the text
+	/// Uses the first occurrence of name anywhere in tag found by stristr and hands ParseTagAttributeValue the text
 	/// right after it. Returns -1 without touching val when name is absent.
 	/// </summary>
 	public static unsafe int GetTagAttribute(sbyte* tag, sbyte* name, DString* val, int fShouldUrlDecode)
@@ -904,7 +904,7 @@ internal partial class Module
 		{
 			return -1;
 		}
-		Module.dzt(found + (int)Module.strlen(name), val, fShouldUrlDecode);
+		Module.ParseTagAttributeValue(found + (int)Module.strlen(name), val, fShouldUrlDecode);
 		return 0;
 	}
 
@@ -914,7 +914,7 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// On a match, cxx clears the destination set and bka refills it from the text, delimiter and
+	/// On a match, DStringSet_Clear clears the destination set and DStringSetAddSplitText refills it from the text, delimiter and
 	/// quote. When the field or its value is missing, the set keeps its old contents.
 	/// </summary>
 	public static unsafe void XmlReaderGetValue(CXmlReader* reader, CXmlReader.Selection* subset, sbyte* fieldName, DStringSet* value, sbyte* delimiter, sbyte quote)
@@ -922,19 +922,19 @@ internal partial class Module
 		int index = XmlReaderFindField(reader, fieldName, subset);
 		if (index >= 0)
 		{
-			sbyte* text = Module.cyh((DStringSet*)((uint)reader + 128u), index);
+			sbyte* text = Module.DStringSet_GetAt((DStringSet*)((uint)reader + 128u), index);
 			if (text != null)
 			{
-				Module.cxx(value);
-				Module.bka(value, text, delimiter, quote, 0);
+				Module.DStringSet_Clear(value);
+				Module.DStringSetAddSplitText(value, text, delimiter, quote, 0);
 			}
 		}
 	}
 
 	/// <summary>
 	/// Returns 1 when s is an exact, case-sensitive prefix of text. An empty s always qualifies; a
-	/// text shorter than s ends the loop with s unfinished and gives 0. Example: "ab" against "abc"
-	/// gives 1, "abc" against "ab" gives 0.
+	/// text shorter than s ends the loop with s unfinished and gives 0. Example: "ab" against "closedFileCount"
+	/// gives 1, "closedFileCount" against "ab" gives 0.
 	/// </summary>
 	public static unsafe int IsPrefixOf(sbyte* s, sbyte* text)
 	{
@@ -973,12 +973,12 @@ internal partial class Module
 			CXmlReader* values = (CXmlReader*)((uint)reader + 128u);
 			do
 			{
-				sbyte* name = Module.cyh((DStringSet*)names, index);
-				sbyte* value = Module.cyh((DStringSet*)values, index);
+				sbyte* name = Module.DStringSet_GetAt((DStringSet*)names, index);
+				sbyte* value = Module.DStringSet_GetAt((DStringSet*)values, index);
 				if (!strIsBlank(name) && !strIsBlank(value))
 				{
-					Module.cxq(dest, name, -1);
-					Module.cxq(dest, value, -1);
+					Module.DStringSet_Append(dest, name, -1);
+					Module.DStringSet_Append(dest, value, -1);
 				}
 				index++;
 			}
@@ -996,7 +996,7 @@ internal partial class Module
 		CXmlReader* names = (CXmlReader*)((uint)reader + 88u);
 		while (index <= *(int*)((uint)subset + 4u))
 		{
-			if (Module._stricmp(fieldName, Module.cyh((DStringSet*)names, index)) == 0)
+			if (Module._stricmp(fieldName, Module.DStringSet_GetAt((DStringSet*)names, index)) == 0)
 			{
 				return index;
 			}
@@ -1010,9 +1010,9 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void XmlMakerStore(CXmlMaker* maker, sbyte* fieldName, sbyte* value)
 	{
-		Module.ebd(maker, fieldName);
-		Module.ebf(maker, value);
-		Module.ebe(maker, fieldName);
+		Module.XmlMakerAppendStartTag(maker, fieldName);
+		Module.XmlMakerAppendEscapedText(maker, value);
+		Module.XmlMakerAppendEndTag(maker, fieldName);
 	}
 
 	/// <summary>
@@ -1021,19 +1021,19 @@ internal partial class Module
 	/// </summary>
 	public static unsafe void XmlMakerStoreFieldPairs(CXmlMaker* maker, DStringSet* fieldSet)
 	{
-		if (1 < Module.cxy(fieldSet))
+		if (1 < Module.DStringSet_GetCount(fieldSet))
 		{
 			int i = 1;
 			do
 			{
-				sbyte* value = Module.cyh(fieldSet, i);
-				sbyte* name = Module.cyh(fieldSet, i - 1);
-				Module.ebd(maker, name);
-				Module.ebf(maker, value);
-				Module.ebe(maker, name);
+				sbyte* value = Module.DStringSet_GetAt(fieldSet, i);
+				sbyte* name = Module.DStringSet_GetAt(fieldSet, i - 1);
+				Module.XmlMakerAppendStartTag(maker, name);
+				Module.XmlMakerAppendEscapedText(maker, value);
+				Module.XmlMakerAppendEndTag(maker, name);
 				i += 2;
 			}
-			while (i < Module.cxy(fieldSet));
+			while (i < Module.DStringSet_GetCount(fieldSet));
 		}
 	}
 
@@ -1044,7 +1044,7 @@ internal partial class Module
 	{
 		if (i >= *(int*)array)
 		{
-			Module.bpr(array, i + 1);
+			Module.IntArray_Grow(array, i + 1);
 		}
 		if (i >= *(int*)((uint)array + 4u))
 		{
@@ -1056,7 +1056,7 @@ internal partial class Module
 	/// <summary>
 	/// Length is read from offset 4 and text from offset 12. Texts under 8192 bytes are appended to
 	/// the staging string at offset 96 and then StringBuilder_FlushFullBlocks runs; longer ones go
-	/// straight to dqi, bypassing the staging string.
+	/// straight to StringBuilder_AppendBytes, bypassing the staging string.
 	/// </summary>
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, DString* s)
 	{
@@ -1064,39 +1064,39 @@ internal partial class Module
 		sbyte* text = (sbyte*)*(int*)((uint)s + 12u);
 		if (len < 8192)
 		{
-			Module.bmc((DString*)((uint)builder + 96u), text, len);
+			Module.DString_AppendBytes((DString*)((uint)builder + 96u), text, len);
 			Module.StringBuilder_FlushFullBlocks(builder);
 		}
 		else
 		{
-			Module.dqi(builder, text, len);
+			Module.StringBuilder_AppendBytes(builder, text, len);
 		}
 		return builder;
 	}
 
 	/// <summary>
 	/// Same 8192-byte split as BuilderAppend, but returns the result of StringBuilder_FlushFullBlocks
-	/// or dqi.
+	/// or StringBuilder_AppendBytes.
 	/// </summary>
 	public static unsafe bool BuilderWrite(DStringBuilder* builder, sbyte* s, int len)
 	{
 		if (len < 8192)
 		{
-			Module.bmc((DString*)((uint)builder + 96u), s, len);
+			Module.DString_AppendBytes((DString*)((uint)builder + 96u), s, len);
 			return Module.StringBuilder_FlushFullBlocks(builder);
 		}
-		return Module.dqi(builder, s, len);
+		return Module.StringBuilder_AppendBytes(builder, s, len);
 	}
 
 	/// <summary>
 	/// A null source or zero length returns null without allocating. Otherwise len bytes are copied
-	/// into memory from byn, and a null from byn is passed through. No terminator is added.
+	/// into memory from MemAllocator_Allocate, and a null from MemAllocator_Allocate is passed through. No terminator is added.
 	/// </summary>
 	public static unsafe sbyte* AllocatorDuplicate(CMemAllocator* allocator, sbyte* s, int len)
 	{
 		if (s != null && len != 0)
 		{
-			sbyte* copy = Module.byn(allocator, (uint)len);
+			sbyte* copy = Module.MemAllocator_Allocate(allocator, (uint)len);
 			if (copy != null)
 			{
 				Module.memmove((void*)copy, (void*)s, (uint)len);
@@ -1111,14 +1111,14 @@ internal partial class Module
 	/// </summary>
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, ushort c)
 	{
-		Module.edk((DString*)((uint)builder + 96u), (int)c);
+		Module.DStringAppendWideChar((DString*)((uint)builder + 96u), (int)c);
 		Module.StringBuilder_FlushFullBlocks(builder);
 		return builder;
 	}
 
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, sbyte c)
 	{
-		Module.byb((DString*)((uint)builder + 96u), c);
+		Module.DString_AppendChar((DString*)((uint)builder + 96u), c);
 		Module.StringBuilder_FlushFullBlocks(builder);
 		return builder;
 	}
@@ -1131,18 +1131,18 @@ internal partial class Module
 		uint len = Module.strlen(s);
 		if ((int)len < 8192)
 		{
-			Module.bmc((DString*)((uint)builder + 96u), s, (int)len);
+			Module.DString_AppendBytes((DString*)((uint)builder + 96u), s, (int)len);
 			Module.StringBuilder_FlushFullBlocks(builder);
 		}
 		else
 		{
-			Module.dqi(builder, s, (int)len);
+			Module.StringBuilder_AppendBytes(builder, s, (int)len);
 		}
 		return builder;
 	}
 
 	/// <summary>
-	/// Zeros the words at 0, 4, 8, 16 and 20, then has bpr reserve 32 entries with the set treated
+	/// Zeros the words at 0, 4, 8, 16 and 20, then has IntArray_Grow reserve 32 entries with the set treated
 	/// as an int array.
 	/// </summary>
 	public static unsafe CXmlReader.FieldSet* FieldSetConstruct(CXmlReader.FieldSet* set)
@@ -1152,7 +1152,7 @@ internal partial class Module
 		*(int*)((uint)set + 8u) = 0;
 		*(int*)((uint)set + 16u) = 0;
 		*(int*)((uint)set + 20u) = 0;
-		Module.bpr((cj*)set, 32);
+		Module.IntArray_Grow((cj*)set, 32);
 		return set;
 	}
 
@@ -1168,12 +1168,12 @@ internal partial class Module
 
 	public static unsafe int XmlReaderFieldCount(CXmlReader* reader)
 	{
-		return Module.cxy((DStringSet*)((uint)reader + 88u));
+		return Module.DStringSet_GetCount((DStringSet*)((uint)reader + 88u));
 	}
 
 	/// <summary>
 	/// Makes room for n items of itemSize bytes in a table with its capacity at offset 0 and its
-	/// buffer at 8. Past the capacity, the buffer is replaced by a zeroed one from ecc for twice the
+	/// buffer at 8. Past the capacity, the buffer is replaced by a zeroed one from malloc for twice the
 	/// capacity, or n when that is more; the old slots are moved over byte for byte, so their
 	/// strings keep their text buffers, and the old buffer is freed. Returns the old capacity, which
 	/// is the first new slot, or -1 when the table did not grow.
@@ -1186,7 +1186,7 @@ internal partial class Module
 			return -1;
 		}
 		int size = (n < capacity * 2) ? (capacity * 2) : n;
-		int buffer = (int)Module.ecc((uint)(size * itemSize));
+		int buffer = (int)Module.malloc((uint)(size * itemSize));
 		if (buffer == 0)
 		{
 			return -1;
@@ -1194,7 +1194,7 @@ internal partial class Module
 		if (*(int*)((uint)table + 8u) != 0)
 		{
 			Module.memmove((void*)buffer, (void*)*(int*)((uint)table + 8u), (uint)(capacity * itemSize));
-			Module.ecb((uint)*(int*)((uint)table + 8u));
+			Module.free((void*)*(int*)((uint)table + 8u));
 		}
 		*(int*)((uint)table + 8u) = buffer;
 		*(int*)table = size;
@@ -1205,7 +1205,7 @@ internal partial class Module
 	/// Makes room for n 40-byte items through RecordTableGrow; when the word at 52 is set, each new
 	/// slot is filled from the template item at 12.
 	/// </summary>
-	public static unsafe void dvf(gv* table, int n)
+	public static unsafe void MacroTableGrow(gv* table, int n)
 	{
 		int first = RecordTableGrow(table, n, 40);
 		if (first >= 0 && *(int*)((uint)table + 52u) != 0)
@@ -1218,26 +1218,26 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same growth as dvf for the 276-byte items of a to-index list; with the word at 288 set, new
-	/// slots are copied from the template item at 12 by ccx.
+	/// Same growth as MacroTableGrow for the 276-byte items of a to-index list; with the word at 288 set, new
+	/// slots are copied from the template item at 12 by ToIndexItemCopy.
 	/// </summary>
-	public static unsafe void cfh(dt* list, int n)
+	public static unsafe void ToIndexListGrow(dt* list, int n)
 	{
 		int first = RecordTableGrow(list, n, 276);
 		if (first >= 0 && *(int*)((uint)list + 288u) != 0)
 		{
 			for (int i = first; i < *(int*)list; i++)
 			{
-				Module.ccx((ToIndexItem*)(*(int*)((uint)list + 8u) + i * 276), (ToIndexItem*)((uint)list + 12u));
+				Module.ToIndexItemCopy((ToIndexItem*)(*(int*)((uint)list + 8u) + i * 276), (ToIndexItem*)((uint)list + 12u));
 			}
 		}
 	}
 
 	/// <summary>
-	/// Same growth as dvf for the 352-byte items of a text-field table; with the word at 364 set,
+	/// Same growth as MacroTableGrow for the 352-byte items of a text-field table; with the word at 364 set,
 	/// new slots are copied from the template item at 12 by TextFieldItemAssign.
 	/// </summary>
-	public static unsafe void dvy(gx* table, int n)
+	public static unsafe void TextFieldTableGrow(gx* table, int n)
 	{
 		int first = RecordTableGrow(table, n, 352);
 		if (first >= 0 && *(int*)((uint)table + 364u) != 0)
@@ -1250,73 +1250,73 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same growth as dvf for the 60-byte items of a user thesaurus table; with the word at 72 set,
+	/// Same growth as MacroTableGrow for the 60-byte items of a user thesaurus table; with the word at 72 set,
 	/// new slots get the template's string at 12 and string set at 32.
 	/// </summary>
-	public static unsafe void dvz(gq* table, int n)
+	public static unsafe void UserThesaurusTableGrow(gq* table, int n)
 	{
 		int first = RecordTableGrow(table, n, 60);
 		if (first >= 0 && *(int*)((uint)table + 72u) != 0)
 		{
 			for (int i = first; i < *(int*)table; i++)
 			{
-				Module.csm((DString*)(*(int*)((uint)table + 8u) + i * 60), (DString*)((uint)table + 12u));
-				Module.cxc((DStringSet*)(*(int*)((uint)table + 8u) + i * 60 + 20), (DStringSet*)((uint)table + 32u));
+				Module.DString_Assign((DString*)(*(int*)((uint)table + 8u) + i * 60), (DString*)((uint)table + 12u));
+				Module.DStringSet_Assign((DStringSet*)(*(int*)((uint)table + 8u) + i * 60 + 20), (DStringSet*)((uint)table + 32u));
 			}
 		}
 	}
 
 	/// <summary>
-	/// Same growth as dvf for the 120-byte entries of an index library list; with the word at 132
-	/// set, new slots are copied from the template entry at 12 by cdb.
+	/// Same growth as MacroTableGrow for the 120-byte entries of an index library list; with the word at 132
+	/// set, new slots are copied from the template entry at 12 by IndexLibraryEntryAssign.
 	/// </summary>
-	public static unsafe void cfk(dq* list, int n)
+	public static unsafe void IndexLibraryEntryListGrow(dq* list, int n)
 	{
 		int first = RecordTableGrow(list, n, 120);
 		if (first >= 0 && *(int*)((uint)list + 132u) != 0)
 		{
 			for (int i = first; i < *(int*)list; i++)
 			{
-				Module.cdb((IndexLibraryEntry*)(*(int*)((uint)list + 8u) + i * 120), (IndexLibraryEntry*)((uint)list + 12u));
+				Module.IndexLibraryEntryAssign((IndexLibraryEntry*)(*(int*)((uint)list + 8u) + i * 120), (IndexLibraryEntry*)((uint)list + 12u));
 			}
 		}
 	}
 
 	/// <summary>
 	/// Member-wise copy of the 276-byte to-index item: strings at 0, 44, 104, 124, 216, 236 and 256
-	/// via csm, the string set at 64 via cxc, the ints at 20 to 40 and 212, and the nested record at
+	/// via DString_Assign, the string set at 64 via DStringSet_Assign, the ints at 20 to 40 and 212, and the nested record at
 	/// 144 (ints at 144 and 148, string at 152, string set at 172).
 	/// </summary>
-	public static unsafe ToIndexItem* ccx(ToIndexItem* item, ToIndexItem* other)
+	public static unsafe ToIndexItem* ToIndexItemCopy(ToIndexItem* item, ToIndexItem* other)
 	{
-		Module.csm((DString*)item, (DString*)other);
+		Module.DString_Assign((DString*)item, (DString*)other);
 		*(int*)((uint)item + 20u) = *(int*)((uint)other + 20u);
 		*(int*)((uint)item + 24u) = *(int*)((uint)other + 24u);
-		Module.csm((DString*)((uint)item + 104u), (DString*)((uint)other + 104u));
-		Module.csm((DString*)((uint)item + 124u), (DString*)((uint)other + 124u));
+		Module.DString_Assign((DString*)((uint)item + 104u), (DString*)((uint)other + 104u));
+		Module.DString_Assign((DString*)((uint)item + 124u), (DString*)((uint)other + 124u));
 		*(int*)((uint)item + 28u) = *(int*)((uint)other + 28u);
 		*(int*)((uint)item + 32u) = *(int*)((uint)other + 32u);
 		*(int*)((uint)item + 36u) = *(int*)((uint)other + 36u);
-		Module.cxc((DStringSet*)((uint)item + 64u), (DStringSet*)((uint)other + 64u));
+		Module.DStringSet_Assign((DStringSet*)((uint)item + 64u), (DStringSet*)((uint)other + 64u));
 		*(int*)((uint)item + 144u) = *(int*)((uint)other + 144u);
 		*(int*)((uint)item + 148u) = *(int*)((uint)other + 148u);
-		Module.csm((DString*)((uint)item + 152u), (DString*)((uint)other + 152u));
-		Module.cxc((DStringSet*)((uint)item + 172u), (DStringSet*)((uint)other + 172u));
-		Module.csm((DString*)((uint)item + 44u), (DString*)((uint)other + 44u));
+		Module.DString_Assign((DString*)((uint)item + 152u), (DString*)((uint)other + 152u));
+		Module.DStringSet_Assign((DStringSet*)((uint)item + 172u), (DStringSet*)((uint)other + 172u));
+		Module.DString_Assign((DString*)((uint)item + 44u), (DString*)((uint)other + 44u));
 		*(int*)((uint)item + 212u) = *(int*)((uint)other + 212u);
-		Module.csm((DString*)((uint)item + 216u), (DString*)((uint)other + 216u));
-		Module.csm((DString*)((uint)item + 236u), (DString*)((uint)other + 236u));
-		Module.csm((DString*)((uint)item + 256u), (DString*)((uint)other + 256u));
+		Module.DString_Assign((DString*)((uint)item + 216u), (DString*)((uint)other + 216u));
+		Module.DString_Assign((DString*)((uint)item + 236u), (DString*)((uint)other + 236u));
+		Module.DString_Assign((DString*)((uint)item + 256u), (DString*)((uint)other + 256u));
 		*(int*)((uint)item + 40u) = *(int*)((uint)other + 40u);
 		return item;
 	}
 
 	/// <summary>
 	/// Copies a 120-byte library entry: the wide strings at 0 (index path) and 24 (index name) into
-	/// the entry's own buffers through cva, skipped when both already share one text pointer, and
+	/// the entry's own buffers through DWString_AppendChars, skipped when both already share one text pointer, and
 	/// the 72 bytes after them as they are.
 	/// </summary>
-	public static unsafe IndexLibraryEntry* cdb(IndexLibraryEntry* entry, IndexLibraryEntry* other)
+	public static unsafe IndexLibraryEntry* IndexLibraryEntryAssign(IndexLibraryEntry* entry, IndexLibraryEntry* other)
 	{
 		for (uint offset = 0u; offset < 48u; offset += 24u)
 		{
@@ -1329,7 +1329,7 @@ internal partial class Module
 				{
 					*(ushort*)*(int*)str = 0;
 				}
-				Module.cva(str, (ushort*)*(int*)source, *(int*)((uint)source + 4u));
+				Module.DWString_AppendChars(str, (ushort*)*(int*)source, *(int*)((uint)source + 4u));
 			}
 		}
 		Module.memmove((void*)((uint)entry + 48u), (void*)((uint)other + 48u), 72u);
@@ -1340,7 +1340,7 @@ internal partial class Module
 	/// Index of the first library entry whose index path (the wide text pointer at entry offset 0)
 	/// equals key, ignoring case as Windows paths do, or -1.
 	/// </summary>
-	public static unsafe int dtc(CIndexLibrary* library, int key)
+	public static unsafe int IndexLibraryFindPath(CIndexLibrary* library, int key)
 	{
 		for (int i = 0; i < *(int*)((uint)library + 4u); i++)
 		{
@@ -1353,9 +1353,9 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same search as dtc over the index names, the wide text pointers at entry offset 24.
+	/// Same search as IndexLibraryFindPath over the index names, the wide text pointers at entry offset 24.
 	/// </summary>
-	public static unsafe int dtb(CIndexLibrary* library, int key)
+	public static unsafe int IndexLibraryFindName(CIndexLibrary* library, int key)
 	{
 		for (int i = 0; i < *(int*)((uint)library + 4u); i++)
 		{
@@ -1369,10 +1369,10 @@ internal partial class Module
 
 	/// <summary>
 	/// Sets the wide string from len bytes of UTF-8 text, len -1 meaning up to the terminator. The
-	/// length at 4 is cleared, cvc makes room for len characters (no byte decodes to more than one
+	/// length at 4 is cleared, DWString_EnsureCapacity makes room for len characters (no byte decodes to more than one
 	/// UTF-16 unit), and the units and a terminator are written at the text pointer at 0.
 	/// </summary>
-	public static unsafe void bld(DWString* str, sbyte* s, int len)
+	public static unsafe void DWStringSetFromUtf8(DWString* str, sbyte* s, int len)
 	{
 		if (len < 0)
 		{
@@ -1383,7 +1383,7 @@ internal partial class Module
 		{
 			*(ushort*)*(int*)str = 0;
 		}
-		if (len <= 0 || !Module.cvc(str, len))
+		if (len <= 0 || !Module.DWString_EnsureCapacity(str, len))
 		{
 			return;
 		}
@@ -1393,21 +1393,21 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Appends the UTF-16 character c to the string as UTF-8 through csi, so 233 adds the two bytes
+	/// Appends the UTF-16 character c to the string as UTF-8 through DString_AppendUnicodeChars, so 233 adds the two bytes
 	/// 195, 169.
 	/// </summary>
-	public static unsafe void edk(DString* str, int c)
+	public static unsafe void DStringAppendWideChar(DString* str, int c)
 	{
 		ushort ch = (ushort)c;
-		Module.csi(str, &ch, 1);
+		Module.DString_AppendUnicodeChars(str, &ch, 1);
 	}
 
 	/// <summary>
-	/// The maker gathers its XML text in the string at offset 0; dyo writes that text to the file
+	/// The maker gathers its XML text in the string at offset 0; XmlMakerSaveToFile writes that text to the file
 	/// fn, replacing any file of that name. Returns 0, or -1 when the file cannot be created or
 	/// written.
 	/// </summary>
-	public static unsafe int dyo(CXmlMaker* maker, ushort* fn)
+	public static unsafe int XmlMakerSaveToFile(CXmlMaker* maker, ushort* fn)
 	{
 		void* handle = Module.CreateFileW(fn, 1073741824u, 0u, null, 2u, 128u, null);
 		if ((int)handle == -1)
@@ -1423,49 +1423,49 @@ internal partial class Module
 	/// <summary>
 	/// Appends the open tag &lt;name&gt; to the maker's text.
 	/// </summary>
-	public static unsafe void ebd(CXmlMaker* maker, sbyte* name)
+	public static unsafe void XmlMakerAppendStartTag(CXmlMaker* maker, sbyte* name)
 	{
-		Module.byb((DString*)maker, 60);
-		Module.bmd((DString*)maker, name);
-		Module.byb((DString*)maker, 62);
+		Module.DString_AppendChar((DString*)maker, 60);
+		Module.DString_AppendText((DString*)maker, name);
+		Module.DString_AppendChar((DString*)maker, 62);
 	}
 
 	/// <summary>
 	/// Appends the close tag &lt;/name&gt; and a line end (13, 10), so each element takes one line.
 	/// </summary>
-	public static unsafe void ebe(CXmlMaker* maker, sbyte* name)
+	public static unsafe void XmlMakerAppendEndTag(CXmlMaker* maker, sbyte* name)
 	{
-		Module.byb((DString*)maker, 60);
-		Module.byb((DString*)maker, 47);
-		Module.bmd((DString*)maker, name);
-		Module.byb((DString*)maker, 62);
-		Module.byb((DString*)maker, 13);
-		Module.byb((DString*)maker, 10);
+		Module.DString_AppendChar((DString*)maker, 60);
+		Module.DString_AppendChar((DString*)maker, 47);
+		Module.DString_AppendText((DString*)maker, name);
+		Module.DString_AppendChar((DString*)maker, 62);
+		Module.DString_AppendChar((DString*)maker, 13);
+		Module.DString_AppendChar((DString*)maker, 10);
 	}
 
 	/// <summary>
 	/// Appends value as element text: '&amp;' (38), '&lt;' (60) and '&gt;' (62) become &amp;amp;,
 	/// &amp;lt; and &amp;gt;, every other byte is copied as it is; a null value adds nothing.
 	/// </summary>
-	public static unsafe void ebf(CXmlMaker* maker, sbyte* value)
+	public static unsafe void XmlMakerAppendEscapedText(CXmlMaker* maker, sbyte* value)
 	{
 		for (sbyte* p = value; p != null && *p != 0; p++)
 		{
 			if (*p == 38)
 			{
-				Module.bmd((DString*)maker, Text("&amp;\0"u8));
+				Module.DString_AppendText((DString*)maker, Text("&amp;\0"u8));
 			}
 			else if (*p == 60)
 			{
-				Module.bmd((DString*)maker, Text("&lt;\0"u8));
+				Module.DString_AppendText((DString*)maker, Text("&lt;\0"u8));
 			}
 			else if (*p == 62)
 			{
-				Module.bmd((DString*)maker, Text("&gt;\0"u8));
+				Module.DString_AppendText((DString*)maker, Text("&gt;\0"u8));
 			}
 			else
 			{
-				Module.byb((DString*)maker, *p);
+				Module.DString_AppendChar((DString*)maker, *p);
 			}
 		}
 	}
@@ -1477,7 +1477,7 @@ internal partial class Module
 	/// "*.htm" matches "Index.HTM" but not "index.html", and "*/private/*" matches
 	/// "http://host/private/a.htm".
 	/// </summary>
-	public static unsafe int dzn(sbyte* name, sbyte* pattern)
+	public static unsafe int WildcardMatchIgnoreCase(sbyte* name, sbyte* pattern)
 	{
 		sbyte* starPattern = null;
 		sbyte* starName = null;
@@ -1492,7 +1492,7 @@ internal partial class Module
 				starName = name;
 				continue;
 			}
-			if (c != 0 && (c == 63 || Module.crx(c) == Module.crx(*name) || (IsSlash(c) != 0 && IsSlash(*name) != 0)))
+			if (c != 0 && (c == 63 || Module.AsciiCharToLower(c) == Module.AsciiCharToLower(*name) || (IsSlash(c) != 0 && IsSlash(*name) != 0)))
 			{
 				pattern++;
 				name++;
@@ -1517,14 +1517,14 @@ internal partial class Module
 	/// <summary>
 	/// Tidies a filter before an adder stores it: the text is copied into the work string at offset
 	/// 120 of the filter (after the three sets; the filter's copy leaves it out), loses leading and
-	/// trailing spaces and control bytes 9 to 13 through ctu, and that string's text is returned,
-	/// valid until the next dzj on the same filter. Example: "  *.htm\r\n" gives "*.htm".
+	/// trailing spaces and control bytes 9 to 13 through DString_Trim, and that string's text is returned,
+	/// valid until the next FilenameFilterTidyPattern on the same filter. Example: "  *.htm\r\n" gives "*.htm".
 	/// </summary>
-	public static unsafe sbyte* dzj(CFilenameFilter* filterSet, sbyte* filter)
+	public static unsafe sbyte* FilenameFilterTidyPattern(CFilenameFilter* filterSet, sbyte* filter)
 	{
 		DString* work = (DString*)((uint)filterSet + 120u);
-		Module.csm(work, filter);
-		Module.ctu(work);
+		Module.DString_Assign(work, filter);
+		Module.DString_Trim(work);
 		return (sbyte*)*(int*)((uint)filterSet + 132u);
 	}
 
@@ -1537,12 +1537,12 @@ internal partial class Module
 	/// hex digits then becomes the byte they give. Example: " = \"a%20b.htm\"&gt;" gives "a b.htm"
 	/// when decoding and "a%20b.htm" otherwise.
 	/// </summary>
-	public static unsafe void dzt(sbyte* text, DString* val, int fShouldUrlDecode)
+	public static unsafe void ParseTagAttributeValue(sbyte* text, DString* val, int fShouldUrlDecode)
 	{
 		sbyte* start = SkipSpaces(text);
 		if (*start != 61)
 		{
-			Module.csm(val, (sbyte*)null);
+			Module.DString_Assign(val, (sbyte*)null);
 			return;
 		}
 		while (*start == 61)
@@ -1568,8 +1568,8 @@ internal partial class Module
 				end++;
 			}
 		}
-		Module.csm(val, (sbyte*)null);
-		Module.bmc(val, start, (int)(end - start));
+		Module.DString_Assign(val, (sbyte*)null);
+		Module.DString_AppendBytes(val, start, (int)(end - start));
 		if (fShouldUrlDecode != 0)
 		{
 			sbyte* s = (sbyte*)*(int*)((uint)val + 12u);
@@ -1603,13 +1603,13 @@ internal partial class Module
 	/// entry are dropped, and entries left empty are not added. Example: a, "b, c" ,d with
 	/// delimiter "," and quote '"' gives a, then b, c, then d.
 	/// </summary>
-	public static unsafe void bka(DStringSet* value, sbyte* text, sbyte* delimiter, sbyte quote, int flag)
+	public static unsafe void DStringSetAddSplitText(DStringSet* value, sbyte* text, sbyte* delimiter, sbyte quote, int flag)
 	{
-		DString* item = (DString*)Module.ecc(20u);
+		DString* item = (DString*)Module.malloc(20u);
 		sbyte* p = text;
 		while (p != null)
 		{
-			Module.csm(item, (sbyte*)null);
+			Module.DString_Assign(item, (sbyte*)null);
 			// keep is the entry's length up to its last byte that is not unquoted white space.
 			int keep = 0;
 			bool quoted = false;
@@ -1622,7 +1622,7 @@ internal partial class Module
 					quoted = !quoted;
 					if (flag != 0)
 					{
-						Module.byb(item, c);
+						Module.DString_AppendChar(item, c);
 					}
 					keep = *(int*)((uint)item + 4u);
 				}
@@ -1632,7 +1632,7 @@ internal partial class Module
 					{
 						break;
 					}
-					Module.byb(item, c);
+					Module.DString_AppendChar(item, c);
 					if (quoted || (c != 32 && (c < 9 || c > 13)))
 					{
 						keep = *(int*)((uint)item + 4u);
@@ -1642,7 +1642,7 @@ internal partial class Module
 			}
 			if (keep > 0)
 			{
-				Module.cxq(value, (sbyte*)*(int*)((uint)item + 12u), keep);
+				Module.DStringSet_Append(value, (sbyte*)*(int*)((uint)item + 12u), keep);
 			}
 			if (*p == 0)
 			{
@@ -1650,7 +1650,7 @@ internal partial class Module
 			}
 			p++;
 		}
-		Module.bii(item);
-		Module.ecb((void*)item);
+		Module.DString_Destroy(item);
+		Module.free((void*)item);
 	}
 }

@@ -24,7 +24,7 @@ internal partial class Module
     // Failure is reported only when there was something to copy and the allocation returned null.
     // A null source leaves self null without reporting anything.
     if (*(int*) src != 0 && copy == 0)
-      bsi(-2147024882);
+      AtlThrow(-2147024882);
     return self;
   }
 
@@ -174,7 +174,7 @@ internal partial class Module
 
   /// <summary>
   /// Returns the fixed error code for a null module or one whose first field is not 44. Otherwise
-  /// it zeroes the int at index 7 and returns whatever cax reports for the critical section at byte
+  /// it zeroes the int at index 7 and returns whatever CComCriticalSection_Init reports for the critical section at byte
   /// 4.
   /// </summary>
   public static unsafe int WinModuleInit(
@@ -185,7 +185,7 @@ internal partial class Module
     if (*(int*) pWinModule != 44)
       return  -2147024809;
     *((int*) pWinModule + 7) = 0;
-    return cax((ATL.CComCriticalSection*) ((System.IntPtr) pWinModule + 4));
+    return CComCriticalSection_Init((ATL.CComCriticalSection*) ((System.IntPtr) pWinModule + 4));
   }
 
   public static unsafe void CharAssign(
@@ -289,7 +289,7 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Copies plain ints directly. String fields go through csm and string-set fields go through cxc.
+  /// Copies plain ints directly. String fields go through DString_Assign and string-set fields go through DStringSet_Assign.
   /// The same pattern holds in every assign routine below.
   /// </summary>
   public static unsafe CFileTypeTableItem* FileTypeTableItemAssign(
@@ -297,9 +297,9 @@ internal partial class Module
     CFileTypeTableItem* other)
   {
     *((int*) self + 5) = *((int*) other + 5);
-    cxc((DStringSet*) ((System.IntPtr) self + 24), (DStringSet*) ((System.IntPtr) other + 24));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 24), (DStringSet*) ((System.IntPtr) other + 24));
     *((int*) self + 16) = *((int*) other + 16);
-    csm((DString*) self, (DString*) other);
+    DString_Assign((DString*) self, (DString*) other);
     return self;
   }
 
@@ -308,9 +308,9 @@ internal partial class Module
     CSplitRulesTableItem* other)
   {
     // The leading int is copied last, after both strings and the set.
-    csm((DString*) ((System.IntPtr) self + 4), (DString*) ((System.IntPtr) other + 4));
-    csm((DString*) ((System.IntPtr) self + 24), (DString*) ((System.IntPtr) other + 24));
-    cxc((DStringSet*) ((System.IntPtr) self + 44), (DStringSet*) ((System.IntPtr) other + 44));
+    DString_Assign((DString*) ((System.IntPtr) self + 4), (DString*) ((System.IntPtr) other + 4));
+    DString_Assign((DString*) ((System.IntPtr) self + 24), (DString*) ((System.IntPtr) other + 24));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 44), (DStringSet*) ((System.IntPtr) other + 44));
     *(int*) self = *(int*) other;
     return self;
   }
@@ -319,8 +319,8 @@ internal partial class Module
     CUserThesaurusItem* self,
     CUserThesaurusItem* other)
   {
-    csm((DString*) self, (DString*) other);
-    cxc((DStringSet*) ((System.IntPtr) self + 20), (DStringSet*) ((System.IntPtr) other + 20));
+    DString_Assign((DString*) self, (DString*) other);
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 20), (DStringSet*) ((System.IntPtr) other + 20));
     return self;
   }
 
@@ -328,14 +328,14 @@ internal partial class Module
     CDisplayOptionsItem* self,
     CDisplayOptionsItem* other)
   {
-    csm((DString*) self, (DString*) other);
-    cxc((DStringSet*) ((System.IntPtr) self + 20), (DStringSet*) ((System.IntPtr) other + 20));
-    csm((DString*) ((System.IntPtr) self + 60), (DString*) ((System.IntPtr) other + 60));
-    csm((DString*) ((System.IntPtr) self + 80), (DString*) ((System.IntPtr) other + 80));
-    csm((DString*) ((System.IntPtr) self + 100), (DString*) ((System.IntPtr) other + 100));
-    csm((DString*) ((System.IntPtr) self + 120), (DString*) ((System.IntPtr) other + 120));
-    csm((DString*) ((System.IntPtr) self + 140), (DString*) ((System.IntPtr) other + 140));
-    csm((DString*) ((System.IntPtr) self + 160), (DString*) ((System.IntPtr) other + 160));
+    DString_Assign((DString*) self, (DString*) other);
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 20), (DStringSet*) ((System.IntPtr) other + 20));
+    DString_Assign((DString*) ((System.IntPtr) self + 60), (DString*) ((System.IntPtr) other + 60));
+    DString_Assign((DString*) ((System.IntPtr) self + 80), (DString*) ((System.IntPtr) other + 80));
+    DString_Assign((DString*) ((System.IntPtr) self + 100), (DString*) ((System.IntPtr) other + 100));
+    DString_Assign((DString*) ((System.IntPtr) self + 120), (DString*) ((System.IntPtr) other + 120));
+    DString_Assign((DString*) ((System.IntPtr) self + 140), (DString*) ((System.IntPtr) other + 140));
+    DString_Assign((DString*) ((System.IntPtr) self + 160), (DString*) ((System.IntPtr) other + 160));
     return self;
   }
 
@@ -345,41 +345,41 @@ internal partial class Module
   {
     *(int*) self = *(int*) other;
     *((int*) self + 1) = *((int*) other + 1);
-    csm((DString*) ((System.IntPtr) self + 8), (DString*) ((System.IntPtr) other + 8));
-    cxc((DStringSet*) ((System.IntPtr) self + 28), (DStringSet*) ((System.IntPtr) other + 28));
+    DString_Assign((DString*) ((System.IntPtr) self + 8), (DString*) ((System.IntPtr) other + 8));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 28), (DStringSet*) ((System.IntPtr) other + 28));
     return self;
   }
 
   /// <summary>
-  /// Each string field at bytes 0, 44, 104, 124, 216, 236 and 256 uses csm; the set at byte 64 uses
-  /// cxc; ints at indexes 5–10 and 53 are copied directly.
+  /// Each string field at bytes 0, 44, 104, 124, 216, 236 and 256 uses DString_Assign; the set at byte 64 uses
+  /// DStringSet_Assign; ints at indexes 5–10 and 53 are copied directly.
   /// </summary>
   public static unsafe ToIndexItem* ToIndexItemAssign(
     ToIndexItem* self,
     ToIndexItem* other)
   {
-    csm((DString*) self, (DString*) other);
+    DString_Assign((DString*) self, (DString*) other);
     *((int*) self + 5) = *((int*) other + 5);
     *((int*) self + 6) = *((int*) other + 6);
-    csm((DString*) ((System.IntPtr) self + 104), (DString*) ((System.IntPtr) other + 104));
-    csm((DString*) ((System.IntPtr) self + 124), (DString*) ((System.IntPtr) other + 124));
+    DString_Assign((DString*) ((System.IntPtr) self + 104), (DString*) ((System.IntPtr) other + 104));
+    DString_Assign((DString*) ((System.IntPtr) self + 124), (DString*) ((System.IntPtr) other + 124));
     *((int*) self + 7) = *((int*) other + 7);
     *((int*) self + 8) = *((int*) other + 8);
     *((int*) self + 9) = *((int*) other + 9);
-    cxc((DStringSet*) ((System.IntPtr) self + 64), (DStringSet*) ((System.IntPtr) other + 64));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 64), (DStringSet*) ((System.IntPtr) other + 64));
     // The nested record at byte 144 is copied field by field with the same layout
     // HttpFormAuthInfoAssign uses: two ints, a string at +8 and a set at +28.
     ToIndexItem* source = (ToIndexItem*) ((System.IntPtr) other + 144);
     ToIndexItem* target = (ToIndexItem*) ((System.IntPtr) self + 144);
     *(int*) target = *(int*) source;
     *((int*) target + 1) = *((int*) source + 1);
-    csm((DString*) ((System.IntPtr) target + 8), (DString*) ((System.IntPtr) source + 8));
-    cxc((DStringSet*) ((System.IntPtr) target + 28), (DStringSet*) ((System.IntPtr) source + 28));
-    csm((DString*) ((System.IntPtr) self + 44), (DString*) ((System.IntPtr) other + 44));
+    DString_Assign((DString*) ((System.IntPtr) target + 8), (DString*) ((System.IntPtr) source + 8));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) target + 28), (DStringSet*) ((System.IntPtr) source + 28));
+    DString_Assign((DString*) ((System.IntPtr) self + 44), (DString*) ((System.IntPtr) other + 44));
     *((int*) self + 53) = *((int*) other + 53);
-    csm((DString*) ((System.IntPtr) self + 216), (DString*) ((System.IntPtr) other + 216));
-    csm((DString*) ((System.IntPtr) self + 236), (DString*) ((System.IntPtr) other + 236));
-    csm((DString*) ((System.IntPtr) self + 256), (DString*) ((System.IntPtr) other + 256));
+    DString_Assign((DString*) ((System.IntPtr) self + 216), (DString*) ((System.IntPtr) other + 216));
+    DString_Assign((DString*) ((System.IntPtr) self + 236), (DString*) ((System.IntPtr) other + 236));
+    DString_Assign((DString*) ((System.IntPtr) self + 256), (DString*) ((System.IntPtr) other + 256));
     *((int*) self + 10) = *((int*) other + 10);
     return self;
   }
@@ -388,17 +388,17 @@ internal partial class Module
     CIndexSettings* self,
     CIndexSettings* other)
   {
-    csm((DString*) self, (DString*) other);
-    csm((DString*) ((System.IntPtr) self + 20), (DString*) ((System.IntPtr) other + 20));
-    cxc((DStringSet*) ((System.IntPtr) self + 60), (DStringSet*) ((System.IntPtr) other + 60));
-    cxc((DStringSet*) ((System.IntPtr) self + 100), (DStringSet*) ((System.IntPtr) other + 100));
+    DString_Assign((DString*) self, (DString*) other);
+    DString_Assign((DString*) ((System.IntPtr) self + 20), (DString*) ((System.IntPtr) other + 20));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 60), (DStringSet*) ((System.IntPtr) other + 60));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 100), (DStringSet*) ((System.IntPtr) other + 100));
     // The to-index list at byte 260 is copied with ToIndexListAssign, which copies every item and
     // the list's default item.
     ToIndexListAssign((dt*) ((System.IntPtr) self + 260), (dt*) ((System.IntPtr) other + 260));
     *((int*) self + 139) = *((int*) other + 139);
-    cxc((DStringSet*) ((System.IntPtr) self + 140), (DStringSet*) ((System.IntPtr) other + 140));
-    csm((DString*) ((System.IntPtr) self + 40), (DString*) ((System.IntPtr) other + 40));
-    cxc((DStringSet*) ((System.IntPtr) self + 180), (DStringSet*) ((System.IntPtr) other + 180));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 140), (DStringSet*) ((System.IntPtr) other + 140));
+    DString_Assign((DString*) ((System.IntPtr) self + 40), (DString*) ((System.IntPtr) other + 40));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 180), (DStringSet*) ((System.IntPtr) other + 180));
     return self;
   }
 
@@ -406,21 +406,21 @@ internal partial class Module
     CIndexTaskItem* self,
     CIndexTaskItem* other)
   {
-    csm((DString*) self, (DString*) other);
-    csm((DString*) ((System.IntPtr) self + 20), (DString*) ((System.IntPtr) other + 20));
-    csm((DString*) ((System.IntPtr) self + 60), (DString*) ((System.IntPtr) other + 60));
-    csm((DString*) ((System.IntPtr) self + 40), (DString*) ((System.IntPtr) other + 40));
-    cxc((DStringSet*) ((System.IntPtr) self + 100), (DStringSet*) ((System.IntPtr) other + 100));
-    cxc((DStringSet*) ((System.IntPtr) self + 140), (DStringSet*) ((System.IntPtr) other + 140));
-    cxc((DStringSet*) ((System.IntPtr) self + 180), (DStringSet*) ((System.IntPtr) other + 180));
-    csm((DString*) ((System.IntPtr) self + 80), (DString*) ((System.IntPtr) other + 80));
+    DString_Assign((DString*) self, (DString*) other);
+    DString_Assign((DString*) ((System.IntPtr) self + 20), (DString*) ((System.IntPtr) other + 20));
+    DString_Assign((DString*) ((System.IntPtr) self + 60), (DString*) ((System.IntPtr) other + 60));
+    DString_Assign((DString*) ((System.IntPtr) self + 40), (DString*) ((System.IntPtr) other + 40));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 100), (DStringSet*) ((System.IntPtr) other + 100));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 140), (DStringSet*) ((System.IntPtr) other + 140));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 180), (DStringSet*) ((System.IntPtr) other + 180));
+    DString_Assign((DString*) ((System.IntPtr) self + 80), (DString*) ((System.IntPtr) other + 80));
     *((int*) self + 65) = *((int*) other + 65);
-    cxc((DStringSet*) ((System.IntPtr) self + 220), (DStringSet*) ((System.IntPtr) other + 220));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 220), (DStringSet*) ((System.IntPtr) other + 220));
     return self;
   }
 
   /// <summary>
-  /// Copies two ints, the string at byte 8 through csm, and the int at index 7.
+  /// Copies two ints, the string at byte 8 through DString_Assign, and the int at index 7.
   /// </summary>
   public static unsafe HttpReader.CHttpProxyInfo* HttpProxyInfoAssign(
     HttpReader.CHttpProxyInfo* self,
@@ -428,7 +428,7 @@ internal partial class Module
   {
     *(int*) self = *(int*) other;
     *((int*) self + 1) = *((int*) other + 1);
-    csm((DString*) ((System.IntPtr) self + 8), (DString*) ((System.IntPtr) other + 8));
+    DString_Assign((DString*) ((System.IntPtr) self + 8), (DString*) ((System.IntPtr) other + 8));
     *((int*) self + 7) = *((int*) other + 7);
     return self;
   }
@@ -449,9 +449,9 @@ internal partial class Module
     HttpReader.CProxySettings* self,
     HttpReader.CProxySettings* other)
   {
-    csm((DString*) self, (DString*) other);
+    DString_Assign((DString*) self, (DString*) other);
     *((int*) self + 5) = *((int*) other + 5);
-    cxc((DStringSet*) ((System.IntPtr) self + 24), (DStringSet*) ((System.IntPtr) other + 24));
+    DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 24), (DStringSet*) ((System.IntPtr) other + 24));
     *((int*) self + 16) = *((int*) other + 16);
     return self;
   }
@@ -482,15 +482,15 @@ internal partial class Module
   }
 
   /// <summary>
-  /// ecb is applied to the buffer pointer at index 2 only when the flag at index 1 is nonzero. The
+  /// free is applied to the buffer pointer at index 2 only when the flag at index 1 is nonzero. The
   /// pointer, the capacity at index 3 and the flag are zeroed in every case, so a later free skips
-  /// ecb.
+  /// free.
   /// </summary>
   public static unsafe void CharBufferFree(
     CCharBufferBase* self)
   {
     if (*((int*) self + 1) != 0)
-      ecb(*((int*) self + 2));
+      free(*((int*) self + 2));
     *((int*) self + 2) = 0;
     *((int*) self + 3) = 0;
     *((int*) self + 1) = 0;
@@ -603,7 +603,7 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Sets up an empty string in inline form (capacity 15, size 0, terminator at byte 4), then cej
+  /// Sets up an empty string in inline form (capacity 15, size 0, terminator at byte 4), then basic_string_assign
   /// fills it from _Right starting at position 0 with the largest count.
   /// </summary>
   [System.Runtime.CompilerServices.SpecialName]
@@ -614,7 +614,7 @@ internal partial class Module
     *((int*) self + 6) = 15;
     *((int*) self + 5) = 0;
     *((sbyte*) ((System.IntPtr) self + 4)) = (sbyte) 0;
-    cej(self, _Right, 0U, uint.MaxValue);
+    basic_string_assign(self, _Right, 0U, uint.MaxValue);
     return self;
   }
 
@@ -705,10 +705,10 @@ internal partial class Module
       ToIndexItemAssign((ToIndexItem*) ((System.IntPtr) self + 12), (ToIndexItem*) ((System.IntPtr) other + 12));
       *((int*) self + 72) = 1;
     }
-    // Clearing, then cfh with count + 1, readies self before items are copied one by one into its
+    // Clearing, then ToIndexListGrow with count + 1, readies self before items are copied one by one into its
     // array.
     ToIndexListClear(self);
-    cfh(self, *((int*) other + 1) + 1);
+    ToIndexListGrow(self, *((int*) other + 1) + 1);
     int index = 0;
     if (0 < *((int*) other + 1))
     {
@@ -762,7 +762,7 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Same as ToIndexListClear, but the flag sits at index 33, entries are 120 bytes apart, and cdb
+  /// Same as ToIndexListClear, but the flag sits at index 33, entries are 120 bytes apart, and IndexLibraryEntryAssign
   /// resets each slot from the default entry at byte 12.
   /// </summary>
   public static unsafe void LibraryListClear(
@@ -779,7 +779,7 @@ internal partial class Module
     int offset = 0;
     do
     {
-      cdb((IndexLibraryEntry*) (*entries + offset), defaultEntry);
+      IndexLibraryEntryAssign((IndexLibraryEntry*) (*entries + offset), defaultEntry);
       ++index;
       offset += 120;
     }
@@ -798,7 +798,7 @@ internal partial class Module
 
   /// <summary>
   /// Same steps as ToIndexListAssign for entries 120 bytes apart: self-check, copy the default,
-  /// clear, cfk with count + 1, copy each entry with cdb, then set the count.
+  /// clear, IndexLibraryEntryListGrow with count + 1, copy each entry with IndexLibraryEntryAssign, then set the count.
   /// </summary>
   public static unsafe void LibraryListCopy(
     dq* self,
@@ -808,11 +808,11 @@ internal partial class Module
       return;
     if (*((int*) other + 33) != 0)
     {
-      cdb((IndexLibraryEntry*) ((System.IntPtr) self + 12), (IndexLibraryEntry*) ((System.IntPtr) other + 12));
+      IndexLibraryEntryAssign((IndexLibraryEntry*) ((System.IntPtr) self + 12), (IndexLibraryEntry*) ((System.IntPtr) other + 12));
       *((int*) self + 33) = 1;
     }
     LibraryListClear(self);
-    cfk(self, *((int*) other + 1) + 1);
+    IndexLibraryEntryListGrow(self, *((int*) other + 1) + 1);
     int index = 0;
     if (0 < *((int*) other + 1))
     {
@@ -821,7 +821,7 @@ internal partial class Module
       int offset = 0;
       do
       {
-        cdb((IndexLibraryEntry*) (*targetEntries + offset), (IndexLibraryEntry*) (*sourceEntries + offset));
+        IndexLibraryEntryAssign((IndexLibraryEntry*) (*targetEntries + offset), (IndexLibraryEntry*) (*sourceEntries + offset));
         ++index;
         offset += 120;
       }
@@ -876,9 +876,9 @@ internal partial class Module
     // 0.
     if (text != null && size > 0U)
     {
-      // The buffer is sized with cdn before the copy. The length is then recorded only if size
+      // The buffer is sized with GrowCharBuffer before the copy. The length is then recorded only if size
       // fits the capacity at index 3. This branch does not reset the read position.
-      cdn((CCharBufferBase*) self, (int) size);
+      GrowCharBuffer((CCharBufferBase*) self, (int) size);
       memmove((void*) *((sbyte**) self + 2), (void*) text, size);
       if (size <= (uint) *((int*) self + 3))
         *((int*) self + 5) = (int) size;
@@ -905,7 +905,7 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Copies other's text and rewinds self to the start. If cdn reports false, self is left
+  /// Copies other's text and rewinds self to the start. If GrowCharBuffer reports false, self is left
   /// unchanged and the failure is not passed on.
   /// </summary>
   public static unsafe CReader* ReaderAssign(
@@ -913,7 +913,7 @@ internal partial class Module
     CReader* other)
   {
     int length = *((int*) other + 5);
-    if (cdn((CCharBufferBase*) self, length))
+    if (GrowCharBuffer((CCharBufferBase*) self, length))
     {
       ReaderSetText(self, *((sbyte**) other + 2), (uint) *((int*) other + 5));
       *((int*) self + 4) = 0;
@@ -922,7 +922,7 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Same as ReaderAssign, but returns false when cdn fails so the caller can detect it.
+  /// Same as ReaderAssign, but returns false when GrowCharBuffer fails so the caller can detect it.
   /// </summary>
   [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
   public static unsafe bool ReaderCopyFrom(
@@ -930,7 +930,7 @@ internal partial class Module
     CReader* other)
   {
     int length = *((int*) other + 5);
-    if (!cdn((CCharBufferBase*) self, length))
+    if (!GrowCharBuffer((CCharBufferBase*) self, length))
       return false;
     ReaderSetText(self, *((sbyte**) other + 2), (uint) *((int*) other + 5));
     *((int*) self + 4) = 0;
@@ -944,7 +944,7 @@ internal partial class Module
   {
     // Reserves len + 1 bytes, then cgk reads from other into self's buffer. The length is updated
     // only when the returned count fits the capacity.
-    cdn((CCharBufferBase*) self, len + 1);
+    GrowCharBuffer((CCharBufferBase*) self, len + 1);
     uint bytesRead = (uint) cgk(other, *((int*) self + 2), len);
     if (bytesRead > (uint) *((int*) self + 3))
       return;
@@ -982,7 +982,7 @@ internal partial class Module
     // The buffer is grown only when the flag at index 1 is set. In either case len is then cut to
     // the capacity, so the copy never writes past the buffer.
     if (*((int*) self + 1) != 0)
-      cdn((CCharBufferBase*) self, len + 1);
+      GrowCharBuffer((CCharBufferBase*) self, len + 1);
     if (len > *((int*) self + 3))
       len = *((int*) self + 3);
     memmove((void*) *((sbyte**) self + 2), (void*) s, (uint) len);
@@ -1082,7 +1082,7 @@ internal partial class Module
     uint bytesRead = (uint) djt(reader, *((int*) self + 2), count);
     if (bytesRead <= (uint) *((int*) self + 3))
       *((int*) self + 5) = (int) bytesRead;
-    *((int*) self + 52) = dka(reader, 1000);
+    *((int*) self + 52) = InputStreamReader_GetProgress(reader, 1000);
     int filled = *((int*) self + 5);
     *((int*) self + 12) = filled;
     // After a read of at least one byte, the next offset becomes the djz value plus the bytes
@@ -1164,21 +1164,21 @@ internal partial class Module
     if (*((byte*) self + 25) != (byte) 0)
     {
       int source = *((int*) self + 8);
-      byte highByte = (byte) cit(source);
-      return (ushort) ((uint) (byte) cit(source) | (uint) (ushort) ((int) highByte << 8));
+      byte highByte = (byte) ReaderGetChar(source);
+      return (ushort) ((uint) (byte) ReaderGetChar(source) | (uint) (ushort) ((int) highByte << 8));
     }
     int input = *((int*) self + 8);
-    byte lowByte = (byte) cit(input);
-    return (ushort) ((uint) (byte) cit(input) << 8 | (uint) lowByte);
+    byte lowByte = (byte) ReaderGetChar(input);
+    return (ushort) ((uint) (byte) ReaderGetChar(input) << 8 | (uint) lowByte);
   }
 
   /// <summary>
-  /// Passes the reader to cut as a wide string.
+  /// Passes the reader to DWString_Destroy as a wide string.
   /// </summary>
   public static unsafe void LineReaderClear(
     CLineReader* self)
   {
-    cut((DWString*) self);
+    DWString_Destroy((DWString*) self);
   }
 
   public static unsafe int FileInputStreamIsValid(
@@ -1255,8 +1255,8 @@ internal partial class Module
   public static unsafe ushort ReaderGetUShort(
     CReader* self)
   {
-    byte highByte = (byte) cit(self);
-    return (ushort) ((uint) (byte) cit(self) | (uint) (ushort) ((int) highByte << 8));
+    byte highByte = (byte) ReaderGetChar(self);
+    return (ushort) ((uint) (byte) ReaderGetChar(self) | (uint) (ushort) ((int) highByte << 8));
   }
 
   /// <summary>
@@ -1265,8 +1265,8 @@ internal partial class Module
   public static unsafe short ReaderGetShort(
     CReader* self)
   {
-    byte highByte = (byte) cit(self);
-    return (short) ((uint) (byte) cit(self) | (uint) (short) ((int) highByte << 8));
+    byte highByte = (byte) ReaderGetChar(self);
+    return (short) ((uint) (byte) ReaderGetChar(self) | (uint) (short) ((int) highByte << 8));
   }
 
   public static int Diff64(long first, long second)

@@ -4,8 +4,8 @@
  * unshare and grow that buffer before touching it. The other helpers classify HTTP status codes
  * and manage tri-state flags, growable int and pointer arrays, and a chained string hash table.
  * They also read and write XML option values and set up critical sections. The hash helpers depend
- * on cal having set the bucket count at offset 20 before byf is used. bwz and cas both test the
- * same global logging state, anh.
+ * on StringHashTable_InitBuckets having set the bucket count at offset 20 before StringHashTable_GetBucketIndex is used. LogFunction_LogIfEnabled and IsLoggingOn both test the
+ * same global logging state, debugLogger.
  */
 using System.Runtime;
 using System.Runtime.CompilerServices;
@@ -16,39 +16,39 @@ internal partial class Module
 {
 	/// <summary>
 	/// Returns a writable character pointer with room for at least nMinBufferLength characters,
-	/// sending the string through bsm first when its buffer is shared or too small.
+	/// sending the string through CSimpleStringT_PrepareWrite2 first when its buffer is shared or too small.
 	/// </summary>
-	public unsafe static ushort* bsk(ATL.z* self, int nMinBufferLength)
+	public unsafe static ushort* CSimpleStringT_GetBuffer(ATL.z* self, int nMinBufferLength)
 	{
 		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		// OR-ing the two differences is negative if either one is: a reference count above 1, or a
 		// capacity below the request. Example: count 1, capacity 8, request 20 gives 0 | -12,
-		// which is negative, so bsm runs.
+		// which is negative, so CSimpleStringT_PrepareWrite2 runs.
 		if (((1 - *(int*)((byte*)pStringData + 12) | *(int*)((byte*)pStringData + 8) - nMinBufferLength) < 0))
 		{
-			bsm(self, nMinBufferLength);
+			CSimpleStringT_PrepareWrite2(self, nMinBufferLength);
 		}
 		return (ushort*)*(int*)self;
 	}
 
 	/// <summary>
-	/// Same test as bsk, but for a target length rather than a minimum buffer size.
+	/// Same test as CSimpleStringT_GetBuffer, but for a target length rather than a minimum buffer size.
 	/// </summary>
-	public unsafe static ushort* bsl(ATL.z* self, int nLength)
+	public unsafe static ushort* CSimpleStringT_PrepareWrite(ATL.z* self, int nLength)
 	{
 		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		if (((1 - *(int*)((byte*)pStringData + 12) | *(int*)((byte*)pStringData + 8) - nLength) < 0))
 		{
-			bsm(self, nLength);
+			CSimpleStringT_PrepareWrite2(self, nLength);
 		}
 		return (ushort*)*(int*)self;
 	}
 
 	/// <summary>
-	/// Makes the buffer private and large enough for nLength characters, copying through bso when
-	/// it is shared and growing it in place through bsq otherwise.
+	/// Makes the buffer private and large enough for nLength characters, copying through CSimpleStringT_Fork when
+	/// it is shared and growing it in place through CSimpleStringT_Reallocate otherwise.
 	/// </summary>
-	public unsafe static void bsm(ATL.z* self, int nLength)
+	public unsafe static void CSimpleStringT_PrepareWrite2(ATL.z* self, int nLength)
 	{
 		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		int nGrowBy = *(int*)((byte*)pStringData + 4);
@@ -60,7 +60,7 @@ internal partial class Module
 		}
 		if (*(int*)((byte*)pStringData + 12) > 1)
 		{
-			bso(self, nLength);
+			CSimpleStringT_Fork(self, nLength);
 		}
 		else
 		{
@@ -83,7 +83,7 @@ internal partial class Module
 				{
 					nNewLength = nLength;
 				}
-				bsq(self, nNewLength);
+				CSimpleStringT_Reallocate(self, nNewLength);
 			}
 		}
 	}
@@ -92,24 +92,24 @@ internal partial class Module
 	/// True when more than one owner holds the buffer, so it must not be written in place.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe static bool bsn(ATL.CStringData* pStringData)
+	public unsafe static bool CStringData_IsShared(ATL.CStringData* pStringData)
 	{
 		return *(int*)((byte*)pStringData + 12) > 1;
 	}
 
 	/// <summary>
-	/// Passes a fixed error code to bsi.
+	/// Passes a fixed error code to AtlThrow.
 	/// </summary>
-	public static void bsp()
+	public static void CSimpleStringT_ThrowMemoryException()
 	{
-		bsi(-2147024882);
+		AtlThrow(-2147024882);
 	}
 
 	/// <summary>
 	/// Copies nChars UTF-16 units, which is two bytes each; memmove keeps overlapping ranges
 	/// correct.
 	/// </summary>
-	public unsafe static void bsr(ushort* pchDest, ushort* pchSrc, int nChars)
+	public unsafe static void CSimpleStringT_CopyChars(ushort* pchDest, ushort* pchSrc, int nChars)
 	{
 		uint nBytes = (uint)(nChars << 1);
 		memmove(pchDest, pchSrc, nBytes);
@@ -119,7 +119,7 @@ internal partial class Module
 	/// Adds an owner to the shared buffer. The increment is atomic so that threads sharing the
 	/// header do not lose counts.
 	/// </summary>
-	public unsafe static void bsw(ATL.CStringData* pStringData)
+	public unsafe static void CStringData_AddRef(ATL.CStringData* pStringData)
 	{
 		InterlockedIncrement((int*)((byte*)pStringData + 12));
 	}
@@ -127,7 +127,7 @@ internal partial class Module
 	/// <summary>
 	/// Length in characters, with a null pointer counted as 0.
 	/// </summary>
-	public unsafe static int bta(ushort* psz)
+	public unsafe static int CSimpleStringT_StringLength(ushort* psz)
 	{
 		if (psz == null)
 		{
@@ -137,37 +137,37 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Copy-assignment that shares the source buffer. bsv receives the source header, and self is
+	/// Copy-assignment that shares the source buffer. CSimpleStringT_CloneData receives the source header, and self is
 	/// pointed at the characters 16 bytes past the header it returns.
 	/// </summary>
 	[SpecialName]
-	public unsafe static ATL.o* blr(ATL.o* self, ATL.o* strSrc)
+	public unsafe static ATL.o* CStringT_Construct(ATL.o* self, ATL.o* strSrc)
 	{
-		ATL.CStringData* pData = bsv((ATL.CStringData*)(*(int*)strSrc - 16));
+		ATL.CStringData* pData = CSimpleStringT_CloneData((ATL.CStringData*)(*(int*)strSrc - 16));
 		*(int*)self = (int)((byte*)pData + 16);
 		return self;
 	}
 
 	[SpecialName]
-	public unsafe static ATL.z* bls(ATL.z* self, ATL.z* strSrc)
+	public unsafe static ATL.z* CSimpleStringT_Construct(ATL.z* self, ATL.z* strSrc)
 	{
 		ATL.CStringData* pData = (ATL.CStringData*)(*(int*)strSrc - 16);
-		*(int*)self = (int)((byte*)bsv(pData) + 16);
+		*(int*)self = (int)((byte*)CSimpleStringT_CloneData(pData) + 16);
 		return self;
 	}
 
 	[SpecialName]
-	public unsafe static ATL.o* blr(ATL.o* self, ushort* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+	public unsafe static ATL.o* CStringT_Construct(ATL.o* self, ushort* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
 	{
-		bls((ATL.z*)self, pch, nLength, pStringMgr);
+		CSimpleStringT_Construct((ATL.z*)self, pch, nLength, pStringMgr);
 		return self;
 	}
 
 	/// <summary>
-	/// btc, btd and bte all measure a possibly null source (null counts as length 0) and hand it to
-	/// the three-argument bte with that length.
+	/// CStringT_Append, CSimpleStringT_OperatorPlusAssign and CSimpleStringT_Append all measure a possibly null source (null counts as length 0) and hand it to
+	/// the three-argument CSimpleStringT_Append with that length.
 	/// </summary>
-	public unsafe static ATL.o* btc(ATL.o* self, ushort* pszSrc)
+	public unsafe static ATL.o* CStringT_Append(ATL.o* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -178,11 +178,11 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		bte((ATL.z*)self, pszSrc, nLength);
+		CSimpleStringT_Append((ATL.z*)self, pszSrc, nLength);
 		return self;
 	}
 
-	public unsafe static ATL.z* btd(ATL.z* self, ushort* pszSrc)
+	public unsafe static ATL.z* CSimpleStringT_OperatorPlusAssign(ATL.z* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -193,11 +193,11 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		bte(self, pszSrc, nLength);
+		CSimpleStringT_Append(self, pszSrc, nLength);
 		return self;
 	}
 
-	public unsafe static void bte(ATL.z* self, ushort* pszSrc)
+	public unsafe static void CSimpleStringT_Append(ATL.z* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -208,14 +208,14 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		bte(self, pszSrc, nLength);
+		CSimpleStringT_Append(self, pszSrc, nLength);
 	}
 
 	/// <summary>
 	/// Returns 1 for codes 500 to 599 and for the extra code 88005, and 0 otherwise. Example: 503
 	/// gives 1, 404 gives 0.
 	/// </summary>
-	public static int btf(int er)
+	public static int IsServerErrorCode(int er)
 	{
 		int result;
 		if ((500 <= er) && (600 > er))
@@ -237,9 +237,9 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Like btf but limited to the 5xx range.
+	/// Like IsServerErrorCode but limited to the 5xx range.
 	/// </summary>
-	public static int btg(int er)
+	public static int IsServerErrorStatus(int er)
 	{
 		int result;
 		if ((500 <= er) && (600 > er))
@@ -257,7 +257,7 @@ internal partial class Module
 	/// Returns 1 for HTTP 401, 403 and 407 (the authentication and authorization refusals) and for
 	/// the extra code 88003.
 	/// </summary>
-	public static int bth(int er)
+	public static int IsAccessDeniedCode(int er)
 	{
 		int result;
 		switch (er)
@@ -276,9 +276,9 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same as bth without the extra code.
+	/// Same as IsAccessDeniedCode without the extra code.
 	/// </summary>
-	public static int bti(int er)
+	public static int IsAccessDeniedStatus(int er)
 	{
 		int result;
 		switch (er)
@@ -298,7 +298,7 @@ internal partial class Module
 	/// <summary>
 	/// Copies all seven bytes of the date: one short, then five single bytes.
 	/// </summary>
-	public unsafe static dtsFileDate* btj(dtsFileDate* self, dtsFileDate* other)
+	public unsafe static dtsFileDate* FileDate_Assign(dtsFileDate* self, dtsFileDate* other)
 	{
 		*(short*)((byte*)self + 0) = *(short*)((byte*)other + 0);
 		*(byte*)((byte*)self + 2) = *(byte*)((byte*)other + 2);
@@ -310,10 +310,10 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// btk, btl and btm zero the same seven-byte layout.
+	/// DFileDate_Construct, FileDate_Construct and FileDate_Clear zero the same seven-byte layout.
 	/// </summary>
 	[SpecialName]
-	public unsafe static DFileDate* btk(DFileDate* self)
+	public unsafe static DFileDate* DFileDate_Construct(DFileDate* self)
 	{
 		*(short*)((byte*)self + 0) = 0;
 		*(byte*)((byte*)self + 2) = 0;
@@ -325,7 +325,7 @@ internal partial class Module
 	}
 
 	[SpecialName]
-	public unsafe static dtsFileDate* btl(dtsFileDate* self)
+	public unsafe static dtsFileDate* FileDate_Construct(dtsFileDate* self)
 	{
 		*(short*)((byte*)self + 0) = 0;
 		*(byte*)((byte*)self + 2) = 0;
@@ -336,7 +336,7 @@ internal partial class Module
 		return self;
 	}
 
-	public unsafe static void btm(dtsFileDate* self)
+	public unsafe static void FileDate_Clear(dtsFileDate* self)
 	{
 		*(short*)((byte*)self + 0) = 0;
 		*(byte*)((byte*)self + 2) = 0;
@@ -347,17 +347,17 @@ internal partial class Module
 	}
 
 	[SpecialName]
-	public unsafe static CSFilename* bts(CSFilename* self, ushort* s)
+	public unsafe static CSFilename* SFilename_Construct(CSFilename* self, ushort* s)
 	{
-		blr((ATL.o*)self, s);
+		CStringT_Construct((ATL.o*)self, s);
 		return self;
 	}
 
 	/// <summary>
-	/// Runs btu first unless s starts with '/' or '\\', then appends s. s must not be null, because
+	/// Runs SFilename_EnsureTrailingSlash first unless s starts with '/' or '\\', then appends s. s must not be null, because
 	/// its first character is read.
 	/// </summary>
-	public unsafe static void btt(CSFilename* self, ushort* s)
+	public unsafe static void SFilename_AppendPathPart(CSFilename* self, ushort* s)
 	{
 		ushort wc = *s;
 		switch (wc)
@@ -366,22 +366,22 @@ internal partial class Module
 		case 92:
 			break;
 		default:
-			btu(self);
+			SFilename_EnsureTrailingSlash(self);
 			break;
 		}
 		int nLength = (int)wcslen(s);
-		bte((ATL.z*)self, s, nLength);
+		CSimpleStringT_Append((ATL.z*)self, s, nLength);
 	}
 
-	public unsafe static ATL.o* btc(ATL.o* self, ushort ch)
+	public unsafe static ATL.o* CStringT_Append(ATL.o* self, ushort ch)
 	{
-		btv((ATL.z*)self, ch);
+		CSimpleStringT_AppendChar((ATL.z*)self, ch);
 		return self;
 	}
 
-	public unsafe static ATL.z* btd(ATL.z* self, ushort ch)
+	public unsafe static ATL.z* CSimpleStringT_OperatorPlusAssign(ATL.z* self, ushort ch)
 	{
-		btv(self, ch);
+		CSimpleStringT_AppendChar(self, ch);
 		return self;
 	}
 
@@ -390,7 +390,7 @@ internal partial class Module
 	/// even when no module holds it and nothing is loaded. Null and real pointers return false.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe static bool btx(ATL.o* self, void* pv)
+	public unsafe static bool CStringT_CheckImplicitLoad(ATL.o* self, void* pv)
 	{
 		bool result = false;
 		if (pv != null)
@@ -398,10 +398,10 @@ internal partial class Module
 			if (((uint)pv & 4294901760u) == 0)
 			{
 				uint nID = (ushort)(uint)pv;
-				HINSTANCE__* hInstance = bua(nID, 0);
+				HINSTANCE__* hInstance = AtlFindStringResourceInstance(nID, 0);
 				if (hInstance != null)
 				{
-					bty(self, hInstance, nID);
+					CStringT_LoadString(self, hInstance, nID);
 				}
 				result = true;
 			}
@@ -410,12 +410,12 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Returns 0 when bua finds no module for nID, and otherwise the result of loading from that
+	/// Returns 0 when AtlFindStringResourceInstance finds no module for nID, and otherwise the result of loading from that
 	/// module.
 	/// </summary>
-	public unsafe static int bty(ATL.o* self, uint nID)
+	public unsafe static int CStringT_LoadString(ATL.o* self, uint nID)
 	{
-		HINSTANCE__* hInstance = bua(nID, 0);
+		HINSTANCE__* hInstance = AtlFindStringResourceInstance(nID, 0);
 		int result;
 		if (hInstance == null)
 		{
@@ -423,21 +423,21 @@ internal partial class Module
 		}
 		else
 		{
-			result = bty(self, hInstance, nID);
+			result = CStringT_LoadString(self, hInstance, nID);
 		}
 		return result;
 	}
 
-	public unsafe static HINSTANCE__* btz(uint nID)
+	public unsafe static HINSTANCE__* StrTraitATL_FindStringResourceInstance(uint nID)
 	{
-		return bua(nID, 0);
+		return AtlFindStringResourceInstance(nID, 0);
 	}
 
 	/// <summary>
 	/// String resources are stored in blocks of 16, so the block name is (id &gt;&gt; 4) + 1.
 	/// Example: id 37 is found in block 3.
 	/// </summary>
-	public unsafe static ATL.ATLSTRINGRESOURCEIMAGE* bub(HINSTANCE__* hInstance, uint id, ushort wLanguage)
+	public unsafe static ATL.ATLSTRINGRESOURCEIMAGE* AtlGetStringResourceImage(HINSTANCE__* hInstance, uint id, ushort wLanguage)
 	{
 		HRSRC__* hResource = FindResourceExW(hInstance, 6u, (ushort)((id >> 4) + 1), wLanguage);
 		ATL.ATLSTRINGRESOURCEIMAGE* result;
@@ -447,7 +447,7 @@ internal partial class Module
 		}
 		else
 		{
-			result = buc(hInstance, hResource, id);
+			result = AtlGetStringResourceImage(hInstance, hResource, id);
 		}
 		return result;
 	}
@@ -456,7 +456,7 @@ internal partial class Module
 	/// Same lookup without a language. FindResourceW takes the name before the type, the reverse of
 	/// FindResourceExW.
 	/// </summary>
-	public unsafe static ATL.ATLSTRINGRESOURCEIMAGE* bub(HINSTANCE__* hInstance, uint id)
+	public unsafe static ATL.ATLSTRINGRESOURCEIMAGE* AtlGetStringResourceImage(HINSTANCE__* hInstance, uint id)
 	{
 		HRSRC__* Resource = FindResourceW(hInstance, (ushort)((id >> 4) + 1), 6u);
 		ATL.ATLSTRINGRESOURCEIMAGE* result;
@@ -466,17 +466,17 @@ internal partial class Module
 		}
 		else
 		{
-			result = buc(hInstance, Resource, id);
+			result = AtlGetStringResourceImage(hInstance, Resource, id);
 		}
 		return result;
 	}
 
-	public unsafe static int bud(ushort* pszSrc, int nLength)
+	public unsafe static int ChTraitsCRT_GetBaseTypeLength(ushort* pszSrc, int nLength)
 	{
 		return nLength;
 	}
 
-	public static uint bui()
+	public static uint AtlGetConversionACP()
 	{
 		return 3u;
 	}
@@ -555,42 +555,42 @@ internal partial class Module
 
 	/// <summary>
 	/// Returns the number of characters the formatted text needs, without the terminator, so a
-	/// buffer can be sized before bun writes into it.
+	/// buffer can be sized before ChTraitsCRT_Format writes into it.
 	/// </summary>
-	public unsafe static int bum(ushort* pszFormat, sbyte* args)
+	public unsafe static int ChTraitsCRT_GetFormattedLength(ushort* pszFormat, sbyte* args)
 	{
 		return _vscwprintf(pszFormat, args);
 	}
 
-	public unsafe static int bun(ushort* pszBuffer, ushort* pszFormat, sbyte* args)
+	public unsafe static int ChTraitsCRT_Format(ushort* pszBuffer, ushort* pszFormat, sbyte* args)
 	{
 		return vswprintf(pszBuffer, pszFormat, args);
 	}
 
-	public unsafe static void buo(CAbortChecker* self)
+	public unsafe static void AbortChecker_Abort(CAbortChecker* self)
 	{
 		*(int*)((byte*)self + 12) = 1;
 	}
 
-	public unsafe static void bup(HttpReader.CSpider* self, dtsErrorInfo* p)
+	public unsafe static void Spider_SetErrorInfo(HttpReader.CSpider* self, dtsErrorInfo* p)
 	{
 		*(int*)((byte*)self + 1424) = (int)p;
 	}
 
 	/// <summary>
-	/// Looks for '#'. When one is found, its index is passed to csx so the text from there can be
+	/// Looks for '#'. When one is found, its index is passed to DString_Truncate so the text from there can be
 	/// cut. Example: "a/b#c" gives index 3.
 	/// </summary>
-	public unsafe static void bvb(DUrl* self)
+	public unsafe static void DUrl_RemoveAnchor(DUrl* self)
 	{
-		int anchorPos = css((DString*)self, (sbyte)35);
+		int anchorPos = DString_Find((DString*)self, (sbyte)35);
 		if (anchorPos > -1)
 		{
-			csx((DString*)self, anchorPos);
+			DString_Truncate((DString*)self, anchorPos);
 		}
 	}
 
-	public unsafe static ushort* bvc(DWString* self)
+	public unsafe static ushort* DWString_GetText(DWString* self)
 	{
 		return (ushort*)*(int*)self;
 	}
@@ -599,7 +599,7 @@ internal partial class Module
 	/// DFlag holds two ints: offset 0 records whether a value was set, and offset 4 holds that
 	/// value. This returns 1 only for a flag that was set to false; an unset flag returns 0.
 	/// </summary>
-	public unsafe static int bvd(DFlag* self)
+	public unsafe static int DFlag_IsFalse(DFlag* self)
 	{
 		int result;
 		if ((*(int*)self != 0) && (*(int*)((byte*)self + 4) == 0))
@@ -616,7 +616,7 @@ internal partial class Module
 	/// <summary>
 	/// Marks the flag as set and stores whether v is nonzero, then returns v unchanged.
 	/// </summary>
-	public unsafe static int bve(DFlag* self, int v)
+	public unsafe static int DFlag_Set(DFlag* self, int v)
 	{
 		if (v != 0)
 		{
@@ -631,14 +631,14 @@ internal partial class Module
 		return v;
 	}
 
-	public unsafe static int bvf(DFlag* self)
+	public unsafe static int DFlag_SetTrue(DFlag* self)
 	{
 		*(int*)self = 1;
 		*(int*)((byte*)self + 4) = 1;
 		return 1;
 	}
 
-	public unsafe static int bvg(DFlag* self)
+	public unsafe static int DFlag_SetFalse(DFlag* self)
 	{
 		*(int*)self = 1;
 		*(int*)((byte*)self + 4) = 0;
@@ -648,48 +648,48 @@ internal partial class Module
 	/// <summary>
 	/// Reports only whether a value was set, not what the value is.
 	/// </summary>
-	public unsafe static int bvh(DFlag* self)
+	public unsafe static int DFlag_IsSet(DFlag* self)
 	{
 		return *(int*)self;
 	}
 
-	public unsafe static sbyte* bvi(DUrl* self)
+	public unsafe static sbyte* DUrl_GetText(DUrl* self)
 	{
 		return (sbyte*)*(int*)((byte*)self + 12);
 	}
 
-	public unsafe static int bvj(CUrlIterator* self)
+	public unsafe static int UrlIterator_GetIntAt52(CUrlIterator* self)
 	{
 		return *(int*)((byte*)self + 52);
 	}
 
 	/// <summary>
-	/// bvk and bvl return the flag to the unset state.
+	/// DFlag_Construct and DFlag_Reset return the flag to the unset state.
 	/// </summary>
 	[SpecialName]
-	public unsafe static DFlag* bvk(DFlag* self)
+	public unsafe static DFlag* DFlag_Construct(DFlag* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
 		return self;
 	}
 
-	public unsafe static void bvl(DFlag* self)
+	public unsafe static void DFlag_Reset(DFlag* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
 	}
 
-	public unsafe static int bvm(DFilename* self)
+	public unsafe static int DFilename_IsUrl(DFilename* self)
 	{
-		return bvm((sbyte*)*(int*)((byte*)self + 12));
+		return DFilename_IsUrl((sbyte*)*(int*)((byte*)self + 12));
 	}
 
 	/// <summary>
 	/// Replaces every byte equal to from with to, across the stored length at offset 4. Embedded
 	/// zeros inside that length are included. Example: "a\0b" with from 0 and to ',' becomes "a,b".
 	/// </summary>
-	public unsafe static void bvn(DString* self, sbyte from, sbyte to)
+	public unsafe static void DString_Replace(DString* self, sbyte from, sbyte to)
 	{
 		sbyte* ptr = (sbyte*)*(int*)((byte*)self + 12);
 		int stop = (int)ptr + *(int*)((byte*)self + 4);
@@ -730,7 +730,7 @@ internal partial class Module
 	/// Bounds-checked element pointer. An index outside 0 up to the count at offset 4 gives the
 	/// first element instead. Example: count 3 and i = 5 returns element 0.
 	/// </summary>
-	public unsafe static int* bvq(cj* self, int i)
+	public unsafe static int* IntArray_GetAtConst(cj* self, int i)
 	{
 		int* result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
@@ -744,126 +744,126 @@ internal partial class Module
 		return result;
 	}
 
-	public unsafe static void bvu(HttpReader.CWebFilter* self, int v)
+	public unsafe static void WebFilter_SetIgnoreRobots(HttpReader.CWebFilter* self, int v)
 	{
 		*(int*)((byte*)self + 644) = v;
 	}
 
-	public unsafe static void bvv(HttpReader.CWebFilter* self, HttpReader.CHttpReader* pReader)
+	public unsafe static void WebFilter_SetReader(HttpReader.CWebFilter* self, HttpReader.CHttpReader* pReader)
 	{
 		*(int*)((byte*)self + 352) = (int)pReader;
 	}
 
-	public unsafe static void bvw(HttpReader.CWebFilter* self, DStringSet* s)
+	public unsafe static void WebFilter_AddServerFilters(HttpReader.CWebFilter* self, DStringSet* s)
 	{
-		dze((CFilenameFilter*)((byte*)self + 500), s);
+		FilenameFilter_AddIncludeSet((CFilenameFilter*)((byte*)self + 500), s);
 	}
 
-	public unsafe static void bvx(HttpReader.CWebFilter* self, DStringSet* f)
+	public unsafe static void WebFilter_AddExcludeFilters(HttpReader.CWebFilter* self, DStringSet* f)
 	{
-		dzk((CFilenameFilter*)((byte*)self + 356), f);
+		FilenameFilter_AddExcludeSet((CFilenameFilter*)((byte*)self + 356), f);
 	}
 
-	public unsafe static void bvy(HttpReader.CWebFilter* self, DStringSet* f)
+	public unsafe static void WebFilter_AddIncludeFilters(HttpReader.CWebFilter* self, DStringSet* f)
 	{
-		dze((CFilenameFilter*)((byte*)self + 356), f);
+		FilenameFilter_AddIncludeSet((CFilenameFilter*)((byte*)self + 356), f);
 	}
 
 	/// <summary>
 	/// Clears the list at offset 188 and both filename filters.
 	/// </summary>
-	public unsafe static void bvz(HttpReader.CWebFilter* self)
+	public unsafe static void WebFilter_Clear(HttpReader.CWebFilter* self)
 	{
-		bwa((ci*)((byte*)self + 188));
-		bwb((CFilenameFilter*)((byte*)self + 356));
-		bwb((CFilenameFilter*)((byte*)self + 500));
+		FilenameFilterArray_RemoveAll((ci*)((byte*)self + 188));
+		FilenameFilter_Clear((CFilenameFilter*)((byte*)self + 356));
+		FilenameFilter_Clear((CFilenameFilter*)((byte*)self + 500));
 	}
 
 	/// <summary>
 	/// A filter holds three 40-byte string sets, and each one is cleared.
 	/// </summary>
-	public unsafe static void bwb(CFilenameFilter* self)
+	public unsafe static void FilenameFilter_Clear(CFilenameFilter* self)
 	{
-		cxx((DStringSet*)self);
-		cxx((DStringSet*)((byte*)self + 40));
-		cxx((DStringSet*)((byte*)self + 80));
+		DStringSet_Clear((DStringSet*)self);
+		DStringSet_Clear((DStringSet*)((byte*)self + 40));
+		DStringSet_Clear((DStringSet*)((byte*)self + 80));
 	}
 
 	/// <summary>
 	/// Resets the field at offset 212 to -1, empties the list, then clears its hash table at offset
 	/// 24.
 	/// </summary>
-	public unsafe static void bwe(HttpReader.CCrawlList* self)
+	public unsafe static void CrawlList_Clear(HttpReader.CCrawlList* self)
 	{
 		*(int*)((byte*)self + 212) = -1;
-		brk((cj*)self);
-		bwf((CStringHashTable*)((byte*)self + 24));
+		IntArray_RemoveAll((cj*)self);
+		StringHashTable_Clear((CStringHashTable*)((byte*)self + 24));
 	}
 
 	/// <summary>
 	/// Empties both node arrays at 28 and 72, shrinking them only when their byte at offset 40 is
-	/// set. The setting at offset 28 of the allocator at 116 is saved before bwl and written back
-	/// before bwq, so the reset keeps it.
+	/// set. The setting at offset 28 of the allocator at 116 is saved before MemAllocator_FreeAll and written back
+	/// before MemAllocator_AddBlock, so the reset keeps it.
 	/// </summary>
-	public unsafe static void bwf(CStringHashTable* self)
+	public unsafe static void StringHashTable_Clear(CStringHashTable* self)
 	{
 		CStringHashTable* p28 = (CStringHashTable*)((byte*)self + 28);
 		*(int*)((byte*)p28 + 12) = 0;
 		if (*((byte*)p28 + 40) != 0)
 		{
-			bwi((cf*)p28, 0);
+			ChunkedHashNodePtrArray_ShrinkTo((cf*)p28, 0);
 		}
 		CStringHashTable* p72 = (CStringHashTable*)((byte*)self + 72);
 		*(int*)((byte*)p72 + 12) = 0;
 		if (*((byte*)p72 + 40) != 0)
 		{
-			bwi((cf*)p72, 0);
+			ChunkedHashNodePtrArray_ShrinkTo((cf*)p72, 0);
 		}
 		CStringHashTable* p116 = (CStringHashTable*)((byte*)self + 116);
 		uint hashTableSize = *(uint*)((byte*)p116 + 28);
-		bwl((CMemAllocator*)p116);
+		MemAllocator_FreeAll((CMemAllocator*)p116);
 		*(int*)((byte*)p116 + 28) = (int)hashTableSize;
-		bwq((CMemAllocator*)p116);
+		MemAllocator_AddBlock((CMemAllocator*)p116);
 	}
 
-	public unsafe static void bwg(cf* self)
+	public unsafe static void ChunkedHashNodePtrArray_Clear(cf* self)
 	{
 		*(int*)((byte*)self + 12) = 0;
 		if (*((byte*)self + 40) != 0)
 		{
-			bwi(self, 0);
+			ChunkedHashNodePtrArray_ShrinkTo(self, 0);
 		}
 	}
 
-	public unsafe static void bwh(cf* self)
+	public unsafe static void ChunkedHashNodePtrArray_Destroy(cf* self)
 	{
-		bwi(self, 0);
+		ChunkedHashNodePtrArray_ShrinkTo(self, 0);
 	}
 
-	public unsafe static void bwj(CMemAllocator* self)
+	public unsafe static void MemAllocator_Reset(CMemAllocator* self)
 	{
 		uint hashTableSize = *(uint*)((byte*)self + 28);
-		bwl(self);
+		MemAllocator_FreeAll(self);
 		*(int*)((byte*)self + 28) = (int)hashTableSize;
-		bwq(self);
+		MemAllocator_AddBlock(self);
 	}
 
-	public unsafe static void bwk(CMemAllocator* self, uint v)
+	public unsafe static void MemAllocator_ResetWithBlockSize(CMemAllocator* self, uint v)
 	{
-		bwl(self);
+		MemAllocator_FreeAll(self);
 		*(int*)((byte*)self + 28) = (int)v;
-		bwq(self);
+		MemAllocator_AddBlock(self);
 	}
 
-	public unsafe static int bwm(ck* self)
+	public unsafe static int ConstCharPtrArray_GetCount(ck* self)
 	{
 		return *(int*)((byte*)self + 4);
 	}
 
 	/// <summary>
-	/// Same bounds rule as bvq, for a pointer array.
+	/// Same bounds rule as IntArray_GetAtConst, for a pointer array.
 	/// </summary>
-	public unsafe static sbyte** bwn(ck* self, int i)
+	public unsafe static sbyte** ConstCharPtrArray_GetAtConst(ck* self, int i)
 	{
 		sbyte** result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
@@ -878,14 +878,14 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Write access that grows the array. Capacity at offset 0 is raised with bpt, and the count is
-	/// extended to i + 1. Example: capacity 4, count 2 and i = 6 lead to bpt(7) and a count of 7.
+	/// Write access that grows the array. Capacity at offset 0 is raised with ConstCharPtrArray_Grow, and the count is
+	/// extended to i + 1. Example: capacity 4, count 2 and i = 6 lead to ConstCharPtrArray_Grow(7) and a count of 7.
 	/// </summary>
-	public unsafe static sbyte** bwo(ck* self, int i)
+	public unsafe static sbyte** ConstCharPtrArray_GetAt(ck* self, int i)
 	{
 		if (i >= *(int*)self)
 		{
-			bpt(self, i + 1);
+			ConstCharPtrArray_Grow(self, i + 1);
 		}
 		if (i >= *(int*)((byte*)self + 4))
 		{
@@ -894,25 +894,25 @@ internal partial class Module
 		return (sbyte**)(*(int*)((byte*)self + 8) + i * 4);
 	}
 
-	public unsafe static void bws(HttpReader.CHttpReader* self, int v)
+	public unsafe static void HttpReader_SetIntAt616(HttpReader.CHttpReader* self, int v)
 	{
 		*(int*)((byte*)self + 616) = v;
 	}
 
-	public unsafe static DString256* bwy(DString256* self, sbyte* s)
+	public unsafe static DString256* DString256_Assign(DString256* self, sbyte* s)
 	{
-		csm((DString*)self, s);
+		DString_Assign((DString*)self, s);
 		return self;
 	}
 
 	/// <summary>
-	/// Logs the two ints at offsets 0 and 16 through crl only when anh exists and its byte at
+	/// Logs the two ints at offsets 0 and 16 through DLogger_LogNameAndValue only when debugLogger exists and its byte at
 	/// offset 578 is nonzero.
 	/// </summary>
-	public unsafe static void bwz(CLogFunction* self)
+	public unsafe static void LogFunction_LogIfEnabled(CLogFunction* self)
 	{
 		int isLogging;
-		if (anh != null && *((byte*)anh + 578) != 0)
+		if (debugLogger != null && *((byte*)debugLogger + 578) != 0)
 		{
 			isLogging = 1;
 		}
@@ -922,25 +922,25 @@ internal partial class Module
 		}
 		if ((byte)isLogging != 0)
 		{
-			crl(anh, *(int*)self, *(int*)((byte*)self + 16));
+			DLogger_LogNameAndValue(debugLogger, *(int*)self, *(int*)((byte*)self + 16));
 		}
 	}
 
-	public unsafe static void bxa(HttpReader.CHttpReader* self, HttpReader.CHttpConnectSpec* spec)
+	public unsafe static void HttpReader_SetConnectSpec(HttpReader.CHttpReader* self, HttpReader.CHttpConnectSpec* spec)
 	{
-		bjf((HttpReader.CHttpConnectSpec*)((byte*)self + 440), spec);
+		HttpConnectSpec_CopyFrom((HttpReader.CHttpConnectSpec*)((byte*)self + 440), spec);
 	}
 
 	/// <summary>
 	/// Releases the data block, if there is one, and zeroes the pointer, capacity and count, so a
 	/// second call does nothing more.
 	/// </summary>
-	public unsafe static void bxb(cj* self)
+	public unsafe static void IntArray_FreeAndReset(cj* self)
 	{
 		uint data = *(uint*)((byte*)self + 8);
 		if (data != 0)
 		{
-			ecb(data);
+			free((void*)data);
 			*(int*)((byte*)self + 8) = 0;
 		}
 		*(int*)self = 0;
@@ -952,7 +952,7 @@ internal partial class Module
 	/// less becomes 1.
 	/// </summary>
 	[SpecialName]
-	public unsafe static cj* bxe(cj* self, int aSize)
+	public unsafe static cj* IntArray_Construct(cj* self, int aSize)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -963,11 +963,11 @@ internal partial class Module
 		{
 			aSize = 1;
 		}
-		bpr(self, aSize);
+		IntArray_Grow(self, aSize);
 		return self;
 	}
 
-	public unsafe static int bxf(CUrlIterator* self)
+	public unsafe static int UrlIterator_GetIntAt48(CUrlIterator* self)
 	{
 		return *(int*)((byte*)self + 48);
 	}
@@ -976,7 +976,7 @@ internal partial class Module
 	/// Looks up node iItem in the array at offset 72 and returns its int at offset 8. A negative
 	/// index or a missing node gives 0.
 	/// </summary>
-	public unsafe static int bxg(CStringHashTable* self, int iItem)
+	public unsafe static int StringHashTable_GetItemValue(CStringHashTable* self, int iItem)
 	{
 		int result;
 		if (iItem < 0)
@@ -985,7 +985,7 @@ internal partial class Module
 		}
 		else
 		{
-			CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)bxh((cf*)((byte*)self + 72), iItem);
+			CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_SlotAddress((cf*)((byte*)self + 72), iItem);
 			if (node != null)
 			{
 				result = *(int*)((byte*)node + 8);
@@ -1001,7 +1001,7 @@ internal partial class Module
 	/// <summary>
 	/// Writes the bytes of s without its terminator. A null s writes nothing.
 	/// </summary>
-	public unsafe static void bxj(CWriter* self, sbyte* s)
+	public unsafe static void Writer_Write(CWriter* self, sbyte* s)
 	{
 		int nBytes;
 		if (s != null)
@@ -1012,7 +1012,7 @@ internal partial class Module
 		{
 			nBytes = 0;
 		}
-		bxj(self, (void*)s, nBytes);
+		Writer_Write(self, (void*)s, nBytes);
 	}
 
 	public unsafe static int sstrlen(sbyte* s)
@@ -1030,26 +1030,26 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Uses the hash table's current item count, at offset 84, as the third argument to byl.
+	/// Uses the hash table's current item count, at offset 84, as the third argument to StringHashTable_SetValue.
 	/// </summary>
-	public unsafe static void bxm(CStringHashTable* self, sbyte* s)
+	public unsafe static void StringHashTable_AddIndexed(CStringHashTable* self, sbyte* s)
 	{
-		byl(self, s, *(int*)((byte*)self + 84));
+		StringHashTable_SetValue(self, s, *(int*)((byte*)self + 84));
 	}
 
-	public unsafe static sbyte* bxo(DUtf8StringFromUiString* self)
+	public unsafe static sbyte* DUtf8StringFromUiString_GetText(DUtf8StringFromUiString* self)
 	{
 		return (sbyte*)*(int*)((byte*)self + 12);
 	}
 
 	[SpecialName]
-	public unsafe static CFileException* bxp(CFileException* self)
+	public unsafe static CFileException* FileException_Construct(CFileException* self)
 	{
-		csb((DString*)self, 1023);
+		DString_ConstructWithCapacity((DString*)self, 1023);
 		return self;
 	}
 
-	public unsafe static CSFilename* bsb(CSFilename* self, ushort* s)
+	public unsafe static CSFilename* SFilename_Assign(CSFilename* self, ushort* s)
 	{
 		int nLength;
 		if (s == null)
@@ -1060,14 +1060,14 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(s);
 		}
-		bsf((ATL.z*)self, s, nLength);
+		CSimpleStringT_SetString((ATL.z*)self, s, nLength);
 		return self;
 	}
 
 	/// <summary>
-	/// Returns the string at offset 4 of node iItem, or null, under the same rules as bxg.
+	/// Returns the string at offset 4 of node iItem, or null, under the same rules as StringHashTable_GetItemValue.
 	/// </summary>
-	public unsafe static sbyte* bxu(CStringHashTable* self, int iItem)
+	public unsafe static sbyte* StringHashTable_GetItemText(CStringHashTable* self, int iItem)
 	{
 		sbyte* result;
 		if (iItem < 0)
@@ -1076,7 +1076,7 @@ internal partial class Module
 		}
 		else
 		{
-			CStringHashTable.HashNode* pHN = (CStringHashTable.HashNode*)*(int*)bxh((cf*)((byte*)self + 72), iItem);
+			CStringHashTable.HashNode* pHN = (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_SlotAddress((cf*)((byte*)self + 72), iItem);
 			if (pHN != null)
 			{
 				result = (sbyte*)*(int*)((byte*)pHN + 4);
@@ -1089,28 +1089,28 @@ internal partial class Module
 		return result;
 	}
 
-	public unsafe static int bxv(CStringHashTable* self)
+	public unsafe static int StringHashTable_GetCount(CStringHashTable* self)
 	{
 		return *(int*)((byte*)self + 84);
 	}
 
-	public unsafe static int bxw(cf* self)
+	public unsafe static int ChunkedHashNodePtrArray_GetCount(cf* self)
 	{
 		return *(int*)((byte*)self + 12);
 	}
 
-	public unsafe static int bxy(DString* self)
+	public unsafe static int DString_GetLength(DString* self)
 	{
 		return *(int*)((byte*)self + 4);
 	}
 
-	public unsafe static DString* bmb(DString* self, sbyte c)
+	public unsafe static DString* DString_Append(DString* self, sbyte c)
 	{
-		byb(self, c);
+		DString_AppendChar(self, c);
 		return self;
 	}
 
-	public unsafe static ATL.o* bsc(ATL.o* self, ushort* pszSrc)
+	public unsafe static ATL.o* CStringT_Assign(ATL.o* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -1121,11 +1121,11 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		bsf((ATL.z*)self, pszSrc, nLength);
+		CSimpleStringT_SetString((ATL.z*)self, pszSrc, nLength);
 		return self;
 	}
 
-	public unsafe static ATL.z* bsd(ATL.z* self, ushort* pszSrc)
+	public unsafe static ATL.z* CSimpleStringT_Assign(ATL.z* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -1136,11 +1136,11 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		bsf(self, pszSrc, nLength);
+		CSimpleStringT_SetString(self, pszSrc, nLength);
 		return self;
 	}
 
-	public unsafe static void bsf(ATL.z* self, ushort* pszSrc)
+	public unsafe static void CSimpleStringT_SetString(ATL.z* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -1151,10 +1151,10 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		bsf(self, pszSrc, nLength);
+		CSimpleStringT_SetString(self, pszSrc, nLength);
 	}
 
-	public unsafe static void bye(DString* self)
+	public unsafe static void DString_ToLower(DString* self)
 	{
 		Ascii_strlwr((sbyte*)*(int*)((byte*)self + 12));
 	}
@@ -1201,11 +1201,11 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Bucket index: the hash of s modulo the bucket count at offset 20, which cal must have set.
+	/// Bucket index: the hash of s modulo the bucket count at offset 20, which StringHashTable_InitBuckets must have set.
 	/// </summary>
-	public unsafe static int byf(CStringHashTable* self, sbyte* s)
+	public unsafe static int StringHashTable_GetBucketIndex(CStringHashTable* self, sbyte* s)
 	{
-		return (int)(byg((byte*)s) % *(uint*)((byte*)self + 20));
+		return (int)(ElfHash((byte*)s) % *(uint*)((byte*)self + 20));
 	}
 
 	/// <summary>
@@ -1213,7 +1213,7 @@ internal partial class Module
 	/// bits lower and then cleared, so the result stays under 2^28. Example: "ab" gives 97, then
 	/// 97*16 + 98 = 1650.
 	/// </summary>
-	public unsafe static uint byg(byte* name)
+	public unsafe static uint ElfHash(byte* name)
 	{
 		uint h = 0u;
 		byte c = *name;
@@ -1238,7 +1238,7 @@ internal partial class Module
 	/// Walks the chain through the next pointer at offset 12 and returns the first node whose key
 	/// at offset 0 matches s exactly, or null.
 	/// </summary>
-	public unsafe static CStringHashTable.HashNode* byh(CStringHashTable* self, CStringHashTable.HashNode* n, sbyte* s)
+	public unsafe static CStringHashTable.HashNode* StringHashTable_FindInChain(CStringHashTable* self, CStringHashTable.HashNode* n, sbyte* s)
 	{
 		while (n != null)
 		{
@@ -1255,7 +1255,7 @@ internal partial class Module
 	/// Copies s into allocator memory with room for the terminator. A null s or a failed allocation
 	/// returns null, and an empty s gets a one-byte buffer.
 	/// </summary>
-	public unsafe static sbyte* byt(CMemAllocator* self, sbyte* s)
+	public unsafe static sbyte* MemAllocator_CopyString(CMemAllocator* self, sbyte* s)
 	{
 		sbyte* result;
 		if (s == null)
@@ -1266,7 +1266,7 @@ internal partial class Module
 		{
 			void* newPtr;
 			int length = (int)strlen(s);
-			newPtr = byn(self, (uint)(length + 1));
+			newPtr = MemAllocator_Allocate(self, (uint)(length + 1));
 			if (newPtr != null)
 			{
 				if (length != 0)
@@ -1282,10 +1282,10 @@ internal partial class Module
 
 	/// <summary>
 	/// Slot pointer for index i. Inside the count, the first slots (below the value at offset 8)
-	/// are reached straight from the base pointer and later ones through bxh. Outside the count,
+	/// are reached straight from the base pointer and later ones through ChunkedHashNodePtrArray_SlotAddress. Outside the count,
 	/// the array grows to i + 1.
 	/// </summary>
-	public unsafe static CStringHashTable.HashNode** byu(cf* self, int i)
+	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_GetAt(cf* self, int i)
 	{
 		bool inRange;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 12)))
@@ -1302,15 +1302,15 @@ internal partial class Module
 			if (i < *(int*)((byte*)self + 8))
 				result = (CStringHashTable.HashNode**)(*(int*)self + i * 4);
 			else
-				result = bxh(self, i);
+				result = ChunkedHashNodePtrArray_SlotAddress(self, i);
 		}
 		else
 		{
 			if (i >= *(int*)((byte*)self + 4))
-				bpv(self, i + 1);
+				ChunkedHashNodePtrArray_Reserve(self, i + 1);
 			if (i >= *(int*)((byte*)self + 12))
 				*(int*)((byte*)self + 12) = i + 1;
-			result = bxh(self, i);
+			result = ChunkedHashNodePtrArray_SlotAddress(self, i);
 		}
 		return result;
 	}
@@ -1319,14 +1319,14 @@ internal partial class Module
 	/// Appends *v and returns its new index, or -1 if growth fails. Example: with count 5, the node
 	/// is stored at index 5 and 5 is returned.
 	/// </summary>
-	public unsafe static int byv(cf* self, CStringHashTable.HashNode** v)
+	public unsafe static int ChunkedHashNodePtrArray_Append(cf* self, CStringHashTable.HashNode** v)
 	{
 		int result;
-		if (bpv(self, *(int*)((byte*)self + 12) + 1))
+		if (ChunkedHashNodePtrArray_Reserve(self, *(int*)((byte*)self + 12) + 1))
 		{
 			*(int*)((byte*)self + 12) += 1;
 			int num = *(int*)((byte*)self + 12);
-			*(int*)bxh(self, num - 1) = *(int*)v;
+			*(int*)ChunkedHashNodePtrArray_SlotAddress(self, num - 1) = *(int*)v;
 			result = *(int*)((byte*)self + 12) - 1;
 		}
 		else
@@ -1340,31 +1340,31 @@ internal partial class Module
 	/// Opens the file in the stream at offset 216, returning -1 if that fails. Otherwise it
 	/// attaches the stream's reader to this buffer and returns 0.
 	/// </summary>
-	public unsafe static int bzd(CInputFileBuffer* self, sbyte* filename)
+	public unsafe static int InputFileBuffer_Open(CInputFileBuffer* self, sbyte* filename)
 	{
-		int result = chv((CFileInputStream*)((byte*)self + 216), filename);
+		int result = FileInputStream_Open((CFileInputStream*)((byte*)self + 216), filename);
 		int status;
 		if (result == -1)
 			status = -1;
 		else
 		{
-			chj((CInputStreamBuffer*)self, InputStreamReader_GetStream((dtsInputStreamReader*)((byte*)self + 216)), 0);
+			InputStreamBuffer_SetStream((CInputStreamBuffer*)self, InputStreamReader_GetStream((dtsInputStreamReader*)((byte*)self + 216)), 0);
 			status = 0;
 		}
 		return status;
 	}
 
-	public unsafe static ushort* bze(ATL.z* self)
+	public unsafe static ushort* CSimpleStringT_OperatorPCXSTR(ATL.z* self)
 	{
 		return (ushort*)*(int*)self;
 	}
 
-	public unsafe static int bzh(CReader* self)
+	public unsafe static int Reader_IsOpen(CReader* self)
 	{
 		return 1;
 	}
 
-	public unsafe static uint bzj(CReader* self)
+	public unsafe static uint Reader_GetLength(CReader* self)
 	{
 		return *(uint*)((byte*)self + 20);
 	}
@@ -1373,45 +1373,45 @@ internal partial class Module
 	/// Position: the uint at offset 16 plus the 64-bit base at offset 40. Example: 100 + 4096 =
 	/// 4196.
 	/// </summary>
-	public unsafe static long bzk(CInputStreamBuffer* self)
+	public unsafe static long InputStreamBuffer_Tell(CInputStreamBuffer* self)
 	{
 		return *(uint*)((byte*)self + 16) + *(long*)((byte*)self + 40);
 	}
 
-	public unsafe static int bzl(CInputStreamBuffer* self)
+	public unsafe static int InputStreamBuffer_GetProgress(CInputStreamBuffer* self)
 	{
-		return dka((dtsInputStreamReader*)((byte*)self + 52), 1000u);
+		return InputStreamReader_GetProgress((dtsInputStreamReader*)((byte*)self + 52), 1000u);
 	}
 
-	public unsafe static int bzq(CWriterToFile* self)
+	public unsafe static int WriterToFile_IsOpen(CWriterToFile* self)
 	{
 		return IsOpen((DFile*)((byte*)self + 32));
 	}
 
-	public unsafe static int bzt(CWriter* self)
+	public unsafe static int Writer_IsOpen(CWriter* self)
 	{
 		return 1;
 	}
 
-	public unsafe static void bzu(CWriter* self)
+	public unsafe static void Writer_Close(CWriter* self)
 	{
-		bxl(self);
+		Writer_Flush(self);
 	}
 
-	public unsafe static void bzw(CStringHashTable* self, int v)
+	public unsafe static void StringHashTable_SetIntAt24(CStringHashTable* self, int v)
 	{
 		*(int*)((byte*)self + 24) = v;
 	}
 
 	/// <summary>
-	/// Same release as bxb, for the pointer array.
+	/// Same release as IntArray_FreeAndReset, for the pointer array.
 	/// </summary>
-	public unsafe static void caf(ck* self)
+	public unsafe static void ConstCharPtrArray_FreeAndReset(ck* self)
 	{
 		uint data = *(uint*)((byte*)self + 8);
 		if (data != 0)
 		{
-			ecb(data);
+			free((void*)data);
 			*(int*)((byte*)self + 8) = 0;
 		}
 		*(int*)self = 0;
@@ -1419,10 +1419,10 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Pointer-array form of bxe, reserving through bpt.
+	/// Pointer-array form of IntArray_Construct, reserving through ConstCharPtrArray_Grow.
 	/// </summary>
 	[SpecialName]
-	public unsafe static ck* caj(ck* self, int aSize)
+	public unsafe static ck* ConstCharPtrArray_Construct(ck* self, int aSize)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -1433,66 +1433,66 @@ internal partial class Module
 		{
 			aSize = 1;
 		}
-		bpt(self, aSize);
+		ConstCharPtrArray_Grow(self, aSize);
 		return self;
 	}
 
 	/// <summary>
 	/// Sets up the table with a fixed default bucket count.
 	/// </summary>
-	public unsafe static void cak(CStringHashTable* self)
+	public unsafe static void StringHashTable_InitDefaultBuckets(CStringHashTable* self)
 	{
-		cal(self, 256019);
+		StringHashTable_InitBuckets(self, 256019);
 	}
 
 	/// <summary>
 	/// Stores the bucket count and empties both node arrays with their offset-40 flag set. Writing
 	/// null at index nItems then grows the bucket array to nItems + 1 slots.
 	/// </summary>
-	public unsafe static void cal(CStringHashTable* self, int nItems)
+	public unsafe static void StringHashTable_InitBuckets(CStringHashTable* self, int nItems)
 	{
 		*(int*)((byte*)self + 20) = nItems;
 		CStringHashTable* hashTable = (CStringHashTable*)((byte*)self + 28);
 		*((byte*)hashTable + 40) = 1;
 		*(int*)((byte*)hashTable + 12) = 0;
-		bwi((cf*)hashTable, 0);
+		ChunkedHashNodePtrArray_ShrinkTo((cf*)hashTable, 0);
 		CStringHashTable* exists = (CStringHashTable*)((byte*)self + 72);
 		*((byte*)exists + 40) = 1;
 		*(int*)((byte*)exists + 12) = 0;
-		bwi((cf*)exists, 0);
-		*(int*)byu((cf*)hashTable, nItems) = 0;
+		ChunkedHashNodePtrArray_ShrinkTo((cf*)exists, 0);
+		*(int*)ChunkedHashNodePtrArray_GetAt((cf*)hashTable, nItems) = 0;
 	}
 
 	/// <summary>
-	/// Sets the flag at offset 40 and empties the array, calling bwi as well when the flag is true.
+	/// Sets the flag at offset 40 and empties the array, calling ChunkedHashNodePtrArray_ShrinkTo as well when the flag is true.
 	/// </summary>
-	public unsafe static void cam(cf* self, [MarshalAs(UnmanagedType.U1)] bool v)
+	public unsafe static void ChunkedHashNodePtrArray_SetFreeOnClearAndClear(cf* self, [MarshalAs(UnmanagedType.U1)] bool v)
 	{
 		*(bool*)((byte*)self + 40) = v;
 		*(int*)((byte*)self + 12) = 0;
 		if (v)
 		{
-			bwi(self, 0);
+			ChunkedHashNodePtrArray_ShrinkTo(self, 0);
 		}
 	}
 
-	public unsafe static void can(DCriticalSection* self)
+	public unsafe static void DCriticalSection_Destroy(DCriticalSection* self)
 	{
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)self);
 	}
 
 	[SpecialName]
-	public unsafe static DCriticalSection* cao(DCriticalSection* self)
+	public unsafe static DCriticalSection* DCriticalSection_Construct(DCriticalSection* self)
 	{
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)self);
 		return self;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe static bool cas()
+	public unsafe static bool IsLoggingOn()
 	{
 		int isLogging;
-		if (anh != null && *((byte*)anh + 578) != 0)
+		if (debugLogger != null && *((byte*)debugLogger + 578) != 0)
 		{
 			isLogging = 1;
 		}
@@ -1507,13 +1507,13 @@ internal partial class Module
 	/// Finds name in the subset and reads its text. Any nonzero atoi value gives true, so "12" is
 	/// true while "0" and "yes" are false. Returns 0 on success, or -1 with value untouched.
 	/// </summary>
-	public unsafe static int cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, bool* value)
+	public unsafe static int XmlReader_GetFieldValue(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, bool* value)
 	{
 		int idx = XmlReaderFindField(self, name, subset);
 		sbyte* text;
 		int result;
 		if ((idx >= 0) && 
-			((text = cyh((DStringSet*)((byte*)self + 128), idx)) != null))
+			((text = DStringSet_GetAt((DStringSet*)((byte*)self + 128), idx)) != null))
 		{
 			*(sbyte*)value = (sbyte)(atoi(text) != 0 ? 1 : 0);
 			result = 0;
@@ -1526,7 +1526,7 @@ internal partial class Module
 	/// <summary>
 	/// Returns the raw text for the field, or null when the name is absent.
 	/// </summary>
-	public unsafe static sbyte* cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName)
+	public unsafe static sbyte* XmlReader_GetFieldValue(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName)
 	{
 		int idx = XmlReaderFindField(self, fieldName, subset);
 		sbyte* result;
@@ -1536,18 +1536,18 @@ internal partial class Module
 		}
 		else
 		{
-			result = cyh((DStringSet*)((byte*)self + 128), idx);
+			result = DStringSet_GetAt((DStringSet*)((byte*)self + 128), idx);
 		}
 		return result;
 	}
 
-	public unsafe static int cat(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, int* value)
+	public unsafe static int XmlReader_GetFieldValue(CXmlReader* self, CXmlReader.Selection* subset, sbyte* name, int* value)
 	{
 		int idx = XmlReaderFindField(self, name, subset);
 		sbyte* text;
 		int result;
 		if ((idx >= 0) && 
-			((text = cyh((DStringSet*)((byte*)self + 128), idx)) != null))
+			((text = DStringSet_GetAt((DStringSet*)((byte*)self + 128), idx)) != null))
 		{
 			*value = atoi(text);
 			result = 0;
@@ -1558,15 +1558,15 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Like the int overload of cat, but parses with atol.
+	/// Like the int overload of XmlReader_GetFieldValue, but parses with atol.
 	/// </summary>
-	public unsafe static int edd(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName, int* value)
+	public unsafe static int XmlReader_GetFieldLong(CXmlReader* self, CXmlReader.Selection* subset, sbyte* fieldName, int* value)
 	{
 		int idx = XmlReaderFindField(self, fieldName, subset);
 		sbyte* text;
 		int result;
 		if ((idx < 0) || 
-			((text = cyh((DStringSet*)((byte*)self + 128), idx)) == null))
+			((text = DStringSet_GetAt((DStringSet*)((byte*)self + 128), idx)) == null))
 			result = -1;
 		else
 		{
@@ -1577,19 +1577,19 @@ internal partial class Module
 	}
    
 	/// <summary>
-	/// Writes a bool as 1 or 0, matching how cat reads it back.
+	/// Writes a bool as 1 or 0, matching how XmlReader_GetFieldValue reads it back.
 	/// </summary>
-	public unsafe static void cau(CXmlMaker* self, sbyte* name, [MarshalAs(UnmanagedType.U1)] bool value)
+	public unsafe static void XmlMaker_StoreFieldValue(CXmlMaker* self, sbyte* name, [MarshalAs(UnmanagedType.U1)] bool value)
 	{
-		ede(self, name, value ? 1 : 0);
+		XmlMaker_StoreInt(self, name, value ? 1 : 0);
 	}
 
-	public unsafe static void cau(CXmlMaker* self, sbyte* name, int value)
+	public unsafe static void XmlMaker_StoreFieldValue(CXmlMaker* self, sbyte* name, int value)
 	{
-		ede(self, name, value);
+		XmlMaker_StoreInt(self, name, value);
 	}
 
-	public unsafe static void cav(uint dwExceptionCode, uint dwExceptionFlags)
+	public unsafe static void AtlRaiseException(uint dwExceptionCode, uint dwExceptionFlags)
 	{
 		RaiseException(dwExceptionCode, dwExceptionFlags, 0u, null);
 	}
@@ -1598,7 +1598,7 @@ internal partial class Module
 	/// Returns 0 on success. If initialization raises an exception, the exception code decides
 	/// which of two failure results is returned.
 	/// </summary>
-	public unsafe static int cax(ATL.CComCriticalSection* self)
+	public unsafe static int CComCriticalSection_Init(ATL.CComCriticalSection* self)
 	{
 		int hr = 0;
 		try
@@ -1615,7 +1615,7 @@ internal partial class Module
 		return hr;
 	}
 
-	public unsafe static int cay(ATL.CComCriticalSection* self)
+	public unsafe static int CComCriticalSection_Term(ATL.CComCriticalSection* self)
 	{
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)self);
 		return 0;
@@ -1624,32 +1624,32 @@ internal partial class Module
 	/// <summary>
 	/// Returns the module handle stored at offset 4.
 	/// </summary>
-	public unsafe static HINSTANCE__* caz(ATL.CAtlBaseModule* self)
+	public unsafe static HINSTANCE__* CAtlBaseModule_GetModuleInstance(ATL.CAtlBaseModule* self)
 	{
 		return (HINSTANCE__*)*(int*)((byte*)self + 4);
 	}
 
 	/// <summary>
 	/// Raises the capacity at offset 0 to at least aSize ints, keeping the count at 4 in use. The
-	/// array has the layout of the pointer array that dau grows, so dau does the work.
+	/// array has the layout of the pointer array that CharPtrArray_Grow grows, so CharPtrArray_Grow does the work.
 	/// </summary>
-	public unsafe static void bpr(cj* self, int aSize)
+	public unsafe static void IntArray_Grow(cj* self, int aSize)
 	{
-		dau((fh*)self, aSize);
+		CharPtrArray_Grow((fh*)self, aSize);
 	}
 
 	/// <summary>
-	/// The same growth for the pointer array, through dau.
+	/// The same growth for the pointer array, through CharPtrArray_Grow.
 	/// </summary>
-	public unsafe static void bpt(ck* self, int aSize)
+	public unsafe static void ConstCharPtrArray_Grow(ck* self, int aSize)
 	{
-		dau((fh*)self, aSize);
+		CharPtrArray_Grow((fh*)self, aSize);
 	}
 
 	/// <summary>
 	/// Empties the list: the count at offset 4 drops to 0 and the buffer stays for reuse.
 	/// </summary>
-	public unsafe static void brk(cj* self)
+	public unsafe static void IntArray_RemoveAll(cj* self)
 	{
 		*(int*)((byte*)self + 4) = 0;
 	}
@@ -1658,7 +1658,7 @@ internal partial class Module
 	/// Empties the filter list the same way: the count at offset 4 drops to 0, and the 144-byte
 	/// filters in the buffer stay to be overwritten by the next ones.
 	/// </summary>
-	public unsafe static void bwa(ci* self)
+	public unsafe static void FilenameFilterArray_RemoveAll(ci* self)
 	{
 		*(int*)((byte*)self + 4) = 0;
 	}
@@ -1667,16 +1667,16 @@ internal partial class Module
 	/// Keeps only the blocks that nItems slots need and frees the others, so the blocks held (the
 	/// count at 20 of the block table embedded at 16) and the capacity at 4 shrink to match, and a
 	/// count at 12 above nItems is cut to it. With 0 every block goes, the block table's buffer is
-	/// released through bxb and the first-block pointer at 0 is cleared.
+	/// released through IntArray_FreeAndReset and the first-block pointer at 0 is cleared.
 	/// </summary>
-	public unsafe static void bwi(cf* self, int nItems)
+	public unsafe static void ChunkedHashNodePtrArray_ShrinkTo(cf* self, int nItems)
 	{
 		int fixedSize = *(int*)((byte*)self + 8);
 		int held = *(int*)((byte*)self + 20);
 		while ((held > 0) && ((held - 1) * fixedSize >= nItems))
 		{
 			held -= 1;
-			ecb(*(uint*)(*(int*)((byte*)self + 24) + held * 4));
+			free((void*)*(uint*)(*(int*)((byte*)self + 24) + held * 4));
 		}
 		*(int*)((byte*)self + 20) = held;
 		*(int*)((byte*)self + 4) = held * fixedSize;
@@ -1686,7 +1686,7 @@ internal partial class Module
 		}
 		if (held == 0)
 		{
-			bxb((cj*)((byte*)self + 16));
+			IntArray_FreeAndReset((cj*)((byte*)self + 16));
 			*(int*)self = 0;
 		}
 	}
@@ -1695,9 +1695,9 @@ internal partial class Module
 	/// Address of slot i. Slots live in blocks of fixed_size slots (offset 8); the block addresses
 	/// are the ints of the table embedded at offset 16 (buffer at 24, count at 20 = blocks held),
 	/// so slot i is entry i % fixed_size of block i / fixed_size. Example: fixed_size 256 and
-	/// i = 600 give entry 88 of block 2. Block 0 is also kept at offset 0, where byu reads it.
+	/// i = 600 give entry 88 of block 2. Block 0 is also kept at offset 0, where ChunkedHashNodePtrArray_GetAt reads it.
 	/// </summary>
-	public unsafe static CStringHashTable.HashNode** bxh(cf* self, int i)
+	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_SlotAddress(cf* self, int i)
 	{
 		int fixedSize = *(int*)((byte*)self + 8);
 		int block = *(int*)(*(int*)((byte*)self + 24) + i / fixedSize * 4);
@@ -1706,16 +1706,16 @@ internal partial class Module
 
 	/// <summary>
 	/// Frees every block of the allocator and zeroes its fields, the block size at 28 included, so
-	/// callers that keep the size save it first (bwf, bwj). Blocks are chained through their first
+	/// callers that keep the size save it first (StringHashTable_Clear, MemAllocator_Reset). Blocks are chained through their first
 	/// int, newest first from offset 0.
 	/// </summary>
-	public unsafe static void bwl(CMemAllocator* self)
+	public unsafe static void MemAllocator_FreeAll(CMemAllocator* self)
 	{
 		int block = *(int*)self;
 		while (block != 0)
 		{
 			int next = *(int*)block;
-			ecb((uint)block);
+			free((void*)block);
 			block = next;
 		}
 		*(int*)self = 0;
@@ -1729,10 +1729,10 @@ internal partial class Module
 	/// in front at offset 0, and the room after its 4-byte link becomes the free space: next free
 	/// address at 8, bytes left at 4.
 	/// </summary>
-	public unsafe static void bwq(CMemAllocator* self)
+	public unsafe static void MemAllocator_AddBlock(CMemAllocator* self)
 	{
 		uint blockSize = *(uint*)((byte*)self + 28);
-		byte* block = (byte*)ecc(blockSize + 4);
+		byte* block = (byte*)malloc(blockSize + 4);
 		if (block == null)
 		{
 			return;
@@ -1746,18 +1746,18 @@ internal partial class Module
 	/// <summary>
 	/// Takes aSize bytes, rounded up to a multiple of 4 so that nodes stay aligned, from the current
 	/// block. A request that does not fit and is at least a block size gets a block of its own,
-	/// chained in at offset 0 so that bwl frees it; a smaller one first starts a new block through
-	/// bwq. Returns null when no memory is left. Example: with 4096-byte blocks and 10 bytes left,
+	/// chained in at offset 0 so that MemAllocator_FreeAll frees it; a smaller one first starts a new block through
+	/// MemAllocator_AddBlock. Returns null when no memory is left. Example: with 4096-byte blocks and 10 bytes left,
 	/// 16 bytes come from a new block and 5000 bytes from a block of their own.
 	/// </summary>
-	public unsafe static sbyte* byn(CMemAllocator* self, uint aSize)
+	public unsafe static sbyte* MemAllocator_Allocate(CMemAllocator* self, uint aSize)
 	{
 		aSize = (aSize + 3u) & ~3u;
 		if (aSize > *(uint*)((byte*)self + 4))
 		{
 			if (aSize >= *(uint*)((byte*)self + 28))
 			{
-				byte* own = (byte*)ecc(aSize + 4);
+				byte* own = (byte*)malloc(aSize + 4);
 				if (own == null)
 				{
 					return null;
@@ -1766,7 +1766,7 @@ internal partial class Module
 				*(int*)self = (int)own;
 				return (sbyte*)(own + 4);
 			}
-			bwq(self);
+			MemAllocator_AddBlock(self);
 			if (aSize > *(uint*)((byte*)self + 4))
 			{
 				return null;
@@ -1780,27 +1780,27 @@ internal partial class Module
 
 	/// <summary>
 	/// Adds every entry of s to the include patterns (the set at offset 0) through
-	/// FilenameFilterAddInclude. bvy passes a spec's include list, bvw its list of servers.
+	/// FilenameFilterAddInclude. WebFilter_AddIncludeFilters passes a spec's include list, WebFilter_AddServerFilters its list of servers.
 	/// </summary>
-	public unsafe static void dze(CFilenameFilter* self, DStringSet* s)
+	public unsafe static void FilenameFilter_AddIncludeSet(CFilenameFilter* self, DStringSet* s)
 	{
-		int count = cxy(s);
+		int count = DStringSet_GetCount(s);
 		for (int i = 0; i < count; i++)
 		{
-			FilenameFilterAddInclude(self, cyh(s, i));
+			FilenameFilterAddInclude(self, DStringSet_GetAt(s, i));
 		}
 	}
 
 	/// <summary>
 	/// Adds every entry of s to the exclude patterns (the set at offset 40) through
-	/// FilenameFilterAddExclude. bvx passes a spec's exclude list.
+	/// FilenameFilterAddExclude. WebFilter_AddExcludeFilters passes a spec's exclude list.
 	/// </summary>
-	public unsafe static void dzk(CFilenameFilter* self, DStringSet* s)
+	public unsafe static void FilenameFilter_AddExcludeSet(CFilenameFilter* self, DStringSet* s)
 	{
-		int count = cxy(s);
+		int count = DStringSet_GetCount(s);
 		for (int i = 0; i < count; i++)
 		{
-			FilenameFilterAddExclude(self, cyh(s, i));
+			FilenameFilterAddExclude(self, DStringSet_GetAt(s, i));
 		}
 	}
 
@@ -1808,7 +1808,7 @@ internal partial class Module
 	/// Ends the path with a separator so that a name can follow: '\\' is appended unless the path
 	/// is empty or already ends in '/' or '\\'. Example: "c:\\web" becomes "c:\\web\\".
 	/// </summary>
-	public unsafe static void btu(CSFilename* self)
+	public unsafe static void SFilename_EnsureTrailingSlash(CSFilename* self)
 	{
 		ushort* s = (ushort*)*(int*)self;
 		int nLength = (int)wcslen(s);
@@ -1817,23 +1817,23 @@ internal partial class Module
 			ushort last = s[nLength - 1];
 			if ((last != 47) && (last != 92))
 			{
-				btv((ATL.z*)self, 92);
+				CSimpleStringT_AppendChar((ATL.z*)self, 92);
 			}
 		}
 	}
 
 	/// <summary>
 	/// Constructs a DString with room for size bytes: length, capacity, text pointer and owned flag
-	/// start at 0, then ctl reserves the buffer.
+	/// start at 0, then DString_Reserve reserves the buffer.
 	/// </summary>
 	[SpecialName]
-	public unsafe static DString* csb(DString* self, int size)
+	public unsafe static DString* DString_ConstructWithCapacity(DString* self, int size)
 	{
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
 		*(int*)((byte*)self + 12) = 0;
 		*((byte*)self + 16) = 0;
-		ctl(self, size);
+		DString_Reserve(self, size);
 		return self;
 	}
 
@@ -1841,25 +1841,25 @@ internal partial class Module
 	/// Flush of the base writer. The base class is only its 4-byte table of virtual functions, so
 	/// it holds no pending output; writers that buffer data flush it themselves.
 	/// </summary>
-	public unsafe static void bxl(CWriter* self)
+	public unsafe static void Writer_Flush(CWriter* self)
 	{
 	}
 
 	/// <summary>
-	/// Opens filename for reading and hands the handle to chw, which attaches it to the DFile at
+	/// Opens filename for reading and hands the handle to FileInputStreamAttach, which attaches it to the DFile at
 	/// offset 160 (closed with the stream) and sets the stream's size; the name is then kept in
 	/// that DFile's name string at its offset 88. Returns -1, with nothing attached, when the file
 	/// cannot be opened, and 0 otherwise.
 	/// </summary>
-	public unsafe static int chv(CFileInputStream* self, sbyte* filename)
+	public unsafe static int FileInputStream_Open(CFileInputStream* self, sbyte* filename)
 	{
-		void* handle = cme(filename, 2147483648u, 1u, null, 3u, 268435584u, null);
+		void* handle = CreateFileUtf8(filename, 2147483648u, 1u, null, 3u, 268435584u, null);
 		if ((nint)handle == -1)
 		{
 			return -1;
 		}
-		chw(self, handle, true);
-		csm((DString*)((byte*)self + 160 + 88), filename);
+		FileInputStreamAttach(self, handle, true);
+		DString_Assign((DString*)((byte*)self + 160 + 88), filename);
 		return 0;
 	}
 
@@ -1868,7 +1868,7 @@ internal partial class Module
 	/// the stream size (the InputStreamReader_GetSize64 rule). An empty stream gives 0. Example:
 	/// position 500 of 2000 with scale 1000 gives 250.
 	/// </summary>
-	public unsafe static int dka(dtsInputStreamReader* self, uint scale)
+	public unsafe static int InputStreamReader_GetProgress(dtsInputStreamReader* self, uint scale)
 	{
 		long size = InputStreamReader_GetSize64(self);
 		if (size <= 0L)
@@ -1879,19 +1879,19 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Writes one log line: the text whose address is in name, then v. bwz passes the ints at
+	/// Writes one log line: the text whose address is in name, then v. LogFunction_LogIfEnabled passes the ints at
 	/// offsets 0 and 16 of a CLogFunction.
 	/// </summary>
-	public unsafe static void crl(DLogger* self, int name, int v)
+	public unsafe static void DLogger_LogNameAndValue(DLogger* self, int name, int v)
 	{
-		cqr(self, (sbyte*)name, v);
+		DLogger_Log(self, (sbyte*)name, v);
 	}
 
 	/// <summary>
 	/// Stores value as an element named name holding its decimal text, through XmlMakerStore.
 	/// Example: 42 is written as "42".
 	/// </summary>
-	public unsafe static void ede(CXmlMaker* self, sbyte* name, int value)
+	public unsafe static void XmlMaker_StoreInt(CXmlMaker* self, sbyte* name, int value)
 	{
 		sbyte* text = stackalloc sbyte[34];
 		XmlMakerStore(self, name, ltoa(value, text, 10));

@@ -455,12 +455,12 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Calls dlm first and then stores the current GetTickCount value at offset 608, so that stamp
+    /// Calls HttpReader_Reset first and then stores the current GetTickCount value at offset 608, so that stamp
     /// records when the reader restarted.
     /// </summary>
     public static void HttpReader_Restart(HttpReader.CHttpReader* reader)
     {
-        dlm(reader);
+        HttpReader_Reset(reader);
         *(int*)((nint)reader + 608) = (int)GetTickCount();
     }
 
@@ -471,7 +471,7 @@ internal unsafe partial class Module
 
     public static void DWStringFromUiString_Destroy(DWStringFromUiString* text)
     {
-        cut((DWString*)text);
+        DWString_Destroy((DWString*)text);
     }
 
     /// <summary>
@@ -498,7 +498,7 @@ internal unsafe partial class Module
 
     public static void HttpReader_SetExtraString(HttpReader.CHttpReader* reader, sbyte* s)
     {
-        csm((DString*)((nint)reader + 580), s);
+        DString_Assign((DString*)((nint)reader + 580), s);
     }
 
     /// <summary>
@@ -508,10 +508,10 @@ internal unsafe partial class Module
     /// </summary>
     public static int WinHttpSession_Request(CWinHttpSession* session, sbyte* url, sbyte* verb, sbyte* postData, int postDataSize)
     {
-        dmo(session, url, verb, postData, postDataSize);
-        // Opens the WinHTTP session through dmz only when no session handle is stored at offset
+        WinHttpSession_SetRequest(session, url, verb, postData, postDataSize);
+        // Opens the WinHTTP session through WinHttpSession_Open only when no session handle is stored at offset
         // 332.
-        if (*(int*)((nint)session + 332) == 0 && dmz(session) == -1)
+        if (*(int*)((nint)session + 332) == 0 && WinHttpSession_Open(session) == -1)
         {
             return -1;
         }
@@ -524,17 +524,17 @@ internal unsafe partial class Module
         int attempt = 0;
         do
         {
-            // The flag passed to dms is 0 on the first attempt and 1 on each retry after an
+            // The flag passed to WinHttpSession_SendRequest is 0 on the first attempt and 1 on each retry after an
             // authentication challenge.
-            if (dms(session, attempt > 0 ? 1 : 0) == -1)
+            if (WinHttpSession_SendRequest(session, attempt > 0 ? 1 : 0) == -1)
             {
                 return -1;
             }
-            if (dmt(session) == -1)
+            if (WinHttpSession_ReceiveResponse(session) == -1)
             {
                 return -1;
             }
-            // After dmt, the status code is read from offset 84. A 401 or 407 asks for
+            // After WinHttpSession_ReceiveResponse, the status code is read from offset 84. A 401 or 407 asks for
             // credentials; any other status ends the loop at once.
             int status = *(int*)((nint)session + 84);
             if (status != 401 && status != 407)
@@ -547,11 +547,11 @@ internal unsafe partial class Module
                 }
                 return result;
             }
-            // dmr runs before the retry. When it fails, the result comes from dnc(session, -1, 0)
+            // WinHttpSession_SetCredentials runs before the retry. When it fails, the result comes from WinHttpSession_RecordError(session, -1, 0)
             // and no further attempts are made.
-            if (dmr(session) == -1)
+            if (WinHttpSession_SetCredentials(session) == -1)
             {
-                return dnc(session, -1, 0);
+                return WinHttpSession_RecordError(session, -1, 0);
             }
             attempt = attempt + 1;
         }
@@ -563,7 +563,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Replaces the connection handle at offset 336 with a new WinHttpConnect to the server name at
     /// offset 348 and the port at offset 556. It returns 0 on success, and on failure the result of
-    /// dnc.
+    /// WinHttpSession_RecordError.
     /// </summary>
     public static int WinHttpSession_Connect(CWinHttpSession* session)
     {
@@ -588,7 +588,7 @@ internal unsafe partial class Module
         }
         // Opens the session when it is missing, because WinHttpConnect needs the session handle at
         // offset 332.
-        if (*(int*)((nint)session + 332) == 0 && dmz(session) == -1)
+        if (*(int*)((nint)session + 332) == 0 && WinHttpSession_Open(session) == -1)
         {
             return -1;
         }
@@ -599,19 +599,19 @@ internal unsafe partial class Module
         // offset 336 reads as not connected.
         if (connection == 0)
         {
-            return dnc(session, -1, 0);
+            return WinHttpSession_RecordError(session, -1, 0);
         }
         return 0;
     }
 
     /// <summary>
-    /// Returns 0 when a session already exists, and otherwise the result of dmz.
+    /// Returns 0 when a session already exists, and otherwise the result of WinHttpSession_Open.
     /// </summary>
     public static int WinHttpSession_EnsureOpen(CWinHttpSession* session)
     {
         if (*(int*)((nint)session + 332) == 0)
         {
-            return dmz(session);
+            return WinHttpSession_Open(session);
         }
         return 0;
     }
@@ -637,24 +637,24 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Hands the connect spec to bjf together with the embedded spec at offset 172.
+    /// Hands the connect spec to HttpConnectSpec_CopyFrom together with the embedded spec at offset 172.
     /// </summary>
     public static void WinHttpSession_SetConnectSpec(CWinHttpSession* session, HttpReader.CHttpConnectSpec* cs)
     {
-        bjf((HttpReader.CHttpConnectSpec*)((nint)session + 172), cs);
+        HttpConnectSpec_CopyFrom((HttpReader.CHttpConnectSpec*)((nint)session + 172), cs);
     }
 
     /// <summary>
-    /// Uses csm(target, source) to copy five strings from the 648–776 offset range into the 52–152
+    /// Uses DString_Assign(target, source) to copy five strings from the 648–776 offset range into the 52–152
     /// range, then copies the int at offset 728 to offset 192.
     /// </summary>
     public static void HttpReaderWH_CopyResponseInfo(CHttpReaderWH* reader)
     {
-        csm((DString*)((nint)reader + 128), (DString*)((nint)reader + 708));
-        csm((DString*)((nint)reader + 52), (DString*)((nint)reader + 648));
-        csm((DString*)((nint)reader + 72), (DString*)((nint)reader + 668));
-        csm((DString*)((nint)reader + 92), (DString*)((nint)reader + 688));
-        csm((DString*)((nint)reader + 152), (DString*)((nint)reader + 776));
+        DString_Assign((DString*)((nint)reader + 128), (DString*)((nint)reader + 708));
+        DString_Assign((DString*)((nint)reader + 52), (DString*)((nint)reader + 648));
+        DString_Assign((DString*)((nint)reader + 72), (DString*)((nint)reader + 668));
+        DString_Assign((DString*)((nint)reader + 92), (DString*)((nint)reader + 688));
+        DString_Assign((DString*)((nint)reader + 152), (DString*)((nint)reader + 776));
         *(int*)((nint)reader + 192) = *(int*)((nint)reader + 728);
     }
 
@@ -668,18 +668,18 @@ internal unsafe partial class Module
         int errorCode = *(int*)((nint)reader + 732);
         if (errorCode > 0)
         {
-            dll((HttpReader.CHttpReader*)reader, errorCode, *(int*)((nint)reader + 748));
+            HttpReader_SetError((HttpReader.CHttpReader*)reader, errorCode, *(int*)((nint)reader + 748));
         }
         else
         {
-            dll((HttpReader.CHttpReader*)reader, *(int*)((nint)reader + 796), *(int*)((nint)reader + 812));
+            HttpReader_SetError((HttpReader.CHttpReader*)reader, *(int*)((nint)reader + 796), *(int*)((nint)reader + 812));
         }
         return -1;
     }
 
     public static HttpReader.CHttpReader* CreateHttpReader()
     {
-        return dno();
+        return HttpReaderWH_Create();
     }
 
     /// <summary>
@@ -687,7 +687,7 @@ internal unsafe partial class Module
     /// </summary>
     public static DWString* DWString_AppendChar(DWString* text, sbyte ch)
     {
-        cjq(text, (ushort)ch);
+        DWString_AppendWChar(text, (ushort)ch);
         return text;
     }
 
@@ -778,7 +778,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Maps the open flags to a mode for ckv on the inner file at offset 8. On failure, it writes
+    /// Maps the open flags to a mode for OpenFileByName on the inner file at offset 8. On failure, it writes
     /// the ckl error into pErrorInfo when one is given.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
@@ -796,13 +796,13 @@ internal unsafe partial class Module
             mode = mode | 38;
         }
         CFile* inner = (CFile*)((nint)file + 8);
-        if (ckv((DFile*)inner, filename, mode) == 0)
+        if (OpenFileByName((DFile*)inner, filename, mode) == 0)
         {
             return true;
         }
         if (pErrorInfo != null)
         {
-            doa(pErrorInfo, GetLastErrorCode((DFile*)inner));
+            FileExceptionSetErrorNumber(pErrorInfo, GetLastErrorCode((DFile*)inner));
         }
         return false;
     }
@@ -848,10 +848,10 @@ internal unsafe partial class Module
         long written = *(long*)((nint)writer + 256);
         long newSize = len + written;
         // This block runs only when the count has reached the limit, the target is still the
-        // in-memory writer at writer+32, and dor returns false.
+        // in-memory writer at writer+32, and WriterToTemp_SpillToFile returns false.
         if (written >= *(long*)((nint)writer + 248)
             && (nint)(uint)(*(int*)((nint)writer + 232)) == (nint)writer + 32
-            && !dor(writer))
+            && !WriterToTemp_SpillToFile(writer))
         {
             // In that case, if the new total would reach 268435456 bytes (256 MiB), the data is
             // dropped without any write. Otherwise the limit doubles, for example from 1048576 to
@@ -862,18 +862,18 @@ internal unsafe partial class Module
             }
             *(long*)((nint)writer + 248) = *(long*)((nint)writer + 248) * 2L;
         }
-        bxj((CWriter*)*(int*)((nint)writer + 232), (void*)s, len);
+        Writer_Write((CWriter*)*(int*)((nint)writer + 232), (void*)s, len);
         *(long*)((nint)writer + 256) = newSize;
     }
 
     /// <summary>
-    /// The sum of the current count and the earlier total is taken before dop runs. Afterwards it
+    /// The sum of the current count and the earlier total is taken before WriterToTemp_Reset runs. Afterwards it
     /// is stored at offset 264 as the new running total.
     /// </summary>
     public static void WriterToTemp_Commit(CWriterToTemp* writer)
     {
         long total = *(long*)((nint)writer + 256) + *(long*)((nint)writer + 264);
-        dop(writer);
+        WriterToTemp_Reset(writer);
         *(long*)((nint)writer + 264) = total;
     }
 
@@ -958,14 +958,14 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The handle must be attached to the file input stream at offset 216 before chj runs, because
-    /// chj binds the buffer to that stream's embedded descriptor.
+    /// The handle must be attached to the file input stream at offset 216 before InputStreamBuffer_SetStream runs, because
+    /// InputStreamBuffer_SetStream binds the buffer to that stream's embedded descriptor.
     /// </summary>
     public static void InputFileBuffer_Attach(CInputFileBuffer* buffer, void* handle, [MarshalAs(UnmanagedType.U1)] bool bShouldClose)
     {
         CInputFileBuffer* fileStream = (CInputFileBuffer*)((nint)buffer + 216);
-        chw((CFileInputStream*)fileStream, handle, bShouldClose);
-        chj((CInputStreamBuffer*)buffer, InputStreamReader_GetStream((dtsInputStreamReader*)fileStream), 0);
+        FileInputStreamAttach((CFileInputStream*)fileStream, handle, bShouldClose);
+        InputStreamBuffer_SetStream((CInputStreamBuffer*)buffer, InputStreamReader_GetStream((dtsInputStreamReader*)fileStream), 0);
     }
 
     /// <summary>
@@ -978,8 +978,8 @@ internal unsafe partial class Module
         {
             CWriterToMem* reader = (CWriterToMem*)((nint)writer + 152);
             *(int*)((nint)reader + 24) = (int)((nint)writer + 36);
-            // Passing 0 to dpn starts reading at the first block.
-            dpn((CReader_From_StringBuilder*)reader, 0);
+            // Passing 0 to ReaderFromStringBuilder_LoadBlock starts reading at the first block.
+            ReaderFromStringBuilder_LoadBlock((CReader_From_StringBuilder*)reader, 0);
             *(sbyte*)((nint)writer + 188) = 1;
         }
         return (CReader*)((nint)writer + 152);
@@ -991,7 +991,7 @@ internal unsafe partial class Module
     public static void ReaderFromStringBuilder_Attach(CReader_From_StringBuilder* reader, DStringBuilder* aInput)
     {
         *(int*)((nint)reader + 24) = (int)aInput;
-        dpn(reader, 0);
+        ReaderFromStringBuilder_LoadBlock(reader, 0);
     }
 
     /// <summary>
@@ -1023,11 +1023,11 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Opens a temp file through the DFile embedded at offset 32, passing true to ckt.
+    /// Opens a temp file through the DFile embedded at offset 32, passing true to OpenTempFile.
     /// </summary>
     public static int WriterToFile_OpenTemp(CWriterToFile* writer, sbyte* nameSuffix)
     {
-        return ckt((DFile*)((nint)writer + 32), nameSuffix, true);
+        return OpenTempFile((DFile*)((nint)writer + 32), nameSuffix, true);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1070,7 +1070,7 @@ internal unsafe partial class Module
 
     public static void ReaderFromStringBuilder_Destroy(CReader_From_StringBuilder* reader)
     {
-        cft((CReader*)reader);
+        Reader_Destroy((CReader*)reader);
     }
 
     /// <summary>
@@ -1083,15 +1083,15 @@ internal unsafe partial class Module
             CWriterToMem* builder = (CWriterToMem*)((nint)writer + 36);
             bool ok;
             // Writes under 8192 bytes go into the partial buffer, and any full blocks are then
-            // moved out. Larger writes go straight to dqi.
+            // moved out. Larger writes go straight to StringBuilder_AppendBytes.
             if (len < 8192)
             {
-                bmc((DString*)((nint)builder + 96), s, len);
+                DString_AppendBytes((DString*)((nint)builder + 96), s, len);
                 ok = StringBuilder_FlushFullBlocks((DStringBuilder*)builder);
             }
             else
             {
-                ok = dqi((DStringBuilder*)builder, s, len);
+                ok = StringBuilder_AppendBytes((DStringBuilder*)builder, s, len);
             }
             *(bool*)((nint)writer + 32) = !ok;
         }
@@ -1099,7 +1099,7 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Moves complete 8192-byte blocks out of the partial buffer at offset 96 until fewer than 8192
-    /// bytes remain. It returns false as soon as dqg fails.
+    /// bytes remain. It returns false as soon as StringBuilder_AddBlock fails.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool StringBuilder_FlushFullBlocks(DStringBuilder* builder)
@@ -1110,13 +1110,13 @@ internal unsafe partial class Module
             do
             {
                 int block = *(int*)blockField;
-                if (!dqg(builder, block))
+                if (!StringBuilder_AddBlock(builder, block))
                 {
                     return false;
                 }
                 // The first 8192 bytes are cut from the partial buffer after each block is stored.
                 // For example, 20000 pending bytes flush two blocks and leave 3616.
-                cto((DString*)((nint)builder + 96), 0, 8192);
+                DString_Delete((DString*)((nint)builder + 96), 0, 8192);
             }
             while (*(int*)((nint)builder + 100) >= 8192);
         }
@@ -1129,7 +1129,7 @@ internal unsafe partial class Module
     public static void ReaderFromStringBuilder_Rewind(CReader_From_StringBuilder* reader)
     {
         *(int*)((nint)reader + 16) = 0;
-        dpn(reader, 0);
+        ReaderFromStringBuilder_LoadBlock(reader, 0);
     }
 
     /// <summary>
@@ -1145,23 +1145,23 @@ internal unsafe partial class Module
         {
             return false;
         }
-        return dpn(reader, *(int*)((nint)reader + 28) + 1);
+        return ReaderFromStringBuilder_LoadBlock(reader, *(int*)((nint)reader + 28) + 1);
     }
 
     /// <summary>
-    /// Opens subKey under the parent key's handle through dqr.
+    /// Opens subKey under the parent key's handle through RegistryKey_OpenSubKey.
     /// </summary>
     public static int RegistryKey_Open(CRegistryKey* key, CRegistryKey* parent, sbyte* subKey)
     {
-        return dqr(key, *(int*)parent, subKey, 0u);
+        return RegistryKey_OpenSubKey(key, *(int*)parent, subKey, 0u);
     }
 
     /// <summary>
-    /// Calls dqr with a root handle of 0 and passes the whole path.
+    /// Calls RegistryKey_OpenSubKey with a root handle of 0 and passes the whole path.
     /// </summary>
     public static int RegistryKey_Open(CRegistryKey* key, sbyte* path)
     {
-        return dqr(key, 0, path, 0u);
+        return RegistryKey_OpenSubKey(key, 0, path, 0u);
     }
 
     public static HKEY__* RegistryKey_GetHandle(CRegistryKey* key)
@@ -1269,7 +1269,7 @@ internal unsafe partial class Module
         {
             root = -2147483647;
         }
-        return dqr(key, root, subkey, 0u);
+        return RegistryKey_OpenSubKey(key, root, subkey, 0u);
     }
 
     /// <summary>
@@ -1279,22 +1279,22 @@ internal unsafe partial class Module
     /// </summary>
     public static HKEY__* RegistryRootFromName(sbyte* name, int* offset)
     {
-        uint prefixLength = strlen(bbh);
-        if (_strnicmp(name, bbh, prefixLength) == 0)
+        uint prefixLength = strlen(hkeyLocalMachineName);
+        if (_strnicmp(name, hkeyLocalMachineName, prefixLength) == 0)
         {
-            *offset = (int)strlen(bbh) + 1;
+            *offset = (int)strlen(hkeyLocalMachineName) + 1;
             return (HKEY__*)(-2147483646);
         }
-        prefixLength = strlen(bbg);
-        if (_strnicmp(name, bbg, prefixLength) == 0)
+        prefixLength = strlen(hkeyCurrentUserName);
+        if (_strnicmp(name, hkeyCurrentUserName, prefixLength) == 0)
         {
-            *offset = (int)strlen(bbg) + 1;
+            *offset = (int)strlen(hkeyCurrentUserName) + 1;
             return (HKEY__*)(-2147483647);
         }
-        prefixLength = strlen(bbf);
-        if (_strnicmp(name, bbf, prefixLength) == 0)
+        prefixLength = strlen(hkeyClassesRootName);
+        if (_strnicmp(name, hkeyClassesRootName, prefixLength) == 0)
         {
-            *offset = (int)strlen(bbf) + 1;
+            *offset = (int)strlen(hkeyClassesRootName) + 1;
             return (HKEY__*)int.MinValue;
         }
         *offset = 0;
@@ -1303,7 +1303,7 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Uses the same index-to-root mapping as RegistryKey_OpenRoot, but creates the key through
-    /// drc.
+    /// RegistryKey_CreateSubKey.
     /// </summary>
     public static int RegistryKey_CreateRoot(CRegistryKey* key, int parent, sbyte* subkey)
     {
@@ -1325,11 +1325,11 @@ internal unsafe partial class Module
         {
             root = (HKEY__*)(-2147483647);
         }
-        return drc(key, root, subkey, 0u);
+        return RegistryKey_CreateSubKey(key, root, subkey, 0u);
     }
 
     /// <summary>
-    /// Uses the same index-to-root mapping, and deletes keyPath through dre.
+    /// Uses the same index-to-root mapping, and deletes keyPath through RegistryKey_DeleteSubKey.
     /// </summary>
     public static int RegistryKey_DeleteKey(CRegistryKey* key, int parent, sbyte* keyPath)
     {
@@ -1351,7 +1351,7 @@ internal unsafe partial class Module
         {
             root = (HKEY__*)(-2147483647);
         }
-        return dre(key, root, keyPath, 0u);
+        return RegistryKey_DeleteSubKey(key, root, keyPath, 0u);
     }
 
     public static void RegistryKey_DeleteValue(CRegistryKey* key, ushort* val)
@@ -1385,21 +1385,21 @@ internal unsafe partial class Module
         if (*(int*)key != 0)
         {
             // The count comes from names, so values needs at least that many entries.
-            for (int index = 0; index < cxy(names); index++)
+            for (int index = 0; index < DStringSet_GetCount(names); index++)
             {
-                dri(key, cyh(names, index), cyh(values, index));
+                RegistryKey_SetStringValue(key, DStringSet_GetAt(names, index), DStringSet_GetAt(values, index));
             }
         }
     }
 
     /// <summary>
-    /// Runs dto and then dzb on the base part at offset 100.
+    /// Runs basic_ifstream_Destroy and then basic_ios_Destroy on the base part at offset 100.
     /// </summary>
     public static void StdStream_DestroyBase(std.gn* stream)
     {
         std.gn* streamBase = (std.gn*)((nint)stream + 100);
-        dto(streamBase);
-        dzb((std.fl*)streamBase);
+        basic_ifstream_Destroy(streamBase);
+        basic_ios_Destroy((std.fl*)streamBase);
     }
 
     /// <summary>
@@ -1412,7 +1412,7 @@ internal unsafe partial class Module
         uint items = (uint)(*(int*)itemsField);
         if (items != 0u)
         {
-            ecb(items);
+            free((void*)items);
             *(int*)itemsField = 0;
         }
         *(int*)fieldSet = 0;
@@ -1535,7 +1535,7 @@ internal unsafe partial class Module
 
     public static void FileBuf_Imbue(std.gs* fileBuf, std.locale* _Loc)
     {
-        dun(fileBuf, dvr(_Loc));
+        basic_filebuf_Initcvt(fileBuf, use_facet(_Loc));
     }
 
     /// <summary>
@@ -1560,14 +1560,14 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Sets the empty inline state before cej fills the string, since cej works from that state.
+    /// Sets the empty inline state before basic_string_assign fills the string, since basic_string_assign works from that state.
     /// </summary>
     public static std.dk* String_ConstructFill(std.dk* str, uint _Count, sbyte _Ch)
     {
         *(int*)((nint)str + 24) = 15;
         *(int*)((nint)str + 20) = 0;
         *(sbyte*)((nint)str + 4) = 0;
-        cej(str, _Count, _Ch);
+        basic_string_assign(str, _Count, _Ch);
         return str;
     }
 
@@ -1595,16 +1595,16 @@ internal unsafe partial class Module
 
     public static std.gs* FileBuf_Close(std.gs* fileBuf)
     {
-        // Resets the buffer only when a file is open, dum succeeds and fclose returns 0. Otherwise
+        // Resets the buffer only when a file is open, basic_filebuf_Endwrite succeeds and fclose returns 0. Otherwise
         // it returns null and leaves the state unchanged.
-        if (*(int*)((nint)fileBuf + 88) != 0 && dum(fileBuf) && fclose((uint)*(int*)((nint)fileBuf + 88)) == 0)
+        if (*(int*)((nint)fileBuf + 88) != 0 && basic_filebuf_Endwrite(fileBuf) && fclose((uint)*(int*)((nint)fileBuf + 88)) == 0)
         {
             *(sbyte*)((nint)fileBuf + 84) = 0;
             *(sbyte*)((nint)fileBuf + 76) = 0;
-            dux((std.fo*)fileBuf);
+            basic_streambuf_Init((std.fo*)fileBuf);
             *(int*)((nint)fileBuf + 88) = 0;
-            *(int*)((nint)fileBuf + 80) = bdv;
-            *(int*)((nint)fileBuf + 64) = bdv;
+            *(int*)((nint)fileBuf + 80) = basic_filebuf_Stinit;
+            *(int*)((nint)fileBuf + 64) = basic_filebuf_Stinit;
             *(int*)((nint)fileBuf + 60) = 0;
             return fileBuf;
         }
@@ -1623,21 +1623,21 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The registry root names that RegistryRootFromName matches: bbh for the -2147483646 root,
-    /// bbg for -2147483647 and bbf for int.MinValue. Hidden strings: their text is not shown here.
+    /// The registry root names that RegistryRootFromName matches: hkeyLocalMachineName for the -2147483646 root,
+    /// hkeyCurrentUserName for -2147483647 and hkeyClassesRootName for int.MinValue. Hidden strings: their text is not shown here.
     /// </summary>
-    public static sbyte* bbf;
+    public static sbyte* hkeyClassesRootName;
 
-    public static sbyte* bbg;
+    public static sbyte* hkeyCurrentUserName;
 
-    public static sbyte* bbh;
+    public static sbyte* hkeyLocalMachineName;
 
     /// <summary>
     /// Writes len bytes through the writer. The kind of writer is the first int, set by whoever
     /// constructs it: 1 for a memory writer (WriterToMem_Write), 2 for a file writer (Write on the
     /// DFile at offset 32), 3 for a temp writer (WriterToTemp_Write). Other kinds take nothing.
     /// </summary>
-    public static void bxj(CWriter* writer, void* data, int len)
+    public static void Writer_Write(CWriter* writer, void* data, int len)
     {
         switch (*(int*)writer)
         {
@@ -1661,10 +1661,10 @@ internal unsafe partial class Module
     /// opened or written.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool dor(CWriterToTemp* writer)
+    public static bool WriterToTemp_SpillToFile(CWriterToTemp* writer)
     {
         // The DFile embedded at offset 32 runs past the 44 bytes CWriterToFile is declared with.
-        CWriterToFile* file = (CWriterToFile*)ecc((uint)(32 + sizeof(DFile)));
+        CWriterToFile* file = (CWriterToFile*)malloc((uint)(32 + sizeof(DFile)));
         if (file == null)
         {
             return false;
@@ -1681,16 +1681,16 @@ internal unsafe partial class Module
         if (!ok)
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
-            bii((DString*)((nint)file + 32 + 88));
-            ecb((void*)file);
+            DString_Destroy((DString*)((nint)file + 32 + 88));
+            free((void*)file);
             return false;
         }
         for (int i = 0; i < *(int*)((nint)builder + 4); i++)
         {
-            ecb((uint)*(int*)(*(int*)((nint)builder + 8) + i * 4));
+            free((void*)*(int*)(*(int*)((nint)builder + 8) + i * 4));
         }
-        ddn((fh*)builder);
-        csx((DString*)((nint)builder + 96), 0);
+        CharPtrArray_FreeAndReset((fh*)builder);
+        DString_Truncate((DString*)((nint)builder + 96), 0);
         *(sbyte*)((nint)writer + 220) = 0;
         WriterToFilePtr_Construct((gj*)((nint)writer + 224), file);
         *(int*)((nint)writer + 232) = (int)file;
@@ -1703,23 +1703,23 @@ internal unsafe partial class Module
     /// freed, the target at 232 is the memory writer (kind 1) again, and the count at 256 and the
     /// total at 264 go back to zero.
     /// </summary>
-    public static void dop(CWriterToTemp* writer)
+    public static void WriterToTemp_Reset(CWriterToTemp* writer)
     {
         DStringBuilder* builder = (DStringBuilder*)((nint)writer + 68);
         for (int i = 0; i < *(int*)((nint)builder + 4); i++)
         {
-            ecb((uint)*(int*)(*(int*)((nint)builder + 8) + i * 4));
+            free((void*)*(int*)(*(int*)((nint)builder + 8) + i * 4));
         }
-        ddn((fh*)builder);
-        csx((DString*)((nint)builder + 96), 0);
+        CharPtrArray_FreeAndReset((fh*)builder);
+        DString_Truncate((DString*)((nint)builder + 96), 0);
         *(sbyte*)((nint)writer + 64) = 0;
         *(sbyte*)((nint)writer + 220) = 0;
         CWriterToFile* file = WriterToFilePtr_Get((gj*)((nint)writer + 224));
         if (file != null)
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
-            bii((DString*)((nint)file + 32 + 88));
-            ecb((void*)file);
+            DString_Destroy((DString*)((nint)file + 32 + 88));
+            free((void*)file);
             WriterToFilePtr_Release((gj*)((nint)writer + 224));
         }
         *(int*)((nint)writer + 32) = 1;
@@ -1732,11 +1732,11 @@ internal unsafe partial class Module
     /// Destroys a reader's text buffer: the buffer at offset 8 is freed when the flag at 4 says the
     /// reader owns it, and the pointer, the capacity at 12 and the flag are cleared.
     /// </summary>
-    public static void cft(CReader* reader)
+    public static void Reader_Destroy(CReader* reader)
     {
         if (*(int*)((nint)reader + 4) != 0)
         {
-            ecb((uint)*(int*)((nint)reader + 8));
+            free((void*)*(int*)((nint)reader + 8));
         }
         *(int*)((nint)reader + 8) = 0;
         *(int*)((nint)reader + 12) = 0;
@@ -1750,7 +1750,7 @@ internal unsafe partial class Module
     /// false, changing nothing, when there is no builder or no such block.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool dpn(CReader_From_StringBuilder* reader, int iBlock)
+    public static bool ReaderFromStringBuilder_LoadBlock(CReader_From_StringBuilder* reader, int iBlock)
     {
         DStringBuilder* builder = (DStringBuilder*)(*(int*)((nint)reader + 24));
         if (builder == null || iBlock < 0 || iBlock >= StringBuilder_GetBlockCount(builder))
@@ -1778,21 +1778,21 @@ internal unsafe partial class Module
     /// <summary>
     /// Stores the 8192 bytes at block as the builder's next full block: a copy is made and its
     /// address goes into the pointer array at the builder's start (capacity 0, count 4, data 8),
-    /// which dau grows. Returns false when no memory is left.
+    /// which CharPtrArray_Grow grows. Returns false when no memory is left.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool dqg(DStringBuilder* builder, int block)
+    public static bool StringBuilder_AddBlock(DStringBuilder* builder, int block)
     {
         int count = *(int*)((nint)builder + 4);
-        void* copy = ecc(8192u);
+        void* copy = malloc(8192u);
         if (copy == null)
         {
             return false;
         }
-        dau((fh*)builder, count + 1);
+        CharPtrArray_Grow((fh*)builder, count + 1);
         if (*(int*)builder <= count)
         {
-            ecb(copy);
+            free(copy);
             return false;
         }
         memmove(copy, (void*)block, 8192u);
@@ -1804,17 +1804,17 @@ internal unsafe partial class Module
     /// <summary>
     /// Appends len bytes, keeping their order with what is pending: the partial buffer at offset
     /// 96 is first topped up to 8192 bytes and flushed, then each further 8192 bytes of s is stored
-    /// as a block through dqg without passing the partial buffer, and the rest is left there.
+    /// as a block through StringBuilder_AddBlock without passing the partial buffer, and the rest is left there.
     /// Returns false as soon as a block cannot be stored.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool dqi(DStringBuilder* builder, sbyte* s, int len)
+    public static bool StringBuilder_AppendBytes(DStringBuilder* builder, sbyte* s, int len)
     {
         int pending = *(int*)((nint)builder + 100);
         if (pending > 0)
         {
             int fill = Math.Min(8192 - pending, len);
-            bmc((DString*)((nint)builder + 96), s, fill);
+            DString_AppendBytes((DString*)((nint)builder + 96), s, fill);
             s += fill;
             len -= fill;
             if (!StringBuilder_FlushFullBlocks(builder))
@@ -1824,14 +1824,14 @@ internal unsafe partial class Module
         }
         while (len >= 8192)
         {
-            if (!dqg(builder, (int)s))
+            if (!StringBuilder_AddBlock(builder, (int)s))
             {
                 return false;
             }
             s += 8192;
             len -= 8192;
         }
-        bmc((DString*)((nint)builder + 96), s, len);
+        DString_AppendBytes((DString*)((nint)builder + 96), s, len);
         return true;
     }
 
@@ -1841,7 +1841,7 @@ internal unsafe partial class Module
     /// are cleared, and the stream offsets at 32 and 40 are set to offset, where the next fill
     /// reads from.
     /// </summary>
-    public static void chj(CInputStreamBuffer* buffer, dtsInputStream* stream, int offset)
+    public static void InputStreamBuffer_SetStream(CInputStreamBuffer* buffer, dtsInputStream* stream, int offset)
     {
         InputStreamReader_SetStream((dtsInputStreamReader*)((nint)buffer + 52), stream);
         *(int*)((nint)buffer + 16) = 0;
@@ -1857,7 +1857,7 @@ internal unsafe partial class Module
     /// the handle at offset 0. A root of 0 is taken from the name's prefix by RegistryRootFromName,
     /// which also skips that prefix. Returns 0, or -1 through RegistryKey_Fail with the error.
     /// </summary>
-    public static int dqr(CRegistryKey* key, int root, sbyte* subKey, uint sam)
+    public static int RegistryKey_OpenSubKey(CRegistryKey* key, int root, sbyte* subKey, uint sam)
     {
         int offset = 0;
         if (root == 0)
@@ -1879,7 +1879,7 @@ internal unsafe partial class Module
     /// Creates or opens subkey under root with full access (KEY_ALL_ACCESS with sam) and keeps the
     /// handle at offset 0. Returns 0, or -1 through RegistryKey_Fail with the error.
     /// </summary>
-    public static int drc(CRegistryKey* key, HKEY__* root, sbyte* subkey, uint sam)
+    public static int RegistryKey_CreateSubKey(CRegistryKey* key, HKEY__* root, sbyte* subkey, uint sam)
     {
         int handle;
         int error = RegCreateKeyExA((int)root, subkey, 0u, null, 0u, 983103u | sam, null, &handle, null);
@@ -1896,7 +1896,7 @@ internal unsafe partial class Module
     /// Deletes keyPath under root, with the access bits in sam choosing the registry view. Returns
     /// 0, or -1 with the error kept at offset 4; the key's own handle is left as it is.
     /// </summary>
-    public static int dre(CRegistryKey* key, HKEY__* root, sbyte* keyPath, uint sam)
+    public static int RegistryKey_DeleteSubKey(CRegistryKey* key, HKEY__* root, sbyte* keyPath, uint sam)
     {
         int error = RegDeleteKeyExA((int)root, keyPath, sam, 0u);
         if (error != 0)
@@ -1911,7 +1911,7 @@ internal unsafe partial class Module
     /// Stores value under name in the open key as a string value (REG_SZ, with its terminator).
     /// Returns 0, or -1 with the error kept at offset 4.
     /// </summary>
-    public static int dri(CRegistryKey* key, sbyte* name, sbyte* value)
+    public static int RegistryKey_SetStringValue(CRegistryKey* key, sbyte* name, sbyte* value)
     {
         int error = RegSetValueExA(*(int*)key, name, 0u, 1u, (byte*)value, strlen(value) + 1u);
         if (error != 0)
@@ -1928,14 +1928,14 @@ internal unsafe partial class Module
     /// (556; 80 or 443 unless the url names one), the path with its query (UTF-16 at 372), the verb
     /// (UTF-16 at 396) and the post data with its size (420, 424), which must outlive the request.
     /// </summary>
-    public static void dmo(CWinHttpSession* session, sbyte* url, sbyte* verb, sbyte* postData, int postDataSize)
+    public static void WinHttpSession_SetRequest(CWinHttpSession* session, sbyte* url, sbyte* verb, sbyte* postData, int postDataSize)
     {
-        csm((DString*)((nint)session + 64), url);
+        DString_Assign((DString*)((nint)session + 64), url);
         sbyte* server = strstr(url, Text("://\0"u8));
         server = server != null ? server + 3 : url;
         int secure = _strnicmp(url, Text("https:\0"u8), 6u) == 0 ? 1 : 0;
-        sbyte* path = dab(server, 47);
-        sbyte* query = dab(server, 63);
+        sbyte* path = FindCharOrEnd(server, 47);
+        sbyte* query = FindCharOrEnd(server, 63);
         if (query < path)
         {
             path = query;
@@ -1961,9 +1961,9 @@ internal unsafe partial class Module
     {
         if (*slot != 0)
         {
-            ecb((uint)*slot);
+            free((void*)*slot);
         }
-        ushort* wide = (ushort*)ecc((uint)(len * 2 + 2));
+        ushort* wide = (ushort*)malloc((uint)(len * 2 + 2));
         System.Text.Encoding.UTF8.GetChars((byte*)text, len, (char*)wide, len);
         *slot = (int)wide;
     }
@@ -1973,34 +1973,34 @@ internal unsafe partial class Module
     /// has data (ProxyUrl at 116 without its scheme, port at 112) and the four timeouts at 20 of the
     /// session's connect spec (172), when any is set.
     /// </summary>
-    public static int dmz(CWinHttpSession* session)
+    public static int WinHttpSession_Open(CWinHttpSession* session)
     {
         nint spec = (nint)session + 172;
         ushort* agent = null;
         ushort* proxy = null;
-        if (!strIsBlank(blf((DString*)(spec + 140))))
+        if (!strIsBlank(DString_GetText((DString*)(spec + 140))))
         {
-            agent = csk((DString*)(spec + 140));
+            agent = DString_ToUnicode((DString*)(spec + 140));
         }
         if (*(int*)(spec + 108) != 0)
         {
-            DString* name = (DString*)ecc(20u);
-            sbyte* host = strstr(blf((DString*)(spec + 116)), Text("://\0"u8));
-            csm(name, host != null ? host + 3 : blf((DString*)(spec + 116)));
-            csx(name, css(name, (sbyte)47));
-            byb(name, 58);
+            DString* name = (DString*)malloc(20u);
+            sbyte* host = strstr(DString_GetText((DString*)(spec + 116)), Text("://\0"u8));
+            DString_Assign(name, host != null ? host + 3 : DString_GetText((DString*)(spec + 116)));
+            DString_Truncate(name, DString_Find(name, (sbyte)47));
+            DString_AppendChar(name, 58);
             sbyte* port = stackalloc sbyte[16];
-            bmd(name, itoa(*(int*)(spec + 112), port, 10));
-            proxy = csk(name);
-            bii(name);
-            ecb((void*)name);
+            DString_AppendText(name, itoa(*(int*)(spec + 112), port, 10));
+            proxy = DString_ToUnicode(name);
+            DString_Destroy(name);
+            free((void*)name);
         }
         int handle = WinHttpOpen(agent, proxy != null ? 3u : 1u, proxy, null, 0u);
-        ecb((void*)agent);
-        ecb((void*)proxy);
+        free((void*)agent);
+        free((void*)proxy);
         if (handle == 0)
         {
-            return dnc(session, -1, 0);
+            return WinHttpSession_RecordError(session, -1, 0);
         }
         *(int*)((nint)session + 332) = handle;
         if ((*(int*)(spec + 20) | *(int*)(spec + 24) | *(int*)(spec + 28) | *(int*)(spec + 32)) != 0)
@@ -2011,11 +2011,11 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Opens the request (340) on the connection with the verb and path that dmo stored, unless this
+    /// Opens the request (340) on the connection with the verb and path that WinHttpSession_SetRequest stored, unless this
     /// is a retry after an authentication challenge, which resends the same request with the
-    /// credentials dmr set. Then sends it with the post data.
+    /// credentials WinHttpSession_SetCredentials set. Then sends it with the post data.
     /// </summary>
-    public static int dms(CWinHttpSession* session, int retry)
+    public static int WinHttpSession_SendRequest(CWinHttpSession* session, int retry)
     {
         if (retry == 0)
         {
@@ -2023,12 +2023,12 @@ internal unsafe partial class Module
             *(int*)((nint)session + 340) = request;
             if (request == 0)
             {
-                return dnc(session, -1, 0);
+                return WinHttpSession_RecordError(session, -1, 0);
             }
         }
         if (WinHttpSendRequest(*(int*)((nint)session + 340), null, 0u, (void*)*(int*)((nint)session + 420), (uint)*(int*)((nint)session + 424), (uint)*(int*)((nint)session + 424), 0) == 0)
         {
-            return dnc(session, -1, 0);
+            return WinHttpSession_RecordError(session, -1, 0);
         }
         return 0;
     }
@@ -2037,27 +2037,27 @@ internal unsafe partial class Module
     /// Receives the answer: the status code at 84, and the Content-Type, Last-Modified and Location
     /// headers into the DStrings at 4, 24 and 44 (empty when the answer has none).
     /// </summary>
-    public static int dmt(CWinHttpSession* session)
+    public static int WinHttpSession_ReceiveResponse(CWinHttpSession* session)
     {
         int request = *(int*)((nint)session + 340);
         if (WinHttpReceiveResponse(request, null) == 0)
         {
-            return dnc(session, -1, 0);
+            return WinHttpSession_RecordError(session, -1, 0);
         }
         uint size = 4u;
         WinHttpQueryHeaders(request, 536870931u, null, (void*)((nint)session + 84), &size, null);
-        ushort* text = (ushort*)ecc(4096u);
+        ushort* text = (ushort*)malloc(4096u);
         uint* levels = stackalloc uint[3] { 1u, 11u, 33u };
         for (int i = 0; i < 3; i++)
         {
             size = 4094u;
-            csm((DString*)((nint)session + 4 + i * 20), (sbyte*)null);
+            DString_Assign((DString*)((nint)session + 4 + i * 20), (sbyte*)null);
             if (WinHttpQueryHeaders(request, levels[i], null, text, &size, null) != 0)
             {
-                csh((DString*)((nint)session + 4 + i * 20), text, (int)(size / 2u));
+                DString_SetUnicodeChars((DString*)((nint)session + 4 + i * 20), text, (int)(size / 2u));
             }
         }
-        ecb((void*)text);
+        free((void*)text);
         return 0;
     }
 
@@ -2067,7 +2067,7 @@ internal unsafe partial class Module
     /// byte at 97 allows it; otherwise Negotiate, NTLM or Digest, in that order, when the server
     /// offers them. Returns -1 when there is no login or no scheme to use.
     /// </summary>
-    public static int dmr(CWinHttpSession* session)
+    public static int WinHttpSession_SetCredentials(CWinHttpSession* session)
     {
         nint auth = (nint)session + 172 + 36;
         uint supported;
@@ -2083,28 +2083,28 @@ internal unsafe partial class Module
         {
             return -1;
         }
-        DString* user = (DString*)ecc(20u);
-        if (!strIsBlank(blf((DString*)(auth + 40))))
+        DString* user = (DString*)malloc(20u);
+        if (!strIsBlank(DString_GetText((DString*)(auth + 40))))
         {
-            csm(user, (DString*)(auth + 40));
-            byb(user, 92);
+            DString_Assign(user, (DString*)(auth + 40));
+            DString_AppendChar(user, 92);
         }
-        bmb(user, (DString*)auth);
-        ushort* userText = csk(user);
-        ushort* password = csk((DString*)(auth + 20));
+        DString_Append(user, (DString*)auth);
+        ushort* userText = DString_ToUnicode(user);
+        ushort* password = DString_ToUnicode((DString*)(auth + 20));
         int result = WinHttpSetCredentials(request, target, scheme, userText, password, null);
-        ecb((void*)userText);
-        ecb((void*)password);
-        bii(user);
-        ecb((void*)user);
-        return result != 0 ? 0 : dnc(session, -1, 0);
+        free((void*)userText);
+        free((void*)password);
+        DString_Destroy(user);
+        free((void*)user);
+        return result != 0 ? 0 : WinHttpSession_RecordError(session, -1, 0);
     }
 
     /// <summary>
     /// Records the last WinHTTP error at 88 and code at 104, and returns result, so that a failing
     /// step can return through it.
     /// </summary>
-    public static int dnc(CWinHttpSession* session, int result, int code)
+    public static int WinHttpSession_RecordError(CWinHttpSession* session, int result, int code)
     {
         *(int*)((nint)session + 88) = (int)GetLastError();
         *(int*)((nint)session + 104) = code;
@@ -2114,7 +2114,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Records an error pair on the reader, at 112 and 116.
     /// </summary>
-    public static void dll(HttpReader.CHttpReader* reader, int code, int detail)
+    public static void HttpReader_SetError(HttpReader.CHttpReader* reader, int code, int detail)
     {
         *(int*)((nint)reader + 112) = code;
         *(int*)((nint)reader + 116) = detail;
@@ -2125,7 +2125,7 @@ internal unsafe partial class Module
     /// closed, so the next request opens a new session with the current connect spec, and the
     /// answer (strings at 52, 72, 92, 128, 152, status at 192, error at 112, body at 620) is cleared.
     /// </summary>
-    public static void dlm(HttpReader.CHttpReader* reader)
+    public static void HttpReader_Reset(HttpReader.CHttpReader* reader)
     {
         CWinHttpSession* session = (CWinHttpSession*)((nint)reader + 644);
         WinHttpSession_CloseHandles(session);
@@ -2137,19 +2137,19 @@ internal unsafe partial class Module
         int* fields = stackalloc int[6] { 52, 72, 92, 128, 152, 620 };
         for (int i = 0; i < 6; i++)
         {
-            csm((DString*)((nint)reader + fields[i]), (sbyte*)null);
+            DString_Assign((DString*)((nint)reader + fields[i]), (sbyte*)null);
         }
         *(int*)((nint)reader + 192) = 0;
-        dll(reader, 0, 0);
+        HttpReader_SetError(reader, 0, 0);
     }
 
     /// <summary>
     /// Constructs the WinHTTP reader in zeroed memory: the CHttpReader part, with the critical
     /// section of its download status at 200, then its body at 620 and its session at 644.
     /// </summary>
-    public static HttpReader.CHttpReader* dno()
+    public static HttpReader.CHttpReader* HttpReaderWH_Create()
     {
-        HttpReader.CHttpReader* reader = (HttpReader.CHttpReader*)ecc(1204u);
+        HttpReader.CHttpReader* reader = (HttpReader.CHttpReader*)malloc(1204u);
         InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)reader + 200));
         return reader;
     }
@@ -2159,20 +2159,20 @@ internal unsafe partial class Module
     /// </summary>
     public static void HttpReaderWH_Delete(CHttpReaderWH* reader)
     {
-        dlm((HttpReader.CHttpReader*)reader);
+        HttpReader_Reset((HttpReader.CHttpReader*)reader);
         int* fields = stackalloc int[13] { 52, 72, 92, 128, 152, 224, 272, 620, 648, 668, 688, 708, 776 };
         for (int i = 0; i < 13; i++)
         {
-            bii((DString*)((nint)reader + fields[i]));
+            DString_Destroy((DString*)((nint)reader + fields[i]));
         }
         HttpConnectSpec_Destroy((HttpReader.CHttpConnectSpec*)((nint)reader + 440));
         HttpConnectSpec_Destroy((HttpReader.CHttpConnectSpec*)((nint)reader + 644 + 172));
         for (int i = 0; i < 3; i++)
         {
-            ecb((uint)*(int*)((nint)reader + 644 + 348 + i * 24));
+            free((void*)*(int*)((nint)reader + 644 + 348 + i * 24));
         }
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((nint)reader + 200));
-        ecb((void*)reader);
+        free((void*)reader);
     }
 
     /// <summary>
@@ -2187,12 +2187,12 @@ internal unsafe partial class Module
         DString* body = (DString*)((nint)reader + 620);
         DCriticalSection.Lock guard;
         WinHttpSession_SetConnectSpec(session, (HttpReader.CHttpConnectSpec*)((nint)reader + 440));
-        bju(&guard, (DCriticalSection*)((nint)reader + 200));
-        csm((DString*)((nint)reader + 224), url);
+        DCriticalSectionLock_Construct(&guard, (DCriticalSection*)((nint)reader + 200));
+        DString_Assign((DString*)((nint)reader + 224), url);
         *(int*)((nint)reader + 224 + 20) = 0;
         *(int*)((nint)reader + 224 + 24) = 0;
-        bjv(&guard);
-        csm(body, (sbyte*)null);
+        DCriticalSectionLock_Destroy(&guard);
+        DString_Assign(body, (sbyte*)null);
         *(int*)((nint)session + 84) = 0;
         int result = WinHttpSession_Request(session, url, verb, postData, postDataSize);
         HttpReaderWH_CopyResponseInfo(reader);
@@ -2202,20 +2202,20 @@ internal unsafe partial class Module
         }
         if (result == 0)
         {
-            sbyte* buffer = (sbyte*)ecc(8192u);
+            sbyte* buffer = (sbyte*)malloc(8192u);
             uint read;
             while (WinHttpReadData(*(int*)((nint)session + 340), buffer, 8192u, &read) != 0 && read != 0u)
             {
-                bmc(body, buffer, (int)read);
-                bju(&guard, (DCriticalSection*)((nint)reader + 200));
+                DString_AppendBytes(body, buffer, (int)read);
+                DCriticalSectionLock_Construct(&guard, (DCriticalSection*)((nint)reader + 200));
                 *(int*)((nint)reader + 224 + 24) = *(int*)((nint)reader + 224 + 24) + (int)read;
-                bjv(&guard);
+                DCriticalSectionLock_Destroy(&guard);
             }
-            ecb((void*)buffer);
+            free((void*)buffer);
         }
-        bju(&guard, (DCriticalSection*)((nint)reader + 200));
-        *(int*)((nint)reader + 224 + 20) = bxy(body);
-        bjv(&guard);
+        DCriticalSectionLock_Construct(&guard, (DCriticalSection*)((nint)reader + 200));
+        *(int*)((nint)reader + 224 + 20) = DString_GetLength(body);
+        DCriticalSectionLock_Destroy(&guard);
         return *(int*)((nint)reader + 192);
     }
 }

@@ -21,7 +21,7 @@ internal unsafe partial class Module
     private static ATL.CStringData* atlNilString;
 
     /// <summary>
-    /// ATL's _AtlBaseModule, whose module handle (caz) is where string resources are looked for.
+    /// ATL's _AtlBaseModule, whose module handle (CAtlBaseModule_GetModuleInstance) is where string resources are looked for.
     /// No native module image is loaded in this process, so it stays null.
     /// </summary>
     public static ATL.CAtlBaseModule* _AtlBaseModule;
@@ -43,7 +43,7 @@ internal unsafe partial class Module
                 atlNilString = nil;
             }
         }
-        bsw(atlNilString);
+        CStringData_AddRef(atlNilString);
         return atlNilString;
     }
 
@@ -98,7 +98,7 @@ internal unsafe partial class Module
     /// </summary>
     private static void AtlStringSetLength(ATL.z* self, int nLength)
     {
-        *(int*)((byte*)blx(self) + 4) = nLength;
+        *(int*)((byte*)CSimpleStringT_GetData(self) + 4) = nLength;
         *(ushort*)(*(int*)self + nLength * 2) = 0;
     }
 
@@ -106,7 +106,7 @@ internal unsafe partial class Module
     /// AtlThrow: raises hr as the matching managed exception (E_OUTOFMEMORY gives an
     /// OutOfMemoryException, other codes a COMException carrying hr).
     /// </summary>
-    public static void bsi(int hr)
+    public static void AtlThrow(int hr)
     {
         throw Marshal.GetExceptionForHR(hr) ?? new COMException(null, hr);
     }
@@ -115,72 +115,72 @@ internal unsafe partial class Module
     /// CSimpleStringT::Fork: gives the string a private buffer for nLength characters, copying the
     /// old text with its terminator and dropping the reference to the shared one.
     /// </summary>
-    public static void bso(ATL.z* self, int nLength)
+    public static void CSimpleStringT_Fork(ATL.z* self, int nLength)
     {
-        ATL.CStringData* pOldData = blx(self);
+        ATL.CStringData* pOldData = CSimpleStringT_GetData(self);
         int nOldLength = *(int*)((byte*)pOldData + 4);
         ATL.CStringData* pNewData = AtlStringMgrAllocate((ATL.IAtlStringMgr*)*(int*)pOldData, nLength);
         if (pNewData == null)
         {
-            bsp();
+            CSimpleStringT_ThrowMemoryException();
         }
         int nCharsToCopy = (nOldLength < nLength ? nOldLength : nLength) + 1;
-        bsr((ushort*)((byte*)pNewData + 16), (ushort*)((byte*)pOldData + 16), nCharsToCopy);
+        CSimpleStringT_CopyChars((ushort*)((byte*)pNewData + 16), (ushort*)((byte*)pOldData + 16), nCharsToCopy);
         *(int*)((byte*)pNewData + 4) = nOldLength;
         AtlStringDataRelease(pOldData);
-        blt(self, pNewData);
+        CSimpleStringT_Attach(self, pNewData);
     }
 
     /// <summary>
     /// CSimpleStringT::Reallocate: grows the unshared buffer in place through the manager. A size
     /// that is not larger than the allocation is refused with the memory exception, as ATL does.
     /// </summary>
-    public static void bsq(ATL.z* self, int nLength)
+    public static void CSimpleStringT_Reallocate(ATL.z* self, int nLength)
     {
-        ATL.CStringData* pOldData = blx(self);
+        ATL.CStringData* pOldData = CSimpleStringT_GetData(self);
         if (*(int*)((byte*)pOldData + 8) >= nLength || nLength <= 0)
         {
-            bsp();
+            CSimpleStringT_ThrowMemoryException();
             return;
         }
         ATL.CStringData* pNewData = AtlStringMgrReallocate(pOldData, nLength);
         if (pNewData == null)
         {
-            bsp();
+            CSimpleStringT_ThrowMemoryException();
         }
-        blt(self, pNewData);
+        CSimpleStringT_Attach(self, pNewData);
     }
 
     /// <summary>
     /// CSimpleStringT::CloneData: shares the header with one more reference, or, when it is locked,
     /// returns a new header holding a copy of the text.
     /// </summary>
-    public static ATL.CStringData* bsv(ATL.CStringData* pData)
+    public static ATL.CStringData* CSimpleStringT_CloneData(ATL.CStringData* pData)
     {
-        if (!bse(pData))
+        if (!CStringData_IsLocked(pData))
         {
-            bsw(pData);
+            CStringData_AddRef(pData);
             return pData;
         }
         int nLength = *(int*)((byte*)pData + 4);
         ATL.CStringData* pNewData = AtlStringMgrAllocate((ATL.IAtlStringMgr*)*(int*)pData, nLength);
         if (pNewData == null)
         {
-            bsp();
+            CSimpleStringT_ThrowMemoryException();
         }
         *(int*)((byte*)pNewData + 4) = nLength;
-        bsr((ushort*)((byte*)pNewData + 16), (ushort*)((byte*)pData + 16), nLength + 1);
+        CSimpleStringT_CopyChars((ushort*)((byte*)pNewData + 16), (ushort*)((byte*)pData + 16), nLength + 1);
         return pNewData;
     }
 
     /// <summary>
     /// CSimpleStringT::AppendChar.
     /// </summary>
-    public static void btv(ATL.z* self, ushort ch)
+    public static void CSimpleStringT_AppendChar(ATL.z* self, ushort ch)
     {
-        int nOldLength = *(int*)((byte*)blx(self) + 4);
+        int nOldLength = *(int*)((byte*)CSimpleStringT_GetData(self) + 4);
         int nNewLength = nOldLength + 1;
-        ushort* pszBuffer = bsk(self, nNewLength);
+        ushort* pszBuffer = CSimpleStringT_GetBuffer(self, nNewLength);
         pszBuffer[nOldLength] = ch;
         AtlStringSetLength(self, nNewLength);
     }
@@ -189,17 +189,17 @@ internal unsafe partial class Module
     /// CSimpleStringT::Append(pszSrc, nLength). A source inside the string's own buffer is found
     /// again after the buffer has grown.
     /// </summary>
-    public static void bte(ATL.z* self, ushort* pszSrc, int nLength)
+    public static void CSimpleStringT_Append(ATL.z* self, ushort* pszSrc, int nLength)
     {
         long nOffset = pszSrc - (ushort*)*(int*)self;
-        int nOldLength = *(int*)((byte*)blx(self) + 4);
+        int nOldLength = *(int*)((byte*)CSimpleStringT_GetData(self) + 4);
         int nNewLength = nOldLength + nLength;
-        ushort* pszBuffer = bsk(self, nNewLength);
+        ushort* pszBuffer = CSimpleStringT_GetBuffer(self, nNewLength);
         if ((ulong)nOffset <= (ulong)nOldLength)
         {
             pszSrc = pszBuffer + nOffset;
         }
-        bsr(pszBuffer + nOldLength, pszSrc, nLength);
+        CSimpleStringT_CopyChars(pszBuffer + nOldLength, pszSrc, nLength);
         AtlStringSetLength(self, nNewLength);
     }
 
@@ -208,40 +208,40 @@ internal unsafe partial class Module
     /// keeps its header, any other goes back to the nil string. A negative length throws
     /// E_INVALIDARG.
     /// </summary>
-    public static void bsf(ATL.z* self, ushort* pszSrc, int nLength)
+    public static void CSimpleStringT_SetString(ATL.z* self, ushort* pszSrc, int nLength)
     {
         if (nLength == 0)
         {
-            ATL.CStringData* pOldData = blx(self);
+            ATL.CStringData* pOldData = CSimpleStringT_GetData(self);
             if (*(int*)((byte*)pOldData + 4) == 0)
             {
                 return;
             }
-            if (bse(pOldData))
+            if (CStringData_IsLocked(pOldData))
             {
                 AtlStringSetLength(self, 0);
             }
             else
             {
                 AtlStringDataRelease(pOldData);
-                blt(self, AtlGetNilString());
+                CSimpleStringT_Attach(self, AtlGetNilString());
             }
             return;
         }
         if (nLength < 0)
         {
-            bsi(-2147024809);
+            AtlThrow(-2147024809);
         }
-        int nOldLength = *(int*)((byte*)blx(self) + 4);
+        int nOldLength = *(int*)((byte*)CSimpleStringT_GetData(self) + 4);
         long nOffset = pszSrc - (ushort*)*(int*)self;
-        ushort* pszBuffer = bsk(self, nLength);
+        ushort* pszBuffer = CSimpleStringT_GetBuffer(self, nLength);
         if ((ulong)nOffset <= (ulong)nOldLength)
         {
-            bsr(pszBuffer, pszBuffer + nOffset, nLength);
+            CSimpleStringT_CopyChars(pszBuffer, pszBuffer + nOffset, nLength);
         }
         else
         {
-            bsr(pszBuffer, pszSrc, nLength);
+            CSimpleStringT_CopyChars(pszBuffer, pszSrc, nLength);
         }
         AtlStringSetLength(self, nLength);
     }
@@ -251,34 +251,34 @@ internal unsafe partial class Module
     /// nLength characters. A null manager throws E_FAIL.
     /// </summary>
     [SpecialName]
-    public static ATL.z* bls(ATL.z* self, ushort* pchSrc, int nLength, ATL.IAtlStringMgr* pStringMgr)
+    public static ATL.z* CSimpleStringT_Construct(ATL.z* self, ushort* pchSrc, int nLength, ATL.IAtlStringMgr* pStringMgr)
     {
         if (pStringMgr == null)
         {
-            bsi(-2147467259);
+            AtlThrow(-2147467259);
         }
         ATL.CStringData* pData = AtlStringMgrAllocate(pStringMgr, nLength);
         if (pData == null)
         {
-            bsp();
+            CSimpleStringT_ThrowMemoryException();
         }
-        blt(self, pData);
+        CSimpleStringT_Attach(self, pData);
         AtlStringSetLength(self, nLength);
-        bsr((ushort*)*(int*)self, pchSrc, nLength);
+        CSimpleStringT_CopyChars((ushort*)*(int*)self, pchSrc, nLength);
         return self;
     }
 
     /// <summary>
     /// CStringT(pszSrc): starts as the default manager's nil string, then loads the string
-    /// resource when pszSrc is a resource id (btx) and otherwise copies the text (bsf).
+    /// resource when pszSrc is a resource id (CStringT_CheckImplicitLoad) and otherwise copies the text (CSimpleStringT_SetString).
     /// </summary>
     [SpecialName]
-    public static ATL.o* blr(ATL.o* self, ushort* pszSrc)
+    public static ATL.o* CStringT_Construct(ATL.o* self, ushort* pszSrc)
     {
-        blt((ATL.z*)self, AtlGetNilString());
-        if (!btx(self, pszSrc))
+        CSimpleStringT_Attach((ATL.z*)self, AtlGetNilString());
+        if (!CStringT_CheckImplicitLoad(self, pszSrc))
         {
-            bsf((ATL.z*)self, pszSrc);
+            CSimpleStringT_SetString((ATL.z*)self, pszSrc);
         }
         return self;
     }
@@ -287,17 +287,17 @@ internal unsafe partial class Module
     /// CStringT::LoadString(hInstance, nID): copies string nID of the module's string table into
     /// the string. Returns 1, or 0 with the string unchanged when the module lacks it.
     /// </summary>
-    public static int bty(ATL.o* self, HINSTANCE__* hInstance, uint nID)
+    public static int CStringT_LoadString(ATL.o* self, HINSTANCE__* hInstance, uint nID)
     {
-        ATL.ATLSTRINGRESOURCEIMAGE* pImage = bub(hInstance, nID);
+        ATL.ATLSTRINGRESOURCEIMAGE* pImage = AtlGetStringResourceImage(hInstance, nID);
         if (pImage == null)
         {
             return 0;
         }
         ushort* achString = (ushort*)((byte*)pImage + 2);
-        int nLength = bud(achString, *(ushort*)pImage);
-        ushort* pszBuffer = bsk((ATL.z*)self, nLength);
-        bsr(pszBuffer, achString, nLength);
+        int nLength = ChTraitsCRT_GetBaseTypeLength(achString, *(ushort*)pImage);
+        ushort* pszBuffer = CSimpleStringT_GetBuffer((ATL.z*)self, nLength);
+        CSimpleStringT_CopyChars(pszBuffer, achString, nLength);
         AtlStringSetLength((ATL.z*)self, nLength);
         return 1;
     }
@@ -307,7 +307,7 @@ internal unsafe partial class Module
     /// a 16-bit length followed by that many characters, the entry id &amp; 15. Null when the block
     /// cannot be loaded or the entry is missing or empty.
     /// </summary>
-    public static ATL.ATLSTRINGRESOURCEIMAGE* buc(HINSTANCE__* hInstance, HRSRC__* hResource, uint id)
+    public static ATL.ATLSTRINGRESOURCEIMAGE* AtlGetStringResourceImage(HINSTANCE__* hInstance, HRSRC__* hResource, uint id)
     {
         void* hGlobal = LoadResource(hInstance, hResource);
         if (hGlobal == null)
@@ -337,12 +337,12 @@ internal unsafe partial class Module
     /// AtlFindStringResourceInstance(nID, wLanguage): the module whose string table holds nID. The
     /// one module tried is _AtlBaseModule's; with none loaded here, no module is found.
     /// </summary>
-    public static HINSTANCE__* bua(uint nID, ushort wLanguage)
+    public static HINSTANCE__* AtlFindStringResourceInstance(uint nID, ushort wLanguage)
     {
         if (_AtlBaseModule != null)
         {
-            HINSTANCE__* hInstance = caz(_AtlBaseModule);
-            if (hInstance != null && bub(hInstance, nID, wLanguage) != null)
+            HINSTANCE__* hInstance = CAtlBaseModule_GetModuleInstance(_AtlBaseModule);
+            if (hInstance != null && AtlGetStringResourceImage(hInstance, nID, wLanguage) != null)
             {
                 return hInstance;
             }

@@ -41,7 +41,7 @@ internal unsafe partial class Module
     /// <summary>
     /// The flag SpiderInit keeps: true once __crt_dll_initialize has succeeded.
     /// </summary>
-    public static bool ie;
+    public static bool crtInitialized;
 
     /// <summary>
     /// Maps the heap, once for the process, then runs the module's process-attach entry point as

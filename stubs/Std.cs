@@ -33,7 +33,7 @@ internal unsafe partial class Module
     /// <summary>
     /// std::fpos&lt;int&gt;::_Stz, the initial conversion state of a stream position.
     /// </summary>
-    public static readonly int bec = 0;
+    public static readonly int fpos_Stz = 0;
 
     // The standard-stream table of ios_base::_Addstd: slot i holds the stream registered at index i
     // and how many times it was opened; slot 0 is never used.
@@ -45,7 +45,7 @@ internal unsafe partial class Module
     /// std::ios_base::_Init: no standard-stream index, no exceptions, skipws | dec (0x201) as the
     /// flags, precision 6, width 0, no word arrays or callbacks, a clear state, and a new locale.
     /// </summary>
-    public static void eda(std.ios_base* _This)
+    public static void ios_base_Init(std.ios_base* _This)
     {
         *(int*)((byte*)_This + 36) = 0;
         *(int*)((byte*)_This + 4) = 0;
@@ -55,7 +55,7 @@ internal unsafe partial class Module
         *(int*)((byte*)_This + 24) = 0;
         *(int*)((byte*)_This + 28) = 0;
         *(int*)((byte*)_This + 32) = 0;
-        eco(_This, 0, false);
+        ios_base_clear(_This, 0, false);
         *(int*)((byte*)_This + 36) = (int)@new(4u);
     }
 
@@ -63,7 +63,7 @@ internal unsafe partial class Module
     /// std::ios_base::clear(state, reraise): keeps the state bits of mask 0x17 at offset 8, then
     /// throws when any of them is also in the exception mask at 12, naming the worst bit.
     /// </summary>
-    public static void eco(std.ios_base* _This, int _State, [MarshalAs(UnmanagedType.U1)] bool _Reraise)
+    public static void ios_base_clear(std.ios_base* _This, int _State, [MarshalAs(UnmanagedType.U1)] bool _Reraise)
     {
         *(int*)((byte*)_This + 8) = _State & 0x17;
         int raised = *(int*)((byte*)_This + 8) & *(int*)((byte*)_This + 12);
@@ -86,7 +86,7 @@ internal unsafe partial class Module
     /// std::ios_base::_Addstd: gives the stream the first free slot of the standard-stream table
     /// (or its own slot), stores that index at offset 4 and counts one more open of it.
     /// </summary>
-    public static void ecz(std.ios_base* _This)
+    public static void ios_base_Addstd(std.ios_base* _This)
     {
         lock (stdStreams)
         {
@@ -104,7 +104,7 @@ internal unsafe partial class Module
     /// <summary>
     /// std::basic_ios&lt;char&gt;::widen: the char ctype facet maps every char to itself.
     /// </summary>
-    public static sbyte dar(std.fl* _This, sbyte _Byte)
+    public static sbyte basic_ios_widen(std.fl* _This, sbyte _Byte)
     {
         return _Byte;
     }
@@ -113,7 +113,7 @@ internal unsafe partial class Module
     /// std::codecvt&lt;char,char,int&gt;(refs): the facet's reference count at offset 4 starts at
     /// _Refs; the locale info it would take (CodecvtInit) holds nothing for it.
     /// </summary>
-    public static std.gu* dvv(std.gu* _This, uint _Refs)
+    public static std.gu* codecvt_Construct(std.gu* _This, uint _Refs)
     {
         *(int*)((byte*)_This + 4) = (int)_Refs;
         return _This;
@@ -123,7 +123,7 @@ internal unsafe partial class Module
     /// std::basic_filebuf&lt;char&gt;::_Stinit, the initial conversion state a filebuf starts
     /// from.
     /// </summary>
-    public static readonly int bdv = 0;
+    public static readonly int basic_filebuf_Stinit = 0;
 
     // The codecvt facet that use_facet hands out, made on first use (use_facet's _Psave).
     private static int codecvtFacet;
@@ -131,7 +131,7 @@ internal unsafe partial class Module
     /// <summary>
     /// std::_Mutex::_Lock.
     /// </summary>
-    public static void ecp(std._Mutex* _This)
+    public static void Mutex_Lock(std._Mutex* _This)
     {
         EnterCriticalSection((_RTL_CRITICAL_SECTION*)_This);
     }
@@ -139,7 +139,7 @@ internal unsafe partial class Module
     /// <summary>
     /// std::_Mutex::_Unlock.
     /// </summary>
-    public static void ecq(std._Mutex* _This)
+    public static void Mutex_Unlock(std._Mutex* _This)
     {
         LeaveCriticalSection((_RTL_CRITICAL_SECTION*)_This);
     }
@@ -147,9 +147,9 @@ internal unsafe partial class Module
     /// <summary>
     /// std::ctype&lt;char&gt;(table, deletetable, refs): the facet's reference count at 4 starts
     /// at _Refs; the ctype vector at 8 gets no locale handle or code page, the table pointer at 16
-    /// and, at 20, -1 when the table is to be freed with the facet (as ddb reads it), else 0.
+    /// and, at 20, -1 when the table is to be freed with the facet (as ctype_Tidy reads it), else 0.
     /// </summary>
-    public static std.fm* dcm(std.fm* _This, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
+    public static std.fm* ctype_Construct(std.fm* _This, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
     {
         *(int*)((byte*)_This + 4) = (int)_Refs;
         *(int*)((byte*)_This + 8) = 0;
@@ -163,7 +163,7 @@ internal unsafe partial class Module
     /// std::basic_streambuf&lt;char&gt;::sgetc: the character at the get position when the get
     /// area has one, else what underflow gives.
     /// </summary>
-    public static int dbh(std.fo* _This)
+    public static int basic_streambuf_sgetc(std.fo* _This)
     {
         int* next = (int*)*(int*)((byte*)_This + 32);
         if (*next != 0 && *(int*)*(int*)((byte*)_This + 48) > 0)
@@ -178,7 +178,7 @@ internal unsafe partial class Module
     /// moves past it; with an empty get area, uflow asks underflow first and gives -1 when it
     /// fails.
     /// </summary>
-    public static int dbp(std.fo* _This)
+    public static int basic_streambuf_sbumpc(std.fo* _This)
     {
         int* next = (int*)*(int*)((byte*)_This + 32);
         int* count = (int*)*(int*)((byte*)_This + 48);
@@ -197,19 +197,19 @@ internal unsafe partial class Module
     /// fails (failbit) and gives -1; otherwise one character is taken from the stream buffer, and
     /// its end sets eofbit and failbit.
     /// </summary>
-    public static int daj(std.fb* _This)
+    public static int basic_istream_get(std.fb* _This)
     {
         std.fl* ios = (std.fl*)((byte*)_This + *(int*)(*(int*)_This + 4));
         *(int*)((byte*)_This + 4) = 0;
-        if (dbn((std.ios_base*)ios) != 0)
+        if (ios_base_rdstate((std.ios_base*)ios) != 0)
         {
-            dbl(ios, 2, false);
+            basic_ios_setstate(ios, 2, false);
             return -1;
         }
-        int meta = dbp(dbo(ios));
+        int meta = basic_streambuf_sbumpc(basic_ios_rdbuf(ios));
         if (meta == -1)
         {
-            dbl(ios, 3, false);
+            basic_ios_setstate(ios, 3, false);
         }
         else
         {
@@ -223,7 +223,7 @@ internal unsafe partial class Module
     /// 24 is below 16, else on the heap at the pointer at 4) becomes _Count copies of _Ch, with the
     /// length at 20.
     /// </summary>
-    public static std.dk* cej(std.dk* _This, uint _Count, sbyte _Ch)
+    public static std.dk* basic_string_assign(std.dk* _This, uint _Count, sbyte _Ch)
     {
         uint room = (uint)*(int*)((byte*)_This + 24);
         if (_Count > room)
@@ -250,7 +250,7 @@ internal unsafe partial class Module
     /// std::basic_streambuf&lt;char&gt;::_Init(): points the six slot addresses at the
     /// streambuf's own pointers and counts, then empties the get and put areas.
     /// </summary>
-    public static void dux(std.fo* _This)
+    public static void basic_streambuf_Init(std.fo* _This)
     {
         byte* p = (byte*)_This;
         *(int*)(p + 16) = (int)(p + 8);
@@ -268,11 +268,11 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// std::basic_filebuf&lt;char&gt;::_Endwrite: the filebufs here keep no conversion facet (dun
+    /// std::basic_filebuf&lt;char&gt;::_Endwrite: the filebufs here keep no conversion facet (basic_filebuf_Initcvt
     /// never stores one), so there is no shift sequence to put and it always succeeds.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool dum(std.gs* _This)
+    public static bool basic_filebuf_Endwrite(std.gs* _This)
     {
         return true;
     }
@@ -281,7 +281,7 @@ internal unsafe partial class Module
     /// std::basic_filebuf&lt;char&gt;::_Initcvt: a facet that never converts leaves the filebuf
     /// without one (0 at 60), otherwise the facet is kept there.
     /// </summary>
-    public static void dun(std.gs* _This, std.gu* _Newpcvt)
+    public static void basic_filebuf_Initcvt(std.gs* _This, std.gu* _Newpcvt)
     {
         *(int*)((byte*)_This + 60) = CodecvtAlwaysNoConv((std.codecvt_base*)_Newpcvt) ? 0 : (int)_Newpcvt;
     }
@@ -291,7 +291,7 @@ internal unsafe partial class Module
     /// their own, so every locale gives the one shared facet, made through CodecvtGetCategory on
     /// first use as use_facet does when the locale lacks it.
     /// </summary>
-    public static std.gu* dvr(std.locale* _Loc)
+    public static std.gu* use_facet(std.locale* _Loc)
     {
         if (codecvtFacet == 0)
         {
@@ -307,7 +307,7 @@ internal unsafe partial class Module
     /// 92 bytes past its filebuf: the filebuf closes its FILE when it owns it (flag at 84), and
     /// its lock at 4 goes away.
     /// </summary>
-    public static void dto(std.gn* _This)
+    public static void basic_ifstream_Destroy(std.gn* _This)
     {
         std.gs* filebuf = (std.gs*)((byte*)_This - 92);
         if (*(byte*)((byte*)filebuf + 84) != 0)
@@ -322,7 +322,7 @@ internal unsafe partial class Module
     /// still open elsewhere (index at 4), the word arrays at 28 and the callbacks at 32 (lists
     /// linked through their first word) and the locale at 36 are freed.
     /// </summary>
-    public static void dzb(std.fl* _This)
+    public static void basic_ios_Destroy(std.fl* _This)
     {
         int index = *(int*)((byte*)_This + 4);
         if (index != 0)

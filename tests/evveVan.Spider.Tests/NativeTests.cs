@@ -8,77 +8,77 @@ namespace evveVan.Spider.Tests
         private static sbyte* Text(string text)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(text);
-            sbyte* native = (sbyte*)Module.ecc((uint)bytes.Length + 1);
+            sbyte* native = (sbyte*)Module.malloc((uint)bytes.Length + 1);
             new System.Span<byte>(bytes).CopyTo(new System.Span<byte>(native, bytes.Length));
             return native;
         }
 
         private static string Read(DString* ds)
         {
-            return new string(Module.blf(ds), 0, *(int*)((byte*)ds + 4), Encoding.UTF8);
+            return new string(Module.DString_GetText(ds), 0, *(int*)((byte*)ds + 4), Encoding.UTF8);
         }
 
         [Fact]
         public void DStringGrowsPastItsCapacityAndKeepsItsBytes()
         {
-            DString* ds = (DString*)Module.ecc(20);
-            Module.csm(ds, Text("ab"));
+            DString* ds = (DString*)Module.malloc(20);
+            Module.DString_Assign(ds, Text("ab"));
             for (int i = 0; i < 1000; i++)
             {
-                Module.byb(ds, (sbyte)('0' + i % 10));
+                Module.DString_AppendChar(ds, (sbyte)('0' + i % 10));
             }
-            DString* copy = (DString*)Module.ecc(20);
-            Module.csm(copy, ds);
-            Module.csm(ds, Text("x"));
+            DString* copy = (DString*)Module.malloc(20);
+            Module.DString_Assign(copy, ds);
+            Module.DString_Assign(ds, Text("x"));
 
             Assert.Equal(1002, *(int*)((byte*)copy + 4));
             Assert.True(*(int*)((byte*)copy + 8) >= 1002);
             Assert.StartsWith("ab0123456789", Read(copy));
             Assert.EndsWith("6789", Read(copy));
             Assert.Equal("x", Read(ds));
-            Module.bii(ds);
-            Module.bii(copy);
+            Module.DString_Destroy(ds);
+            Module.DString_Destroy(copy);
         }
 
         [Fact]
         public void SpecSetGrowsAndHoldsItsOwnCopies()
         {
-            j* set = (j*)Module.ecc(392);
-            HttpReader.CHttpCrawlSpec* spec = (HttpReader.CHttpCrawlSpec*)Module.ecc(372);
+            j* set = (j*)Module.malloc(392);
+            HttpReader.CHttpCrawlSpec* spec = (HttpReader.CHttpCrawlSpec*)Module.malloc(372);
             for (int i = 0; i < 20; i++)
             {
-                Module.csm((DString*)spec, Text("http://127.0.0.1/" + i));
-                Module.cxq((DStringSet*)((byte*)spec + 184), Text("*." + i), -1);
+                Module.DString_Assign((DString*)spec, Text("http://127.0.0.1/" + i));
+                Module.DStringSet_Append((DStringSet*)((byte*)spec + 184), Text("*." + i), -1);
                 *(int*)((byte*)spec + 160) = i;
-                Assert.Equal(i, Module.bjz(set, spec));
+                Assert.Equal(i, Module.CrawlSpecArray_Append(set, spec));
             }
-            Module.csm((DString*)spec, Text("changed"));
+            Module.DString_Assign((DString*)spec, Text("changed"));
 
-            Assert.Equal(20, Module.biw(set));
+            Assert.Equal(20, Module.CrawlSpecArray_GetCount(set));
             Assert.True(*(int*)set >= 20);
             for (int i = 0; i < 20; i++)
             {
-                byte* copy = (byte*)Module.biv(set, i);
+                byte* copy = (byte*)Module.CrawlSpecArray_GetAtConst(set, i);
                 Assert.Equal("http://127.0.0.1/" + i, Read((DString*)copy));
                 Assert.Equal(i, *(int*)(copy + 160));
-                Assert.Equal(i + 1, Module.cxy((DStringSet*)(copy + 184)));
-                Assert.Equal("*." + i, new string(Module.cyh((DStringSet*)(copy + 184), i)));
+                Assert.Equal(i + 1, Module.DStringSet_GetCount((DStringSet*)(copy + 184)));
+                Assert.Equal("*." + i, new string(Module.DStringSet_GetAt((DStringSet*)(copy + 184), i)));
             }
-            Module.biy(set);
-            Assert.Equal(0, Module.biw(set));
+            Module.CrawlSpecArray_Clear(set);
+            Assert.Equal(0, Module.CrawlSpecArray_GetCount(set));
         }
 
         [Fact]
         public void StatusAndFileInfoCopiesAreWhole()
         {
-            byte* status = (byte*)Module.ecc(80);
-            byte* other = (byte*)Module.ecc(80);
+            byte* status = (byte*)Module.malloc(80);
+            byte* other = (byte*)Module.malloc(80);
             other[72] = 1;
-            Module.bjw((HttpReader.DownloadStatus*)status, (HttpReader.DownloadStatus*)other);
+            Module.DownloadStatus_CopyFrom((HttpReader.DownloadStatus*)status, (HttpReader.DownloadStatus*)other);
             Assert.Equal(1, status[72]);
 
-            byte* reader = (byte*)Module.ecc(160);
-            byte* info = (byte*)Module.ecc(1620);
+            byte* reader = (byte*)Module.malloc(160);
+            byte* info = (byte*)Module.malloc(1620);
             *(int*)(reader + 4) = (int)Text("page.html");
             Module.InputStreamReader_GetFileInfo((dtsInputStreamReader*)reader, (dtsFileInfo*)info);
             Assert.Equal("page.html", new string((sbyte*)info + 512));
@@ -106,14 +106,14 @@ namespace evveVan.Spider.Tests
             Assert.Equal(0, Module.ConvertUTF16toUTF32(&from, text + 3, &to, chars + 1, 0));
             Assert.Equal(66u, chars[0]);
 
-            sbyte* digits = (sbyte*)Module.ecc(36);
+            sbyte* digits = (sbyte*)Module.malloc(36);
             Assert.Equal("3000000000", new string(Module.ultoa(3000000000u, digits, 10)));
         }
 
         [Fact]
         public void LinksResolveAgainstThePageAddress()
         {
-            DString* result = (DString*)Module.ecc(20);
+            DString* result = (DString*)Module.malloc(20);
             string Resolve(string page, string href) => Module.Url_Resolve(result, Text(page), Text(href)) == 0 ? Read(result) : null;
 
             Assert.Equal("http://h:8/a/c.html", Resolve("http://h:8/a/b.html?x=1", "c.html"));
@@ -131,9 +131,9 @@ namespace evveVan.Spider.Tests
         [Fact]
         public void FilenamePatternsMatchTheTailOrWithASlashTheWholeUrl()
         {
-            DStringSet* set = (DStringSet*)Module.ecc(40);
-            Module.cxq(set, Text("*.HTM?"), -1);
-            Module.cxq(set, Text("*/private/*"), -1);
+            DStringSet* set = (DStringSet*)Module.malloc(40);
+            Module.DStringSet_Append(set, Text("*.HTM?"), -1);
+            Module.DStringSet_Append(set, Text("*/private/*"), -1);
 
             Assert.NotEqual(0, Module.MatchesAnyFilter(Text("http://h/a/page.html"), Text("page.html"), set));
             Assert.NotEqual(0, Module.MatchesAnyFilter(Text("http://h/private/x.txt"), Text("x.txt"), set));

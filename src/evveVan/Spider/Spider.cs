@@ -216,19 +216,19 @@ namespace evveVan.Spider
 	public class SpiderInit
 	{
 		/// <summary>
-		/// The runtime is initialised only while Module.ie is false, and the flag is set only on a
+		/// The runtime is initialised only while Module.crtInitialized is false, and the flag is set only on a
 		/// nonzero result, so a failed attempt is retried on the next call. An already initialised
 		/// state returns 1.
 		/// </summary>
 		public static int Initialize()
 		{
 			int result = 1;
-			if (!Module.ie)
+			if (!Module.crtInitialized)
 			{
 				result = Module.__crt_dll_initialize();
 				if (result != 0)
 				{
-					Module.ie = true;
+					Module.crtInitialized = true;
 				}
 			}
 			return result;
@@ -241,10 +241,10 @@ namespace evveVan.Spider
 		public static int Terminate()
 		{
 			int result = 1;
-			if (Module.ie)
+			if (Module.crtInitialized)
 			{
 				result = Module.__crt_dll_terminate();
-				Module.ie = false;
+				Module.crtInitialized = false;
 			}
 			return result;
 		}
@@ -283,12 +283,12 @@ namespace evveVan.Spider
 
 		/// <summary>
 		/// Adds a site to crawl: its settings become one CHttpCrawlSpec of the crawl list, appended
-		/// with bjz and filled in place. The next Rewind crawls it.
+		/// with CrawlSpecArray_Append and filled in place. The next Rewind crawls it.
 		/// </summary>
 		public unsafe void AddWebSite(WebSite site)
 		{
 			HttpReader.CHttpCrawlSpec* empty = (HttpReader.CHttpCrawlSpec*)Module.@new(372u);
-			byte* spec = (byte*)Module.biv(crawlList, Module.bjz(crawlList, empty));
+			byte* spec = (byte*)Module.CrawlSpecArray_GetAtConst(crawlList, Module.CrawlSpecArray_Append(crawlList, empty));
 			Module.delete(empty);
 			SetText(spec, site.Url);
 			for (int i = 0; i < 4; i++)
@@ -370,10 +370,10 @@ namespace evveVan.Spider
 			CrawlStatus status = new CrawlStatus();
 			byte* download = (byte*)Module.@new(80u);
 			Monitor.Enter(this);
-			Module.bjy((HttpReader.DownloadStatus*)download);
+			Module.DownloadStatus_Clear((HttpReader.DownloadStatus*)download);
 			if (pDataSource != null)
 			{
-				Module.bjq(pDataSource, (HttpReader.DownloadStatus*)download);
+				Module.WebDataSource_GetDownloadStatus(pDataSource, (HttpReader.DownloadStatus*)download);
 			}
 			Monitor.Exit(this);
 			status.CurrentUrl = NativeText(*(int*)(download + 12));
@@ -382,15 +382,15 @@ namespace evveVan.Spider
 			status.TotalBytesDownloaded = *(long*)(download + 32);
 			status.TotalItemsDownloaded = *(int*)(download + 40);
 			status.IsCrawling = IsCrawling();
-			Module.bii((DString*)download);
-			Module.bii((DString*)(download + 48));
+			Module.DString_Destroy((DString*)download);
+			Module.DString_Destroy((DString*)(download + 48));
 			Module.delete(download);
 			return status;
 		}
 
 		/// <summary>
-		/// Empties the cache, hands the crawl list to the native source with bla and starts the
-		/// crawl through bkq.
+		/// Empties the cache, hands the crawl list to the native source with WebDataSource_AddCrawlSpec and starts the
+		/// crawl through WebDataSource_StartCrawl.
 		/// </summary>
 		protected unsafe void StartCrawl()
 		{
@@ -398,11 +398,11 @@ namespace evveVan.Spider
 			Directory.CreateDirectory(CacheFolder);
 			Module.WebDataSource_Reset(pDataSource);
 			SetText((byte*)pDataSource + 400 + 360, CacheFolder);
-			for (int i = 0; i < Module.biw(crawlList); i++)
+			for (int i = 0; i < Module.CrawlSpecArray_GetCount(crawlList); i++)
 			{
-				Module.bla(pDataSource, Module.biv(crawlList, i));
+				Module.WebDataSource_AddCrawlSpec(pDataSource, Module.CrawlSpecArray_GetAtConst(crawlList, i));
 			}
-			Module.bkq(pDataSource);
+			Module.WebDataSource_StartCrawl(pDataSource);
 			Monitor.Exit(this);
 		}
 
@@ -421,7 +421,7 @@ namespace evveVan.Spider
 				}
 				if (crawlList != null)
 				{
-					Module.biu(crawlList, 1u);
+					Module.CrawlSpecArray_DeletingDestructor(crawlList, 1u);
 					crawlList = null;
 				}
 				disposed = true;
@@ -429,14 +429,14 @@ namespace evveVan.Spider
 		}
 
 		/// <summary>
-		/// Sets the native string at target from text, through the UTF-16 copy that bkc makes.
+		/// Sets the native string at target from text, through the UTF-16 copy that ConvertedDotNetString_Construct makes.
 		/// </summary>
 		private static unsafe void SetText(byte* target, string text)
 		{
 			CConvertedDotNetString converted;
-			Module.bkc(&converted, text);
-			Module.bke((DString*)target, Module.bkf(&converted));
-			Module.bkd(&converted);
+			Module.ConvertedDotNetString_Construct(&converted, text);
+			Module.DString_SetFromUnicode((DString*)target, Module.ConvertedDotNetString_GetText(&converted));
+			Module.ConvertedDotNetString_Destroy(&converted);
 		}
 
 		/// <summary>
@@ -451,10 +451,10 @@ namespace evveVan.Spider
 				if (!string.IsNullOrWhiteSpace(word))
 				{
 					SetText((byte*)entry, word);
-					Module.cxq((DStringSet*)set, Module.blf(entry), -1);
+					Module.DStringSet_Append((DStringSet*)set, Module.DString_GetText(entry), -1);
 				}
 			}
-			Module.bii(entry);
+			Module.DString_Destroy(entry);
 			Module.delete(entry);
 		}
 
