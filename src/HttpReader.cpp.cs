@@ -17,7 +17,7 @@ internal partial class Module {
     /// on it. With bit 0 clear, only CrawlSpecArray_Clear runs and the object's memory stays valid for the caller.
     /// The same pointer is returned in both cases.
     /// </summary>
-    public static unsafe void* CrawlSpecArray_DeletingDestructor(j* pSpecSet, uint deleting) {
+    public static unsafe void* CrawlSpecArray_DeletingDestructor(CCrawlSpecArray* pSpecSet, uint deleting) {
         CrawlSpecArray_Clear(pSpecSet);
         if ((deleting & 1u) != 0u) {
             delete((void*)pSpecSet);
@@ -38,20 +38,20 @@ internal partial class Module {
     /// address, which is element 0, rather than null. So callers cannot tell a bad index from index
     /// 0, and on an empty set the result may be whatever the buffer pointer holds, possibly 0.
     /// </summary>
-    public static unsafe HttpReader.CHttpCrawlSpec* CrawlSpecArray_GetAtConst(j* pSpecSet, int i) {
+    public static unsafe HttpReader.CHttpCrawlSpec* CrawlSpecArray_GetAtConst(CCrawlSpecArray* pSpecSet, int i) {
         if (i >= 0 && i < *(int*)((nint)pSpecSet + 4)) {
             return (HttpReader.CHttpCrawlSpec*)(i * 372 + *(int*)((nint)pSpecSet + 8));
         }
         return (HttpReader.CHttpCrawlSpec*)(*(int*)((nint)pSpecSet + 8));
     }
-    public static unsafe int CrawlSpecArray_GetCount(j* pSpecSet) {
+    public static unsafe int CrawlSpecArray_GetCount(CCrawlSpecArray* pSpecSet) {
         return *(int*)((nint)pSpecSet + 4);
     }
     /// <summary>
     /// The pointer is narrowed to a 32-bit int before it is stored, as every pointer field in this
     /// module is, so the layout assumes 32-bit addresses.
     /// </summary>
-    public static unsafe void CrawlSpecArray_SetDefault(j* pSpecSet, HttpReader.CHttpCrawlSpec* v) {
+    public static unsafe void CrawlSpecArray_SetDefault(CCrawlSpecArray* pSpecSet, HttpReader.CHttpCrawlSpec* v) {
         *(int*)((nint)pSpecSet + 388) = (int)v;
     }
     /// <summary>
@@ -185,7 +185,7 @@ internal partial class Module {
     public static unsafe HttpReader.CHttpReader* Spider_GetReader(HttpReader.CSpider* pSpider) {
         return (HttpReader.CHttpReader*)(*(int*)((nint)pSpider + 764));
     }
-    public static unsafe HttpReader.CHttpReader* HttpReaderPtr_ToPointer(u* p) {
+    public static unsafe HttpReader.CHttpReader* HttpReaderPtr_ToPointer(CHttpReaderPtr* p) {
         return (HttpReader.CHttpReader*)(*(int*)p);
     }
     /// <summary>
@@ -242,7 +242,7 @@ internal partial class Module {
     /// slot address is computed after CrawlSpecArray_Grow returns, so it uses whatever buffer pointer is at offset
     /// 8 at that point.
     /// </summary>
-    public static unsafe int CrawlSpecArray_Append(j* pSet, HttpReader.CHttpCrawlSpec* v) {
+    public static unsafe int CrawlSpecArray_Append(CCrawlSpecArray* pSet, HttpReader.CHttpCrawlSpec* v) {
         CrawlSpecArray_Grow(pSet, *(int*)((nint)pSet + 4) + 1);
         HttpCrawlSpec_CopyFrom((HttpReader.CHttpCrawlSpec*)(*(int*)((nint)pSet + 4) * 372 + *(int*)((nint)pSet + 8)), v);
         int count = *(int*)((nint)pSet + 4);
@@ -373,7 +373,7 @@ internal partial class Module {
     /// Returns 1 when the pointer slot at offset 0 is zero. The flag at offset 4 that HttpReaderPtr_Construct sets is
     /// not consulted.
     /// </summary>
-    public static unsafe int HttpReaderPtr_IsNull(u* holder) {
+    public static unsafe int HttpReaderPtr_IsNull(CHttpReaderPtr* holder) {
         return *(int*)holder == 0 ? 1 : 0;
     }
     public static unsafe void HttpReader_SetAbortChecker(HttpReader.CHttpReader* reader, CAbortChecker* aChecker) {
@@ -385,7 +385,7 @@ internal partial class Module {
     /// <summary>
     /// Reads the same pointer slot at offset 0 that HttpReaderPtr_Get and HttpReaderPtr_IsNull use.
     /// </summary>
-    public static unsafe HttpReader.CHttpReader* HttpReaderPtr_Deref(u* holder) {
+    public static unsafe HttpReader.CHttpReader* HttpReaderPtr_Deref(CHttpReaderPtr* holder) {
         return (HttpReader.CHttpReader*)(*(int*)holder);
     }
     /// <summary>
@@ -394,7 +394,7 @@ internal partial class Module {
     /// </summary>
     public static unsafe void WebDataSource_AddCrawlSpec(HttpReader.CWebDataSource* dataSource, HttpReader.CHttpCrawlSpec* item) {
         HttpReader.CWebDataSource* specs = (HttpReader.CWebDataSource*)((nint)dataSource + 3448);
-        CrawlSpecArray_Grow((j*)specs, *(int*)((nint)specs + 4) + 1);
+        CrawlSpecArray_Grow((CCrawlSpecArray*)specs, *(int*)((nint)specs + 4) + 1);
         HttpCrawlSpec_CopyFrom((HttpReader.CHttpCrawlSpec*)(*(int*)((nint)specs + 4) * 372 + *(int*)((nint)specs + 8)), item);
         *(int*)((nint)specs + 4) = *(int*)((nint)specs + 4) + 1;
     }
@@ -513,7 +513,7 @@ internal partial class Module {
     /// The string pointer is set 16 bytes past the start of the CStringData header. For example, a
     /// header at 0x1000 gives characters at 0x1010, and CSimpleStringT_GetData subtracts 16 to get the header back.
     /// </summary>
-    public static unsafe void CSimpleStringT_Attach(ATL.z* str, ATL.CStringData* pData) {
+    public static unsafe void CSimpleStringT_Attach(ATL.CSimpleStringT* str, ATL.CStringData* pData) {
         *(int*)str = (int)((nint)pData + 16);
     }
     /// <summary>
@@ -525,7 +525,7 @@ internal partial class Module {
     /// <summary>
     /// Inverse of CSimpleStringT_Attach: steps back 16 bytes from the character pointer to reach the header.
     /// </summary>
-    public static unsafe ATL.CStringData* CSimpleStringT_GetData(ATL.z* str) {
+    public static unsafe ATL.CStringData* CSimpleStringT_GetData(ATL.CSimpleStringT* str) {
         return (ATL.CStringData*)(*(int*)str - 16);
     }
     /// <summary>
@@ -715,7 +715,7 @@ internal partial class Module {
     /// module.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool ChunkedHashNodePtrArray_IsValidIndex(cf* array, int i) {
+    public static unsafe bool ChunkedHashNodePtrArray_IsValidIndex(CChunkedHashNodePtrArray* array, int i) {
         bool result;
         if (i >= 0 && i < *(int*)((nint)array + 12)) {
             result = true;
@@ -729,7 +729,7 @@ internal partial class Module {
     /// Slots are 4-byte pointers starting at the buffer at offset 8. An index outside the count at
     /// offset 4 returns the first slot.
     /// </summary>
-    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAtConst(cg* table, int i) {
+    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAtConst(CHashNodePtrPtrArray* table, int i) {
         if (i >= 0 && i < *(int*)((nint)table + 4)) {
             return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)table + 8));
         }
@@ -739,26 +739,26 @@ internal partial class Module {
     /// Has no lower bound check. An index at or beyond the count returns the address of the table's
     /// own field at offset 12, not a slot in the buffer.
     /// </summary>
-    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAtOrDefault(cg* table, int i) {
+    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAtOrDefault(CHashNodePtrPtrArray* table, int i) {
         if (i < *(int*)((nint)table + 4)) {
             return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)table + 8));
         }
         return (CStringHashTable.HashNode***)((nint)table + 12);
     }
-    public static unsafe int HashNodePtrPtrArray_GetCount(cg* table) {
+    public static unsafe int HashNodePtrPtrArray_GetCount(CHashNodePtrPtrArray* table) {
         return *(int*)((nint)table + 4);
     }
     /// <summary>
     /// Elements are 144 bytes apart, matching the fields FilenameFilter_Assign copies up to offset 140 plus 4. An
     /// index out of range returns the first element.
     /// </summary>
-    public static unsafe CFilenameFilter* FilenameFilterArray_GetAtConst(ci* filters, int i) {
+    public static unsafe CFilenameFilter* FilenameFilterArray_GetAtConst(CFilenameFilterArray* filters, int i) {
         if (i >= 0 && i < *(int*)((nint)filters + 4)) {
             return (CFilenameFilter*)(i * 144 + *(int*)((nint)filters + 8));
         }
         return (CFilenameFilter*)(*(int*)((nint)filters + 8));
     }
-    public static unsafe int FilenameFilterArray_GetCount(ci* filters) {
+    public static unsafe int FilenameFilterArray_GetCount(CFilenameFilterArray* filters) {
         return *(int*)((nint)filters + 4);
     }
     /// <summary>
@@ -766,7 +766,7 @@ internal partial class Module {
     /// pointer at offset 0.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    public static unsafe u* HttpReaderPtr_Construct(u* holder, HttpReader.CHttpReader* p) {
+    public static unsafe CHttpReaderPtr* HttpReaderPtr_Construct(CHttpReaderPtr* holder, HttpReader.CHttpReader* p) {
         *(int*)holder = (int)p;
         nint flagAddress = (nint)holder + 4;
         int flag;
@@ -779,13 +779,13 @@ internal partial class Module {
         *(int*)flagAddress = flag;
         return holder;
     }
-    public static unsafe HttpReader.CHttpReader* HttpReaderPtr_Get(u* holder) {
+    public static unsafe HttpReader.CHttpReader* HttpReaderPtr_Get(CHttpReaderPtr* holder) {
         return (HttpReader.CHttpReader*)(*(int*)holder);
     }
     /// <summary>
     /// Clears both the flag and the pointer without releasing the object that was pointed to.
     /// </summary>
-    public static unsafe void HttpReaderPtr_Release(u* holder) {
+    public static unsafe void HttpReaderPtr_Release(CHttpReaderPtr* holder) {
         *(int*)((nint)holder + 4) = 0;
         *(int*)holder = 0;
     }
@@ -793,14 +793,14 @@ internal partial class Module {
     /// Frees the buffer at offset 8 through free and zeroes that pointer. The ints at offsets 0 and
     /// 4 keep their values.
     /// </summary>
-    public static unsafe void IntArray_Destroy(cj* array) {
+    public static unsafe void IntArray_Destroy(CIntArray* array) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
             *(int*)((nint)array + 8) = 0;
         }
     }
-    public static unsafe void ConstCharPtrArray_Destroy(ck* array) {
+    public static unsafe void ConstCharPtrArray_Destroy(CConstCharPtrArray* array) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -815,7 +815,7 @@ internal partial class Module {
     /// covers newSize.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool ChunkedHashNodePtrArray_Reserve(cf* array, int newSize) {
+    public static unsafe bool ChunkedHashNodePtrArray_Reserve(CChunkedHashNodePtrArray* array, int newSize) {
         if (newSize < 2) {
             newSize = 2;
         }
@@ -841,7 +841,7 @@ internal partial class Module {
     /// HashNodePtrPtrArray_Grow then allocates.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    public static unsafe cg* HashNodePtrPtrArray_Construct(cg* array, int aSize) {
+    public static unsafe CHashNodePtrPtrArray* HashNodePtrPtrArray_Construct(CHashNodePtrPtrArray* array, int aSize) {
         *(int*)array = 0;
         *(int*)((nint)array + 4) = 0;
         *(int*)((nint)array + 8) = 0;
@@ -857,7 +857,7 @@ internal partial class Module {
     /// Releases the buffer and resets the ints at 0 and 4 to zero, leaving the array empty but
     /// reusable.
     /// </summary>
-    public static unsafe void HashNodePtrPtrArray_FreeAndReset(cg* array) {
+    public static unsafe void HashNodePtrPtrArray_FreeAndReset(CHashNodePtrPtrArray* array) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -871,7 +871,7 @@ internal partial class Module {
     /// allocate with WebCacheItemPtrArray_Grow.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    public static unsafe cl* WebCacheItemPtrArray_Construct(cl* array, int aSize) {
+    public static unsafe CWebCacheItemPtrArray* WebCacheItemPtrArray_Construct(CWebCacheItemPtrArray* array, int aSize) {
         *(int*)array = 0;
         *(int*)((nint)array + 4) = 0;
         *(int*)((nint)array + 8) = 0;
@@ -883,7 +883,7 @@ internal partial class Module {
         WebCacheItemPtrArray_Grow(array, aSize);
         return array;
     }
-    public static unsafe void WebCacheItemPtrArray_FreeAndReset(cl* array) {
+    public static unsafe void WebCacheItemPtrArray_FreeAndReset(CWebCacheItemPtrArray* array) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -897,7 +897,7 @@ internal partial class Module {
     /// used count at offset 4 is raised to i + 1 if needed. For example, writing index 5 when the
     /// count is 3 leaves the count at 6.
     /// </summary>
-    public static unsafe int* WebCacheItemPtrArray_GetAt(cl* array, int i) {
+    public static unsafe int* WebCacheItemPtrArray_GetAt(CWebCacheItemPtrArray* array, int i) {
         if (i >= *(int*)array) {
             WebCacheItemPtrArray_Grow(array, i + 1);
         }
@@ -911,7 +911,7 @@ internal partial class Module {
     /// buffer, clearing offset 20 and setting offset 0 to aSize. IntArray_StageBuffer must run first; otherwise
     /// offset 20 holds 0 and the array is left with no buffer.
     /// </summary>
-    public static unsafe void IntArray_AdoptStaged(cj* array, int aSize) {
+    public static unsafe void IntArray_AdoptStaged(CIntArray* array, int aSize) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -921,14 +921,14 @@ internal partial class Module {
         *(int*)((nint)array + 20) = 0;
         *(int*)array = aSize;
     }
-    public static unsafe void IntArray_StageBuffer(cj* array, int* t) {
+    public static unsafe void IntArray_StageBuffer(CIntArray* array, int* t) {
         *(int*)((nint)array + 20) = (int)t;
     }
     /// <summary>
     /// Same adopt-and-swap as IntArray_AdoptStaged: the pointer staged at offset 20 by ConstCharPtrArray_StageBuffer replaces the freed
     /// buffer, and offset 0 becomes aSize.
     /// </summary>
-    public static unsafe void ConstCharPtrArray_AdoptStaged(ck* array, int aSize) {
+    public static unsafe void ConstCharPtrArray_AdoptStaged(CConstCharPtrArray* array, int aSize) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -938,13 +938,13 @@ internal partial class Module {
         *(int*)((nint)array + 20) = 0;
         *(int*)array = aSize;
     }
-    public static unsafe void ConstCharPtrArray_StageBuffer(ck* array, sbyte** t) {
+    public static unsafe void ConstCharPtrArray_StageBuffer(CConstCharPtrArray* array, sbyte** t) {
         *(int*)((nint)array + 20) = (int)t;
     }
     /// <summary>
     /// Same on-demand growth as WebCacheItemPtrArray_GetAt, but it allocates through HashNodePtrPtrArray_Grow and returns pointer-sized slots.
     /// </summary>
-    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAt(cg* array, int i) {
+    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAt(CHashNodePtrPtrArray* array, int i) {
         if (i >= *(int*)array) {
             HashNodePtrPtrArray_Grow(array, i + 1);
         }
@@ -953,14 +953,14 @@ internal partial class Module {
         }
         return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)array + 8));
     }
-    public static unsafe void HashNodePtrPtrArray_Destroy(cg* array) {
+    public static unsafe void HashNodePtrPtrArray_Destroy(CHashNodePtrPtrArray* array) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
             *(int*)((nint)array + 8) = 0;
         }
     }
-    public static unsafe void WebCacheItemPtrArray_Destroy(cl* array) {
+    public static unsafe void WebCacheItemPtrArray_Destroy(CWebCacheItemPtrArray* array) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -971,7 +971,7 @@ internal partial class Module {
     /// Adopts the pointer that HashNodePtrPtrArray_StageBuffer staged at offset 20 as the new buffer after freeing the old one,
     /// and sets offset 0 to aSize.
     /// </summary>
-    public static unsafe void HashNodePtrPtrArray_AdoptStaged(cg* array, int aSize) {
+    public static unsafe void HashNodePtrPtrArray_AdoptStaged(CHashNodePtrPtrArray* array, int aSize) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -981,20 +981,20 @@ internal partial class Module {
         *(int*)((nint)array + 20) = 0;
         *(int*)array = aSize;
     }
-    public static unsafe void HashNodePtrPtrArray_StageBuffer(cg* array, CStringHashTable.HashNode*** t) {
+    public static unsafe void HashNodePtrPtrArray_StageBuffer(CHashNodePtrPtrArray* array, CStringHashTable.HashNode*** t) {
         *(int*)((nint)array + 20) = (int)t;
     }
     /// <summary>
     /// Unlike the other staging setters, which write offset 20, this one stores at offset 160.
     /// </summary>
-    public static unsafe void FilenameFilterArray_SetDefault(ci* filters, CFilenameFilter* t) {
+    public static unsafe void FilenameFilterArray_SetDefault(CFilenameFilterArray* filters, CFilenameFilter* t) {
         *(int*)((nint)filters + 160) = (int)t;
     }
     /// <summary>
     /// Adopts the pointer that WebCacheItemPtrArray_StageBuffer staged at offset 20, after freeing the old buffer, and records
     /// aSize at offset 0.
     /// </summary>
-    public static unsafe void WebCacheItemPtrArray_AdoptStaged(cl* array, int aSize) {
+    public static unsafe void WebCacheItemPtrArray_AdoptStaged(CWebCacheItemPtrArray* array, int aSize) {
         uint data_off = (uint)(*(int*)((nint)array + 8));
         if (data_off != 0u) {
             free((void*)data_off);
@@ -1004,7 +1004,7 @@ internal partial class Module {
         *(int*)((nint)array + 20) = 0;
         *(int*)array = aSize;
     }
-    public static unsafe void WebCacheItemPtrArray_StageBuffer(cl* array, int* t) {
+    public static unsafe void WebCacheItemPtrArray_StageBuffer(CWebCacheItemPtrArray* array, int* t) {
         *(int*)((nint)array + 20) = (int)t;
     }
     public static unsafe void DDataSourceBase_Destroy(DDataSourceBase* dataSource) {
@@ -1095,7 +1095,7 @@ internal partial class Module {
     /// For example, a string at 0x2000 with the match at 0x200A gives index 5. The result is -1
     /// when ch is absent.
     /// </summary>
-    public static unsafe int CStringT_ReverseFind(ATL.o* str, ushort ch) {
+    public static unsafe int CStringT_ReverseFind(ATL.CStringT* str, ushort ch) {
         ushort* found = wcsrchr((ushort*)(*(int*)str), ch);
         nint result;
         if (found == null) {
@@ -1109,7 +1109,7 @@ internal partial class Module {
     public static unsafe ushort* ChTraitsCRT_StringFindCharRev(ushort* psz, ushort ch) {
         return wcsrchr(psz, ch);
     }
-    public static unsafe ushort* CSimpleStringT_GetString(ATL.z* str) {
+    public static unsafe ushort* CSimpleStringT_GetString(ATL.CSimpleStringT* str) {
         return (ushort*)(*(int*)str);
     }
     /// <summary>
@@ -1140,12 +1140,12 @@ internal partial class Module {
     /// <summary>
     /// Passes both to CSimpleStringT_Assign as the same string type and returns filename for chaining.
     /// </summary>
-    public static unsafe CSFilename* SFilename_Assign(CSFilename* filename, ATL.o* s) {
-        CSimpleStringT_Assign((ATL.z*)filename, (ATL.z*)s);
+    public static unsafe CSFilename* SFilename_Assign(CSFilename* filename, ATL.CStringT* s) {
+        CSimpleStringT_Assign((ATL.CSimpleStringT*)filename, (ATL.CSimpleStringT*)s);
         return filename;
     }
-    public static unsafe ATL.o* CStringT_Assign(ATL.o* str, ATL.o* strSrc) {
-        CSimpleStringT_Assign((ATL.z*)str, (ATL.z*)strSrc);
+    public static unsafe ATL.CStringT* CStringT_Assign(ATL.CStringT* str, ATL.CStringT* strSrc) {
+        CSimpleStringT_Assign((ATL.CSimpleStringT*)str, (ATL.CSimpleStringT*)strSrc);
         return str;
     }
     /// <summary>
@@ -1167,7 +1167,7 @@ internal partial class Module {
     /// Destroys each 372-byte spec in the set (its strings through DString_Destroy, its string sets through
     /// DStringSet_Destroy), then frees the buffer and leaves the set empty; the set itself stays usable.
     /// </summary>
-    public static unsafe void CrawlSpecArray_Clear(j* pSpecSet) {
+    public static unsafe void CrawlSpecArray_Clear(CCrawlSpecArray* pSpecSet) {
         int count = *(int*)((nint)pSpecSet + 4);
         for (int i = 0; i < count; i++) {
             nint spec = i * 372 + *(int*)((nint)pSpecSet + 8);
@@ -1203,7 +1203,7 @@ internal partial class Module {
     /// move byte for byte, so the strings they own move with them, and new slots are zeroed, which
     /// is an empty spec.
     /// </summary>
-    public static unsafe void CrawlSpecArray_Grow(j* pSpecSet, int newCount) {
+    public static unsafe void CrawlSpecArray_Grow(CCrawlSpecArray* pSpecSet, int newCount) {
         RecordTableGrow(pSpecSet, newCount, 372);
     }
     /// <summary>
@@ -1238,7 +1238,7 @@ internal partial class Module {
     /// error table at 212 are emptied, and the counts go to zero. The folder at 360 is kept.
     /// </summary>
     public static unsafe void WebCache_Clear(HttpReader.CWebCache* cache) {
-        cl* items = (cl*)((nint)cache + 8);
+        CWebCacheItemPtrArray* items = (CWebCacheItemPtrArray*)((nint)cache + 8);
         for (int i = 0; i < *(int*)((nint)items + 4); i++) {
             nint item = *WebCacheItemPtrArray_GetAt(items, i);
             DeleteFileUtf8(DString_GetText((DString*)(item + 20)));
@@ -1320,11 +1320,11 @@ internal partial class Module {
     /// the pointer array that CharPtrArray_Grow grows (at least doubling, staging and adopting the new buffer),
     /// so CharPtrArray_Grow does the work; WebCacheItemPtrArray_Grow does the same for the int array.
     /// </summary>
-    public static unsafe void HashNodePtrPtrArray_Grow(cg* array, int aSize) {
-        CharPtrArray_Grow((fh*)array, aSize);
+    public static unsafe void HashNodePtrPtrArray_Grow(CHashNodePtrPtrArray* array, int aSize) {
+        CharPtrArray_Grow((CCharPtrArray*)array, aSize);
     }
-    public static unsafe void WebCacheItemPtrArray_Grow(cl* array, int aSize) {
-        CharPtrArray_Grow((fh*)array, aSize);
+    public static unsafe void WebCacheItemPtrArray_Grow(CWebCacheItemPtrArray* array, int aSize) {
+        CharPtrArray_Grow((CCharPtrArray*)array, aSize);
     }
     /// <summary>
     /// The engine's record for this source: its size tag (48) and the source itself at 4. The
@@ -1341,7 +1341,7 @@ internal partial class Module {
     /// raises.
     /// </summary>
     public static unsafe void StringHashTable_SetValue(CStringHashTable* table, sbyte* url, int errorCode) {
-        CStringHashTable.HashNode** bucket = ChunkedHashNodePtrArray_GetAt((cf*)((nint)table + 28), StringHashTable_GetBucketIndex(table, url));
+        CStringHashTable.HashNode** bucket = ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)((nint)table + 28), StringHashTable_GetBucketIndex(table, url));
         CStringHashTable.HashNode* node = StringHashTable_FindInChain(table, (CStringHashTable.HashNode*)*(int*)bucket, url);
         if (node == null) {
             node = (CStringHashTable.HashNode*)MemAllocator_Allocate((CMemAllocator*)((nint)table + 116), 16u);
@@ -1350,7 +1350,7 @@ internal partial class Module {
             *(int*)((nint)node + 4) = (int)key;
             *(int*)((nint)node + 12) = *(int*)bucket;
             *(int*)bucket = (int)node;
-            ChunkedHashNodePtrArray_Append((cf*)((nint)table + 72), &node);
+            ChunkedHashNodePtrArray_Append((CChunkedHashNodePtrArray*)((nint)table + 72), &node);
         }
         *(int*)((nint)node + 8) = errorCode;
     }
@@ -1382,7 +1382,7 @@ internal partial class Module {
     public static unsafe HttpReader.CWebDataSource* WebDataSource_Construct(HttpReader.CWebDataSource* dataSource) {
         *(int*)((nint)dataSource + 4) = 33686018;
         *(int*)((nint)dataSource + 224) = 50529027;
-        WebCacheItemPtrArray_Construct((cl*)((nint)dataSource + 400 + 8), 16);
+        WebCacheItemPtrArray_Construct((CWebCacheItemPtrArray*)((nint)dataSource + 400 + 8), 16);
         StringHashTable_Construct((CStringHashTable*)((nint)dataSource + 400 + 212));
         InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)dataSource + 400 + 380));
         StringHashTable_Construct((CStringHashTable*)((nint)dataSource + 1712 + 24));
@@ -1411,7 +1411,7 @@ internal partial class Module {
         HttpReaderWH_Delete((CHttpReaderWH*)Spider_GetReader(spider));
         CrawlList_Clear((HttpReader.CCrawlList*)spider);
         MemAllocator_FreeAll((CMemAllocator*)((nint)spider + 24 + 116));
-        IntArray_FreeAndReset((cj*)spider);
+        IntArray_FreeAndReset((CIntArray*)spider);
         DString_Destroy((DString*)((nint)spider + 772));
         DStringSet_Destroy((DStringSet*)((nint)spider + 772 + 20));
         for (int i = 0; i < 2; i++) {
@@ -1421,7 +1421,7 @@ internal partial class Module {
             DStringSet_Destroy((DStringSet*)(names + 80));
             DString_Destroy((DString*)(names + 120));
         }
-        CrawlSpecArray_Clear((j*)((nint)dataSource + 3448));
+        CrawlSpecArray_Clear((CCrawlSpecArray*)((nint)dataSource + 3448));
         if ((deleting & 1u) != 0u) {
             delete((void*)dataSource);
         }
@@ -1436,7 +1436,7 @@ internal partial class Module {
         WebDataSource_CloseDoc(dataSource);
         WebCache_Clear((HttpReader.CWebCache*)((nint)dataSource + 400));
         *(int*)((nint)dataSource + 3844) = 0;
-        CrawlSpecArray_Clear((j*)((nint)dataSource + 3448));
+        CrawlSpecArray_Clear((CCrawlSpecArray*)((nint)dataSource + 3448));
     }
     /// <summary>
     /// The crawl thread: each site of the spec list at 3448 in turn, until the list ends or a stop
@@ -1444,7 +1444,7 @@ internal partial class Module {
     /// </summary>
     public static unsafe void WebDataSource_Crawl(HttpReader.CWebDataSource* dataSource) {
         try {
-            j* specs = (j*)((nint)dataSource + 3448);
+            CCrawlSpecArray* specs = (CCrawlSpecArray*)((nint)dataSource + 3448);
             for (int i = 0; i < CrawlSpecArray_GetCount(specs) && *(int*)((nint)dataSource + 3432) == 0; i++) {
                 Spider_CrawlSite((HttpReader.CSpider*)((nint)dataSource + 1712), dataSource, CrawlSpecArray_GetAtConst(specs, i));
             }
@@ -1528,7 +1528,7 @@ internal partial class Module {
                 break;
             }
             DString_Assign(text, StringHashTable_GetItemText(urls, i));
-            int depth = *IntArrayAt((cj*)spider, i);
+            int depth = *IntArrayAt((CIntArray*)spider, i);
             if (!Spider_IsUrlAllowed(spider, DString_GetText(text), why)) {
                 continue;
             }
@@ -1566,8 +1566,8 @@ internal partial class Module {
     /// </summary>
     public static unsafe void Spider_AddUrl(HttpReader.CSpider* spider, sbyte* url, int depth) {
         CStringHashTable* urls = (CStringHashTable*)((nint)spider + 24);
-        if (StringHashTable_FindInChain(urls, (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_GetAt((cf*)((nint)urls + 28), StringHashTable_GetBucketIndex(urls, url)), url) == null) {
-            *IntArrayAt((cj*)spider, StringHashTable_GetCount(urls)) = depth;
+        if (StringHashTable_FindInChain(urls, (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)((nint)urls + 28), StringHashTable_GetBucketIndex(urls, url)), url) == null) {
+            *IntArrayAt((CIntArray*)spider, StringHashTable_GetCount(urls)) = depth;
             StringHashTable_AddIndexed(urls, url);
         }
     }
@@ -1756,7 +1756,7 @@ internal partial class Module {
         WebCache_SetDate((dtsFileDate*)(item + 60), modified);
         WebCache_SetDate((dtsFileDate*)(item + 67), now);
         *(int*)(item + 76) = DString_GetLength(body);
-        *WebCacheItemPtrArray_GetAt((cl*)((nint)cache + 8), index) = (int)item;
+        *WebCacheItemPtrArray_GetAt((CWebCacheItemPtrArray*)((nint)cache + 8), index) = (int)item;
         *(int*)cache = index + 1;
         *(int*)((nint)cache + 4) = *(int*)((nint)cache + 4) + DString_GetLength(body);
         LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
@@ -1788,7 +1788,7 @@ internal partial class Module {
         WebDataSource_CloseDoc(dataSource);
         EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
         int index = *(int*)((nint)dataSource + 3844);
-        nint item = index < WebCache_GetPageCount(cache) ? *WebCacheItemPtrArray_GetAt((cl*)((nint)cache + 8), index) : 0;
+        nint item = index < WebCache_GetPageCount(cache) ? *WebCacheItemPtrArray_GetAt((CWebCacheItemPtrArray*)((nint)cache + 8), index) : 0;
         LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
         if (item == 0) {
             return -1;
@@ -1824,7 +1824,7 @@ internal partial class Module {
     /// <summary>
     /// Assigns the characters of strSrc, through the pointer overload.
     /// </summary>
-    public static unsafe ATL.z* CSimpleStringT_Assign(ATL.z* str, ATL.z* strSrc) {
+    public static unsafe ATL.CSimpleStringT* CSimpleStringT_Assign(ATL.CSimpleStringT* str, ATL.CSimpleStringT* strSrc) {
         return CSimpleStringT_Assign(str, (ushort*)(*(int*)strSrc));
     }
     /// <summary>
@@ -1854,13 +1854,13 @@ internal partial class Module {
     /// 4 grows by a block's slots. Returns false when no memory is left.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool ChunkedHashNodePtrArray_AddBlocks(cf* array, int nelts) {
+    public static unsafe bool ChunkedHashNodePtrArray_AddBlocks(CChunkedHashNodePtrArray* array, int nelts) {
         for (int i = 0; i < nelts; i++) {
             void* block = malloc((uint)(*(int*)((nint)array + 8) * 4));
             if (block == null) {
                 return false;
             }
-            *IntArrayAt((cj*)((nint)array + 16), *(int*)((nint)array + 20)) = (int)block;
+            *IntArrayAt((CIntArray*)((nint)array + 16), *(int*)((nint)array + 20)) = (int)block;
             if (*(int*)array == 0) {
                 *(int*)array = (int)block;
             }

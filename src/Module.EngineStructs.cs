@@ -78,17 +78,17 @@ internal partial class Module
         *(int*)((nint)a + 8) = *(int*)((nint)a + 12) - 1;
     }
 
-    public unsafe static ushort* GetBuffer(fj* a)
+    public unsafe static ushort* GetBuffer(CWideCharBuffer* a)
     {
         return (ushort*)*(int*)((nint)a + 4);
     }
 
-    public unsafe static int GetLength(fj* a)
+    public unsafe static int GetLength(CWideCharBuffer* a)
     {
         return *(int*)a;
     }
 
-    public unsafe static void ReleaseBuffer(fj* a)
+    public unsafe static void ReleaseBuffer(CWideCharBuffer* a)
     {
         // The pointer at offset 4 is freed through free only when the byte flag at 8 is set.
         // Afterwards the pointer, the flag and the length are all zeroed, so a second call frees

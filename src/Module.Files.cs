@@ -37,7 +37,7 @@ unsafe partial class Module
       if (v <= (uint)*(int*)((byte*)reader + 12))
         *(int*)((byte*)reader + 20) = (int)v;
     }
-    public static unsafe int GetBufferCount(cj* buffer)
+    public static unsafe int GetBufferCount(CIntArray* buffer)
     {
         return *(int*)((byte*)buffer + 4);
     }
@@ -774,7 +774,7 @@ unsafe partial class Module
       DString_Assign((DString*)((byte*)copy + 1840), (DString*)((byte*)source + 1840));
       DString_Assign((DString*)((byte*)copy + 1816), (DString*)((byte*)source + 1816));
       // Gives the copy a buffer sized to the source's length before SetMemoryStreamData copies the data in.
-      AllocateByteBuffer((em*)((byte*)copy + 1864), *(int*)((byte*)source + 1880));
+      AllocateByteBuffer((CByteBuffer*)((byte*)copy + 1864), *(int*)((byte*)source + 1880));
       SetMemoryStreamData(copy, (sbyte*)*(int*)((byte*)source + 1868), *(int*)((byte*)source + 1880));
       return copy;
     }
@@ -855,7 +855,7 @@ unsafe partial class Module
       *(long*)((byte*)info + 8) = size;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public static unsafe em* InitByteBuffer(em* buffer, int aSize)
+    public static unsafe CByteBuffer* InitByteBuffer(CByteBuffer* buffer, int aSize)
     {
       *(int*)buffer = 0;
       *(int*)((byte*)buffer + 4) = 0;
@@ -868,7 +868,7 @@ unsafe partial class Module
     /// Releases owned data, then empties the buffer. Data the buffer does not own is only
     /// forgotten.
     /// </summary>
-    public static unsafe void FreeByteBuffer(em* buffer)
+    public static unsafe void FreeByteBuffer(CByteBuffer* buffer)
     {
       var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
@@ -881,7 +881,7 @@ unsafe partial class Module
     /// Releases previously owned data before taking over pData. shouldDelete decides whether a
     /// later free, reallocation or attach passes pData to free.
     /// </summary>
-    public static unsafe void AttachByteBuffer(em* buffer, sbyte* pData, int aCount, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
+    public static unsafe void AttachByteBuffer(CByteBuffer* buffer, sbyte* pData, int aCount, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
     {
       var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
@@ -894,7 +894,7 @@ unsafe partial class Module
     /// Drops the pointer without releasing it. Owned data must be released first or still be held
     /// somewhere else.
     /// </summary>
-    public static unsafe void ClearByteBuffer(em* buffer)
+    public static unsafe void ClearByteBuffer(CByteBuffer* buffer)
     {
       *(int*)buffer = 0;
       *(int*)((byte*)buffer + 4) = 0;
@@ -904,7 +904,7 @@ unsafe partial class Module
     {
         return *(int*)((byte*)stream + 1876);
     }
-    public static unsafe void EmptyByteBuffer(em* buffer)
+    public static unsafe void EmptyByteBuffer(CByteBuffer* buffer)
     {
       var data = (void*)*(int*)((byte*)buffer + 4);
       if (data != null && *((byte*)buffer + 8) != 0)
@@ -945,7 +945,7 @@ unsafe partial class Module
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool AllocateMemoryStream(DMemoryInputStream* stream, int size)
     {
-        return AllocateByteBuffer((em*)((byte*)stream + 1864), size);
+        return AllocateByteBuffer((CByteBuffer*)((byte*)stream + 1864), size);
     }
     /// <summary>
     /// Writes both size fields. A size above int.MaxValue stores 0 in the 32-bit field, and
@@ -959,7 +959,7 @@ unsafe partial class Module
       else
         *(int*)((byte*)info + 1024) = (int)s;
     }
-    public static unsafe sbyte* GetByteBufferData(em* buffer)
+    public static unsafe sbyte* GetByteBufferData(CByteBuffer* buffer)
     {
         return (sbyte*)*(int*)((byte*)buffer + 4);
     }
@@ -968,7 +968,7 @@ unsafe partial class Module
     /// fails. On success the buffer owns aCount bytes and true is returned.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool AllocateByteBuffer(em* buffer, int aCount)
+    public static unsafe bool AllocateByteBuffer(CByteBuffer* buffer, int aCount)
     {
       var oldData = (void*)*(int*)((byte*)buffer + 4);
       if (oldData != null && *((byte*)buffer + 8) != 0)

@@ -52,7 +52,7 @@ internal partial class Module {
     {
         if (*(int*)(((byte*)a) + 8) <= newLen)
         {
-            fj* dynArrRef = (fj*)(((byte*)a) + 12);
+            CWideCharBuffer* dynArrRef = (CWideCharBuffer*)(((byte*)a) + 12);
             // One slot is asked for beyond newLen for the terminator. If the embedded object ends
             // with 11 slots, the capacity at offset 8 becomes 10.
             if (WideCharBuffer_Grow(dynArrRef, newLen + 1) == 0)
@@ -75,7 +75,7 @@ internal partial class Module {
         {
             return true;
         }
-        fj* dynArrRef = (fj*)(((byte*)a) + 12);
+        CWideCharBuffer* dynArrRef = (CWideCharBuffer*)(((byte*)a) + 12);
         if (WideCharBuffer_Grow(dynArrRef, newLen + 1) != 0)
         {
             return false;
@@ -882,7 +882,7 @@ internal partial class Module {
     /// Stores the one-argument basic_istream_get result in _Ch unless it is -1, leaving _Ch unchanged in that
     /// case. It returns a for chaining.
     /// </summary>
-    public static unsafe std.fb* basic_istream_get(std.fb* a, sbyte* _Ch)
+    public static unsafe std.basic_istream* basic_istream_get(std.basic_istream* a, sbyte* _Ch)
     {
         int meta = basic_istream_get(a);
         if (-1 != meta)
@@ -895,7 +895,7 @@ internal partial class Module {
     /// <summary>
     /// Returns the data pointer at offset 8.
     /// </summary>
-    public static unsafe sbyte** CharPtrArray_GetData(fh* a) {
+    public static unsafe sbyte** CharPtrArray_GetData(CCharPtrArray* a) {
         sbyte** data = (sbyte**)*(int*)((byte*)a + 8);
         return data;
     }
@@ -904,7 +904,7 @@ internal partial class Module {
     /// Sets count, data and owner flag to zero before any release, then allocates only when aSize
     /// is positive.
     /// </summary>
-    public static unsafe fj* WideCharBuffer_Construct(fj* a, int aSize) {
+    public static unsafe CWideCharBuffer* WideCharBuffer_Construct(CWideCharBuffer* a, int aSize) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(sbyte*)((byte*)a + 8) = 0;
@@ -918,7 +918,7 @@ internal partial class Module {
     /// Discards the current buffer and allocates aCount elements of 2 bytes each through malloc. The
     /// old buffer goes to free only when the owner flag at offset 8 is set.
     /// </summary>
-    public static unsafe bool WideCharBuffer_Allocate(fj* a, int aCount) {
+    public static unsafe bool WideCharBuffer_Allocate(CWideCharBuffer* a, int aCount) {
         uint data = (uint)*(int*)(((byte*)a) + 4);
         if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
             free((void*)data);
@@ -944,7 +944,7 @@ internal partial class Module {
     /// <summary>
     /// Returns true when WideCharBuffer_Grow reports 0.
     /// </summary>
-    public static unsafe bool WideCharBuffer_TryGrow(fj* a, int newSize) {
+    public static unsafe bool WideCharBuffer_TryGrow(CWideCharBuffer* a, int newSize) {
         return WideCharBuffer_Grow(a, newSize) == 0;
     }
 
@@ -952,7 +952,7 @@ internal partial class Module {
     /// Returns the address of slot i, 4 bytes per slot, when i lies within the used count at offset
     /// 4. Any other index yields the first slot's address instead of failing.
     /// </summary>
-    public static unsafe ushort** WideCharPtrArray_GetAtConst(fk* a, int i) {
+    public static unsafe ushort** WideCharPtrArray_GetAtConst(CWideCharPtrArray* a, int i) {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (ushort**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
@@ -963,7 +963,7 @@ internal partial class Module {
     /// <summary>
     /// Returns the used count at offset 4.
     /// </summary>
-    public static unsafe int WideCharPtrArray_GetCount(fk* a) {
+    public static unsafe int WideCharPtrArray_GetCount(CWideCharPtrArray* a) {
         return *(int*)(((byte*)a) + 4);
     }
 
@@ -972,7 +972,7 @@ internal partial class Module {
     /// CharPtrArray_Grow is called with i+1. The used count rises to i+1, so with 2 used and i equal to 5 it
     /// becomes 6.
     /// </summary>
-    public static unsafe sbyte** CharPtrArray_GetAt(fh* a, int i) {
+    public static unsafe sbyte** CharPtrArray_GetAt(CCharPtrArray* a, int i) {
         if (i >= *(int*)((byte*)a + 0)) {
             CharPtrArray_Grow(a, i + 1);
         }
@@ -985,7 +985,7 @@ internal partial class Module {
     /// <summary>
     /// Hands the data at offset 8 to free and clears it. The counts are left as they are.
     /// </summary>
-    public static unsafe void CharPtrArray_Destroy(fh* a) {
+    public static unsafe void CharPtrArray_Destroy(CCharPtrArray* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
             free((void*)data);
@@ -997,7 +997,7 @@ internal partial class Module {
     /// Zeroes the counts, data and staged pointer, then sizes the array for at least one slot
     /// through WideCharPtrArray_Grow.
     /// </summary>
-    public static unsafe fk* WideCharPtrArray_Construct(fk* a, int aSize) {
+    public static unsafe CWideCharPtrArray* WideCharPtrArray_Construct(CWideCharPtrArray* a, int aSize) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(int*)((byte*)a + 8) = 0;
@@ -1013,7 +1013,7 @@ internal partial class Module {
     /// <summary>
     /// Releases the data and resets both the capacity and the used count.
     /// </summary>
-    public static unsafe void WideCharPtrArray_FreeAndReset(fk* a) {
+    public static unsafe void WideCharPtrArray_FreeAndReset(CWideCharPtrArray* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
             free((void*)data);
@@ -1027,7 +1027,7 @@ internal partial class Module {
     /// Wide-pointer version of CharPtrArray_GetAt: it grows through WideCharPtrArray_Grow when i reaches the capacity and raises the
     /// used count to i+1.
     /// </summary>
-    public static unsafe ushort** WideCharPtrArray_GetAt(fk* a, int i) {
+    public static unsafe ushort** WideCharPtrArray_GetAt(CWideCharPtrArray* a, int i) {
         if (i >= *(int*)(((byte*)a) + 0)) {
             WideCharPtrArray_Grow(a, i + 1);
         }
@@ -1041,7 +1041,7 @@ internal partial class Module {
     /// Releases the current data and adopts the pointer staged at offset 20 by CharPtrArray_StageBuffer as the new data,
     /// with capacity aSize. The staged field is cleared, so CharPtrArray_StageBuffer must be called before this step.
     /// </summary>
-    public static unsafe void CharPtrArray_AdoptStaged(fh* a, int aSize) {
+    public static unsafe void CharPtrArray_AdoptStaged(CCharPtrArray* a, int aSize) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
             free((void*)data);
@@ -1055,14 +1055,14 @@ internal partial class Module {
     /// <summary>
     /// Stages t at offset 20 for a later CharPtrArray_AdoptStaged.
     /// </summary>
-    public static unsafe void CharPtrArray_StageBuffer(fh* a, sbyte** t) {
+    public static unsafe void CharPtrArray_StageBuffer(CCharPtrArray* a, sbyte** t) {
         *(int*)(((byte*)a) + 20) = (int)t;
     }
 
     /// <summary>
     /// Releases the data at offset 8 without resetting the counts, unlike WideCharPtrArray_FreeAndReset.
     /// </summary>
-    public static unsafe void WideCharPtrArray_Destroy(fk* a) {
+    public static unsafe void WideCharPtrArray_Destroy(CWideCharPtrArray* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
             free((void*)data);
@@ -1074,7 +1074,7 @@ internal partial class Module {
     /// Adopts the pointer staged by WideCharPtrArray_StageBuffer the same way CharPtrArray_AdoptStaged does, clearing the stage and setting the
     /// capacity to aSize.
     /// </summary>
-    public static unsafe void WideCharPtrArray_AdoptStaged(fk* a, int aSize) {
+    public static unsafe void WideCharPtrArray_AdoptStaged(CWideCharPtrArray* a, int aSize) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
             free((void*)data);
@@ -1088,7 +1088,7 @@ internal partial class Module {
     /// <summary>
     /// Stages t at offset 20 for a later WideCharPtrArray_AdoptStaged.
     /// </summary>
-    public static unsafe void WideCharPtrArray_StageBuffer(fk* a, ushort** t) {
+    public static unsafe void WideCharPtrArray_StageBuffer(CWideCharPtrArray* a, ushort** t) {
         *(int*)(((byte*)a) + 20) = (int)t;
     }
 
@@ -1096,7 +1096,7 @@ internal partial class Module {
     /// Replaces the buffer with pData and aCount. shouldDelete becomes the owner flag, so when it
     /// is false, WideCharBuffer_Allocate, WideCharBuffer_Free and later WideCharBuffer_Attach calls never pass pData to free.
     /// </summary>
-    public static unsafe void WideCharBuffer_Attach(fj* a, ushort* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
+    public static unsafe void WideCharBuffer_Attach(CWideCharBuffer* a, ushort* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
     {
         uint data = (uint)*(int*)(((byte*)a) + 4);
         if (data != 0 && *(byte*)(((byte*)a) + 8) != 0)
@@ -1111,7 +1111,7 @@ internal partial class Module {
     /// <summary>
     /// Returns -1 when basic_streambuf_sbumpc returns -1, and otherwise returns the result of basic_streambuf_sgetc.
     /// </summary>
-    public static unsafe int basic_streambuf_snextc(std.fo* a) {
+    public static unsafe int basic_streambuf_snextc(std.basic_streambuf* a) {
         int result;
         if (-1 == basic_streambuf_sbumpc(a)) {
             result = -1;
@@ -1133,7 +1133,7 @@ internal partial class Module {
     /// Adds _State to the current bits at offset 8 and does nothing for 0. It also adds bit 4 when
     /// the pointer at offset 40 is null, then passes the result to ios_base_clear.
     /// </summary>
-    public static unsafe void basic_ios_setstate(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
+    public static unsafe void basic_ios_setstate(std.basic_ios* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
     {
         if (_State != 0)
         {
@@ -1155,7 +1155,7 @@ internal partial class Module {
     /// Unlike basic_ios_setstate, replaces the state bits rather than adding to them and runs even for 0. Bit 4 is
     /// still forced when the pointer at offset 40 is null.
     /// </summary>
-    public static unsafe void basic_ios_clear(std.fl* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
+    public static unsafe void basic_ios_clear(std.basic_ios* a, int _State, [MarshalAs(UnmanagedType.U1)] bool _Except)
     {
         int newState;
         if (*(int*)(((byte*)a) + 40) == 0)
@@ -1179,28 +1179,28 @@ internal partial class Module {
     /// <summary>
     /// Returns the pointer at offset 40, the same one that basic_ios_setstate and basic_ios_clear test for null.
     /// </summary>
-    public static unsafe std.fo* basic_ios_rdbuf(std.fl* a) {
-        return (std.fo*)*(int*)(((byte*)a) + 40);
+    public static unsafe std.basic_streambuf* basic_ios_rdbuf(std.basic_ios* a) {
+        return (std.basic_streambuf*)*(int*)(((byte*)a) + 40);
     }
 
     /// <summary>
     /// Reports whether the byte at offset 4 is nonzero.
     /// </summary>
-    public static unsafe bool basic_istream_sentry_operator_bool(std.fb.sentry* a) {
+    public static unsafe bool basic_istream_sentry_operator_bool(std.basic_istream.sentry* a) {
         return *(byte*)(((byte*)a) + 4) != 0;
     }
 
     /// <summary>
     /// Calls Mutex_Lock on the _Mutex at offset 4. basic_streambuf_Unlock calls Mutex_Unlock on that same object.
     /// </summary>
-    public static unsafe void basic_streambuf_Lock(std.fo* a) {
+    public static unsafe void basic_streambuf_Lock(std.basic_streambuf* a) {
         Mutex_Lock((std._Mutex*)(((byte*)a) + 4));
     }
 
     /// <summary>
     /// Calls Mutex_Unlock on the _Mutex at offset 4, the object that basic_streambuf_Lock hands to Mutex_Lock.
     /// </summary>
-    public static unsafe void basic_streambuf_Unlock(std.fo* a) {
+    public static unsafe void basic_streambuf_Unlock(std.basic_streambuf* a) {
         Mutex_Unlock((std._Mutex*)(((byte*)a) + 4));
     }
 
@@ -1221,8 +1221,8 @@ internal partial class Module {
     /// <summary>
     /// Returns the pointer at offset 44.
     /// </summary>
-    public static unsafe std.fp* basic_ios_tie(std.fl* a) {
-        return (std.fp*)*(int*)(((byte*)a) + 44);
+    public static unsafe std.basic_ostream* basic_ios_tie(std.basic_ios* a) {
+        return (std.basic_ostream*)*(int*)(((byte*)a) + 44);
     }
 
     /// <summary>
@@ -1239,9 +1239,9 @@ internal partial class Module {
     /// </summary>
     public static unsafe uint ctype_Getcat(std.locale.facet** _Ppf) {
         if (_Ppf != null && *(int*)_Ppf == 0) {
-            std.fm* memory = (std.fm*)@new(24u);
+            std.ctype* memory = (std.ctype*)@new(24u);
             bool constructed = false;
-            std.fm* facet;
+            std.ctype* facet;
             // If ctype_Construct throws, constructed stays false and the finally block deletes the 24-byte
             // block. A failed allocation stores null instead.
             try {
@@ -1266,7 +1266,7 @@ internal partial class Module {
     /// Converts the range in place with the table at offset 8 and returns _Last. An empty range is
     /// returned untouched.
     /// </summary>
-    public static unsafe sbyte* ctype_do_tolower(std.fm* a, sbyte* _First, sbyte* _Last) {
+    public static unsafe sbyte* ctype_do_tolower(std.ctype* a, sbyte* _First, sbyte* _Last) {
         if (_First != _Last) {
             _Ctypevec* ctype = (_Ctypevec*)(((byte*)a) + 8);
             do {
@@ -1280,7 +1280,7 @@ internal partial class Module {
     /// <summary>
     /// Converts a single character with the same table.
     /// </summary>
-    public static unsafe sbyte ctype_do_tolower(std.fm* a, sbyte _Ch) {
+    public static unsafe sbyte ctype_do_tolower(std.ctype* a, sbyte _Ch) {
         sbyte lower = (sbyte)(_Tolower((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
         return lower;
     }
@@ -1288,7 +1288,7 @@ internal partial class Module {
     /// <summary>
     /// Upper-case counterpart of the range conversion. It also returns _Last.
     /// </summary>
-    public static unsafe sbyte* ctype_do_toupper(std.fm* a, sbyte* _First, sbyte* _Last) {
+    public static unsafe sbyte* ctype_do_toupper(std.ctype* a, sbyte* _First, sbyte* _Last) {
         if (_First != _Last) {
             _Ctypevec* ctype = (_Ctypevec*)(((byte*)a) + 8);
             do {
@@ -1302,7 +1302,7 @@ internal partial class Module {
     /// <summary>
     /// Converts a single character to upper case with the same table.
     /// </summary>
-    public static unsafe sbyte ctype_do_toupper(std.fm* a, sbyte _Ch) {
+    public static unsafe sbyte ctype_do_toupper(std.ctype* a, sbyte _Ch) {
         sbyte upper = (sbyte)(_Toupper((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
         return upper;
     }
@@ -1310,14 +1310,14 @@ internal partial class Module {
     /// <summary>
     /// Returns the byte unchanged.
     /// </summary>
-    public static unsafe sbyte ctype_do_widen(std.fm* a, sbyte _Byte) {
+    public static unsafe sbyte ctype_do_widen(std.ctype* a, sbyte _Byte) {
         return _Byte;
     }
 
     /// <summary>
     /// Returns _Ch unchanged. The second argument is ignored.
     /// </summary>
-    public static unsafe sbyte ctype_do_narrow(std.fm* a, sbyte _Ch, sbyte __unnamed001) {
+    public static unsafe sbyte ctype_do_narrow(std.ctype* a, sbyte _Ch, sbyte __unnamed001) {
         return _Ch;
     }
 
@@ -1325,7 +1325,7 @@ internal partial class Module {
     /// The int at offset 20 decides how the pointer at offset 16 is released. A positive value uses
     /// free, a negative value uses free, and 0 releases nothing.
     /// </summary>
-    public static unsafe void ctype_Tidy(std.fm* a) {
+    public static unsafe void ctype_Tidy(std.ctype* a) {
         int ownership = *(int*)(((byte*)a) + 20);
         if (0 < ownership) {
             free((void*)*(int*)(((byte*)a) + 16));
@@ -1337,7 +1337,7 @@ internal partial class Module {
     /// <summary>
     /// Releases an owned buffer and resets the count, data and owner flag.
     /// </summary>
-    public static unsafe void WideCharBuffer_Free(fj* a) {
+    public static unsafe void WideCharBuffer_Free(CWideCharBuffer* a) {
         uint data = (uint)*(int*)(((byte*)a) + 4);
         if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
             free((void*)data);
@@ -1350,7 +1350,7 @@ internal partial class Module {
     /// <summary>
     /// Zeroes the fields and never passes any existing buffer to free, unlike WideCharBuffer_Free.
     /// </summary>
-    public static unsafe void WideCharBuffer_DetachBuffer(fj* a) {
+    public static unsafe void WideCharBuffer_DetachBuffer(CWideCharBuffer* a) {
         *(int*)((byte*)a + 0) = 0;
         *(int*)((byte*)a + 4) = 0;
         *(sbyte*)((byte*)a + 8) = 0;
@@ -1432,7 +1432,7 @@ internal partial class Module {
     /// Narrow-pointer version of WideCharPtrArray_GetAtConst: an index outside the used count returns the first slot's
     /// address.
     /// </summary>
-    public static unsafe sbyte** CharPtrArray_GetAtConst(fh* a, int i) {
+    public static unsafe sbyte** CharPtrArray_GetAtConst(CCharPtrArray* a, int i) {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (sbyte**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
@@ -1443,14 +1443,14 @@ internal partial class Module {
     /// <summary>
     /// Returns the used count at offset 4.
     /// </summary>
-    public static unsafe int CharPtrArray_GetCount(fh* a) {
+    public static unsafe int CharPtrArray_GetCount(CCharPtrArray* a) {
         return *(int*)(((byte*)a) + 4);
     }
 
     /// <summary>
     /// Releases the data and resets both the capacity and the used count.
     /// </summary>
-    public static unsafe void CharPtrArray_FreeAndReset(fh* a) {
+    public static unsafe void CharPtrArray_FreeAndReset(CCharPtrArray* a) {
         uint data = (uint)*(int*)(((byte*)a) + 8);
         if (data != 0) {
             free((void*)data);
@@ -1463,7 +1463,7 @@ internal partial class Module {
     /// <summary>
     /// Zeroes the fields, then sizes the array for at least one slot through CharPtrArray_Grow.
     /// </summary>
-    public static unsafe fh* CharPtrArray_Construct(fh* a, int aSize) {
+    public static unsafe CCharPtrArray* CharPtrArray_Construct(CCharPtrArray* a, int aSize) {
         *(int*)(((byte*)a) + 0) = 0;
         *(int*)(((byte*)a) + 4) = 0;
         *(int*)(((byte*)a) + 8) = 0;
@@ -1654,7 +1654,7 @@ internal partial class Module {
     /// Grows the buffer to newSize elements of 2 bytes, keeping the old ones. Returns 0 on success
     /// and -1 when no memory is left, with the buffer unchanged.
     /// </summary>
-    public static unsafe int WideCharBuffer_Grow(fj* a, int newSize) {
+    public static unsafe int WideCharBuffer_Grow(CWideCharBuffer* a, int newSize) {
         int count = *(int*)((byte*)a + 0);
         if (newSize <= count && *(int*)((byte*)a + 4) != 0) {
             return 0;
@@ -1810,7 +1810,7 @@ internal partial class Module {
         sbyte* p = (sbyte*)*(int*)((byte*)a + 60);
         *(int*)((byte*)a + 4) = 0;
         for (int i = 0; i < pairs; i++) {
-            *(int*)CharPtrArray_GetAt((fh*)a, i) = (int)p;
+            *(int*)CharPtrArray_GetAt((CCharPtrArray*)a, i) = (int)p;
             p += (int)(strlen(p)) + 1;
             p += (int)(strlen(p)) + 1;
         }
@@ -1886,7 +1886,7 @@ internal partial class Module {
     /// the old slots are copied into a new buffer that CharPtrArray_StageBuffer stages and CharPtrArray_AdoptStaged adopts. Nothing changes
     /// when the capacity already suffices or no memory is left.
     /// </summary>
-    public static unsafe void CharPtrArray_Grow(fh* a, int newSize) {
+    public static unsafe void CharPtrArray_Grow(CCharPtrArray* a, int newSize) {
         int capacity = *(int*)((byte*)a + 0);
         if (newSize <= capacity) {
             return;
@@ -1908,7 +1908,7 @@ internal partial class Module {
     /// <summary>
     /// The same growth for the wide-pointer array, which has CharPtrArray_Grow's layout.
     /// </summary>
-    public static unsafe void WideCharPtrArray_Grow(fk* a, int newSize) {
-        CharPtrArray_Grow((fh*)a, newSize);
+    public static unsafe void WideCharPtrArray_Grow(CWideCharPtrArray* a, int newSize) {
+        CharPtrArray_Grow((CCharPtrArray*)a, newSize);
     }
 }

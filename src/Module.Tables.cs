@@ -16,7 +16,7 @@ internal partial class Module
 	/// sees zero source characters consumed and zero destination characters written, and the fixed
 	/// status 3 comes back whatever the input.
 	/// </summary>
-	public static unsafe int CodecvtConvert(std.gu* codecvt, int* state, sbyte* _First1, sbyte* last1, sbyte** _Mid1, sbyte* _First2, sbyte* last2, sbyte** _Mid2)
+	public static unsafe int CodecvtConvert(std.codecvt* codecvt, int* state, sbyte* _First1, sbyte* last1, sbyte** _Mid1, sbyte* _First2, sbyte* last2, sbyte** _Mid2)
 	{
 		*(int*)_Mid1 = (int)_First1;
 		*(int*)_Mid2 = (int)_First2;
@@ -26,7 +26,7 @@ internal partial class Module
 	/// <summary>
 	/// Writes nothing and leaves mid untouched, returning the same status 3 as CodecvtConvert.
 	/// </summary>
-	public static unsafe int CodecvtUnshift(std.gu* codecvt, int* state, sbyte* first, sbyte* last, sbyte** mid)
+	public static unsafe int CodecvtUnshift(std.codecvt* codecvt, int* state, sbyte* first, sbyte* last, sbyte** mid)
 	{
 		return 3;
 	}
@@ -36,7 +36,7 @@ internal partial class Module
 	/// length at 20, and a terminator into the first byte of the inline area at 4. StringTidy
 	/// restores exactly this state.
 	/// </summary>
-	public static unsafe std.dk* StringConstruct(std.dk* str)
+	public static unsafe std.basic_string* StringConstruct(std.basic_string* str)
 	{
 		*(int*)((uint)str + 24u) = 15;
 		*(int*)((uint)str + 20u) = 0;
@@ -47,12 +47,12 @@ internal partial class Module
 	/// <summary>
 	/// Writes nothing and hands back the same pointer.
 	/// </summary>
-	public static unsafe std.dp* AllocatorConstruct(std.dp* allocator)
+	public static unsafe std.allocator* AllocatorConstruct(std.allocator* allocator)
 	{
 		return allocator;
 	}
 
-	public static unsafe void IosInit(std.fl* stream, std.fo* _Strbuf, bool _Isstd)
+	public static unsafe void IosInit(std.basic_ios* stream, std.basic_streambuf* _Strbuf, bool _Isstd)
 	{
 		// Base initialisation runs before any of this object's own fields at 40, 44 and 48 are
 		// written.
@@ -83,13 +83,13 @@ internal partial class Module
 	/// The iterator is a single word holding the raw character pointer; ConstIteratorPointer reads
 	/// the same word back.
 	/// </summary>
-	public static unsafe std.dk.iterator* IteratorConstruct(std.dk.iterator* iterator, sbyte* _Ptr)
+	public static unsafe std.basic_string.iterator* IteratorConstruct(std.basic_string.iterator* iterator, sbyte* _Ptr)
 	{
 		*(int*)iterator = (int)_Ptr;
 		return iterator;
 	}
 
-	public static unsafe sbyte* ConstIteratorPointer(std.dk.const_iterator* iterator)
+	public static unsafe sbyte* ConstIteratorPointer(std.basic_string.const_iterator* iterator)
 	{
 		return (sbyte*)*(int*)iterator;
 	}
@@ -101,11 +101,11 @@ internal partial class Module
 	/// and 52 get the address plus 4, so get and put both work through the FILE's own buffer
 	/// fields. Without a FILE those six slots are left as basic_streambuf_Init left them.
 	/// </summary>
-	public static unsafe void FilebufInit(std.gs* filebuf, _iobuf* _File, int _Which)
+	public static unsafe void FilebufInit(std.basic_filebuf* filebuf, _iobuf* _File, int _Which)
 	{
 		*(bool*)((uint)filebuf + 84u) = (_Which == 1);
 		*(sbyte*)((uint)filebuf + 76u) = 0;
-		Module.basic_streambuf_Init((std.fo*)filebuf);
+		Module.basic_streambuf_Init((std.basic_streambuf*)filebuf);
 		if (_File != null)
 		{
 			_iobuf* countField = (_iobuf*)((uint)_File + 4u);
@@ -127,7 +127,7 @@ internal partial class Module
 	/// Stores the addresses of the six caller-owned pointer and count variables, not their values,
 	/// so later changes to those variables are seen through the stream buffer.
 	/// </summary>
-	public static unsafe void StreambufInit(std.fo* streambuf, sbyte** _Gf, sbyte** _Gn, int* _Gc, sbyte** _Pf, sbyte** _Pn, int* _Pc)
+	public static unsafe void StreambufInit(std.basic_streambuf* streambuf, sbyte** _Gf, sbyte** _Gn, int* _Gc, sbyte** _Pf, sbyte** _Pn, int* _Pc)
 	{
 		*(int*)((uint)streambuf + 16u) = (int)_Gf;
 		*(int*)((uint)streambuf + 20u) = (int)_Pf;
@@ -140,7 +140,7 @@ internal partial class Module
 	/// <summary>
 	/// Same one-word layout as IteratorConstruct.
 	/// </summary>
-	public static unsafe std.dk.const_iterator* ConstIteratorConstruct(std.dk.const_iterator* iterator, sbyte* _Ptr)
+	public static unsafe std.basic_string.const_iterator* ConstIteratorConstruct(std.basic_string.const_iterator* iterator, sbyte* _Ptr)
 	{
 		*(int*)iterator = (int)_Ptr;
 		return iterator;
@@ -151,7 +151,7 @@ internal partial class Module
 	/// copied with DString_Assign into the 40-byte slot at buffer + count*40, and the old count is returned.
 	/// Example: with 3 items the new one lands at buffer + 120 and 3 is returned.
 	/// </summary>
-	public static unsafe int MacroTableAppend(gv* table, CMacroTableItem* v)
+	public static unsafe int MacroTableAppend(CMacroTable* table, CMacroTableItem* v)
 	{
 		Module.MacroTableGrow(table, *(int*)((uint)table + 4u) + 1);
 		int item = *(int*)((uint)table + 4u) * 40 + *(int*)((uint)table + 8u);
@@ -167,7 +167,7 @@ internal partial class Module
 	/// at offset 0 grows the list via ToIndexListGrow, and an index at or past count raises count to i+1. So
 	/// asking for index 5 of an empty list leaves count at 6.
 	/// </summary>
-	public static unsafe ToIndexItem* ToIndexListAt(dt* list, int i)
+	public static unsafe ToIndexItem* ToIndexListAt(CToIndexList* list, int i)
 	{
 		if (i >= *(int*)list)
 		{
@@ -185,7 +185,7 @@ internal partial class Module
 	/// Same append pattern as MacroTableAppend, with 276-byte items copied by ToIndexItemCopy; returns the
 	/// index written.
 	/// </summary>
-	public static unsafe int ToIndexListAppend(dt* list, ToIndexItem* v)
+	public static unsafe int ToIndexListAppend(CToIndexList* list, ToIndexItem* v)
 	{
 		Module.ToIndexListGrow(list, *(int*)((uint)list + 4u) + 1);
 		Module.ToIndexItemCopy((ToIndexItem*)(*(int*)((uint)list + 4u) * 276 + *(int*)((uint)list + 8u)), v);
@@ -199,7 +199,7 @@ internal partial class Module
 	/// every allocated slot with the template item at offset 12; it walks up to the capacity at
 	/// offset 0, not the old count.
 	/// </summary>
-	public static unsafe void TextFieldTableClear(gx* table)
+	public static unsafe void TextFieldTableClear(CTextFieldTable* table)
 	{
 		*(int*)((uint)table + 4u) = 0;
 		if (*(int*)((uint)table + 364u) != 0)
@@ -207,8 +207,8 @@ internal partial class Module
 			int index = 0;
 			if (0 < *(int*)table)
 			{
-				gx* defaultItem = (gx*)((uint)table + 12u);
-				gx* items = (gx*)((uint)table + 8u);
+				CTextFieldTable* defaultItem = (CTextFieldTable*)((uint)table + 12u);
+				CTextFieldTable* items = (CTextFieldTable*)((uint)table + 8u);
 				int offset = 0;
 				do
 				{
@@ -226,7 +226,7 @@ internal partial class Module
 	/// <summary>
 	/// TextFieldTableGrow grows the table before the write, so the slot at index count exists; returns that index.
 	/// </summary>
-	public static unsafe int TextFieldTableAppend(gx* table, CTextFieldTableItem* v)
+	public static unsafe int TextFieldTableAppend(CTextFieldTable* table, CTextFieldTableItem* v)
 	{
 		Module.TextFieldTableGrow(table, *(int*)((uint)table + 4u) + 1);
 		TextFieldItemAssign((CTextFieldTableItem*)(*(int*)((uint)table + 4u) * 352 + *(int*)((uint)table + 8u)), v);
@@ -239,7 +239,7 @@ internal partial class Module
 	/// Same clearing rule as TextFieldTableClear, with the reset switch at offset 72 and 60-byte
 	/// slots. Each slot gets the template's string at 0 and its string set at 20.
 	/// </summary>
-	public static unsafe void UserThesaurusTableClear(gq* table)
+	public static unsafe void UserThesaurusTableClear(CUserThesaurusTable* table)
 	{
 		*(int*)((uint)table + 4u) = 0;
 		if (*(int*)((uint)table + 72u) != 0)
@@ -247,9 +247,9 @@ internal partial class Module
 			int index = 0;
 			if (0 < *(int*)table)
 			{
-				gq* defaultItem = (gq*)((uint)table + 12u);
-				gq* defaultSynonyms = (gq*)((uint)defaultItem + 20u);
-				gq* items = (gq*)((uint)table + 8u);
+				CUserThesaurusTable* defaultItem = (CUserThesaurusTable*)((uint)table + 12u);
+				CUserThesaurusTable* defaultSynonyms = (CUserThesaurusTable*)((uint)defaultItem + 20u);
+				CUserThesaurusTable* items = (CUserThesaurusTable*)((uint)table + 8u);
 				int offset = 0;
 				do
 				{
@@ -268,7 +268,7 @@ internal partial class Module
 	/// After UserThesaurusTableGrow grows the table, v's string and string set are copied into the 60-byte slot at
 	/// index count; that index is returned.
 	/// </summary>
-	public static unsafe int UserThesaurusTableAppend(gq* table, CUserThesaurusItem* v)
+	public static unsafe int UserThesaurusTableAppend(CUserThesaurusTable* table, CUserThesaurusItem* v)
 	{
 		Module.UserThesaurusTableGrow(table, *(int*)((uint)table + 4u) + 1);
 		int item = *(int*)((uint)table + 4u) * 60 + *(int*)((uint)table + 8u);
@@ -283,7 +283,7 @@ internal partial class Module
 	/// Only stores the pointer at offset 56 and copies nothing, so t must stay valid for as long as
 	/// the table uses it.
 	/// </summary>
-	public static unsafe void MacroTableAttach(gv* table, CMacroTableItem* t)
+	public static unsafe void MacroTableAttach(CMacroTable* table, CMacroTableItem* t)
 	{
 		*(int*)((uint)table + 56u) = (int)t;
 	}
@@ -297,9 +297,9 @@ internal partial class Module
 	{
 		if (_Ppf != null && *(int*)_Ppf == 0)
 		{
-			std.gu* memory = (std.gu*)Module.@new(8u);
+			std.codecvt* memory = (std.codecvt*)Module.@new(8u);
 			bool constructed = false;
-			std.gu* facet;
+			std.codecvt* facet;
 			try
 			{
 				if (memory != null)
@@ -329,14 +329,14 @@ internal partial class Module
 	/// <summary>
 	/// Takes nothing from the locale info.
 	/// </summary>
-	public static unsafe void CodecvtInit(std.gu* codecvt, std._Locinfo* _Lobj)
+	public static unsafe void CodecvtInit(std.codecvt* codecvt, std._Locinfo* _Lobj)
 	{
 	}
 
 	/// <summary>
 	/// Stores t at offset 100 without copying, like MacroTableAttach.
 	/// </summary>
-	public static unsafe void SplitRulesTableAttach(gw* table, CSplitRulesTableItem* t)
+	public static unsafe void SplitRulesTableAttach(CSplitRulesTable* table, CSplitRulesTableItem* t)
 	{
 		*(int*)((uint)table + 100u) = (int)t;
 	}
@@ -344,7 +344,7 @@ internal partial class Module
 	/// <summary>
 	/// Stores t at offset 368 without copying.
 	/// </summary>
-	public static unsafe void TextFieldTableAttach(gx* table, CTextFieldTableItem* t)
+	public static unsafe void TextFieldTableAttach(CTextFieldTable* table, CTextFieldTableItem* t)
 	{
 		*(int*)((uint)table + 368u) = (int)t;
 	}
@@ -352,7 +352,7 @@ internal partial class Module
 	/// <summary>
 	/// Stores t at offset 76 without copying.
 	/// </summary>
-	public static unsafe void UserThesaurusTableAttach(gq* table, CUserThesaurusItem* t)
+	public static unsafe void UserThesaurusTableAttach(CUserThesaurusTable* table, CUserThesaurusItem* t)
 	{
 		*(int*)((uint)table + 76u) = (int)t;
 	}
@@ -360,7 +360,7 @@ internal partial class Module
 	/// <summary>
 	/// Stores t at offset 60 without copying.
 	/// </summary>
-	public static unsafe void StemmingRulesAttach(gr* table, CStemmingRule* t)
+	public static unsafe void StemmingRulesAttach(CStemmingRuleTable* table, CStemmingRule* t)
 	{
 		*(int*)((uint)table + 60u) = (int)t;
 	}
@@ -368,7 +368,7 @@ internal partial class Module
 	/// <summary>
 	/// Reports no characters available.
 	/// </summary>
-	public static unsafe int StreambufShowManyc(std.fo* streambuf)
+	public static unsafe int StreambufShowManyc(std.basic_streambuf* streambuf)
 	{
 		return 0;
 	}
@@ -458,17 +458,17 @@ internal partial class Module
 	/// Overflow, pbackfail and underflow all return -1, so this buffer never accepts, takes back or
 	/// supplies a character.
 	/// </summary>
-	public static unsafe int StreambufOverflow(std.fo* streambuf, int ch)
+	public static unsafe int StreambufOverflow(std.basic_streambuf* streambuf, int ch)
 	{
 		return -1;
 	}
 
-	public static unsafe int StreambufPbackfail(std.fo* streambuf, int ch)
+	public static unsafe int StreambufPbackfail(std.basic_streambuf* streambuf, int ch)
 	{
 		return -1;
 	}
 
-	public static unsafe int StreambufUnderflow(std.fo* streambuf)
+	public static unsafe int StreambufUnderflow(std.basic_streambuf* streambuf)
 	{
 		return -1;
 	}
@@ -477,7 +477,7 @@ internal partial class Module
 	/// The result is filled with the _BADOFF offset, the _Fpz position and the fpos_Stz state, whatever
 	/// the arguments.
 	/// </summary>
-	public static unsafe std.gt* StreambufSeekOff(std.fo* streambuf, std.gt* result, int offset, int way, int mode)
+	public static unsafe std.fpos* StreambufSeekOff(std.basic_streambuf* streambuf, std.fpos* result, int offset, int way, int mode)
 	{
 		*(int*)result = Module._BADOFF;
 		*(long*)((uint)result + 8u) = Module._Fpz;
@@ -488,7 +488,7 @@ internal partial class Module
 	/// <summary>
 	/// Same fixed result as StreambufSeekOff.
 	/// </summary>
-	public static unsafe std.gt* StreambufSeekPos(std.fo* streambuf, std.gt* result, std.gt position, int mode)
+	public static unsafe std.fpos* StreambufSeekPos(std.basic_streambuf* streambuf, std.fpos* result, std.fpos position, int mode)
 	{
 		*(int*)result = Module._BADOFF;
 		*(long*)((uint)result + 8u) = Module._Fpz;
@@ -499,7 +499,7 @@ internal partial class Module
 	/// <summary>
 	/// Ignores the buffer and returns itself.
 	/// </summary>
-	public static unsafe std.fo* StreambufSetBuf(std.fo* streambuf, sbyte* buffer, int count)
+	public static unsafe std.basic_streambuf* StreambufSetBuf(std.basic_streambuf* streambuf, sbyte* buffer, int count)
 	{
 		return streambuf;
 	}
@@ -507,12 +507,12 @@ internal partial class Module
 	/// <summary>
 	/// Always returns 0.
 	/// </summary>
-	public static unsafe int StreambufSync(std.fo* streambuf)
+	public static unsafe int StreambufSync(std.basic_streambuf* streambuf)
 	{
 		return 0;
 	}
 
-	public static unsafe void StreambufImbue(std.fo* streambuf, std.locale* locale)
+	public static unsafe void StreambufImbue(std.basic_streambuf* streambuf, std.locale* locale)
 	{
 	}
 
@@ -521,7 +521,7 @@ internal partial class Module
 	/// capacity means the text is inline and nothing is freed. The string is then reset to the
 	/// state StringConstruct sets. Example: capacity 31 frees the block; capacity 15 frees nothing.
 	/// </summary>
-	public static unsafe void StringTidy(std.dk* str)
+	public static unsafe void StringTidy(std.basic_string* str)
 	{
 		if (16u <= (uint)*(int*)((uint)str + 24u))
 		{
@@ -572,7 +572,7 @@ internal partial class Module
 		}
 		// The library is grown through IndexLibraryEntryListGrow as a list, so library and entry list share the
 		// capacity, count and buffer header.
-		Module.IndexLibraryEntryListGrow((dq*)library, *(int*)((uint)library + 4u) + 1);
+		Module.IndexLibraryEntryListGrow((CIndexLibraryEntryList*)library, *(int*)((uint)library + 4u) + 1);
 		Module.IndexLibraryEntryAssign((IndexLibraryEntry*)(*(int*)((uint)library + 4u) * 120 + *(int*)((uint)library + 8u)), e);
 		*(int*)((uint)library + 4u) = *(int*)((uint)library + 4u) + 1;
 		return 0;
@@ -581,7 +581,7 @@ internal partial class Module
 	/// <summary>
 	/// Same append without the uniqueness check; returns the new item's index.
 	/// </summary>
-	public static unsafe int IndexLibraryEntryListAppend(dq* list, IndexLibraryEntry* v)
+	public static unsafe int IndexLibraryEntryListAppend(CIndexLibraryEntryList* list, IndexLibraryEntry* v)
 	{
 		Module.IndexLibraryEntryListGrow(list, *(int*)((uint)list + 4u) + 1);
 		Module.IndexLibraryEntryAssign((IndexLibraryEntry*)(*(int*)((uint)list + 4u) * 120 + *(int*)((uint)list + 8u)), v);
@@ -617,7 +617,7 @@ internal partial class Module
 	{
 		if (i >= *(int*)library)
 		{
-			Module.IndexLibraryEntryListGrow((dq*)library, i + 1);
+			Module.IndexLibraryEntryListGrow((CIndexLibraryEntryList*)library, i + 1);
 		}
 		if (i >= *(int*)((uint)library + 4u))
 		{
@@ -629,7 +629,7 @@ internal partial class Module
 	/// <summary>
 	/// Same auto-growing rule for the plain entry list.
 	/// </summary>
-	public static unsafe IndexLibraryEntry* IndexLibraryEntryListAt(dq* list, int i)
+	public static unsafe IndexLibraryEntry* IndexLibraryEntryListAt(CIndexLibraryEntryList* list, int i)
 	{
 		if (i >= *(int*)list)
 		{
@@ -642,7 +642,7 @@ internal partial class Module
 		return (IndexLibraryEntry*)(i * 120 + *(int*)((uint)list + 8u));
 	}
 
-	public static unsafe int IndexLibraryEntryListCount(dq* list)
+	public static unsafe int IndexLibraryEntryListCount(CIndexLibraryEntryList* list)
 	{
 		return *(int*)((uint)list + 4u);
 	}
@@ -650,7 +650,7 @@ internal partial class Module
 	/// <summary>
 	/// An index outside 0 to count-1 returns the buffer start, so out-of-range reads alias item 0.
 	/// </summary>
-	public static unsafe IndexLibraryEntry* IndexLibraryEntryListGet(dq* list, int i)
+	public static unsafe IndexLibraryEntry* IndexLibraryEntryListGet(CIndexLibraryEntryList* list, int i)
 	{
 		if (i >= 0 && i < *(int*)((uint)list + 4u))
 		{
@@ -1040,7 +1040,7 @@ internal partial class Module
 	/// <summary>
 	/// Auto-growing accessor over 4-byte ints, with the same rule as ToIndexListAt.
 	/// </summary>
-	public static unsafe int* IntArrayAt(cj* array, int i)
+	public static unsafe int* IntArrayAt(CIntArray* array, int i)
 	{
 		if (i >= *(int*)array)
 		{
@@ -1152,7 +1152,7 @@ internal partial class Module
 		*(int*)((uint)set + 8u) = 0;
 		*(int*)((uint)set + 16u) = 0;
 		*(int*)((uint)set + 20u) = 0;
-		Module.IntArray_Grow((cj*)set, 32);
+		Module.IntArray_Grow((CIntArray*)set, 32);
 		return set;
 	}
 
@@ -1205,7 +1205,7 @@ internal partial class Module
 	/// Makes room for n 40-byte items through RecordTableGrow; when the word at 52 is set, each new
 	/// slot is filled from the template item at 12.
 	/// </summary>
-	public static unsafe void MacroTableGrow(gv* table, int n)
+	public static unsafe void MacroTableGrow(CMacroTable* table, int n)
 	{
 		int first = RecordTableGrow(table, n, 40);
 		if (first >= 0 && *(int*)((uint)table + 52u) != 0)
@@ -1221,7 +1221,7 @@ internal partial class Module
 	/// Same growth as MacroTableGrow for the 276-byte items of a to-index list; with the word at 288 set, new
 	/// slots are copied from the template item at 12 by ToIndexItemCopy.
 	/// </summary>
-	public static unsafe void ToIndexListGrow(dt* list, int n)
+	public static unsafe void ToIndexListGrow(CToIndexList* list, int n)
 	{
 		int first = RecordTableGrow(list, n, 276);
 		if (first >= 0 && *(int*)((uint)list + 288u) != 0)
@@ -1237,7 +1237,7 @@ internal partial class Module
 	/// Same growth as MacroTableGrow for the 352-byte items of a text-field table; with the word at 364 set,
 	/// new slots are copied from the template item at 12 by TextFieldItemAssign.
 	/// </summary>
-	public static unsafe void TextFieldTableGrow(gx* table, int n)
+	public static unsafe void TextFieldTableGrow(CTextFieldTable* table, int n)
 	{
 		int first = RecordTableGrow(table, n, 352);
 		if (first >= 0 && *(int*)((uint)table + 364u) != 0)
@@ -1253,7 +1253,7 @@ internal partial class Module
 	/// Same growth as MacroTableGrow for the 60-byte items of a user thesaurus table; with the word at 72 set,
 	/// new slots get the template's string at 12 and string set at 32.
 	/// </summary>
-	public static unsafe void UserThesaurusTableGrow(gq* table, int n)
+	public static unsafe void UserThesaurusTableGrow(CUserThesaurusTable* table, int n)
 	{
 		int first = RecordTableGrow(table, n, 60);
 		if (first >= 0 && *(int*)((uint)table + 72u) != 0)
@@ -1270,7 +1270,7 @@ internal partial class Module
 	/// Same growth as MacroTableGrow for the 120-byte entries of an index library list; with the word at 132
 	/// set, new slots are copied from the template entry at 12 by IndexLibraryEntryAssign.
 	/// </summary>
-	public static unsafe void IndexLibraryEntryListGrow(dq* list, int n)
+	public static unsafe void IndexLibraryEntryListGrow(CIndexLibraryEntryList* list, int n)
 	{
 		int first = RecordTableGrow(list, n, 120);
 		if (first >= 0 && *(int*)((uint)list + 132u) != 0)

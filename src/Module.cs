@@ -394,7 +394,7 @@ internal partial class Module
     DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 100), (DStringSet*) ((System.IntPtr) other + 100));
     // The to-index list at byte 260 is copied with ToIndexListAssign, which copies every item and
     // the list's default item.
-    ToIndexListAssign((dt*) ((System.IntPtr) self + 260), (dt*) ((System.IntPtr) other + 260));
+    ToIndexListAssign((CToIndexList*) ((System.IntPtr) self + 260), (CToIndexList*) ((System.IntPtr) other + 260));
     *((int*) self + 139) = *((int*) other + 139);
     DStringSet_Assign((DStringSet*) ((System.IntPtr) self + 140), (DStringSet*) ((System.IntPtr) other + 140));
     DString_Assign((DString*) ((System.IntPtr) self + 40), (DString*) ((System.IntPtr) other + 40));
@@ -607,9 +607,9 @@ internal partial class Module
   /// fills it from _Right starting at position 0 with the largest count.
   /// </summary>
   [System.Runtime.CompilerServices.SpecialName]
-  public static unsafe std.dk* StringCopyConstruct(
-    std.dk* self,
-    std.dk* _Right)
+  public static unsafe std.basic_string* StringCopyConstruct(
+    std.basic_string* self,
+    std.basic_string* _Right)
   {
     *((int*) self + 6) = 15;
     *((int*) self + 5) = 0;
@@ -619,13 +619,13 @@ internal partial class Module
   }
 
   public static unsafe uint StringSize(
-    std.dk* self)
+    std.basic_string* self)
   {
     return (uint) *((int*) self + 5);
   }
 
   public static unsafe sbyte* StringCStr(
-    std.dk* self)
+    std.basic_string* self)
   {
     // Capacity below 16 means the characters live inline at byte 4; otherwise byte 4 holds a
     // pointer to them. For example, capacity 15 selects the inline buffer and 31 selects the
@@ -636,21 +636,21 @@ internal partial class Module
   [System.Runtime.CompilerServices.SpecialName]
   public static unsafe std.dr* StringValueConstruct(
     std.dr* self,
-    std.dp* _Al)
+    std.allocator* _Al)
   {
     return self;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  public static unsafe std.dp* AllocatorCopyConstruct(
-    std.dp* self,
-    std.dp* other)
+  public static unsafe std.allocator* AllocatorCopyConstruct(
+    std.allocator* self,
+    std.allocator* other)
   {
     return self;
   }
 
   public static unsafe sbyte* StringData(
-    std.dk* self)
+    std.basic_string* self)
   {
     return 16U > (uint) *((int*) self + 6) ? (sbyte*) self + 4 : *(sbyte**) ((System.IntPtr) self + 4);
   }
@@ -659,7 +659,7 @@ internal partial class Module
   /// The count is ignored; the block is released with delete.
   /// </summary>
   public static unsafe void AllocatorDeallocate(
-    std.dp* self,
+    std.allocator* self,
     sbyte* _Ptr,
     uint count)
   {
@@ -667,24 +667,24 @@ internal partial class Module
   }
 
   public static unsafe uint StringMaxSize(
-    std.dk* self)
+    std.basic_string* self)
   {
     return 4294967294U;
   }
 
   public static unsafe sbyte* AllocatorAllocate(
-    std.dp* self,
+    std.allocator* self,
     uint _Count)
   {
     return (sbyte*) @new(_Count);
   }
 
-  public static unsafe uint AllocatorMaxSize(std.dp* self)
+  public static unsafe uint AllocatorMaxSize(std.allocator* self)
   {
     return uint.MaxValue;
   }
 
-  public static unsafe cj* ListAssign(cj* self, cj* other)
+  public static unsafe CIntArray* ListAssign(CIntArray* self, CIntArray* other)
   {
     cfg(self, other);
     return self;
@@ -695,8 +695,8 @@ internal partial class Module
   /// the source has one, so the clear that follows can use it.
   /// </summary>
   public static unsafe void ToIndexListAssign(
-    dt* self,
-    dt* other)
+    CToIndexList* self,
+    CToIndexList* other)
   {
     if ((System.IntPtr) self == (System.IntPtr) other)
       return;
@@ -732,7 +732,7 @@ internal partial class Module
   /// The count is zeroed in every case. When the default flag at index 72 is set, every slot up to
   /// the number held in the first field is overwritten with the default item at byte 12.
   /// </summary>
-  public static unsafe void ToIndexListClear(dt* self)
+  public static unsafe void ToIndexListClear(CToIndexList* self)
   {
     *((int*) self + 1) = 0;
     if (*((int*) self + 72) == 0)
@@ -755,7 +755,7 @@ internal partial class Module
   /// <summary>
   /// Delegates to LibraryListCopy and returns self so calls can be chained.
   /// </summary>
-  public static unsafe dq* LibraryListAssign(dq* self, dq* other)
+  public static unsafe CIndexLibraryEntryList* LibraryListAssign(CIndexLibraryEntryList* self, CIndexLibraryEntryList* other)
   {
     LibraryListCopy(self, other);
     return self;
@@ -766,7 +766,7 @@ internal partial class Module
   /// resets each slot from the default entry at byte 12.
   /// </summary>
   public static unsafe void LibraryListClear(
-    dq* self)
+    CIndexLibraryEntryList* self)
   {
     *((int*) self + 1) = 0;
     if (*((int*) self + 33) == 0)
@@ -801,8 +801,8 @@ internal partial class Module
   /// clear, IndexLibraryEntryListGrow with count + 1, copy each entry with IndexLibraryEntryAssign, then set the count.
   /// </summary>
   public static unsafe void LibraryListCopy(
-    dq* self,
-    dq* other)
+    CIndexLibraryEntryList* self,
+    CIndexLibraryEntryList* other)
   {
     if ((System.IntPtr) self == (System.IntPtr) other)
       return;
@@ -834,14 +834,14 @@ internal partial class Module
   /// Stores the pointer at index 73. This is separate from the default item held inline at byte 12.
   /// </summary>
   public static unsafe void ToIndexListSetDefault(
-    dt* self,
+    CToIndexList* self,
     ToIndexItem* t)
   {
     *((int*) self + 73) = (int) t;
   }
 
   public static unsafe void LibraryListSetDefault(
-    dq* self,
+    CIndexLibraryEntryList* self,
     IndexLibraryEntry* t)
   {
     *((int*) self + 34) = (int) t;

@@ -181,21 +181,21 @@ internal struct _SYSTEMTIME { }
 [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
 internal struct _iobuf { }
 [StructLayout(LayoutKind.Sequential, Size = 44), NativeCppClass]
-internal struct cf { }
+internal struct CChunkedHashNodePtrArray { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-internal struct cg { }
+internal struct CHashNodePtrPtrArray { }
 [StructLayout(LayoutKind.Sequential, Size = 164), NativeCppClass]
-internal struct ci { }
+internal struct CFilenameFilterArray { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-internal struct cj { }
+internal struct CIntArray { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-internal struct ck { }
+internal struct CConstCharPtrArray { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-internal struct cl { }
+internal struct CWebCacheItemPtrArray { }
 [StructLayout(LayoutKind.Sequential, Size = 140), NativeCppClass]
-internal struct dq { }
+internal struct CIndexLibraryEntryList { }
 [StructLayout(LayoutKind.Sequential, Size = 296), NativeCppClass]
-internal struct dt { }
+internal struct CToIndexList { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
 internal struct dtsBookMark { }
 [StructLayout(LayoutKind.Sequential, Size = 1606), NativeCppClass]
@@ -251,33 +251,33 @@ internal struct dtsTextBlock { }
 [StructLayout(LayoutKind.Sequential, Size = 50), NativeCppClass]
 internal struct dtsViewerInfo { }
 [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
-internal struct em { }
+internal struct CByteBuffer { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-internal struct fh { }
+internal struct CCharPtrArray { }
 [StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
-internal struct fj { }
+internal struct CWideCharBuffer { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-internal struct fk { }
+internal struct CWideCharPtrArray { }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct gj { }
+internal struct CWriterToFilePtr { }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct gk { }
+internal struct CReaderPtr { }
 [StructLayout(LayoutKind.Sequential, Size = 80), NativeCppClass]
-internal struct gq { }
+internal struct CUserThesaurusTable { }
 [StructLayout(LayoutKind.Sequential, Size = 64), NativeCppClass]
-internal struct gr { }
+internal struct CStemmingRuleTable { }
 [StructLayout(LayoutKind.Sequential, Size = 60), NativeCppClass]
-internal struct gv { }
+internal struct CMacroTable { }
 [StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
-internal struct gw { }
+internal struct CSplitRulesTable { }
 [StructLayout(LayoutKind.Sequential, Size = 372), NativeCppClass]
-internal struct gx { }
+internal struct CTextFieldTable { }
 [StructLayout(LayoutKind.Sequential, Size = 392), NativeCppClass]
-public struct j { }
+public struct CCrawlSpecArray { }
 [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
 internal struct tm { }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct u { }
+internal struct CHttpReaderPtr { }
 namespace HttpReader
 {
     [StructLayout(LayoutKind.Sequential, Size = 620), NativeCppClass]
@@ -312,9 +312,9 @@ namespace HttpReader
 namespace ATL
 {
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct z { }
+    internal struct CSimpleStringT { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct o { }
+    internal struct CStringT { }
     [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
     internal struct CStringData { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
@@ -331,9 +331,9 @@ namespace ATL
 namespace std
 {
     [StructLayout(LayoutKind.Sequential, Size = 56), NativeCppClass]
-    internal struct fo { }
+    internal struct basic_streambuf { }
     [StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass]
-    internal struct dk
+    internal struct basic_string
     {
         [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
         internal struct iterator { }
@@ -343,25 +343,25 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
     internal struct ios_base { }
     [StructLayout(LayoutKind.Sequential, Size = 24), NativeCppClass]
-    internal struct fm { }
+    internal struct ctype { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct dp { }
+    internal struct allocator { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct gu { }
+    internal struct codecvt { }
     [StructLayout(LayoutKind.Sequential, Size = 52), NativeCppClass]
-    internal struct fl { }
+    internal struct basic_ios { }
     [StructLayout(LayoutKind.Sequential, Size = 20), NativeCppClass]
-    internal struct gt { }
+    internal struct fpos { }
     [StructLayout(LayoutKind.Sequential, Size = 92), NativeCppClass]
-    internal struct gs { }
+    internal struct basic_filebuf { }
     [StructLayout(LayoutKind.Sequential, Size = 104), NativeCppClass]
-    internal struct gn { }
+    internal struct basic_ifstream { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
     internal struct codecvt_base { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct fp { }
+    internal struct basic_ostream { }
     [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-    internal struct fb
+    internal struct basic_istream
     {
         [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
         internal struct sentry { }

@@ -18,7 +18,7 @@ internal partial class Module
 	/// Returns a writable character pointer with room for at least nMinBufferLength characters,
 	/// sending the string through CSimpleStringT_PrepareWrite2 first when its buffer is shared or too small.
 	/// </summary>
-	public unsafe static ushort* CSimpleStringT_GetBuffer(ATL.z* self, int nMinBufferLength)
+	public unsafe static ushort* CSimpleStringT_GetBuffer(ATL.CSimpleStringT* self, int nMinBufferLength)
 	{
 		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		// OR-ing the two differences is negative if either one is: a reference count above 1, or a
@@ -34,7 +34,7 @@ internal partial class Module
 	/// <summary>
 	/// Same test as CSimpleStringT_GetBuffer, but for a target length rather than a minimum buffer size.
 	/// </summary>
-	public unsafe static ushort* CSimpleStringT_PrepareWrite(ATL.z* self, int nLength)
+	public unsafe static ushort* CSimpleStringT_PrepareWrite(ATL.CSimpleStringT* self, int nLength)
 	{
 		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		if (((1 - *(int*)((byte*)pStringData + 12) | *(int*)((byte*)pStringData + 8) - nLength) < 0))
@@ -48,7 +48,7 @@ internal partial class Module
 	/// Makes the buffer private and large enough for nLength characters, copying through CSimpleStringT_Fork when
 	/// it is shared and growing it in place through CSimpleStringT_Reallocate otherwise.
 	/// </summary>
-	public unsafe static void CSimpleStringT_PrepareWrite2(ATL.z* self, int nLength)
+	public unsafe static void CSimpleStringT_PrepareWrite2(ATL.CSimpleStringT* self, int nLength)
 	{
 		ATL.CStringData* pStringData = (ATL.CStringData*)(*(int*)self - 16);
 		int nGrowBy = *(int*)((byte*)pStringData + 4);
@@ -141,7 +141,7 @@ internal partial class Module
 	/// pointed at the characters 16 bytes past the header it returns.
 	/// </summary>
 	[SpecialName]
-	public unsafe static ATL.o* CStringT_Construct(ATL.o* self, ATL.o* strSrc)
+	public unsafe static ATL.CStringT* CStringT_Construct(ATL.CStringT* self, ATL.CStringT* strSrc)
 	{
 		ATL.CStringData* pData = CSimpleStringT_CloneData((ATL.CStringData*)(*(int*)strSrc - 16));
 		*(int*)self = (int)((byte*)pData + 16);
@@ -149,7 +149,7 @@ internal partial class Module
 	}
 
 	[SpecialName]
-	public unsafe static ATL.z* CSimpleStringT_Construct(ATL.z* self, ATL.z* strSrc)
+	public unsafe static ATL.CSimpleStringT* CSimpleStringT_Construct(ATL.CSimpleStringT* self, ATL.CSimpleStringT* strSrc)
 	{
 		ATL.CStringData* pData = (ATL.CStringData*)(*(int*)strSrc - 16);
 		*(int*)self = (int)((byte*)CSimpleStringT_CloneData(pData) + 16);
@@ -157,9 +157,9 @@ internal partial class Module
 	}
 
 	[SpecialName]
-	public unsafe static ATL.o* CStringT_Construct(ATL.o* self, ushort* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+	public unsafe static ATL.CStringT* CStringT_Construct(ATL.CStringT* self, ushort* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
 	{
-		CSimpleStringT_Construct((ATL.z*)self, pch, nLength, pStringMgr);
+		CSimpleStringT_Construct((ATL.CSimpleStringT*)self, pch, nLength, pStringMgr);
 		return self;
 	}
 
@@ -167,7 +167,7 @@ internal partial class Module
 	/// CStringT_Append, CSimpleStringT_OperatorPlusAssign and CSimpleStringT_Append all measure a possibly null source (null counts as length 0) and hand it to
 	/// the three-argument CSimpleStringT_Append with that length.
 	/// </summary>
-	public unsafe static ATL.o* CStringT_Append(ATL.o* self, ushort* pszSrc)
+	public unsafe static ATL.CStringT* CStringT_Append(ATL.CStringT* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -178,11 +178,11 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		CSimpleStringT_Append((ATL.z*)self, pszSrc, nLength);
+		CSimpleStringT_Append((ATL.CSimpleStringT*)self, pszSrc, nLength);
 		return self;
 	}
 
-	public unsafe static ATL.z* CSimpleStringT_OperatorPlusAssign(ATL.z* self, ushort* pszSrc)
+	public unsafe static ATL.CSimpleStringT* CSimpleStringT_OperatorPlusAssign(ATL.CSimpleStringT* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -197,7 +197,7 @@ internal partial class Module
 		return self;
 	}
 
-	public unsafe static void CSimpleStringT_Append(ATL.z* self, ushort* pszSrc)
+	public unsafe static void CSimpleStringT_Append(ATL.CSimpleStringT* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -349,7 +349,7 @@ internal partial class Module
 	[SpecialName]
 	public unsafe static CSFilename* SFilename_Construct(CSFilename* self, ushort* s)
 	{
-		CStringT_Construct((ATL.o*)self, s);
+		CStringT_Construct((ATL.CStringT*)self, s);
 		return self;
 	}
 
@@ -370,16 +370,16 @@ internal partial class Module
 			break;
 		}
 		int nLength = (int)wcslen(s);
-		CSimpleStringT_Append((ATL.z*)self, s, nLength);
+		CSimpleStringT_Append((ATL.CSimpleStringT*)self, s, nLength);
 	}
 
-	public unsafe static ATL.o* CStringT_Append(ATL.o* self, ushort ch)
+	public unsafe static ATL.CStringT* CStringT_Append(ATL.CStringT* self, ushort ch)
 	{
-		CSimpleStringT_AppendChar((ATL.z*)self, ch);
+		CSimpleStringT_AppendChar((ATL.CSimpleStringT*)self, ch);
 		return self;
 	}
 
-	public unsafe static ATL.z* CSimpleStringT_OperatorPlusAssign(ATL.z* self, ushort ch)
+	public unsafe static ATL.CSimpleStringT* CSimpleStringT_OperatorPlusAssign(ATL.CSimpleStringT* self, ushort ch)
 	{
 		CSimpleStringT_AppendChar(self, ch);
 		return self;
@@ -390,7 +390,7 @@ internal partial class Module
 	/// even when no module holds it and nothing is loaded. Null and real pointers return false.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe static bool CStringT_CheckImplicitLoad(ATL.o* self, void* pv)
+	public unsafe static bool CStringT_CheckImplicitLoad(ATL.CStringT* self, void* pv)
 	{
 		bool result = false;
 		if (pv != null)
@@ -413,7 +413,7 @@ internal partial class Module
 	/// Returns 0 when AtlFindStringResourceInstance finds no module for nID, and otherwise the result of loading from that
 	/// module.
 	/// </summary>
-	public unsafe static int CStringT_LoadString(ATL.o* self, uint nID)
+	public unsafe static int CStringT_LoadString(ATL.CStringT* self, uint nID)
 	{
 		HINSTANCE__* hInstance = AtlFindStringResourceInstance(nID, 0);
 		int result;
@@ -730,7 +730,7 @@ internal partial class Module
 	/// Bounds-checked element pointer. An index outside 0 up to the count at offset 4 gives the
 	/// first element instead. Example: count 3 and i = 5 returns element 0.
 	/// </summary>
-	public unsafe static int* IntArray_GetAtConst(cj* self, int i)
+	public unsafe static int* IntArray_GetAtConst(CIntArray* self, int i)
 	{
 		int* result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
@@ -774,7 +774,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static void WebFilter_Clear(HttpReader.CWebFilter* self)
 	{
-		FilenameFilterArray_RemoveAll((ci*)((byte*)self + 188));
+		FilenameFilterArray_RemoveAll((CFilenameFilterArray*)((byte*)self + 188));
 		FilenameFilter_Clear((CFilenameFilter*)((byte*)self + 356));
 		FilenameFilter_Clear((CFilenameFilter*)((byte*)self + 500));
 	}
@@ -796,7 +796,7 @@ internal partial class Module
 	public unsafe static void CrawlList_Clear(HttpReader.CCrawlList* self)
 	{
 		*(int*)((byte*)self + 212) = -1;
-		IntArray_RemoveAll((cj*)self);
+		IntArray_RemoveAll((CIntArray*)self);
 		StringHashTable_Clear((CStringHashTable*)((byte*)self + 24));
 	}
 
@@ -811,13 +811,13 @@ internal partial class Module
 		*(int*)((byte*)p28 + 12) = 0;
 		if (*((byte*)p28 + 40) != 0)
 		{
-			ChunkedHashNodePtrArray_ShrinkTo((cf*)p28, 0);
+			ChunkedHashNodePtrArray_ShrinkTo((CChunkedHashNodePtrArray*)p28, 0);
 		}
 		CStringHashTable* p72 = (CStringHashTable*)((byte*)self + 72);
 		*(int*)((byte*)p72 + 12) = 0;
 		if (*((byte*)p72 + 40) != 0)
 		{
-			ChunkedHashNodePtrArray_ShrinkTo((cf*)p72, 0);
+			ChunkedHashNodePtrArray_ShrinkTo((CChunkedHashNodePtrArray*)p72, 0);
 		}
 		CStringHashTable* p116 = (CStringHashTable*)((byte*)self + 116);
 		uint hashTableSize = *(uint*)((byte*)p116 + 28);
@@ -826,7 +826,7 @@ internal partial class Module
 		MemAllocator_AddBlock((CMemAllocator*)p116);
 	}
 
-	public unsafe static void ChunkedHashNodePtrArray_Clear(cf* self)
+	public unsafe static void ChunkedHashNodePtrArray_Clear(CChunkedHashNodePtrArray* self)
 	{
 		*(int*)((byte*)self + 12) = 0;
 		if (*((byte*)self + 40) != 0)
@@ -835,7 +835,7 @@ internal partial class Module
 		}
 	}
 
-	public unsafe static void ChunkedHashNodePtrArray_Destroy(cf* self)
+	public unsafe static void ChunkedHashNodePtrArray_Destroy(CChunkedHashNodePtrArray* self)
 	{
 		ChunkedHashNodePtrArray_ShrinkTo(self, 0);
 	}
@@ -855,7 +855,7 @@ internal partial class Module
 		MemAllocator_AddBlock(self);
 	}
 
-	public unsafe static int ConstCharPtrArray_GetCount(ck* self)
+	public unsafe static int ConstCharPtrArray_GetCount(CConstCharPtrArray* self)
 	{
 		return *(int*)((byte*)self + 4);
 	}
@@ -863,7 +863,7 @@ internal partial class Module
 	/// <summary>
 	/// Same bounds rule as IntArray_GetAtConst, for a pointer array.
 	/// </summary>
-	public unsafe static sbyte** ConstCharPtrArray_GetAtConst(ck* self, int i)
+	public unsafe static sbyte** ConstCharPtrArray_GetAtConst(CConstCharPtrArray* self, int i)
 	{
 		sbyte** result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
@@ -881,7 +881,7 @@ internal partial class Module
 	/// Write access that grows the array. Capacity at offset 0 is raised with ConstCharPtrArray_Grow, and the count is
 	/// extended to i + 1. Example: capacity 4, count 2 and i = 6 lead to ConstCharPtrArray_Grow(7) and a count of 7.
 	/// </summary>
-	public unsafe static sbyte** ConstCharPtrArray_GetAt(ck* self, int i)
+	public unsafe static sbyte** ConstCharPtrArray_GetAt(CConstCharPtrArray* self, int i)
 	{
 		if (i >= *(int*)self)
 		{
@@ -935,7 +935,7 @@ internal partial class Module
 	/// Releases the data block, if there is one, and zeroes the pointer, capacity and count, so a
 	/// second call does nothing more.
 	/// </summary>
-	public unsafe static void IntArray_FreeAndReset(cj* self)
+	public unsafe static void IntArray_FreeAndReset(CIntArray* self)
 	{
 		uint data = *(uint*)((byte*)self + 8);
 		if (data != 0)
@@ -952,7 +952,7 @@ internal partial class Module
 	/// less becomes 1.
 	/// </summary>
 	[SpecialName]
-	public unsafe static cj* IntArray_Construct(cj* self, int aSize)
+	public unsafe static CIntArray* IntArray_Construct(CIntArray* self, int aSize)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -985,7 +985,7 @@ internal partial class Module
 		}
 		else
 		{
-			CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_SlotAddress((cf*)((byte*)self + 72), iItem);
+			CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_SlotAddress((CChunkedHashNodePtrArray*)((byte*)self + 72), iItem);
 			if (node != null)
 			{
 				result = *(int*)((byte*)node + 8);
@@ -1060,7 +1060,7 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(s);
 		}
-		CSimpleStringT_SetString((ATL.z*)self, s, nLength);
+		CSimpleStringT_SetString((ATL.CSimpleStringT*)self, s, nLength);
 		return self;
 	}
 
@@ -1076,7 +1076,7 @@ internal partial class Module
 		}
 		else
 		{
-			CStringHashTable.HashNode* pHN = (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_SlotAddress((cf*)((byte*)self + 72), iItem);
+			CStringHashTable.HashNode* pHN = (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_SlotAddress((CChunkedHashNodePtrArray*)((byte*)self + 72), iItem);
 			if (pHN != null)
 			{
 				result = (sbyte*)*(int*)((byte*)pHN + 4);
@@ -1094,7 +1094,7 @@ internal partial class Module
 		return *(int*)((byte*)self + 84);
 	}
 
-	public unsafe static int ChunkedHashNodePtrArray_GetCount(cf* self)
+	public unsafe static int ChunkedHashNodePtrArray_GetCount(CChunkedHashNodePtrArray* self)
 	{
 		return *(int*)((byte*)self + 12);
 	}
@@ -1110,7 +1110,7 @@ internal partial class Module
 		return self;
 	}
 
-	public unsafe static ATL.o* CStringT_Assign(ATL.o* self, ushort* pszSrc)
+	public unsafe static ATL.CStringT* CStringT_Assign(ATL.CStringT* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -1121,11 +1121,11 @@ internal partial class Module
 		{
 			nLength = (int)wcslen(pszSrc);
 		}
-		CSimpleStringT_SetString((ATL.z*)self, pszSrc, nLength);
+		CSimpleStringT_SetString((ATL.CSimpleStringT*)self, pszSrc, nLength);
 		return self;
 	}
 
-	public unsafe static ATL.z* CSimpleStringT_Assign(ATL.z* self, ushort* pszSrc)
+	public unsafe static ATL.CSimpleStringT* CSimpleStringT_Assign(ATL.CSimpleStringT* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -1140,7 +1140,7 @@ internal partial class Module
 		return self;
 	}
 
-	public unsafe static void CSimpleStringT_SetString(ATL.z* self, ushort* pszSrc)
+	public unsafe static void CSimpleStringT_SetString(ATL.CSimpleStringT* self, ushort* pszSrc)
 	{
 		int nLength;
 		if (pszSrc == null)
@@ -1285,7 +1285,7 @@ internal partial class Module
 	/// are reached straight from the base pointer and later ones through ChunkedHashNodePtrArray_SlotAddress. Outside the count,
 	/// the array grows to i + 1.
 	/// </summary>
-	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_GetAt(cf* self, int i)
+	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_GetAt(CChunkedHashNodePtrArray* self, int i)
 	{
 		bool inRange;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 12)))
@@ -1319,7 +1319,7 @@ internal partial class Module
 	/// Appends *v and returns its new index, or -1 if growth fails. Example: with count 5, the node
 	/// is stored at index 5 and 5 is returned.
 	/// </summary>
-	public unsafe static int ChunkedHashNodePtrArray_Append(cf* self, CStringHashTable.HashNode** v)
+	public unsafe static int ChunkedHashNodePtrArray_Append(CChunkedHashNodePtrArray* self, CStringHashTable.HashNode** v)
 	{
 		int result;
 		if (ChunkedHashNodePtrArray_Reserve(self, *(int*)((byte*)self + 12) + 1))
@@ -1354,7 +1354,7 @@ internal partial class Module
 		return status;
 	}
 
-	public unsafe static ushort* CSimpleStringT_OperatorPCXSTR(ATL.z* self)
+	public unsafe static ushort* CSimpleStringT_OperatorPCXSTR(ATL.CSimpleStringT* self)
 	{
 		return (ushort*)*(int*)self;
 	}
@@ -1406,7 +1406,7 @@ internal partial class Module
 	/// <summary>
 	/// Same release as IntArray_FreeAndReset, for the pointer array.
 	/// </summary>
-	public unsafe static void ConstCharPtrArray_FreeAndReset(ck* self)
+	public unsafe static void ConstCharPtrArray_FreeAndReset(CConstCharPtrArray* self)
 	{
 		uint data = *(uint*)((byte*)self + 8);
 		if (data != 0)
@@ -1422,7 +1422,7 @@ internal partial class Module
 	/// Pointer-array form of IntArray_Construct, reserving through ConstCharPtrArray_Grow.
 	/// </summary>
 	[SpecialName]
-	public unsafe static ck* ConstCharPtrArray_Construct(ck* self, int aSize)
+	public unsafe static CConstCharPtrArray* ConstCharPtrArray_Construct(CConstCharPtrArray* self, int aSize)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -1455,18 +1455,18 @@ internal partial class Module
 		CStringHashTable* hashTable = (CStringHashTable*)((byte*)self + 28);
 		*((byte*)hashTable + 40) = 1;
 		*(int*)((byte*)hashTable + 12) = 0;
-		ChunkedHashNodePtrArray_ShrinkTo((cf*)hashTable, 0);
+		ChunkedHashNodePtrArray_ShrinkTo((CChunkedHashNodePtrArray*)hashTable, 0);
 		CStringHashTable* exists = (CStringHashTable*)((byte*)self + 72);
 		*((byte*)exists + 40) = 1;
 		*(int*)((byte*)exists + 12) = 0;
-		ChunkedHashNodePtrArray_ShrinkTo((cf*)exists, 0);
-		*(int*)ChunkedHashNodePtrArray_GetAt((cf*)hashTable, nItems) = 0;
+		ChunkedHashNodePtrArray_ShrinkTo((CChunkedHashNodePtrArray*)exists, 0);
+		*(int*)ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)hashTable, nItems) = 0;
 	}
 
 	/// <summary>
 	/// Sets the flag at offset 40 and empties the array, calling ChunkedHashNodePtrArray_ShrinkTo as well when the flag is true.
 	/// </summary>
-	public unsafe static void ChunkedHashNodePtrArray_SetFreeOnClearAndClear(cf* self, [MarshalAs(UnmanagedType.U1)] bool v)
+	public unsafe static void ChunkedHashNodePtrArray_SetFreeOnClearAndClear(CChunkedHashNodePtrArray* self, [MarshalAs(UnmanagedType.U1)] bool v)
 	{
 		*(bool*)((byte*)self + 40) = v;
 		*(int*)((byte*)self + 12) = 0;
@@ -1633,23 +1633,23 @@ internal partial class Module
 	/// Raises the capacity at offset 0 to at least aSize ints, keeping the count at 4 in use. The
 	/// array has the layout of the pointer array that CharPtrArray_Grow grows, so CharPtrArray_Grow does the work.
 	/// </summary>
-	public unsafe static void IntArray_Grow(cj* self, int aSize)
+	public unsafe static void IntArray_Grow(CIntArray* self, int aSize)
 	{
-		CharPtrArray_Grow((fh*)self, aSize);
+		CharPtrArray_Grow((CCharPtrArray*)self, aSize);
 	}
 
 	/// <summary>
 	/// The same growth for the pointer array, through CharPtrArray_Grow.
 	/// </summary>
-	public unsafe static void ConstCharPtrArray_Grow(ck* self, int aSize)
+	public unsafe static void ConstCharPtrArray_Grow(CConstCharPtrArray* self, int aSize)
 	{
-		CharPtrArray_Grow((fh*)self, aSize);
+		CharPtrArray_Grow((CCharPtrArray*)self, aSize);
 	}
 
 	/// <summary>
 	/// Empties the list: the count at offset 4 drops to 0 and the buffer stays for reuse.
 	/// </summary>
-	public unsafe static void IntArray_RemoveAll(cj* self)
+	public unsafe static void IntArray_RemoveAll(CIntArray* self)
 	{
 		*(int*)((byte*)self + 4) = 0;
 	}
@@ -1658,7 +1658,7 @@ internal partial class Module
 	/// Empties the filter list the same way: the count at offset 4 drops to 0, and the 144-byte
 	/// filters in the buffer stay to be overwritten by the next ones.
 	/// </summary>
-	public unsafe static void FilenameFilterArray_RemoveAll(ci* self)
+	public unsafe static void FilenameFilterArray_RemoveAll(CFilenameFilterArray* self)
 	{
 		*(int*)((byte*)self + 4) = 0;
 	}
@@ -1669,7 +1669,7 @@ internal partial class Module
 	/// count at 12 above nItems is cut to it. With 0 every block goes, the block table's buffer is
 	/// released through IntArray_FreeAndReset and the first-block pointer at 0 is cleared.
 	/// </summary>
-	public unsafe static void ChunkedHashNodePtrArray_ShrinkTo(cf* self, int nItems)
+	public unsafe static void ChunkedHashNodePtrArray_ShrinkTo(CChunkedHashNodePtrArray* self, int nItems)
 	{
 		int fixedSize = *(int*)((byte*)self + 8);
 		int held = *(int*)((byte*)self + 20);
@@ -1686,7 +1686,7 @@ internal partial class Module
 		}
 		if (held == 0)
 		{
-			IntArray_FreeAndReset((cj*)((byte*)self + 16));
+			IntArray_FreeAndReset((CIntArray*)((byte*)self + 16));
 			*(int*)self = 0;
 		}
 	}
@@ -1697,7 +1697,7 @@ internal partial class Module
 	/// so slot i is entry i % fixed_size of block i / fixed_size. Example: fixed_size 256 and
 	/// i = 600 give entry 88 of block 2. Block 0 is also kept at offset 0, where ChunkedHashNodePtrArray_GetAt reads it.
 	/// </summary>
-	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_SlotAddress(cf* self, int i)
+	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_SlotAddress(CChunkedHashNodePtrArray* self, int i)
 	{
 		int fixedSize = *(int*)((byte*)self + 8);
 		int block = *(int*)(*(int*)((byte*)self + 24) + i / fixedSize * 4);
@@ -1817,7 +1817,7 @@ internal partial class Module
 			ushort last = s[nLength - 1];
 			if ((last != 47) && (last != 92))
 			{
-				CSimpleStringT_AppendChar((ATL.z*)self, 92);
+				CSimpleStringT_AppendChar((ATL.CSimpleStringT*)self, 92);
 			}
 		}
 	}

@@ -881,7 +881,7 @@ internal unsafe partial class Module
     /// The holder keeps the pointer at offset 0 and, at offset 4, a flag that is 1 only when the
     /// pointer is not null.
     /// </summary>
-    public static gj* WriterToFilePtr_Construct(gj* holder, CWriterToFile* p)
+    public static CWriterToFilePtr* WriterToFilePtr_Construct(CWriterToFilePtr* holder, CWriterToFile* p)
     {
         *(int*)holder = (int)p;
         if (p == null)
@@ -895,17 +895,17 @@ internal unsafe partial class Module
         return holder;
     }
 
-    public static CWriterToFile* WriterToFilePtr_Get(gj* holder)
+    public static CWriterToFile* WriterToFilePtr_Get(CWriterToFilePtr* holder)
     {
         return (CWriterToFile*)(*(int*)holder);
     }
 
-    public static CWriterToFile* WriterToFilePtr_Deref(gj* holder)
+    public static CWriterToFile* WriterToFilePtr_Deref(CWriterToFilePtr* holder)
     {
         return (CWriterToFile*)(*(int*)holder);
     }
 
-    public static gk* ReaderPtr_Construct(gk* holder, CReader* p)
+    public static CReaderPtr* ReaderPtr_Construct(CReaderPtr* holder, CReader* p)
     {
         *(int*)holder = (int)p;
         if (p == null)
@@ -919,7 +919,7 @@ internal unsafe partial class Module
         return holder;
     }
 
-    public static CReader* ReaderPtr_Get(gk* holder)
+    public static CReader* ReaderPtr_Get(CReaderPtr* holder)
     {
         return (CReader*)(*(int*)holder);
     }
@@ -928,7 +928,7 @@ internal unsafe partial class Module
     /// Clears the pointer and the flag without freeing the writer, so whoever holds the writer
     /// stays responsible for it.
     /// </summary>
-    public static void WriterToFilePtr_Release(gj* holder)
+    public static void WriterToFilePtr_Release(CWriterToFilePtr* holder)
     {
         *(int*)((nint)holder + 4) = 0;
         *(int*)holder = 0;
@@ -937,7 +937,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Clears the reader pointer and the flag in the same way, without freeing anything.
     /// </summary>
-    public static void ReaderPtr_Release(gk* holder)
+    public static void ReaderPtr_Release(CReaderPtr* holder)
     {
         *(int*)((nint)holder + 4) = 0;
         *(int*)holder = 0;
@@ -1048,7 +1048,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Returns 1 when the holder's pointer is zero, whatever its flag says.
     /// </summary>
-    public static int WriterToFilePtr_IsNull(gj* holder)
+    public static int WriterToFilePtr_IsNull(CWriterToFilePtr* holder)
     {
         return *(int*)holder == 0 ? 1 : 0;
     }
@@ -1395,11 +1395,11 @@ internal unsafe partial class Module
     /// <summary>
     /// Runs basic_ifstream_Destroy and then basic_ios_Destroy on the base part at offset 100.
     /// </summary>
-    public static void StdStream_DestroyBase(std.gn* stream)
+    public static void StdStream_DestroyBase(std.basic_ifstream* stream)
     {
-        std.gn* streamBase = (std.gn*)((nint)stream + 100);
+        std.basic_ifstream* streamBase = (std.basic_ifstream*)((nint)stream + 100);
         basic_ifstream_Destroy(streamBase);
-        basic_ios_Destroy((std.fl*)streamBase);
+        basic_ios_Destroy((std.basic_ios*)streamBase);
     }
 
     /// <summary>
@@ -1468,7 +1468,7 @@ internal unsafe partial class Module
     /// Entries are 60 bytes apart, so index 2 is at base + 120. An index out of range returns the
     /// first entry, not null.
     /// </summary>
-    public static CUserThesaurusItem* UserThesaurusItems_GetAt(gq* items, int i)
+    public static CUserThesaurusItem* UserThesaurusItems_GetAt(CUserThesaurusTable* items, int i)
     {
         if (i >= 0 && i < *(int*)((nint)items + 4))
         {
@@ -1477,12 +1477,12 @@ internal unsafe partial class Module
         return (CUserThesaurusItem*)(*(int*)((nint)items + 8));
     }
 
-    public static int UserThesaurusItems_GetCount(gq* items)
+    public static int UserThesaurusItems_GetCount(CUserThesaurusTable* items)
     {
         return *(int*)((nint)items + 4);
     }
 
-    public static int ItemArray_GetCount(gr* items)
+    public static int ItemArray_GetCount(CStemmingRuleTable* items)
     {
         return *(int*)((nint)items + 4);
     }
@@ -1491,7 +1491,7 @@ internal unsafe partial class Module
     /// Entries are 276 bytes apart, so index 1 is at base + 276. An index out of range also returns
     /// the first entry.
     /// </summary>
-    public static ToIndexItem* ToIndexItems_GetAt(dt* items, int i)
+    public static ToIndexItem* ToIndexItems_GetAt(CToIndexList* items, int i)
     {
         if (i >= 0 && i < *(int*)((nint)items + 4))
         {
@@ -1500,7 +1500,7 @@ internal unsafe partial class Module
         return (ToIndexItem*)(*(int*)((nint)items + 8));
     }
 
-    public static int ToIndexItems_GetCount(dt* items)
+    public static int ToIndexItems_GetCount(CToIndexList* items)
     {
         return *(int*)((nint)items + 4);
     }
@@ -1509,7 +1509,7 @@ internal unsafe partial class Module
     /// Returns the buffer object on success, and null when no file is open at offset 88 or setvbuf
     /// fails.
     /// </summary>
-    public static std.fo* FileBuf_SetBuf(std.gs* fileBuf, sbyte* _Buffer, int _Count)
+    public static std.basic_streambuf* FileBuf_SetBuf(std.basic_filebuf* fileBuf, sbyte* _Buffer, int _Count)
     {
         uint file = (uint)(*(int*)((nint)fileBuf + 88));
         if (file != 0u)
@@ -1527,13 +1527,13 @@ internal unsafe partial class Module
             }
             if (setvbuf(file, _Buffer, mode, (uint)_Count) == 0)
             {
-                return (std.fo*)fileBuf;
+                return (std.basic_streambuf*)fileBuf;
             }
         }
         return null;
     }
 
-    public static void FileBuf_Imbue(std.gs* fileBuf, std.locale* _Loc)
+    public static void FileBuf_Imbue(std.basic_filebuf* fileBuf, std.locale* _Loc)
     {
         basic_filebuf_Initcvt(fileBuf, use_facet(_Loc));
     }
@@ -1542,7 +1542,7 @@ internal unsafe partial class Module
     /// When the capacity at offset 24 is 16 or more, the data lives on the heap and the pointer at
     /// offset 4 is freed. The string is then reset to an empty inline buffer with capacity 15.
     /// </summary>
-    public static void* String_DeletingDestructor(std.dk* str, uint flags)
+    public static void* String_DeletingDestructor(std.basic_string* str, uint flags)
     {
         if (16u <= (uint)(*(int*)((nint)str + 24)))
         {
@@ -1562,7 +1562,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Sets the empty inline state before basic_string_assign fills the string, since basic_string_assign works from that state.
     /// </summary>
-    public static std.dk* String_ConstructFill(std.dk* str, uint _Count, sbyte _Ch)
+    public static std.basic_string* String_ConstructFill(std.basic_string* str, uint _Count, sbyte _Ch)
     {
         *(int*)((nint)str + 24) = 15;
         *(int*)((nint)str + 20) = 0;
@@ -1571,7 +1571,7 @@ internal unsafe partial class Module
         return str;
     }
 
-    public static std.dk.iterator* String_Begin(std.dk* str, std.dk.iterator* result)
+    public static std.basic_string.iterator* String_Begin(std.basic_string* str, std.basic_string.iterator* result)
     {
         int data;
         // Uses the same capacity test as the destructor to choose between the heap pointer and the
@@ -1588,12 +1588,12 @@ internal unsafe partial class Module
         return result;
     }
 
-    public static sbyte* StringIterator_Get(std.dk.iterator* iterator)
+    public static sbyte* StringIterator_Get(std.basic_string.iterator* iterator)
     {
         return (sbyte*)(*(int*)iterator);
     }
 
-    public static std.gs* FileBuf_Close(std.gs* fileBuf)
+    public static std.basic_filebuf* FileBuf_Close(std.basic_filebuf* fileBuf)
     {
         // Resets the buffer only when a file is open, basic_filebuf_Endwrite succeeds and fclose returns 0. Otherwise
         // it returns null and leaves the state unchanged.
@@ -1601,7 +1601,7 @@ internal unsafe partial class Module
         {
             *(sbyte*)((nint)fileBuf + 84) = 0;
             *(sbyte*)((nint)fileBuf + 76) = 0;
-            basic_streambuf_Init((std.fo*)fileBuf);
+            basic_streambuf_Init((std.basic_streambuf*)fileBuf);
             *(int*)((nint)fileBuf + 88) = 0;
             *(int*)((nint)fileBuf + 80) = basic_filebuf_Stinit;
             *(int*)((nint)fileBuf + 64) = basic_filebuf_Stinit;
@@ -1615,7 +1615,7 @@ internal unsafe partial class Module
     /// Sets both mid pointers to their start positions and returns 3, so nothing is consumed from
     /// the input or written to the output.
     /// </summary>
-    public static int Codecvt_NoConvert(std.gu* codecvt, int* state, sbyte* _First1, sbyte* last1, sbyte** _Mid1, sbyte* _First2, sbyte* last2, sbyte** _Mid2)
+    public static int Codecvt_NoConvert(std.codecvt* codecvt, int* state, sbyte* _First1, sbyte* last1, sbyte** _Mid1, sbyte* _First2, sbyte* last2, sbyte** _Mid2)
     {
         *(int*)_Mid1 = (int)_First1;
         *(int*)_Mid2 = (int)_First2;
@@ -1689,10 +1689,10 @@ internal unsafe partial class Module
         {
             free((void*)*(int*)(*(int*)((nint)builder + 8) + i * 4));
         }
-        CharPtrArray_FreeAndReset((fh*)builder);
+        CharPtrArray_FreeAndReset((CCharPtrArray*)builder);
         DString_Truncate((DString*)((nint)builder + 96), 0);
         *(sbyte*)((nint)writer + 220) = 0;
-        WriterToFilePtr_Construct((gj*)((nint)writer + 224), file);
+        WriterToFilePtr_Construct((CWriterToFilePtr*)((nint)writer + 224), file);
         *(int*)((nint)writer + 232) = (int)file;
         return true;
     }
@@ -1710,17 +1710,17 @@ internal unsafe partial class Module
         {
             free((void*)*(int*)(*(int*)((nint)builder + 8) + i * 4));
         }
-        CharPtrArray_FreeAndReset((fh*)builder);
+        CharPtrArray_FreeAndReset((CCharPtrArray*)builder);
         DString_Truncate((DString*)((nint)builder + 96), 0);
         *(sbyte*)((nint)writer + 64) = 0;
         *(sbyte*)((nint)writer + 220) = 0;
-        CWriterToFile* file = WriterToFilePtr_Get((gj*)((nint)writer + 224));
+        CWriterToFile* file = WriterToFilePtr_Get((CWriterToFilePtr*)((nint)writer + 224));
         if (file != null)
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
             DString_Destroy((DString*)((nint)file + 32 + 88));
             free((void*)file);
-            WriterToFilePtr_Release((gj*)((nint)writer + 224));
+            WriterToFilePtr_Release((CWriterToFilePtr*)((nint)writer + 224));
         }
         *(int*)((nint)writer + 32) = 1;
         *(int*)((nint)writer + 232) = (int)((nint)writer + 32);
@@ -1789,7 +1789,7 @@ internal unsafe partial class Module
         {
             return false;
         }
-        CharPtrArray_Grow((fh*)builder, count + 1);
+        CharPtrArray_Grow((CCharPtrArray*)builder, count + 1);
         if (*(int*)builder <= count)
         {
             free(copy);

@@ -96,7 +96,7 @@ internal unsafe partial class Module
     /// <summary>
     /// CSimpleStringT::SetLength: stores the length in the header and writes the terminator.
     /// </summary>
-    private static void AtlStringSetLength(ATL.z* self, int nLength)
+    private static void AtlStringSetLength(ATL.CSimpleStringT* self, int nLength)
     {
         *(int*)((byte*)CSimpleStringT_GetData(self) + 4) = nLength;
         *(ushort*)(*(int*)self + nLength * 2) = 0;
@@ -115,7 +115,7 @@ internal unsafe partial class Module
     /// CSimpleStringT::Fork: gives the string a private buffer for nLength characters, copying the
     /// old text with its terminator and dropping the reference to the shared one.
     /// </summary>
-    public static void CSimpleStringT_Fork(ATL.z* self, int nLength)
+    public static void CSimpleStringT_Fork(ATL.CSimpleStringT* self, int nLength)
     {
         ATL.CStringData* pOldData = CSimpleStringT_GetData(self);
         int nOldLength = *(int*)((byte*)pOldData + 4);
@@ -135,7 +135,7 @@ internal unsafe partial class Module
     /// CSimpleStringT::Reallocate: grows the unshared buffer in place through the manager. A size
     /// that is not larger than the allocation is refused with the memory exception, as ATL does.
     /// </summary>
-    public static void CSimpleStringT_Reallocate(ATL.z* self, int nLength)
+    public static void CSimpleStringT_Reallocate(ATL.CSimpleStringT* self, int nLength)
     {
         ATL.CStringData* pOldData = CSimpleStringT_GetData(self);
         if (*(int*)((byte*)pOldData + 8) >= nLength || nLength <= 0)
@@ -176,7 +176,7 @@ internal unsafe partial class Module
     /// <summary>
     /// CSimpleStringT::AppendChar.
     /// </summary>
-    public static void CSimpleStringT_AppendChar(ATL.z* self, ushort ch)
+    public static void CSimpleStringT_AppendChar(ATL.CSimpleStringT* self, ushort ch)
     {
         int nOldLength = *(int*)((byte*)CSimpleStringT_GetData(self) + 4);
         int nNewLength = nOldLength + 1;
@@ -189,7 +189,7 @@ internal unsafe partial class Module
     /// CSimpleStringT::Append(pszSrc, nLength). A source inside the string's own buffer is found
     /// again after the buffer has grown.
     /// </summary>
-    public static void CSimpleStringT_Append(ATL.z* self, ushort* pszSrc, int nLength)
+    public static void CSimpleStringT_Append(ATL.CSimpleStringT* self, ushort* pszSrc, int nLength)
     {
         long nOffset = pszSrc - (ushort*)*(int*)self;
         int nOldLength = *(int*)((byte*)CSimpleStringT_GetData(self) + 4);
@@ -208,7 +208,7 @@ internal unsafe partial class Module
     /// keeps its header, any other goes back to the nil string. A negative length throws
     /// E_INVALIDARG.
     /// </summary>
-    public static void CSimpleStringT_SetString(ATL.z* self, ushort* pszSrc, int nLength)
+    public static void CSimpleStringT_SetString(ATL.CSimpleStringT* self, ushort* pszSrc, int nLength)
     {
         if (nLength == 0)
         {
@@ -251,7 +251,7 @@ internal unsafe partial class Module
     /// nLength characters. A null manager throws E_FAIL.
     /// </summary>
     [SpecialName]
-    public static ATL.z* CSimpleStringT_Construct(ATL.z* self, ushort* pchSrc, int nLength, ATL.IAtlStringMgr* pStringMgr)
+    public static ATL.CSimpleStringT* CSimpleStringT_Construct(ATL.CSimpleStringT* self, ushort* pchSrc, int nLength, ATL.IAtlStringMgr* pStringMgr)
     {
         if (pStringMgr == null)
         {
@@ -273,12 +273,12 @@ internal unsafe partial class Module
     /// resource when pszSrc is a resource id (CStringT_CheckImplicitLoad) and otherwise copies the text (CSimpleStringT_SetString).
     /// </summary>
     [SpecialName]
-    public static ATL.o* CStringT_Construct(ATL.o* self, ushort* pszSrc)
+    public static ATL.CStringT* CStringT_Construct(ATL.CStringT* self, ushort* pszSrc)
     {
-        CSimpleStringT_Attach((ATL.z*)self, AtlGetNilString());
+        CSimpleStringT_Attach((ATL.CSimpleStringT*)self, AtlGetNilString());
         if (!CStringT_CheckImplicitLoad(self, pszSrc))
         {
-            CSimpleStringT_SetString((ATL.z*)self, pszSrc);
+            CSimpleStringT_SetString((ATL.CSimpleStringT*)self, pszSrc);
         }
         return self;
     }
@@ -287,7 +287,7 @@ internal unsafe partial class Module
     /// CStringT::LoadString(hInstance, nID): copies string nID of the module's string table into
     /// the string. Returns 1, or 0 with the string unchanged when the module lacks it.
     /// </summary>
-    public static int CStringT_LoadString(ATL.o* self, HINSTANCE__* hInstance, uint nID)
+    public static int CStringT_LoadString(ATL.CStringT* self, HINSTANCE__* hInstance, uint nID)
     {
         ATL.ATLSTRINGRESOURCEIMAGE* pImage = AtlGetStringResourceImage(hInstance, nID);
         if (pImage == null)
@@ -296,9 +296,9 @@ internal unsafe partial class Module
         }
         ushort* achString = (ushort*)((byte*)pImage + 2);
         int nLength = ChTraitsCRT_GetBaseTypeLength(achString, *(ushort*)pImage);
-        ushort* pszBuffer = CSimpleStringT_GetBuffer((ATL.z*)self, nLength);
+        ushort* pszBuffer = CSimpleStringT_GetBuffer((ATL.CSimpleStringT*)self, nLength);
         CSimpleStringT_CopyChars(pszBuffer, achString, nLength);
-        AtlStringSetLength((ATL.z*)self, nLength);
+        AtlStringSetLength((ATL.CSimpleStringT*)self, nLength);
         return 1;
     }
 

@@ -104,7 +104,7 @@ internal unsafe partial class Module
     /// <summary>
     /// std::basic_ios&lt;char&gt;::widen: the char ctype facet maps every char to itself.
     /// </summary>
-    public static sbyte basic_ios_widen(std.fl* _This, sbyte _Byte)
+    public static sbyte basic_ios_widen(std.basic_ios* _This, sbyte _Byte)
     {
         return _Byte;
     }
@@ -113,7 +113,7 @@ internal unsafe partial class Module
     /// std::codecvt&lt;char,char,int&gt;(refs): the facet's reference count at offset 4 starts at
     /// _Refs; the locale info it would take (CodecvtInit) holds nothing for it.
     /// </summary>
-    public static std.gu* codecvt_Construct(std.gu* _This, uint _Refs)
+    public static std.codecvt* codecvt_Construct(std.codecvt* _This, uint _Refs)
     {
         *(int*)((byte*)_This + 4) = (int)_Refs;
         return _This;
@@ -149,7 +149,7 @@ internal unsafe partial class Module
     /// at _Refs; the ctype vector at 8 gets no locale handle or code page, the table pointer at 16
     /// and, at 20, -1 when the table is to be freed with the facet (as ctype_Tidy reads it), else 0.
     /// </summary>
-    public static std.fm* ctype_Construct(std.fm* _This, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
+    public static std.ctype* ctype_Construct(std.ctype* _This, int _Table, [MarshalAs(UnmanagedType.U1)] bool _Deletetable, uint _Refs)
     {
         *(int*)((byte*)_This + 4) = (int)_Refs;
         *(int*)((byte*)_This + 8) = 0;
@@ -163,7 +163,7 @@ internal unsafe partial class Module
     /// std::basic_streambuf&lt;char&gt;::sgetc: the character at the get position when the get
     /// area has one, else what underflow gives.
     /// </summary>
-    public static int basic_streambuf_sgetc(std.fo* _This)
+    public static int basic_streambuf_sgetc(std.basic_streambuf* _This)
     {
         int* next = (int*)*(int*)((byte*)_This + 32);
         if (*next != 0 && *(int*)*(int*)((byte*)_This + 48) > 0)
@@ -178,7 +178,7 @@ internal unsafe partial class Module
     /// moves past it; with an empty get area, uflow asks underflow first and gives -1 when it
     /// fails.
     /// </summary>
-    public static int basic_streambuf_sbumpc(std.fo* _This)
+    public static int basic_streambuf_sbumpc(std.basic_streambuf* _This)
     {
         int* next = (int*)*(int*)((byte*)_This + 32);
         int* count = (int*)*(int*)((byte*)_This + 48);
@@ -197,9 +197,9 @@ internal unsafe partial class Module
     /// fails (failbit) and gives -1; otherwise one character is taken from the stream buffer, and
     /// its end sets eofbit and failbit.
     /// </summary>
-    public static int basic_istream_get(std.fb* _This)
+    public static int basic_istream_get(std.basic_istream* _This)
     {
-        std.fl* ios = (std.fl*)((byte*)_This + *(int*)(*(int*)_This + 4));
+        std.basic_ios* ios = (std.basic_ios*)((byte*)_This + *(int*)(*(int*)_This + 4));
         *(int*)((byte*)_This + 4) = 0;
         if (ios_base_rdstate((std.ios_base*)ios) != 0)
         {
@@ -223,7 +223,7 @@ internal unsafe partial class Module
     /// 24 is below 16, else on the heap at the pointer at 4) becomes _Count copies of _Ch, with the
     /// length at 20.
     /// </summary>
-    public static std.dk* basic_string_assign(std.dk* _This, uint _Count, sbyte _Ch)
+    public static std.basic_string* basic_string_assign(std.basic_string* _This, uint _Count, sbyte _Ch)
     {
         uint room = (uint)*(int*)((byte*)_This + 24);
         if (_Count > room)
@@ -250,7 +250,7 @@ internal unsafe partial class Module
     /// std::basic_streambuf&lt;char&gt;::_Init(): points the six slot addresses at the
     /// streambuf's own pointers and counts, then empties the get and put areas.
     /// </summary>
-    public static void basic_streambuf_Init(std.fo* _This)
+    public static void basic_streambuf_Init(std.basic_streambuf* _This)
     {
         byte* p = (byte*)_This;
         *(int*)(p + 16) = (int)(p + 8);
@@ -272,7 +272,7 @@ internal unsafe partial class Module
     /// never stores one), so there is no shift sequence to put and it always succeeds.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool basic_filebuf_Endwrite(std.gs* _This)
+    public static bool basic_filebuf_Endwrite(std.basic_filebuf* _This)
     {
         return true;
     }
@@ -281,7 +281,7 @@ internal unsafe partial class Module
     /// std::basic_filebuf&lt;char&gt;::_Initcvt: a facet that never converts leaves the filebuf
     /// without one (0 at 60), otherwise the facet is kept there.
     /// </summary>
-    public static void basic_filebuf_Initcvt(std.gs* _This, std.gu* _Newpcvt)
+    public static void basic_filebuf_Initcvt(std.basic_filebuf* _This, std.codecvt* _Newpcvt)
     {
         *(int*)((byte*)_This + 60) = CodecvtAlwaysNoConv((std.codecvt_base*)_Newpcvt) ? 0 : (int)_Newpcvt;
     }
@@ -291,7 +291,7 @@ internal unsafe partial class Module
     /// their own, so every locale gives the one shared facet, made through CodecvtGetCategory on
     /// first use as use_facet does when the locale lacks it.
     /// </summary>
-    public static std.gu* use_facet(std.locale* _Loc)
+    public static std.codecvt* use_facet(std.locale* _Loc)
     {
         if (codecvtFacet == 0)
         {
@@ -299,7 +299,7 @@ internal unsafe partial class Module
             CodecvtGetCategory((std.locale.facet**)&facet);
             codecvtFacet = facet;
         }
-        return (std.gu*)codecvtFacet;
+        return (std.codecvt*)codecvtFacet;
     }
 
     /// <summary>
@@ -307,9 +307,9 @@ internal unsafe partial class Module
     /// 92 bytes past its filebuf: the filebuf closes its FILE when it owns it (flag at 84), and
     /// its lock at 4 goes away.
     /// </summary>
-    public static void basic_ifstream_Destroy(std.gn* _This)
+    public static void basic_ifstream_Destroy(std.basic_ifstream* _This)
     {
-        std.gs* filebuf = (std.gs*)((byte*)_This - 92);
+        std.basic_filebuf* filebuf = (std.basic_filebuf*)((byte*)_This - 92);
         if (*(byte*)((byte*)filebuf + 84) != 0)
         {
             FileBuf_Close(filebuf);
@@ -322,7 +322,7 @@ internal unsafe partial class Module
     /// still open elsewhere (index at 4), the word arrays at 28 and the callbacks at 32 (lists
     /// linked through their first word) and the locale at 36 are freed.
     /// </summary>
-    public static void basic_ios_Destroy(std.fl* _This)
+    public static void basic_ios_Destroy(std.basic_ios* _This)
     {
         int index = *(int*)((byte*)_This + 4);
         if (index != 0)

@@ -43,7 +43,7 @@ namespace evveVan.Spider.Tests
         [Fact]
         public void SpecSetGrowsAndHoldsItsOwnCopies()
         {
-            j* set = (j*)Module.malloc(392);
+            CCrawlSpecArray* set = (CCrawlSpecArray*)Module.malloc(392);
             HttpReader.CHttpCrawlSpec* spec = (HttpReader.CHttpCrawlSpec*)Module.malloc(372);
             for (int i = 0; i < 20; i++)
             {

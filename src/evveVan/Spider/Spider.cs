@@ -256,7 +256,7 @@ namespace evveVan.Spider
 
 		protected unsafe HttpReader.CWebDataSource* pDataSource;
 
-		protected unsafe j* crawlList;
+		protected unsafe CCrawlSpecArray* crawlList;
 
 		protected bool disposed;
 
@@ -273,7 +273,7 @@ namespace evveVan.Spider
 		{
 			CacheFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			pDataSource = Module.WebDataSource_Construct((HttpReader.CWebDataSource*)Module.@new(3860u));
-			crawlList = (j*)Module.@new(392u);
+			crawlList = (CCrawlSpecArray*)Module.@new(392u);
 		}
 
 		~HttpDataSource()
