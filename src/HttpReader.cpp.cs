@@ -20,9 +20,9 @@ internal partial class Module {
     public static unsafe void* CrawlSpecArray_DeletingDestructor(CCrawlSpecArray* pSpecSet, uint deleting) {
         CrawlSpecArray_Clear(pSpecSet);
         if ((deleting & 1u) != 0u) {
-            delete((void*)pSpecSet);
+            delete(pSpecSet);
         }
-        return (void*)pSpecSet;
+        return pSpecSet;
     }
     /// <summary>
     /// Writes one console line and returns 1 for every dwReason, so loading never fails from here.
@@ -586,9 +586,9 @@ internal partial class Module {
     public static unsafe void* File_DeletingDestructor(CFile* pFile, uint deleting) {
         File_Destroy(pFile);
         if ((deleting & 1u) != 0u) {
-            delete((void*)pFile);
+            delete(pFile);
         }
-        return (void*)pFile;
+        return pFile;
     }
     /// <summary>
     /// The DFile is embedded at offset 8 of the CFile and is passed to CloseAndCleanup.
@@ -602,9 +602,9 @@ internal partial class Module {
     public static unsafe void* WebCache_DeletingDestructor(HttpReader.CWebCache* cache, uint deleting) {
         WebCache_Clear(cache);
         if ((deleting & 1u) != 0u) {
-            delete((void*)cache);
+            delete(cache);
         }
-        return (void*)cache;
+        return cache;
     }
     /// <summary>
     /// Follows the reader pointer at spider offset 764, the slot Spider_GetReader returns, to the connect spec
@@ -1309,7 +1309,7 @@ internal partial class Module {
             reason = Text("excluded by the filters\0"u8);
         }
         DString_Destroy(part);
-        free((void*)part);
+        free(part);
         if (reason != null) {
             DString_Assign(why, reason);
         }
@@ -1423,9 +1423,9 @@ internal partial class Module {
         }
         CrawlSpecArray_Clear((CCrawlSpecArray*)((nint)dataSource + 3448));
         if ((deleting & 1u) != 0u) {
-            delete((void*)dataSource);
+            delete(dataSource);
         }
-        return (void*)dataSource;
+        return dataSource;
     }
     /// <summary>
     /// Empties the cache and the spec list, zeroes the reader's download counts and starts feeding
@@ -1558,7 +1558,7 @@ internal partial class Module {
         }
         DString_Destroy(text);
         DString_Destroy(why);
-        free((void*)text);
+        free(text);
     }
     /// <summary>
     /// Adds url to the crawl list at depth, unless it is there already: the list's table at 24
@@ -1598,7 +1598,7 @@ internal partial class Module {
         DString_Destroy(tag);
         DString_Destroy(href);
         DString_Destroy(target);
-        free((void*)tag);
+        free(tag);
     }
     /// <summary>
     /// Reads the Disallow paths of robots.txt into the filter's set at 20: those of the groups whose
@@ -1615,10 +1615,10 @@ internal partial class Module {
                 sbyte* end = FindCharOrEnd(p, 10);
                 DString_Assign(line, (sbyte*)null);
                 DString_AppendBytes(line, p, (int)(end - p));
-                int hash = DString_Find(line, (sbyte)35);
+                int hash = DString_Find(line, 35);
                 DString_Truncate(line, hash >= 0 ? hash : DString_GetLength(line));
                 DString_Trim(line);
-                sbyte* value = SkipSpacesAndTabs(FindCharOrEnd(DString_GetText(line), 58) + (DString_Find(line, (sbyte)58) >= 0 ? 1 : 0));
+                sbyte* value = SkipSpacesAndTabs(FindCharOrEnd(DString_GetText(line), 58) + (DString_Find(line, 58) >= 0 ? 1 : 0));
                 if (DString_StartsWithNoCase(line, Text("user-agent\0"u8), false)) {
                     bool named = pass == 0 ? !strIsBlank(agent) && strcmp(value, Text("*\0"u8)) != 0 && stristr(agent, value) != null : strcmp(value, Text("*\0"u8)) == 0;
                     inGroup = (lastWasAgent && inGroup) || named;
@@ -1633,7 +1633,7 @@ internal partial class Module {
                 p = *end != 0 ? end + 1 : end;
             }
             DString_Destroy(line);
-            free((void*)line);
+            free(line);
         }
     }
     /// <summary>
@@ -1734,10 +1734,10 @@ internal partial class Module {
         void* file = CreateFileW(name, 1073741824u, 0u, null, 2u, 0u, null);
         uint written = 0u;
         if ((int)file != -1) {
-            WriteFile(file, (void*)DString_GetText(body), (uint)DString_GetLength(body), &written, null);
+            WriteFile(file, DString_GetText(body), (uint)DString_GetLength(body), &written, null);
             CloseHandle(file);
         }
-        free((void*)name);
+        free(name);
         sbyte* title = stristr(DString_GetText(body), Text("<title\0"u8));
         if (title != null) {
             title = FindCharOrEnd(title, 62);

@@ -22,7 +22,7 @@ unsafe partial class Module
     public static unsafe void ResetFileException(DFileException* exception)
     {
       *(long*)exception = 0L;
-      *((sbyte*)exception + 8) = (sbyte)0;
+      *((sbyte*)exception + 8) = 0;
     }
     public static unsafe long GetReaderPosition(CInputStreamBuffer* buffer)
     {
@@ -62,17 +62,17 @@ unsafe partial class Module
     public static unsafe XDouble* InitXDouble(XDouble* value)
     {
       *(double*)value = 0.0;
-      *((sbyte*)value + 8) = (sbyte)0;
-      *((sbyte*)value + 9) = (sbyte)0;
-      *((sbyte*)value + 10) = (sbyte)0;
+      *((sbyte*)value + 8) = 0;
+      *((sbyte*)value + 9) = 0;
+      *((sbyte*)value + 10) = 0;
       return value;
     }
     public static unsafe void ClearXDouble(XDouble* value)
     {
       *(double*)value = 0.0;
-      *((sbyte*)value + 8) = (sbyte)0;
-      *((sbyte*)value + 9) = (sbyte)0;
-      *((sbyte*)value + 10) = (sbyte)0;
+      *((sbyte*)value + 8) = 0;
+      *((sbyte*)value + 9) = 0;
+      *((sbyte*)value + 10) = 0;
     }
     /// <summary>
     /// Offset 8 is the only flag set to 1 by a store, and the two flags after it are cleared.
@@ -80,9 +80,9 @@ unsafe partial class Module
     public static unsafe void SetXDouble(XDouble* value, double v)
     {
       *(double*)value = v;
-      *((sbyte*)value + 8) = (sbyte)1;
-      *((sbyte*)value + 9) = (sbyte)0;
-      *((sbyte*)value + 10) = (sbyte)0;
+      *((sbyte*)value + 8) = 1;
+      *((sbyte*)value + 9) = 0;
+      *((sbyte*)value + 10) = 0;
     }
     /// <summary>
     /// Sets the flag at offset 10, clears the one at 9 and zeroes the value, while the flag at
@@ -90,15 +90,15 @@ unsafe partial class Module
     /// </summary>
     public static unsafe void MarkXDoubleSecondFlag(XDouble* value)
     {
-      *((sbyte*)value + 9) = (sbyte)0;
+      *((sbyte*)value + 9) = 0;
       *(double*)value = 0.0;
-      *((sbyte*)value + 10) = (sbyte)1;
+      *((sbyte*)value + 10) = 1;
     }
     public static unsafe void MarkXDoubleFirstFlag(XDouble* value)
     {
-      *((sbyte*)value + 9) = (sbyte)1;
+      *((sbyte*)value + 9) = 1;
       *(double*)value = 0.0;
-      *((sbyte*)value + 10) = (sbyte)0;
+      *((sbyte*)value + 10) = 0;
     }
     public static unsafe int GetReaderSpan(CReader* reader)
     {
@@ -207,7 +207,7 @@ unsafe partial class Module
           if (flags == 0)
             result = 3;
           else
-            *target++ = (ushort)65533;
+            *target++ = 65533;
         }
         else
         {
@@ -564,7 +564,7 @@ unsafe partial class Module
       if ((nint)handle != -1)
       {
         ++openedFileCount;
-        *((sbyte*)file + 12) = (sbyte)1;
+        *((sbyte*)file + 12) = 1;
         InitFilePositionAndSize(file);
       }
       else
@@ -741,7 +741,7 @@ unsafe partial class Module
       else
       {
         var start = (sbyte*)*(int*)((byte*)stream + 1868) + offset;
-        memmove((void*)start, (void*)(start + bytes), (uint)(length - offset - bytes));
+        memmove(start, start + bytes, (uint)(length - offset - bytes));
         *(int*)((byte*)stream + 1880) = *(int*)((byte*)stream + 1880) - bytes;
       }
     }
@@ -767,7 +767,7 @@ unsafe partial class Module
       finally
       {
         if (!constructed)
-          delete((void*)memory);
+          delete(memory);
       }
       CopyFileInfo((dtsFileInfo*)((byte*)copy + 52), (dtsFileInfo*)((byte*)source + 52));
       *(int*)((byte*)copy + 1836) = *(int*)((byte*)source + 1836);
@@ -859,7 +859,7 @@ unsafe partial class Module
     {
       *(int*)buffer = 0;
       *(int*)((byte*)buffer + 4) = 0;
-      *((sbyte*)buffer + 8) = (sbyte)0;
+      *((sbyte*)buffer + 8) = 0;
       if (aSize > 0)
         AllocateByteBuffer(buffer, aSize);
       return buffer;
@@ -874,7 +874,7 @@ unsafe partial class Module
       if (data != null && *((byte*)buffer + 8) != 0)
         free(data);
       *(int*)((byte*)buffer + 4) = 0;
-      *((sbyte*)buffer + 8) = (sbyte)0;
+      *((sbyte*)buffer + 8) = 0;
       *(int*)buffer = 0;
     }
     /// <summary>
@@ -898,7 +898,7 @@ unsafe partial class Module
     {
       *(int*)buffer = 0;
       *(int*)((byte*)buffer + 4) = 0;
-      *((sbyte*)buffer + 8) = (sbyte)0;
+      *((sbyte*)buffer + 8) = 0;
     }
     public static unsafe long GetMemoryStreamPosition(DMemoryInputStream* stream)
     {
@@ -910,7 +910,7 @@ unsafe partial class Module
       if (data != null && *((byte*)buffer + 8) != 0)
         free(data);
       *(int*)((byte*)buffer + 4) = 0;
-      *((sbyte*)buffer + 8) = (sbyte)0;
+      *((sbyte*)buffer + 8) = 0;
       *(int*)buffer = 0;
     }
     /// <summary>
@@ -974,13 +974,13 @@ unsafe partial class Module
       if (oldData != null && *((byte*)buffer + 8) != 0)
         free(oldData);
       *(int*)((byte*)buffer + 4) = 0;
-      *((sbyte*)buffer + 8) = (sbyte)0;
+      *((sbyte*)buffer + 8) = 0;
       *(int*)buffer = 0;
       var newData = malloc((uint)aCount);
       *(int*)((byte*)buffer + 4) = (int)newData;
       if (newData != null)
       {
-        *((sbyte*)buffer + 8) = (sbyte)1;
+        *((sbyte*)buffer + 8) = 1;
         *(int*)buffer = aCount;
         return true;
       }
@@ -1088,7 +1088,7 @@ unsafe partial class Module
     public static unsafe void CloseAndResetFile(DFile* file)
     {
       CloseAndCleanup(file);
-      *((sbyte*)file + 13) = (sbyte)0;
+      *((sbyte*)file + 13) = 0;
       *(int*)((byte*)file + 16) = 0;
       *(int*)((byte*)file + 20) = 0;
       *(int*)((byte*)file + 24) = 0;
@@ -1142,7 +1142,7 @@ unsafe partial class Module
         ++closedFileCount;
       }
       *(int*)((byte*)file + 8) = -1;
-      *((sbyte*)file + 12) = (sbyte)0;
+      *((sbyte*)file + 12) = 0;
     }
     /// <summary>
     /// The wrapper keeps no state: each of its calls (CreateFileUtf8, GetFileAttributesUtf8, DeleteFileUtf8) converts the UTF-8 name and

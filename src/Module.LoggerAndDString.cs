@@ -32,7 +32,7 @@ internal partial class Module
   /// Clears byte 578, the same byte every DebugLog wrapper tests before forwarding a message, so those
   /// wrappers stay silent until it is set again.
   /// </summary>
-  public static unsafe void DLogger_Suspend(DLogger* a) => *((sbyte*) a + 578) = (sbyte) 0;
+  public static unsafe void DLogger_Suspend(DLogger* a) => *((sbyte*) a + 578) = 0;
 
   public static unsafe void DLogger_SetByteAt579(DLogger* a, [MarshalAs(UnmanagedType.U1)] bool v) => *((bool*) a + 579) = v;
 
@@ -101,7 +101,7 @@ internal partial class Module
   /// </summary>
   public static unsafe void DebugLog(sbyte* s, uint v)
   {
-    long x = (long) v;
+    long x = v;
     if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
       Module.DLogger_Log(Module.debugLogger, s, x);
   }
@@ -111,7 +111,7 @@ internal partial class Module
   /// </summary>
   public static unsafe void DebugLogUInt(sbyte* s, uint v)
   {
-    long x = (long) v;
+    long x = v;
     if (Module.debugLogger != null && *((byte*) Module.debugLogger + 578) != 0)
       Module.DLogger_Log(Module.debugLogger, s, x);
   }
@@ -244,7 +244,7 @@ internal partial class Module
   {
     if (nChars > 63U)
       nChars = 63U;
-    Module.FormatNumberPadded(v, (sbyte*) a, nChars, (sbyte) 48, 16);
+    Module.FormatNumberPadded(v, (sbyte*) a, nChars, 48, 16);
     return a;
   }
 
@@ -284,7 +284,7 @@ internal partial class Module
       }
     }
     if (buffSize > 0)
-      *dest = (ushort) 0;
+      *dest = 0;
     return count;
   }
 
@@ -311,7 +311,7 @@ internal partial class Module
       }
     }
     if (buffSize > 0)
-      *aDest = (sbyte) 0;
+      *aDest = 0;
     return count;
   }
 
@@ -319,9 +319,9 @@ internal partial class Module
   /// Folds only the ASCII letters 'A' to 'Z' (65 to 90). Every other byte, including values at or
   /// above 128, comes back unchanged.
   /// </summary>
-  public static int AsciiCharToLower(sbyte c) => (int) c >= 65 && (int) c <= 90 ? (int) c + 32 : (int) c;
+  public static int AsciiCharToLower(sbyte c) => c >= 65 && c <= 90 ? c + 32 : c;
 
-  public static int AsciiCharToUpper(sbyte c) => (int) c >= 97 && (int) c <= 122 ? (int) c - 32 : (int) c;
+  public static int AsciiCharToUpper(sbyte c) => c >= 97 && c <= 122 ? c - 32 : c;
 
   /// <summary>
   /// Lowercases in place and returns the same pointer. A null pointer is returned untouched.
@@ -348,7 +348,7 @@ internal partial class Module
 
   public static unsafe sbyte* ultoa(uint i, sbyte* dest, int radix)
   {
-    Module.I64_to_A((long) i, dest, 34, (uint) radix);
+    Module.I64_to_A(i, dest, 34, (uint) radix);
     return dest;
   }
 
@@ -463,7 +463,7 @@ internal partial class Module
   /// </summary>
   public static unsafe uint strnlen(sbyte* s, uint maxlen)
   {
-    sbyte* end = (sbyte*) Module.memchr((void*) s, 0, maxlen);
+    sbyte* end = (sbyte*) Module.memchr(s, 0, maxlen);
     return end != null ? (uint) (int) (end - s) : maxlen;
   }
 
@@ -538,7 +538,7 @@ internal partial class Module
   {
     // cch counts 16-bit characters, so it is doubled into bytes. memmove allows the ranges to
     // overlap.
-    Module.memmove((void*) dest, (void*) source, (uint) (cch << 1));
+    Module.memmove(dest, source, (uint) (cch << 1));
   }
 
   /// <summary>
@@ -686,7 +686,7 @@ internal partial class Module
   {
     // strchr would find the terminator when searching for 0, so that case is reported as not
     // found.
-    if ((int) c == 0)
+    if (c == 0)
       return -1;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     sbyte* s = Module.strchr(text, c);
@@ -888,7 +888,7 @@ internal partial class Module
       // moves on because to does not contain from.
       if (num3 != 0)
       {
-        Module.memmove((void*) numPtr, (void*) to, (uint) cch);
+        Module.memmove(numPtr, to, (uint) cch);
       }
       else
       {
@@ -909,9 +909,9 @@ internal partial class Module
   /// </summary>
   public static unsafe void DString_ReplaceChars(DString* a, sbyte* from, sbyte* to)
   {
-    if ((int) *from == 0)
+    if (*from == 0)
       return;
-    if (to == null || (int) *to == 0)
+    if (to == null || *to == 0)
     {
       sbyte* read = (sbyte*) *(int*) ((byte*) a + 12);
       sbyte* write = read;
@@ -962,7 +962,7 @@ internal partial class Module
     if (uiBytes != 0U && *((byte*) pvString + 8) != 0)
       Module.free((void*)uiBytes);
     *(int*) ((byte*) pvString + 4) = 0;
-    *((sbyte*) pvString + 8) = (sbyte) 0;
+    *((sbyte*) pvString + 8) = 0;
     *(int*) pvString = 0;
   }
 
@@ -1015,15 +1015,15 @@ internal partial class Module
     int length = old != 0 ? *(int*) ((byte*) a + 4) : 0;
     if (old != 0)
     {
-      Module.memmove((void*) text, (void*) old, (uint) length);
+      Module.memmove(text, (void*) old, (uint) length);
       if (*((byte*) a + 16) != 0)
         Module.free((void*)old);
     }
-    text[length] = (sbyte) 0;
+    text[length] = 0;
     *(int*) ((byte*) a + 4) = length;
     *(int*) ((byte*) a + 8) = size;
     *(int*) ((byte*) a + 12) = (int) text;
-    *((sbyte*) a + 16) = (sbyte) 1;
+    *((sbyte*) a + 16) = 1;
     return true;
   }
 
@@ -1037,8 +1037,8 @@ internal partial class Module
       return;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     if (length > 0)
-      Module.memmove((void*) text, (void*) *(int*) ((byte*) other + 12), (uint) length);
-    text[length] = (sbyte) 0;
+      Module.memmove(text, (void*) *(int*) ((byte*) other + 12), (uint) length);
+    text[length] = 0;
     *(int*) ((byte*) a + 4) = length;
   }
 
@@ -1052,8 +1052,8 @@ internal partial class Module
       return a;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
     if (length > 0 && text != s)
-      Module.memmove((void*) text, (void*) s, (uint) length);
-    text[length] = (sbyte) 0;
+      Module.memmove(text, s, (uint) length);
+    text[length] = 0;
     *(int*) ((byte*) a + 4) = length;
     return a;
   }
@@ -1067,8 +1067,8 @@ internal partial class Module
     if (bytes <= 0 || !Module.DString_Reserve(a, length + bytes))
       return;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
-    Module.memmove((void*) (text + length), (void*) source, (uint) bytes);
-    text[length + bytes] = (sbyte) 0;
+    Module.memmove(text + length, source, (uint) bytes);
+    text[length + bytes] = 0;
     *(int*) ((byte*) a + 4) = length + bytes;
   }
 
@@ -1085,7 +1085,7 @@ internal partial class Module
     if (count > length - pos)
       count = length - pos;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
-    Module.memmove((void*) (text + pos), (void*) (text + pos + count), (uint) (length - pos - count + 1));
+    Module.memmove(text + pos, text + pos + count, (uint) (length - pos - count + 1));
     *(int*) ((byte*) a + 4) = length - count;
   }
 
@@ -1101,8 +1101,8 @@ internal partial class Module
     if (pos < 0 || pos > length)
       pos = length;
     sbyte* text = (sbyte*) *(int*) ((byte*) a + 12);
-    Module.memmove((void*) (text + pos + cch), (void*) (text + pos), (uint) (length - pos + 1));
-    Module.memmove((void*) (text + pos), (void*) s, (uint) cch);
+    Module.memmove(text + pos + cch, text + pos, (uint) (length - pos + 1));
+    Module.memmove(text + pos, s, (uint) cch);
     *(int*) ((byte*) a + 4) = length + cch;
   }
 
@@ -1125,7 +1125,7 @@ internal partial class Module
   {
     if (pos < 0 || pos >= *(int*) ((byte*) a + 4))
       return;
-    *((sbyte*) *(int*) ((byte*) a + 12) + pos) = (sbyte) 0;
+    *((sbyte*) *(int*) ((byte*) a + 12) + pos) = 0;
     *(int*) ((byte*) a + 4) = pos;
   }
 
@@ -1168,7 +1168,7 @@ internal partial class Module
   {
     int length = *(int*) ((byte*) a + 4);
     int n = *(int*) ((byte*) a + 12) == 0 || length == 0 ? 0 : System.Text.Encoding.UTF8.GetChars((byte*) *(int*) ((byte*) a + 12), length, (char*) buffer, buffChars - 1);
-    buffer[n] = (ushort) 0;
+    buffer[n] = 0;
     return n;
   }
 
@@ -1180,15 +1180,15 @@ internal partial class Module
   public static unsafe bool FormatNumberPadded(int v, sbyte* dest, uint maxDigits, sbyte padChar, int radix)
   {
     sbyte* digits = stackalloc sbyte[36];
-    Module.I64_to_A(radix == 10 ? (long) v : (long) (uint) v, digits, 36, (uint) radix);
+    Module.I64_to_A(radix == 10 ? v : (uint) v, digits, 36, (uint) radix);
     uint length = Module.strlen(digits);
-    *dest = (sbyte) 0;
+    *dest = 0;
     if (length > maxDigits)
       return false;
     uint pad = padChar != 0 ? maxDigits - length : 0U;
     for (uint i = 0; i < pad; i++)
       dest[i] = padChar;
-    Module.memmove((void*) (dest + pad), (void*) digits, length + 1U);
+    Module.memmove(dest + pad, digits, length + 1U);
     return true;
   }
 
@@ -1238,9 +1238,9 @@ internal partial class Module
   {
     uint written;
     void* handle = (void*) *(int*) ((byte*) a + 548);
-    Module.WriteFile(handle, (void*) s, Module.strlen(s), &written, null);
-    sbyte* eol = stackalloc sbyte[2] { (sbyte) 13, (sbyte) 10 };
-    Module.WriteFile(handle, (void*) eol, 2U, &written, null);
+    Module.WriteFile(handle, s, Module.strlen(s), &written, null);
+    sbyte* eol = stackalloc sbyte[2] { 13, 10 };
+    Module.WriteFile(handle, eol, 2U, &written, null);
   }
 
   public static unsafe void DLogger_Log(DLogger* a, sbyte* s, sbyte* t) => Module.DLogger_LogParts(a, s, t, (sbyte*) null);
@@ -1259,7 +1259,7 @@ internal partial class Module
   public static unsafe void DLogger_Log(DLogger* a, sbyte* s, void* ptr)
   {
     sbyte* text = stackalloc sbyte[12];
-    Module.FormatNumberPadded((int) ptr, text, 8U, (sbyte) 48, 16);
+    Module.FormatNumberPadded((int) ptr, text, 8U, 48, 16);
     Module.DLogger_LogParts(a, s, text, (sbyte*) null);
   }
 
@@ -1267,8 +1267,8 @@ internal partial class Module
   {
     sbyte* text = stackalloc sbyte[24];
     sbyte* text2 = stackalloc sbyte[24];
-    Module.I64_to_A((long) v1, text, 24, 10U);
-    Module.I64_to_A((long) v2, text2, 24, 10U);
+    Module.I64_to_A(v1, text, 24, 10U);
+    Module.I64_to_A(v2, text2, 24, 10U);
     Module.DLogger_LogParts(a, s, text, text2);
   }
 
@@ -1283,7 +1283,7 @@ internal partial class Module
     Module.DString_SetUnicodeChars(text, s, (int) Module.wcslen(s));
     Module.DLogger_Log(a, Module.DString_GetText(text), t, u);
     Module.DString_Destroy(text);
-    Module.free((void*) text);
+    Module.free(text);
   }
 
   public static unsafe void DLogger_Log(DLogger* a, ushort* s, ushort* t) => Module.DLogger_Log(a, s, t, (ushort*) null);
@@ -1299,7 +1299,7 @@ internal partial class Module
     Module.DLogger_LogParts(a, Module.DString_GetText(parts), Module.DString_GetText((DString*) ((byte*) parts + 20)), Module.DString_GetText((DString*) ((byte*) parts + 40)));
     for (int i = 0; i < 3; i++)
       Module.DString_Destroy((DString*) ((byte*) parts + i * 20));
-    Module.free((void*) parts);
+    Module.free(parts);
   }
 
   public static unsafe void DLogger_Log(DLogger* a, ushort* s, int v)
@@ -1328,17 +1328,17 @@ internal partial class Module
     Module.DString_Assign(line, s);
     if (t != null)
     {
-      Module.DString_AppendChar(line, (sbyte) 32);
+      Module.DString_AppendChar(line, 32);
       Module.DString_AppendText(line, t);
     }
     if (u != null)
     {
-      Module.DString_AppendChar(line, (sbyte) 32);
+      Module.DString_AppendChar(line, 32);
       Module.DString_AppendText(line, u);
     }
     Module.DLogger_Log(a, Module.DString_GetText(line));
     Module.DString_Destroy(line);
-    Module.free((void*) line);
+    Module.free(line);
   }
 
   /// <summary>

@@ -863,7 +863,7 @@ internal partial class Module {
     /// </summary>
     public static int ScaleValue(int num, int denom, int scale) {
         if (denom != 0 && scale != 0 && num != 0) {
-            return (int)((long)num * (long)scale / denom);
+            return (int)(num * (long)scale / denom);
         }
         return 0;
     }
@@ -873,7 +873,7 @@ internal partial class Module {
     /// </summary>
     public static int ScaleValue64(long num, long denom, int scale) {
         if (denom != 0L && scale != 0 && num != 0L) {
-            return (int)((long)scale * num / denom);
+            return (int)(scale * num / denom);
         }
         return 0;
     }
@@ -920,7 +920,7 @@ internal partial class Module {
     /// </summary>
     public static unsafe bool WideCharBuffer_Allocate(CWideCharBuffer* a, int aCount) {
         uint data = (uint)*(int*)(((byte*)a) + 4);
-        if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
+        if (data != 0 && *(((byte*)a) + 8) != 0) {
             free((void*)data);
         }
         *(int*)(((byte*)a) + 4) = 0;
@@ -1099,7 +1099,7 @@ internal partial class Module {
     public static unsafe void WideCharBuffer_Attach(CWideCharBuffer* a, ushort* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
     {
         uint data = (uint)*(int*)(((byte*)a) + 4);
-        if (data != 0 && *(byte*)(((byte*)a) + 8) != 0)
+        if (data != 0 && *(((byte*)a) + 8) != 0)
         {
             free((void*)data);
         }
@@ -1187,7 +1187,7 @@ internal partial class Module {
     /// Reports whether the byte at offset 4 is nonzero.
     /// </summary>
     public static unsafe bool basic_istream_sentry_operator_bool(std.basic_istream.sentry* a) {
-        return *(byte*)(((byte*)a) + 4) != 0;
+        return *(((byte*)a) + 4) != 0;
     }
 
     /// <summary>
@@ -1254,7 +1254,7 @@ internal partial class Module {
                 }
             } finally {
                 if (constructed == false) {
-                    delete((void*)memory);
+                    delete(memory);
                 }
             }
             *(int*)_Ppf = (int)facet;
@@ -1339,7 +1339,7 @@ internal partial class Module {
     /// </summary>
     public static unsafe void WideCharBuffer_Free(CWideCharBuffer* a) {
         uint data = (uint)*(int*)(((byte*)a) + 4);
-        if (data != 0 && *(byte*)(((byte*)a) + 8) != 0) {
+        if (data != 0 && *(((byte*)a) + 8) != 0) {
             free((void*)data);
         }
         *(int*)(((byte*)a) + 4) = 0;
@@ -1669,7 +1669,7 @@ internal partial class Module {
         uint old = (uint)*(int*)((byte*)a + 4);
         if (old != 0) {
             memmove(data, (void*)old, (uint)(count << 1));
-            if (*(byte*)((byte*)a + 8) != 0) {
+            if (*((byte*)a + 8) != 0) {
                 free((void*)old);
             }
         }
@@ -1773,7 +1773,7 @@ internal partial class Module {
             return 0;
         }
         int i = 0;
-        while (Ascii_IsAlpha((ushort)(byte)s[i])) {
+        while (Ascii_IsAlpha((byte)s[i])) {
             i += 1;
         }
         if (i >= 2 && s[i] == 58 && s[i + 1] == 47 && s[i + 2] == 47) {

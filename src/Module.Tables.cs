@@ -118,8 +118,8 @@ internal partial class Module
 			*(int*)((uint)filebuf + 52u) = (int)countField;
 		}
 		*(int*)((uint)filebuf + 88u) = (int)_File;
-		*(int*)((uint)filebuf + 80u) = (int)Module.basic_filebuf_Stinit;
-		*(int*)((uint)filebuf + 64u) = (int)Module.basic_filebuf_Stinit;
+		*(int*)((uint)filebuf + 80u) = basic_filebuf_Stinit;
+		*(int*)((uint)filebuf + 64u) = basic_filebuf_Stinit;
 		*(int*)((uint)filebuf + 60u) = 0;
 	}
 
@@ -318,7 +318,7 @@ internal partial class Module
 				// exactly that case before the exception leaves.
 				if (!constructed)
 				{
-					Module.delete((void*)memory);
+					Module.delete(memory);
 				}
 			}
 			*(int*)_Ppf = (int)facet;
@@ -694,7 +694,7 @@ internal partial class Module
 		Module.DString_Assign((DString*)item, s);
 		*(int*)((uint)item + 24u) = 0;
 		*(int*)((uint)item + 20u) = 0;
-		int pos = Module.DString_Find((DString*)item, (sbyte)60);
+		int pos = Module.DString_Find((DString*)item, 60);
 		if (pos > 0)
 		{
 			// The suffix address is built from the text buffer pointer at offset 12.
@@ -1099,7 +1099,7 @@ internal partial class Module
 			sbyte* copy = Module.MemAllocator_Allocate(allocator, (uint)len);
 			if (copy != null)
 			{
-				Module.memmove((void*)copy, (void*)s, (uint)len);
+				Module.memmove(copy, s, (uint)len);
 			}
 			return copy;
 		}
@@ -1111,7 +1111,7 @@ internal partial class Module
 	/// </summary>
 	public static unsafe DStringBuilder* BuilderAppend(DStringBuilder* builder, ushort c)
 	{
-		Module.DStringAppendWideChar((DString*)((uint)builder + 96u), (int)c);
+		Module.DStringAppendWideChar((DString*)((uint)builder + 96u), c);
 		Module.StringBuilder_FlushFullBlocks(builder);
 		return builder;
 	}
@@ -1651,6 +1651,6 @@ internal partial class Module
 			p++;
 		}
 		Module.DString_Destroy(item);
-		Module.free((void*)item);
+		Module.free(item);
 	}
 }

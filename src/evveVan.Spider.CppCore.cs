@@ -301,11 +301,11 @@ internal partial class Module
 	public unsafe static dtsFileDate* FileDate_Assign(dtsFileDate* self, dtsFileDate* other)
 	{
 		*(short*)((byte*)self + 0) = *(short*)((byte*)other + 0);
-		*(byte*)((byte*)self + 2) = *(byte*)((byte*)other + 2);
-		*(byte*)((byte*)self + 3) = *(byte*)((byte*)other + 3);
-		*(byte*)((byte*)self + 4) = *(byte*)((byte*)other + 4);
-		*(byte*)((byte*)self + 5) = *(byte*)((byte*)other + 5);
-		*(byte*)((byte*)self + 6) = *(byte*)((byte*)other + 6);
+		*((byte*)self + 2) = *((byte*)other + 2);
+		*((byte*)self + 3) = *((byte*)other + 3);
+		*((byte*)self + 4) = *((byte*)other + 4);
+		*((byte*)self + 5) = *((byte*)other + 5);
+		*((byte*)self + 6) = *((byte*)other + 6);
 		return self;
 	}
 
@@ -316,11 +316,11 @@ internal partial class Module
 	public unsafe static DFileDate* DFileDate_Construct(DFileDate* self)
 	{
 		*(short*)((byte*)self + 0) = 0;
-		*(byte*)((byte*)self + 2) = 0;
-		*(byte*)((byte*)self + 3) = 0;
-		*(byte*)((byte*)self + 4) = 0;
-		*(byte*)((byte*)self + 5) = 0;
-		*(byte*)((byte*)self + 6) = 0;
+		*((byte*)self + 2) = 0;
+		*((byte*)self + 3) = 0;
+		*((byte*)self + 4) = 0;
+		*((byte*)self + 5) = 0;
+		*((byte*)self + 6) = 0;
 		return self;
 	}
 
@@ -328,22 +328,22 @@ internal partial class Module
 	public unsafe static dtsFileDate* FileDate_Construct(dtsFileDate* self)
 	{
 		*(short*)((byte*)self + 0) = 0;
-		*(byte*)((byte*)self + 2) = 0;
-		*(byte*)((byte*)self + 3) = 0;
-		*(byte*)((byte*)self + 4) = 0;
-		*(byte*)((byte*)self + 5) = 0;
-		*(byte*)((byte*)self + 6) = 0;
+		*((byte*)self + 2) = 0;
+		*((byte*)self + 3) = 0;
+		*((byte*)self + 4) = 0;
+		*((byte*)self + 5) = 0;
+		*((byte*)self + 6) = 0;
 		return self;
 	}
 
 	public unsafe static void FileDate_Clear(dtsFileDate* self)
 	{
 		*(short*)((byte*)self + 0) = 0;
-		*(byte*)((byte*)self + 2) = 0;
-		*(byte*)((byte*)self + 3) = 0;
-		*(byte*)((byte*)self + 4) = 0;
-		*(byte*)((byte*)self + 5) = 0;
-		*(byte*)((byte*)self + 6) = 0;
+		*((byte*)self + 2) = 0;
+		*((byte*)self + 3) = 0;
+		*((byte*)self + 4) = 0;
+		*((byte*)self + 5) = 0;
+		*((byte*)self + 6) = 0;
 	}
 
 	[SpecialName]
@@ -583,7 +583,7 @@ internal partial class Module
 	/// </summary>
 	public unsafe static void DUrl_RemoveAnchor(DUrl* self)
 	{
-		int anchorPos = DString_Find((DString*)self, (sbyte)35);
+		int anchorPos = DString_Find((DString*)self, 35);
 		if (anchorPos > -1)
 		{
 			DString_Truncate((DString*)self, anchorPos);
@@ -1012,7 +1012,7 @@ internal partial class Module
 		{
 			nBytes = 0;
 		}
-		Writer_Write(self, (void*)s, nBytes);
+		Writer_Write(self, s, nBytes);
 	}
 
 	public unsafe static int sstrlen(sbyte* s)
@@ -1222,7 +1222,7 @@ internal partial class Module
 			do
 			{
 				h = h * 16 + c;
-				name = (byte*)((byte*)name + 1);
+				name = name + 1;
 				uint g = h & 4026531840u;
 				if (g != 0)
 					h ^= g >> 24;

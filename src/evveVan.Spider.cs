@@ -202,7 +202,7 @@ internal unsafe partial class Module
         {
             copySize = sourceSize;
         }
-        memmove((void*)target, (void*)other, (uint)copySize);
+        memmove(target, other, (uint)copySize);
         *(int*)target = savedSize;
     }
 
@@ -219,7 +219,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void EngineFunctions_Assign(dtsEngineFunctions* target, dtsEngineFunctions* other)
     {
-        memmove((void*)target, (void*)other, 476u);
+        memmove(target, other, 476u);
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ internal unsafe partial class Module
         {
             copySize = sourceSize;
         }
-        memmove((void*)target, (void*)other, (uint)copySize);
+        memmove(target, other, (uint)copySize);
         *(int*)target = savedSize;
     }
 
@@ -298,7 +298,7 @@ internal unsafe partial class Module
         }
         // Only the smaller of the two sizes is moved. If the source is larger, its extra bytes are
         // dropped; if the destination is larger, its extra bytes keep their old contents.
-        memmove((void*)dest, (void*)source, (uint)copySize);
+        memmove(dest, source, (uint)copySize);
         *(int*)((nint)dest + 54) = savedSize;
     }
 
@@ -336,7 +336,7 @@ internal unsafe partial class Module
         {
             copySize = sourceSize;
         }
-        memmove((void*)dest, (void*)source, (uint)copySize);
+        memmove(dest, source, (uint)copySize);
         *(int*)((nint)dest + 1602) = savedSize;
     }
 
@@ -374,7 +374,7 @@ internal unsafe partial class Module
         {
             copySize = sourceSize;
         }
-        memmove((void*)dest, (void*)source, (uint)copySize);
+        memmove(dest, source, (uint)copySize);
         *(int*)((nint)dest + 1602) = savedSize;
     }
 
@@ -412,7 +412,7 @@ internal unsafe partial class Module
         {
             copySize = sourceSize;
         }
-        memmove((void*)dest, (void*)source, (uint)copySize);
+        memmove(dest, source, (uint)copySize);
         *(int*)dest = savedSize;
     }
 
@@ -450,7 +450,7 @@ internal unsafe partial class Module
         {
             copySize = sourceSize;
         }
-        memmove((void*)dest, (void*)source, (uint)copySize);
+        memmove(dest, source, (uint)copySize);
         *(int*)dest = savedSize;
     }
 
@@ -709,7 +709,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void SimpleTimer_Start(CSimpleTimer* timer)
     {
-        *(int*)((nint)timer + 4) = (int)clock();
+        *(int*)((nint)timer + 4) = clock();
     }
 
     /// <summary>
@@ -719,7 +719,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void SimpleTimer_Stop(CSimpleTimer* timer)
     {
-        int now = (int)clock();
+        int now = clock();
         *(int*)((nint)timer + 8) = now;
         *(int*)((nint)timer + 12) = *(int*)((nint)timer + 12) + (now - *(int*)((nint)timer + 4));
         *(sbyte*)timer = 1;
@@ -730,7 +730,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void SimpleTimer_StopSingle(CSimpleTimer* timer)
     {
-        int now = (int)clock();
+        int now = clock();
         *(int*)((nint)timer + 8) = now;
         *(int*)((nint)timer + 12) = now - *(int*)((nint)timer + 4);
         *(sbyte*)timer = 1;
@@ -862,7 +862,7 @@ internal unsafe partial class Module
             }
             *(long*)((nint)writer + 248) = *(long*)((nint)writer + 248) * 2L;
         }
-        Writer_Write((CWriter*)*(int*)((nint)writer + 232), (void*)s, len);
+        Writer_Write((CWriter*)*(int*)((nint)writer + 232), s, len);
         *(long*)((nint)writer + 256) = newSize;
     }
 
@@ -1554,9 +1554,9 @@ internal unsafe partial class Module
         // Flag bit 1 also frees the string object itself.
         if ((flags & 1u) != 0u)
         {
-            delete((void*)str);
+            delete(str);
         }
-        return (void*)str;
+        return str;
     }
 
     /// <summary>
@@ -1682,7 +1682,7 @@ internal unsafe partial class Module
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
             DString_Destroy((DString*)((nint)file + 32 + 88));
-            free((void*)file);
+            free(file);
             return false;
         }
         for (int i = 0; i < *(int*)((nint)builder + 4); i++)
@@ -1719,7 +1719,7 @@ internal unsafe partial class Module
         {
             CloseAndCleanup((DFile*)((nint)file + 32));
             DString_Destroy((DString*)((nint)file + 32 + 88));
-            free((void*)file);
+            free(file);
             WriterToFilePtr_Release((CWriterToFilePtr*)((nint)writer + 224));
         }
         *(int*)((nint)writer + 32) = 1;
@@ -1987,17 +1987,17 @@ internal unsafe partial class Module
             DString* name = (DString*)malloc(20u);
             sbyte* host = strstr(DString_GetText((DString*)(spec + 116)), Text("://\0"u8));
             DString_Assign(name, host != null ? host + 3 : DString_GetText((DString*)(spec + 116)));
-            DString_Truncate(name, DString_Find(name, (sbyte)47));
+            DString_Truncate(name, DString_Find(name, 47));
             DString_AppendChar(name, 58);
             sbyte* port = stackalloc sbyte[16];
             DString_AppendText(name, itoa(*(int*)(spec + 112), port, 10));
             proxy = DString_ToUnicode(name);
             DString_Destroy(name);
-            free((void*)name);
+            free(name);
         }
         int handle = WinHttpOpen(agent, proxy != null ? 3u : 1u, proxy, null, 0u);
-        free((void*)agent);
-        free((void*)proxy);
+        free(agent);
+        free(proxy);
         if (handle == 0)
         {
             return WinHttpSession_RecordError(session, -1, 0);
@@ -2057,7 +2057,7 @@ internal unsafe partial class Module
                 DString_SetUnicodeChars((DString*)((nint)session + 4 + i * 20), text, (int)(size / 2u));
             }
         }
-        free((void*)text);
+        free(text);
         return 0;
     }
 
@@ -2093,10 +2093,10 @@ internal unsafe partial class Module
         ushort* userText = DString_ToUnicode(user);
         ushort* password = DString_ToUnicode((DString*)(auth + 20));
         int result = WinHttpSetCredentials(request, target, scheme, userText, password, null);
-        free((void*)userText);
-        free((void*)password);
+        free(userText);
+        free(password);
         DString_Destroy(user);
-        free((void*)user);
+        free(user);
         return result != 0 ? 0 : WinHttpSession_RecordError(session, -1, 0);
     }
 
@@ -2172,7 +2172,7 @@ internal unsafe partial class Module
             free((void*)*(int*)((nint)reader + 644 + 348 + i * 24));
         }
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((nint)reader + 200));
-        free((void*)reader);
+        free(reader);
     }
 
     /// <summary>
@@ -2211,7 +2211,7 @@ internal unsafe partial class Module
                 *(int*)((nint)reader + 224 + 24) = *(int*)((nint)reader + 224 + 24) + (int)read;
                 DCriticalSectionLock_Destroy(&guard);
             }
-            free((void*)buffer);
+            free(buffer);
         }
         DCriticalSectionLock_Construct(&guard, (DCriticalSection*)((nint)reader + 200));
         *(int*)((nint)reader + 224 + 20) = DString_GetLength(body);

@@ -90,7 +90,7 @@ internal unsafe partial class Module
             return null;
         }
         int cls = 5;
-        while ((1UL << cls) < (ulong)size + 16UL)
+        while ((1UL << cls) < size + 16UL)
         {
             cls++;
         }

@@ -310,7 +310,7 @@ internal unsafe partial class Module
     public static void basic_ifstream_Destroy(std.basic_ifstream* _This)
     {
         std.basic_filebuf* filebuf = (std.basic_filebuf*)((byte*)_This - 92);
-        if (*(byte*)((byte*)filebuf + 84) != 0)
+        if (*((byte*)filebuf + 84) != 0)
         {
             FileBuf_Close(filebuf);
         }
