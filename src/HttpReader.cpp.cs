@@ -4,13 +4,13 @@ internal partial class Module {
     /// that flag is cleared once it has been. The pointer is zeroed on every path, so a second call
     /// finds 0 and does nothing, and a buffer whose flag is zero is dropped without reaching free.
     /// </summary>
-    public static unsafe void DString_Destroy(DString* pfsAbsolute) {
-        uint data_off = (uint)(*(int*)((nint)pfsAbsolute + 12));
-        if (data_off != 0u && *(byte*)((nint)pfsAbsolute + 16) != 0) {
+    public static unsafe void DString_Destroy(DString* pds) {
+        uint data_off = (uint)(*(int*)((nint)pds + 12));
+        if (data_off != 0u && *(byte*)((nint)pds + 16) != 0) {
             free((void*)data_off);
-            *(sbyte*)((nint)pfsAbsolute + 16) = 0;
+            *(sbyte*)((nint)pds + 16) = 0;
         }
-        *(int*)((nint)pfsAbsolute + 12) = 0;
+        *(int*)((nint)pds + 12) = 0;
     }
     /// <summary>
     /// Bit 0 of deleting chooses whether the storage itself is passed to delete after CrawlSpecArray_Clear has run

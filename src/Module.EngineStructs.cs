@@ -44,14 +44,14 @@ internal partial class Module
         return 0;
     }
 
-    public unsafe static int CheckFilenameA(DFilename* a)
+    public unsafe static int FilenameIsUncPath(DFilename* a)
     {
-        // Reads the int at offset 12 and passes it to IsUncPath. CheckFilenameB below does the same but
+        // Reads the int at offset 12 and passes it to IsUncPath. FilenameHasDrivePrefix below does the same but
         // passes it to HasDrivePrefix.
         return IsUncPath((sbyte*)*(int*)((nint)a + 12));
     }
 
-    public unsafe static int CheckFilenameB(DFilename* a)
+    public unsafe static int FilenameHasDrivePrefix(DFilename* a)
     {
         return HasDrivePrefix((sbyte*)*(int*)((nint)a + 12));
     }

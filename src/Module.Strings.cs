@@ -1317,7 +1317,7 @@ internal partial class Module {
     /// <summary>
     /// Returns _Ch unchanged. The second argument is ignored.
     /// </summary>
-    public static unsafe sbyte ctype_do_narrow(std.ctype* a, sbyte _Ch, sbyte __unnamed001) {
+    public static unsafe sbyte ctype_do_narrow(std.ctype* a, sbyte _Ch, sbyte _Dflt) {
         return _Ch;
     }
 
