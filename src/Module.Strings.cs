@@ -388,8 +388,7 @@ internal partial class Module {
                     {
                         return 0;
                     }
-                    int result = ((strchr(p, 92) != null) ? 1 : 0);
-                    return result;
+                    return ((strchr(p, 92) != null) ? 1 : 0);
                 }
                 return 0;
             }
@@ -407,8 +406,7 @@ internal partial class Module {
                 if (*p == 92) {
                     return 0;
                 }
-                int result = ((wcschr(p, 92) != null) ? 1 : 0);
-                return result;
+                return ((wcschr(p, 92) != null) ? 1 : 0);
             }
             return 0;
         }
@@ -623,8 +621,7 @@ internal partial class Module {
     /// Orders two elements whose first field points to a string, using strcmp on those strings.
     /// </summary>
     public static unsafe int CompareByStringPtr(void* a, void* b) {
-        int result = strcmp((sbyte*)*(int*)((byte*)a + 0), (sbyte*)*(int*)((byte*)b + 0));
-        return result;
+        return strcmp((sbyte*)*(int*)((byte*)a + 0), (sbyte*)*(int*)((byte*)b + 0));
     }
 
     /// <summary>
@@ -748,8 +745,7 @@ internal partial class Module {
     /// Returns the entry count at offset 0.
     /// </summary>
     public static unsafe int DWStringSet_GetCount(DWStringSet* a) {
-        int count = *(int*)((byte*)a + 0);
-        return count;
+        return *(int*)((byte*)a + 0);
     }
 
     /// <summary>
@@ -896,8 +892,7 @@ internal partial class Module {
     /// Returns the data pointer at offset 8.
     /// </summary>
     public static unsafe sbyte** CharPtrArray_GetData(CCharPtrArray* a) {
-        sbyte** data = (sbyte**)*(int*)((byte*)a + 8);
-        return data;
+        return (sbyte**)*(int*)((byte*)a + 8);
     }
 
     /// <summary>
@@ -956,8 +951,7 @@ internal partial class Module {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (ushort**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
-        ushort** first = (ushort**)*(int*)(((byte*)a) + 8);
-        return first;
+        return (ushort**)*(int*)(((byte*)a) + 8);
     }
 
     /// <summary>
@@ -1229,8 +1223,7 @@ internal partial class Module {
     /// Returns the int at offset 16.
     /// </summary>
     public static unsafe int ios_base_flags(std.ios_base* a) {
-        int value = *(int*)(((byte*)a) + 16);
-        return value;
+        return *(int*)(((byte*)a) + 16);
     }
 
     /// <summary>
@@ -1281,8 +1274,7 @@ internal partial class Module {
     /// Converts a single character with the same table.
     /// </summary>
     public static unsafe sbyte ctype_do_tolower(std.ctype* a, sbyte _Ch) {
-        sbyte lower = (sbyte)(_Tolower((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
-        return lower;
+        return (sbyte)(_Tolower((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
     }
 
     /// <summary>
@@ -1303,8 +1295,7 @@ internal partial class Module {
     /// Converts a single character to upper case with the same table.
     /// </summary>
     public static unsafe sbyte ctype_do_toupper(std.ctype* a, sbyte _Ch) {
-        sbyte upper = (sbyte)(_Toupper((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
-        return upper;
+        return (sbyte)(_Toupper((byte)_Ch, (_Ctypevec*)(((byte*)a) + 8)));
     }
 
     /// <summary>
@@ -1436,8 +1427,7 @@ internal partial class Module {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (sbyte**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
-        sbyte** first = (sbyte**)*(int*)(((byte*)a) + 8);
-        return first;
+        return (sbyte**)*(int*)(((byte*)a) + 8);
     }
 
     /// <summary>
