@@ -38,7 +38,7 @@ internal partial class Module {
     /// address, which is element 0, rather than null. So callers cannot tell a bad index from index
     /// 0, and on an empty set the result may be whatever the buffer pointer holds, possibly 0.
     /// </summary>
-    public static unsafe HttpReader.CHttpCrawlSpec* CrawlSpecArray_GetAtConst(CCrawlSpecArray* pSpecSet, int i) {
+    public static unsafe HttpReader.CHttpCrawlSpec* CrawlSpecArray_Get(CCrawlSpecArray* pSpecSet, int i) {
         if (i >= 0 && i < *(int*)((nint)pSpecSet + 4)) {
             return (HttpReader.CHttpCrawlSpec*)(i * 372 + *(int*)((nint)pSpecSet + 8));
         }
@@ -729,7 +729,7 @@ internal partial class Module {
     /// Slots are 4-byte pointers starting at the buffer at offset 8. An index outside the count at
     /// offset 4 returns the first slot.
     /// </summary>
-    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAtConst(CHashNodePtrPtrArray* table, int i) {
+    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_Get(CHashNodePtrPtrArray* table, int i) {
         if (i >= 0 && i < *(int*)((nint)table + 4)) {
             return (CStringHashTable.HashNode***)(i * 4 + *(int*)((nint)table + 8));
         }
@@ -752,7 +752,7 @@ internal partial class Module {
     /// Elements are 144 bytes apart, matching the fields FilenameFilter_Assign copies up to offset 140 plus 4. An
     /// index out of range returns the first element.
     /// </summary>
-    public static unsafe CFilenameFilter* FilenameFilterArray_GetAtConst(CFilenameFilterArray* filters, int i) {
+    public static unsafe CFilenameFilter* FilenameFilterArray_Get(CFilenameFilterArray* filters, int i) {
         if (i >= 0 && i < *(int*)((nint)filters + 4)) {
             return (CFilenameFilter*)(i * 144 + *(int*)((nint)filters + 8));
         }
@@ -897,7 +897,7 @@ internal partial class Module {
     /// used count at offset 4 is raised to i + 1 if needed. For example, writing index 5 when the
     /// count is 3 leaves the count at 6.
     /// </summary>
-    public static unsafe int* WebCacheItemPtrArray_GetAt(CWebCacheItemPtrArray* array, int i) {
+    public static unsafe int* WebCacheItemPtrArray_At(CWebCacheItemPtrArray* array, int i) {
         if (i >= *(int*)array) {
             WebCacheItemPtrArray_Grow(array, i + 1);
         }
@@ -942,9 +942,9 @@ internal partial class Module {
         *(int*)((nint)array + 20) = (int)t;
     }
     /// <summary>
-    /// Same on-demand growth as WebCacheItemPtrArray_GetAt, but it allocates through HashNodePtrPtrArray_Grow and returns pointer-sized slots.
+    /// Same on-demand growth as WebCacheItemPtrArray_At, but it allocates through HashNodePtrPtrArray_Grow and returns pointer-sized slots.
     /// </summary>
-    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_GetAt(CHashNodePtrPtrArray* array, int i) {
+    public static unsafe CStringHashTable.HashNode*** HashNodePtrPtrArray_At(CHashNodePtrPtrArray* array, int i) {
         if (i >= *(int*)array) {
             HashNodePtrPtrArray_Grow(array, i + 1);
         }
@@ -1041,7 +1041,7 @@ internal partial class Module {
     }
     /// <summary>
     /// Three string sets sit 40 bytes apart at 0, 40 and 80, plus an int at 140, for 144 bytes in
-    /// all, the stride FilenameFilterArray_GetAtConst uses.
+    /// all, the stride FilenameFilterArray_Get uses.
     /// </summary>
     public static unsafe CFilenameFilter* FilenameFilter_Assign(CFilenameFilter* target, CFilenameFilter* other) {
         DStringSet_Assign((DStringSet*)target, (DStringSet*)other);
@@ -1240,7 +1240,7 @@ internal partial class Module {
     public static unsafe void WebCache_Clear(HttpReader.CWebCache* cache) {
         CWebCacheItemPtrArray* items = (CWebCacheItemPtrArray*)((nint)cache + 8);
         for (int i = 0; i < *(int*)((nint)items + 4); i++) {
-            nint item = *WebCacheItemPtrArray_GetAt(items, i);
+            nint item = *WebCacheItemPtrArray_At(items, i);
             DeleteFileUtf8(DString_GetText((DString*)(item + 20)));
             DString_Destroy((DString*)item);
             DString_Destroy((DString*)(item + 20));
@@ -1341,7 +1341,7 @@ internal partial class Module {
     /// raises.
     /// </summary>
     public static unsafe void StringHashTable_SetValue(CStringHashTable* table, sbyte* url, int errorCode) {
-        CStringHashTable.HashNode** bucket = ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)((nint)table + 28), StringHashTable_GetBucketIndex(table, url));
+        CStringHashTable.HashNode** bucket = ChunkedHashNodePtrArray_At((CChunkedHashNodePtrArray*)((nint)table + 28), StringHashTable_GetBucketIndex(table, url));
         CStringHashTable.HashNode* node = StringHashTable_FindInChain(table, (CStringHashTable.HashNode*)*(int*)bucket, url);
         if (node == null) {
             node = (CStringHashTable.HashNode*)MemAllocator_Allocate((CMemAllocator*)((nint)table + 116), 16u);
@@ -1446,7 +1446,7 @@ internal partial class Module {
         try {
             CCrawlSpecArray* specs = (CCrawlSpecArray*)((nint)dataSource + 3448);
             for (int i = 0; i < CrawlSpecArray_GetCount(specs) && *(int*)((nint)dataSource + 3432) == 0; i++) {
-                Spider_CrawlSite((HttpReader.CSpider*)((nint)dataSource + 1712), dataSource, CrawlSpecArray_GetAtConst(specs, i));
+                Spider_CrawlSite((HttpReader.CSpider*)((nint)dataSource + 1712), dataSource, CrawlSpecArray_Get(specs, i));
             }
         }
         finally {
@@ -1566,7 +1566,7 @@ internal partial class Module {
     /// </summary>
     public static unsafe void Spider_AddUrl(HttpReader.CSpider* spider, sbyte* url, int depth) {
         CStringHashTable* urls = (CStringHashTable*)((nint)spider + 24);
-        if (StringHashTable_FindInChain(urls, (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)((nint)urls + 28), StringHashTable_GetBucketIndex(urls, url)), url) == null) {
+        if (StringHashTable_FindInChain(urls, (CStringHashTable.HashNode*)*(int*)ChunkedHashNodePtrArray_At((CChunkedHashNodePtrArray*)((nint)urls + 28), StringHashTable_GetBucketIndex(urls, url)), url) == null) {
             *IntArrayAt((CIntArray*)spider, StringHashTable_GetCount(urls)) = depth;
             StringHashTable_AddIndexed(urls, url);
         }
@@ -1756,7 +1756,7 @@ internal partial class Module {
         WebCache_SetDate((dtsFileDate*)(item + 60), modified);
         WebCache_SetDate((dtsFileDate*)(item + 67), now);
         *(int*)(item + 76) = DString_GetLength(body);
-        *WebCacheItemPtrArray_GetAt((CWebCacheItemPtrArray*)((nint)cache + 8), index) = (int)item;
+        *WebCacheItemPtrArray_At((CWebCacheItemPtrArray*)((nint)cache + 8), index) = (int)item;
         *(int*)cache = index + 1;
         *(int*)((nint)cache + 4) = *(int*)((nint)cache + 4) + DString_GetLength(body);
         LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
@@ -1788,7 +1788,7 @@ internal partial class Module {
         WebDataSource_CloseDoc(dataSource);
         EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
         int index = *(int*)((nint)dataSource + 3844);
-        nint item = index < WebCache_GetPageCount(cache) ? *WebCacheItemPtrArray_GetAt((CWebCacheItemPtrArray*)((nint)cache + 8), index) : 0;
+        nint item = index < WebCache_GetPageCount(cache) ? *WebCacheItemPtrArray_At((CWebCacheItemPtrArray*)((nint)cache + 8), index) : 0;
         LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)cache + 380));
         if (item == 0) {
             return -1;

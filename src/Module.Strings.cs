@@ -947,7 +947,7 @@ internal partial class Module {
     /// Returns the address of slot i, 4 bytes per slot, when i lies within the used count at offset
     /// 4. Any other index yields the first slot's address instead of failing.
     /// </summary>
-    public static unsafe ushort** WideCharPtrArray_GetAtConst(CWideCharPtrArray* a, int i) {
+    public static unsafe ushort** WideCharPtrArray_Get(CWideCharPtrArray* a, int i) {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (ushort**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
@@ -966,7 +966,7 @@ internal partial class Module {
     /// CharPtrArray_Grow is called with i+1. The used count rises to i+1, so with 2 used and i equal to 5 it
     /// becomes 6.
     /// </summary>
-    public static unsafe sbyte** CharPtrArray_GetAt(CCharPtrArray* a, int i) {
+    public static unsafe sbyte** CharPtrArray_At(CCharPtrArray* a, int i) {
         if (i >= *(int*)((byte*)a + 0)) {
             CharPtrArray_Grow(a, i + 1);
         }
@@ -1018,10 +1018,10 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Wide-pointer version of CharPtrArray_GetAt: it grows through WideCharPtrArray_Grow when i reaches the capacity and raises the
+    /// Wide-pointer version of CharPtrArray_At: it grows through WideCharPtrArray_Grow when i reaches the capacity and raises the
     /// used count to i+1.
     /// </summary>
-    public static unsafe ushort** WideCharPtrArray_GetAt(CWideCharPtrArray* a, int i) {
+    public static unsafe ushort** WideCharPtrArray_At(CWideCharPtrArray* a, int i) {
         if (i >= *(int*)(((byte*)a) + 0)) {
             WideCharPtrArray_Grow(a, i + 1);
         }
@@ -1420,10 +1420,10 @@ internal partial class Module {
     }
 
     /// <summary>
-    /// Narrow-pointer version of WideCharPtrArray_GetAtConst: an index outside the used count returns the first slot's
+    /// Narrow-pointer version of WideCharPtrArray_Get: an index outside the used count returns the first slot's
     /// address.
     /// </summary>
-    public static unsafe sbyte** CharPtrArray_GetAtConst(CCharPtrArray* a, int i) {
+    public static unsafe sbyte** CharPtrArray_Get(CCharPtrArray* a, int i) {
         if (i >= 0 && i < *(int*)(((byte*)a) + 4)) {
             return (sbyte**)((i * 4) + *(int*)(((byte*)a) + 8));
         }
@@ -1791,7 +1791,7 @@ internal partial class Module {
 
     /// <summary>
     /// Rebuilds the map's name table from its set at offset 48. The table is a pointer array at
-    /// offset 0 (capacity 0, count 4, data 8, as CharPtrArray_GetAt grows it): slot i points at the name of pair
+    /// offset 0 (capacity 0, count 4, data 8, as CharPtrArray_At grows it): slot i points at the name of pair
     /// i, that is entry 2i of the set, and the value follows that name's terminator. An unpaired
     /// last entry is left out.
     /// </summary>
@@ -1800,7 +1800,7 @@ internal partial class Module {
         sbyte* p = (sbyte*)*(int*)((byte*)a + 60);
         *(int*)((byte*)a + 4) = 0;
         for (int i = 0; i < pairs; i++) {
-            *(int*)CharPtrArray_GetAt((CCharPtrArray*)a, i) = (int)p;
+            *(int*)CharPtrArray_At((CCharPtrArray*)a, i) = (int)p;
             p += (int)(strlen(p)) + 1;
             p += (int)(strlen(p)) + 1;
         }

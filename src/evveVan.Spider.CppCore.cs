@@ -730,7 +730,7 @@ internal partial class Module
 	/// Bounds-checked element pointer. An index outside 0 up to the count at offset 4 gives the
 	/// first element instead. Example: count 3 and i = 5 returns element 0.
 	/// </summary>
-	public unsafe static int* IntArray_GetAtConst(CIntArray* self, int i)
+	public unsafe static int* IntArray_Get(CIntArray* self, int i)
 	{
 		int* result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
@@ -861,9 +861,9 @@ internal partial class Module
 	}
 
 	/// <summary>
-	/// Same bounds rule as IntArray_GetAtConst, for a pointer array.
+	/// Same bounds rule as IntArray_Get, for a pointer array.
 	/// </summary>
-	public unsafe static sbyte** ConstCharPtrArray_GetAtConst(CConstCharPtrArray* self, int i)
+	public unsafe static sbyte** ConstCharPtrArray_Get(CConstCharPtrArray* self, int i)
 	{
 		sbyte** result;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 4)))
@@ -881,7 +881,7 @@ internal partial class Module
 	/// Write access that grows the array. Capacity at offset 0 is raised with ConstCharPtrArray_Grow, and the count is
 	/// extended to i + 1. Example: capacity 4, count 2 and i = 6 lead to ConstCharPtrArray_Grow(7) and a count of 7.
 	/// </summary>
-	public unsafe static sbyte** ConstCharPtrArray_GetAt(CConstCharPtrArray* self, int i)
+	public unsafe static sbyte** ConstCharPtrArray_At(CConstCharPtrArray* self, int i)
 	{
 		if (i >= *(int*)self)
 		{
@@ -1285,7 +1285,7 @@ internal partial class Module
 	/// are reached straight from the base pointer and later ones through ChunkedHashNodePtrArray_SlotAddress. Outside the count,
 	/// the array grows to i + 1.
 	/// </summary>
-	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_GetAt(CChunkedHashNodePtrArray* self, int i)
+	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_At(CChunkedHashNodePtrArray* self, int i)
 	{
 		bool inRange;
 		if ((i >= 0) && (i < *(int*)((byte*)self + 12)))
@@ -1460,7 +1460,7 @@ internal partial class Module
 		*((byte*)exists + 40) = 1;
 		*(int*)((byte*)exists + 12) = 0;
 		ChunkedHashNodePtrArray_ShrinkTo((CChunkedHashNodePtrArray*)exists, 0);
-		*(int*)ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)hashTable, nItems) = 0;
+		*(int*)ChunkedHashNodePtrArray_At((CChunkedHashNodePtrArray*)hashTable, nItems) = 0;
 	}
 
 	/// <summary>
@@ -1695,7 +1695,7 @@ internal partial class Module
 	/// Address of slot i. Slots live in blocks of fixed_size slots (offset 8); the block addresses
 	/// are the ints of the table embedded at offset 16 (buffer at 24, count at 20 = blocks held),
 	/// so slot i is entry i % fixed_size of block i / fixed_size. Example: fixed_size 256 and
-	/// i = 600 give entry 88 of block 2. Block 0 is also kept at offset 0, where ChunkedHashNodePtrArray_GetAt reads it.
+	/// i = 600 give entry 88 of block 2. Block 0 is also kept at offset 0, where ChunkedHashNodePtrArray_At reads it.
 	/// </summary>
 	public unsafe static CStringHashTable.HashNode** ChunkedHashNodePtrArray_SlotAddress(CChunkedHashNodePtrArray* self, int i)
 	{

@@ -17,7 +17,7 @@ namespace evveVan.Spider.Tests
             CStringHashTable* table = (CStringHashTable*)((byte*)pDataSource + 400 + 212);
             fixed (byte* text = Encoding.UTF8.GetBytes(url + "\0"))
             {
-                CStringHashTable.HashNode** bucket = Module.ChunkedHashNodePtrArray_GetAt((CChunkedHashNodePtrArray*)((byte*)table + 28), Module.StringHashTable_GetBucketIndex(table, (sbyte*)text));
+                CStringHashTable.HashNode** bucket = Module.ChunkedHashNodePtrArray_At((CChunkedHashNodePtrArray*)((byte*)table + 28), Module.StringHashTable_GetBucketIndex(table, (sbyte*)text));
                 CStringHashTable.HashNode* node = Module.StringHashTable_FindInChain(table, (CStringHashTable.HashNode*)*(int*)bucket, (sbyte*)text);
                 return node == null ? 0 : *(int*)((byte*)node + 8);
             }

@@ -58,7 +58,7 @@ namespace evveVan.Spider.Tests
             Assert.True(*(int*)set >= 20);
             for (int i = 0; i < 20; i++)
             {
-                byte* copy = (byte*)Module.CrawlSpecArray_GetAtConst(set, i);
+                byte* copy = (byte*)Module.CrawlSpecArray_Get(set, i);
                 Assert.Equal("http://127.0.0.1/" + i, Read((DString*)copy));
                 Assert.Equal(i, *(int*)(copy + 160));
                 Assert.Equal(i + 1, Module.DStringSet_GetCount((DStringSet*)(copy + 184)));

@@ -288,7 +288,7 @@ namespace evveVan.Spider
 		public unsafe void AddWebSite(WebSite site)
 		{
 			HttpReader.CHttpCrawlSpec* empty = (HttpReader.CHttpCrawlSpec*)Module.@new(372u);
-			byte* spec = (byte*)Module.CrawlSpecArray_GetAtConst(crawlList, Module.CrawlSpecArray_Append(crawlList, empty));
+			byte* spec = (byte*)Module.CrawlSpecArray_Get(crawlList, Module.CrawlSpecArray_Append(crawlList, empty));
 			Module.delete(empty);
 			SetText(spec, site.Url);
 			for (int i = 0; i < 4; i++)
@@ -400,7 +400,7 @@ namespace evveVan.Spider
 			SetText((byte*)pDataSource + 400 + 360, CacheFolder);
 			for (int i = 0; i < Module.CrawlSpecArray_GetCount(crawlList); i++)
 			{
-				Module.WebDataSource_AddCrawlSpec(pDataSource, Module.CrawlSpecArray_GetAtConst(crawlList, i));
+				Module.WebDataSource_AddCrawlSpec(pDataSource, Module.CrawlSpecArray_Get(crawlList, i));
 			}
 			Module.WebDataSource_StartCrawl(pDataSource);
 			Monitor.Exit(this);
